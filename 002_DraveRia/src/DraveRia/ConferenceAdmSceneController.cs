@@ -1,0 +1,520 @@
+using System;
+
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Media;
+using System.Windows.Media.Imaging;
+
+using System.Windows.Threading;
+
+using System.Net.Sockets;
+
+using libHid;
+
+
+using NSSModel;
+using TalviVel;
+
+using System.Management;
+using System.Net.NetworkInformation;
+using System.IO;
+
+
+namespace DraveRia
+{
+    /// <summary>
+    /// Drives the administrator's panel from the sharing session state. ChangeScene takes
+    /// FeatureState values as ints; m_State gates whether any of it runs.
+    /// </summary>
+    public class ConferenceAdmSceneController : PanelSceneController
+    {
+        //AppSetting
+        private AppSetting m_Setting;
+
+        //SceneContrller 的工作狀態, 0: idle, 1: scene changing, 2:is working
+        private int m_State;
+        private NSSModel.FeatureState m_CurrentFeatureState = FeatureState.kNSSServer_FeatureState_None;
+        public ConferenceAdmSceneController(PanelForm panelForm)
+        {
+            m_PanelForm = panelForm;
+            // Init has no case in ChangeScene, so the first requested state always differs from
+            // this one and is never skipped as a repeat.
+            m_CurrentFeatureState = FeatureState.kNSSServer_FeatureState_Init;
+            // The subscription below makes m_Setting's event hold a reference to this controller.
+            // TakeRest does not detach it; the handler just returns while m_State is 0.
+            m_Setting = AppSetting.GetDefaultSetting();
+            m_State = 0;
+
+            // 當AppSetting改變SignalOutputResolution的狀態時,主控必須做出對應的動作
+            m_Setting.ResolutionTypeChanged += new AppSetting.ResolutionTypeChangedEventHandler(this.m_Setting_ResolutionTypeChanged);
+        }
+
+        /// <summary>
+        /// Compares against m_CurrentFeatureState as an int, so callers must pass FeatureState's
+        /// own numeric values.
+        /// </summary>
+        public override void ChangeScene(int m_FeatureState)
+        {
+            // While resting, state changes are dropped without being recorded. After the next
+            // Engage, the panel is rebuilt from None instead of from whatever was missed.
+            if( m_State == 0 )
+            {
+                return;     // nothing need to do
+            }
+            else if ( m_State == 1 )
+            {
+                // The first time setup scene need to setup state must be none.
+                m_State = 2;        // populate to work
+                // A full None setup runs once after each Engage, so every later partial setup
+                // starts from a known baseline. For example, Engage and then ChangeScene(Running)
+                // runs SetupStateNone and then SetupStateRunning. Engage and then
+                // ChangeScene(None) runs SetupStateNone only, because the same-state check below
+                // then returns.
+                SetupStateNone();
+            }
+
+            // Is the same state for scene, didn't need change scene.
+            if ((int)m_CurrentFeatureState == m_FeatureState)
+                return;
+
+            // Values with no case here, such as Init, leave the panel and m_CurrentFeatureState
+            // unchanged.
+            switch (m_FeatureState)
+            {
+                case (int)FeatureState.kNSSServer_FeatureState_None:
+                    {
+                        SetupStateNone();
+                    }
+                    break;
+
+                case (int)FeatureState.kNSSServer_FeatureState_Preparing:
+                    {
+                        SetupStatePreparing();
+                    }
+                    break;
+
+                case (int)FeatureState.kNSSServer_FeatureState_Running:
+                    {
+                        SetupStateRunning();
+                    }
+                    break;
+
+                case (int)FeatureState.kNSSServer_FeatureState_Suspend:
+                    {
+                        SetupStateSuspend();
+                    }
+                    break;
+                case (int)FeatureState.kNSSServer_FeatureState_Stopping:
+                    {
+                        SetupStateStopping();
+                    }
+                    break;
+
+            }
+
+
+
+        }
+
+        /// <summary>
+        /// Only moves from idle to 1. Calling it again while already engaged does not force another
+        /// None setup.
+        /// </summary>
+        public override void Engage()
+        {
+            if (m_State != 0)
+                return;
+            this.m_State = 1;
+        }
+
+        /// <summary>
+        /// Any state, including 2, goes straight back to idle, so the next Engage triggers a fresh
+        /// None setup.
+        /// </summary>
+        public override void TakeRest()
+        {
+            this.m_State = 0;
+        }
+
+        /// <summary>
+        /// Ignored while resting, when resolution setting is not allowed, or in MIRROR_MODE. In
+        /// those cases the resolution menus keep whatever SetupStateNone left.
+        /// </summary>
+        public void m_Setting_ResolutionTypeChanged(object Sender, int  oldValue,int  newValue)
+        {
+            if (m_State == 0)
+                return;         // stop working
+
+
+            if (m_PanelForm.isAllowSetResolution == false)
+            {
+                return;
+            }
+            
+            if (InitWindow.m_AdminPanelMode == eAdminPanelMode.MIRROR_MODE)
+            {
+                return;
+            }
+
+            // Only 0 and 1 are handled. Any other newValue leaves both resolution menus as they
+            // were.
+            if (newValue == 0)
+            {
+                m_PanelForm.MenuHDMIResolution.Visibility = System.Windows.Visibility.Visible;
+                m_PanelForm.MenuVGAResolution.Visibility = System.Windows.Visibility.Collapsed;
+            }
+            else if (newValue == 1)
+            {
+                m_PanelForm.MenuHDMIResolution.Visibility = System.Windows.Visibility.Collapsed;
+                m_PanelForm.MenuVGAResolution.Visibility = System.Windows.Visibility.Visible;
+            }
+        }
+        #region ConfAdm Scene
+
+        /// <summary>
+        /// Rebuilds the whole idle panel. It is the baseline that the Running, Suspend and Stopping
+        /// setups only partly overwrite.
+        /// </summary>
+        public void SetupStateNone()
+        {
+
+            ImageSource k_signal = new BitmapImage(new Uri(AppDomain.CurrentDomain.BaseDirectory + "\\UI\\Default\\Background.png", UriKind.Absolute));
+            m_PanelForm.imBackground.Source = k_signal;
+
+            m_PanelForm.imStop.IsEnabled = false;
+            k_signal = new BitmapImage(new Uri(AppDomain.CurrentDomain.BaseDirectory + "\\UI\\Default\\Playback\\Stop_D.png", UriKind.Absolute));
+            m_PanelForm.imStop.Source = k_signal;
+
+            // The administrator keeps Play visible and enabled when idle so sharing can be
+            // started. Stop stays disabled until Running.
+            m_PanelForm.imPlay.IsEnabled = true;
+            m_PanelForm.imPlay.Visibility = System.Windows.Visibility.Visible;
+                        
+            if (m_Setting.AllowDocShareControl == false)
+            {
+                k_signal = new BitmapImage(new Uri(AppDomain.CurrentDomain.BaseDirectory + "\\UI\\Default\\Buttons\\DocShare_D.png", UriKind.Absolute));
+                m_PanelForm.imDocShare.Source = k_signal;
+                m_PanelForm.imDocShare.IsEnabled = false;
+            }
+            else
+            {
+                k_signal = new BitmapImage(new Uri(AppDomain.CurrentDomain.BaseDirectory + "\\UI\\Default\\Buttons\\DocShare.png", UriKind.Absolute));
+                m_PanelForm.imDocShare.Source = k_signal;
+                m_PanelForm.imDocShare.IsEnabled = true;
+            }
+
+            // The connection logo is only replaced when it is already shown. Otherwise the
+            // background image set above stands for the idle state.
+            if (m_PanelForm.imConnectStatus.Visibility == System.Windows.Visibility.Visible)
+            {
+                k_signal = new BitmapImage(new Uri(AppDomain.CurrentDomain.BaseDirectory + "\\UI\\Default\\Disconnect_logo.png", UriKind.Absolute));
+                m_PanelForm.imConnectStatus.Source = k_signal;
+            }
+
+            m_PanelForm.imSetup.Visibility = System.Windows.Visibility.Visible;
+            
+            m_PanelForm.AttendeeList.Visibility = System.Windows.Visibility.Collapsed;
+
+            m_PanelForm.lbPresenter.Visibility = System.Windows.Visibility.Collapsed;
+            m_PanelForm.lbPresenterName.Visibility = System.Windows.Visibility.Collapsed;
+
+            // Resolution menus appear only in FULL_FLEDGE_MODE with resolution setting allowed.
+            // ResolutionType values other than 0 and 1 leave them unchanged.
+            if (InitWindow.m_AdminPanelMode == eAdminPanelMode.FULL_FLEDGE_MODE)
+            {
+                if ( m_PanelForm.isAllowSetResolution)
+                {
+                    if ((int)m_Setting.ResolutionType == 0)
+                    {
+                        m_PanelForm.MenuHDMIResolution.Visibility = System.Windows.Visibility.Visible;
+                        m_PanelForm.MenuVGAResolution.Visibility = System.Windows.Visibility.Collapsed;
+                    }
+                    else if ((int)m_Setting.ResolutionType == 1)
+                    {
+                        m_PanelForm.MenuHDMIResolution.Visibility = System.Windows.Visibility.Collapsed;
+                        m_PanelForm.MenuVGAResolution.Visibility = System.Windows.Visibility.Visible;
+                    }
+                }
+                else
+                {
+                    m_PanelForm.MenuHDMIResolution.Visibility = System.Windows.Visibility.Collapsed;
+                    m_PanelForm.MenuVGAResolution.Visibility = System.Windows.Visibility.Collapsed;
+                }
+
+
+            }
+            else
+            {
+                m_PanelForm.MenuHDMIResolution.Visibility = System.Windows.Visibility.Collapsed;
+                m_PanelForm.MenuVGAResolution.Visibility = System.Windows.Visibility.Collapsed;
+            }
+
+            if (m_PanelForm.isAllowExtendMode)
+            {
+                m_PanelForm.MenuExtend.Visibility = System.Windows.Visibility.Visible;
+            }
+            else
+            {
+                m_PanelForm.MenuExtend.Visibility = System.Windows.Visibility.Collapsed;
+            }
+
+            // Drop is only ever made visible here, never collapsed.
+            if (m_PanelForm.isAllowDrop)
+            {
+                m_PanelForm.imDrop.Visibility = System.Windows.Visibility.Visible;
+            }
+
+            if (InitWindow.m_AdminPanelMode == eAdminPanelMode.FULL_FLEDGE_MODE)
+            {
+                if (m_PanelForm.isWebPageSetup == true)
+                {
+                    m_PanelForm.MenuWebPage.Visibility = System.Windows.Visibility.Visible;
+                }
+                else
+                {
+                    m_PanelForm.MenuWebPage.Visibility = System.Windows.Visibility.Collapsed; 
+                }
+            }
+            else
+            {
+                m_PanelForm.MenuWebPage.Visibility = System.Windows.Visibility.Collapsed;
+            }
+
+            if (m_PanelForm.isAllowAirView == true)
+            {
+                m_PanelForm.MenuAirView.Visibility = System.Windows.Visibility.Visible;
+            }
+            else
+            {
+                m_PanelForm.MenuAirView.Visibility = System.Windows.Visibility.Collapsed;
+            }
+
+            if (m_PanelForm.isAllowAdvanceSetting)
+            {
+                m_PanelForm.MenuAdvOptions.Visibility = System.Windows.Visibility.Visible;
+            }
+            else
+            {
+                m_PanelForm.MenuAdvOptions.Visibility = System.Windows.Visibility.Collapsed;
+            }
+
+            if (InitWindow.m_AdminPanelMode == eAdminPanelMode.FULL_FLEDGE_MODE)
+            {
+                if (m_PanelForm.isAllowAspectRatio)
+                {
+                    m_PanelForm.MenuAspectRatio.Visibility = System.Windows.Visibility.Visible;
+                }
+                else
+                {
+                    m_PanelForm.MenuAspectRatio.Visibility = System.Windows.Visibility.Collapsed;
+                }
+            }
+            else
+            {
+                m_PanelForm.MenuAspectRatio.Visibility = System.Windows.Visibility.Collapsed;
+            }
+
+            // When conference control is allowed, only the disable entry and password management
+            // are offered. The plain MenuConfCtrl entry is collapsed in both branches.
+            if (m_PanelForm.isAllowConfCtrl)
+            {
+                m_PanelForm.MenuConfCtrl.Visibility = System.Windows.Visibility.Collapsed;
+                m_PanelForm.MenuDisableConfCtrl.Visibility = System.Windows.Visibility.Visible;
+                m_PanelForm.MenuAdmPwdManagement.Visibility = System.Windows.Visibility.Visible;
+            }
+            else
+            {
+                m_PanelForm.MenuConfCtrl.Visibility = System.Windows.Visibility.Collapsed;
+                m_PanelForm.MenuDisableConfCtrl.Visibility = System.Windows.Visibility.Collapsed;
+                m_PanelForm.MenuAdmPwdManagement.Visibility = System.Windows.Visibility.Collapsed;
+            }
+
+            // Must run after MenuExtend is set above. CheckMonitors can make MenuExtend visible
+            // again whatever isAllowExtendMode says.
+            CheckMonitors();
+           
+            m_PanelForm.MenuZoomIn.Visibility = System.Windows.Visibility.Collapsed;
+            m_PanelForm.MirrorSpecificArea.Visibility = System.Windows.Visibility.Collapsed;
+
+            m_PanelForm.MenuCurrentMode.Visibility = System.Windows.Visibility.Collapsed;
+
+            m_PanelForm.MenuPC2TVMode.Visibility = System.Windows.Visibility.Visible;
+
+
+            // Recorded last, so the same-state check in ChangeScene only skips once the setup has
+            // fully run.
+            m_CurrentFeatureState = FeatureState.kNSSServer_FeatureState_None;
+        }
+
+        /// <summary>
+        /// No visual change. Recording Preparing makes a following Running take the full setup
+        /// rather than the resume path.
+        /// </summary>
+        public void SetupStatePreparing()
+        {
+            m_CurrentFeatureState = FeatureState.kNSSServer_FeatureState_Preparing;
+        }
+
+        /// <summary>
+        /// Coming from Suspend, only the play button is switched back to its pause look. From any
+        /// other state the full running layout is applied.
+        /// </summary>
+        public void SetupStateRunning()
+        {
+            ImageSource k_signal;
+
+            if (m_CurrentFeatureState == FeatureState.kNSSServer_FeatureState_Suspend)
+            {
+                k_signal = new BitmapImage(new Uri(AppDomain.CurrentDomain.BaseDirectory + "\\UI\\Default\\Playback\\Pause_O.png", UriKind.Absolute));
+                m_PanelForm.imPlay.Source = k_signal;
+                m_PanelForm.imPlay.IsEnabled = true;
+                // The tooltip is only updated when Functions.ini exists. The INI value under
+                // IMAGE_PAUSE (default "PAUSE") is the key looked up in the language strings, with
+                // "Pause" as the fallback.
+                if (File.Exists(InitWindow.UiFolder + "\\Functions.ini"))
+                {
+                    GetIniFile k_gUi = new GetIniFile(InitWindow.UiFolder + "\\Functions.ini");
+                    m_PanelForm.imPlay.ToolTip = GuiService.GetDefaultGuiService().GetLanuageString(k_gUi.GetStrValue("PanelForm", "IMAGE_PAUSE", "PAUSE"), "PanelForm", "Pause");
+                    k_gUi.Dispose();
+                }
+
+                m_CurrentFeatureState = FeatureState.kNSSServer_FeatureState_Running;
+            }
+            else
+            {
+                m_PanelForm.imPlay.IsEnabled = true;
+                m_PanelForm.imStop.IsEnabled = true;
+
+                // With a presenter set, Play is hidden and the method returns early. The playback
+                // images, background and menus stay as the None setup left them, but the state is
+                // still recorded as Running.
+                if (m_PanelForm.m_Presenter != null)
+                {
+                    m_PanelForm.imPlay.Visibility = System.Windows.Visibility.Collapsed;
+                    m_CurrentFeatureState = FeatureState.kNSSServer_FeatureState_Running;
+                    return;
+                }
+                else
+                {
+                    if (File.Exists(InitWindow.UiFolder + "\\Functions.ini"))
+                    {
+                        GetIniFile k_gUi = new GetIniFile(InitWindow.UiFolder + "\\Functions.ini");
+                        m_PanelForm.imPlay.ToolTip = GuiService.GetDefaultGuiService().GetLanuageString(k_gUi.GetStrValue("PanelForm", "IMAGE_PAUSE", "PAUSE"), "PanelForm", "Pause");
+                        k_gUi.Dispose();
+                    }
+                    k_signal = new BitmapImage(new Uri(AppDomain.CurrentDomain.BaseDirectory + "\\UI\\Default\\Playback\\Pause_O.png", UriKind.Absolute));
+                    m_PanelForm.imPlay.Source = k_signal;
+                    k_signal = new BitmapImage(new Uri(AppDomain.CurrentDomain.BaseDirectory + "\\UI\\Default\\Playback\\Stop.png", UriKind.Absolute));
+                    m_PanelForm.imStop.Source = k_signal;
+                }
+
+                if (m_PanelForm.imConnectStatus.Visibility == System.Windows.Visibility.Visible)
+                {
+                    k_signal = new BitmapImage(new Uri(AppDomain.CurrentDomain.BaseDirectory + "\\UI\\Default\\Connecting_logo.png", UriKind.Absolute));
+                    m_PanelForm.imConnectStatus.Source = k_signal;
+                }
+                else
+                {
+                    k_signal = new BitmapImage(new Uri(AppDomain.CurrentDomain.BaseDirectory + "\\UI\\Default\\Background_Play.png", UriKind.Absolute));
+                    m_PanelForm.imBackground.Source = k_signal;
+                }
+
+                // Stream mode is only ever shown here. Returning to None does not collapse it.
+                if (m_PanelForm.isAllowStreamModeSwitch == true && m_PanelForm.m_ScreenMirror.isMirrorArea == false)
+                {
+                    m_PanelForm.MenuStreamMode.Visibility = System.Windows.Visibility.Visible;
+                }
+
+                m_PanelForm.MenuCurrentMode.Visibility = System.Windows.Visibility.Visible;
+                m_PanelForm.MenuPC2TVMode.Visibility = System.Windows.Visibility.Collapsed;
+
+                // Advanced options are collapsed only if they were allowed, which covers the only
+                // case where None made them visible.
+                if (m_PanelForm.isAllowAdvanceSetting)
+                {
+                    m_PanelForm.MenuAdvOptions.Visibility = System.Windows.Visibility.Collapsed;
+                }
+
+                // Zoom and area mirroring are offered only outside MIRROR_EXTEND.
+                if (m_Setting.MirrorMode != (int)MirrorMode.MIRROR_EXTEND && m_PanelForm.isAllowZoomIn)
+                {
+                    m_PanelForm.MenuZoomIn.Visibility = System.Windows.Visibility.Visible;
+                    m_PanelForm.MirrorSpecificArea.Visibility = System.Windows.Visibility.Visible;
+                }
+
+                // Conference control entries are hidden for the whole running session and come
+                // back only through SetupStateNone.
+                m_PanelForm.MenuConfCtrl.Visibility = System.Windows.Visibility.Collapsed;
+                m_PanelForm.MenuDisableConfCtrl.Visibility = System.Windows.Visibility.Collapsed;
+                m_PanelForm.MenuAdmPwdManagement.Visibility = System.Windows.Visibility.Collapsed;
+
+                m_CurrentFeatureState = FeatureState.kNSSServer_FeatureState_Running;
+            }
+        }
+
+        /// <summary>
+        /// Switches Play to its play look and tooltip so pressing it resumes. The tooltip follows
+        /// the same INI lookup as in Running.
+        /// </summary>
+        public void SetupStateSuspend()
+        {   
+            if (File.Exists(InitWindow.UiFolder + "\\Functions.ini"))
+            {
+                GetIniFile k_gUi = new GetIniFile(InitWindow.UiFolder + "\\Functions.ini");
+                m_PanelForm.imPlay.ToolTip = GuiService.GetDefaultGuiService().GetLanuageString(k_gUi.GetStrValue("PanelForm", "IMAGE_PLAY", "PLAY"), "PanelForm", "Play");
+                k_gUi.Dispose();
+            }
+            ImageSource k_signal = new BitmapImage(new Uri(AppDomain.CurrentDomain.BaseDirectory + "\\UI\\Default\\Playback\\Play_O.png", UriKind.Absolute));
+            m_PanelForm.imPlay.Source = k_signal;
+            m_PanelForm.imPlay.IsEnabled = true;
+
+            m_CurrentFeatureState = FeatureState.kNSSServer_FeatureState_Suspend;
+        }
+
+        /// <summary>
+        /// Only the stop image changes. Its enabled flag is left as Running set it.
+        /// </summary>
+        public void SetupStateStopping()
+        {
+            ImageSource k_signal = new BitmapImage(new Uri(AppDomain.CurrentDomain.BaseDirectory + "\\UI\\Default\\Playback\\Stop_D.png", UriKind.Absolute));
+            m_PanelForm.imStop.Source = k_signal;
+
+            m_CurrentFeatureState = FeatureState.kNSSServer_FeatureState_Stopping;
+        }
+
+        /// <summary>
+        /// Chooses between the extend-display entry, forcing mirror mode, and the extend menu,
+        /// based on monitor count and MirrorMode.
+        /// </summary>
+        private void CheckMonitors()
+        {
+            // The extend-display entry needs more than one monitor, permission and MirrorMode 0.
+            if (System.Windows.Forms.SystemInformation.MonitorCount > 1 && m_PanelForm.isAllowMirrorExtend
+                && m_Setting.MirrorMode == 0)
+            {
+
+                m_PanelForm.MirrorExtendDisplay.Visibility = System.Windows.Visibility.Visible;
+                // Returning here skips the collapse at the end, which is the only path that leaves
+                // MirrorExtendDisplay visible.
+                return;
+            }
+            else if (m_Setting.MirrorMode == (int)MirrorMode.MIRROR_MIRROR)
+            {
+                if (m_PanelForm.m_ScreenMirror != null)
+                {
+                    m_PanelForm.m_ScreenMirror.CurrentMode = NSSScreenMirror.MirrorMode.kSM_MirrorMode;
+                }
+                // MirrorDisplay is written even when m_ScreenMirror is null, so the setting is
+                // ready once one exists.
+                m_Setting.MirrorDisplay = (int)NSSScreenMirror.MirrorMode.kSM_MirrorMode;
+            }
+            else
+            {
+                m_PanelForm.MenuExtend.Visibility = System.Windows.Visibility.Visible;
+            }
+            m_PanelForm.MirrorExtendDisplay.Visibility = System.Windows.Visibility.Collapsed;
+        }
+
+        #endregion
+    }
+}
