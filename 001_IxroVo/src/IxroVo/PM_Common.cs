@@ -175,7 +175,41 @@ namespace IxroVo
         kPMSError_SystemBusy,
         kPMSError_FeatureLimitation,
         kPMSError_PeerNotAccept_NotAllow,
-        kPMSError_NoDisplayView        
+        kPMSError_NoDisplayView,
+        kPM_Player_Error_ParameterNoRecord,
+        // Other names callers use for the codes above.
+        kPM_Player_Error_NoError = kPMSError_NoError,
+        NoError = kPMSError_NoError,
+        None = kPMSError_NoError,
+        NO_ERROR = kPMSError_NoError,
+        PMPLAYER_SEC_NO_ERROR = kPMSError_NoError,
+        NetworkTimeout = kPMSError_PeerUnreachable,
+        DiscoverDomainFailed = kPMSError_PeerUnreachableErrorCode0Connect,
+        DiscoverFailed = kPMSError_PeerUnreachableErrorCode1WriteAuthHeader,
+        ConnectFailed = kPMSError_PeerUnreachableErrorCode2WriteAuthBody,
+        NegotialeFailed = kPMSError_PeerUnreachableErrorCode3ReadAuthHeader,
+        NeedAuthentication = kPMSError_PeerUnreachableErrorCode4ReadAuthBody,
+        NetworkSpeedTooSlow = kPMSError_PeerUnreachableErrorCode5SetupChannels,
+        CannotLinkCastPod = kPMSError_PeerUnreachableErrorCode10PlayMediaSetupChannels,
+        VersonLowError = kPMSError_PeerUnreachableErrorCode11BroadcastMediaSetupChannels,
+        DuplicateUUID = kPMSError_PeerUnreachableErrorCode20HelperServiceCreateChannel,
+        NoSpaceIP = kPMSError_PeerUnreachableErrorCode21HelperServiceWriteCmdBody,
+        FileTransferBusy = kPMSError_PeerUnreachableErrorCode22HelperServiceReadCmdHeader,
+        MirageConnectionError = kPMSError_PeerUnreachableErrorCode23HelperServiceReadCmdBody,
+        MirageOperationError = kPMSError_PeerUnreachableErrorCode30CmdManagerWriteCmdBody,
+        CommunicationError = kPMSError_PeerUnreachableErrorCode31CmdManagerReadCmdHeader,
+        VideoSourceBusy = kPMSError_PeerUnreachableErrorCode32CmdManagerReadCmdBody,
+        AuthenticationFailed = kPMSError_PeerNotAccept,
+        Unauthorized = kPMSError_AuthenticationFailed,
+        RejectConnectForMaxClient = kPMSError_PeerNotAccept_MaxClient,
+        ConnectionBusy = kPMSError_SystemBusy,
+        kPMSError_PeerBusy = kPMSError_SystemBusy,
+        kPM_Player_Error_Busy = kPMSError_SystemBusy,
+        VersionIncompatible = kPMSError_PeerNotAccept_NotCompatible,
+        kPMPlayerError_VersionNotCompatible = kPMSError_PeerNotAccept_NotCompatible,
+        kPM_Player_ForbiddenConn = kPMSError_PeerNotAccept_NotCompatible,
+        ViolatePolicy = kPMSError_PeerNotAccept_NotAllow,
+        kPMSError_NotAllow = kPMSError_PeerNotAccept_NotAllow
     };
 
     /// <summary>
@@ -268,6 +302,7 @@ namespace IxroVo
         kCP_First_Feature_Stopped,
         kCP_First_Feature_Wait,
         kCP_PBC_Stopped,
+        PMCheckPointType_VirtualDisplayOpen,
     }
 
     public enum PMStream_AttributeSet :int
@@ -275,6 +310,12 @@ namespace IxroVo
         kStreamAS_Presentation=1,
         kStreamAS_Video,
         kStreamAS_VideoDimension,
+        kPresentationMode = kStreamAS_Presentation,
+        TEXT_MODE = kStreamAS_Presentation,
+        PM_LowLatency = kStreamAS_Presentation,
+        kVideoMode = kStreamAS_Video,
+        VIDEOTEXT_MODE = kStreamAS_Video,
+        PM_BetterQualityHighLatency = kStreamAS_Video,
     }
 
     public enum PMMsgDataExchangeType : int
@@ -387,7 +428,11 @@ namespace IxroVo
         kPMSLiveDomain_In,
         kPMSLiveDomain_LoginProgress,
         kPMSLiveDomain_LogoutProgress,
-        kPMSLiveDomain_Error_UnAuthorized
+        kPMSLiveDomain_Error_UnAuthorized,
+        PM_DOMAIN_DISABLE = kPMSLiveDomain_Out,
+        PM_DOMAIN_ENABLE = kPMSLiveDomain_In,
+        PM_DOMAIN_ENABLING = kPMSLiveDomain_LoginProgress,
+        PM_DOMAIN_DISABLING = kPMSLiveDomain_LogoutProgress
     }
     public enum PMDS_Type:int
     {

@@ -239,7 +239,8 @@ namespace IxroVo
 		}
 		public Dictionary<string, object> m_PlayArgs
 		{
-			get { return WrapperUtil.ConvertParamDict(m_pRecord->m_PlayArgs); }
+			get { return m_PlayArgsValue; }
+			set { m_PlayArgsValue = value; }
 		}
 
 		/// <summary>
@@ -279,7 +280,7 @@ namespace IxroVo
 		}
 	}
 
-	public sealed unsafe class BelongingsManagerManaged : IDisposable
+	public sealed unsafe partial class BelongingsManagerManaged : IDisposable
 	{
 		private BelongingsManagerWin_Export* m_pBelongingsManagerWin_Export;
 
@@ -353,7 +354,7 @@ namespace IxroVo
 			int* end_p = (int*)inputList + 1;
 			while (type_i != *end_p)
 			{
-				object val_c = ConvertObject(type_i);
+				object val_c = ConvertObject((Obj*)type_i);
 				playArgs_c.Add(val_c);
 				type_i += 24;
 			}
