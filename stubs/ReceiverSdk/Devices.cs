@@ -20,6 +20,7 @@ namespace ReceiverSdk
         /// <summary>Active devices: (index, Camera/Microphone/Speaker) to the annotation they were activated with.</summary>
         public readonly Dictionary<KeyValuePair<int, uint>, string> Active = new Dictionary<KeyValuePair<int, uint>, string>();
         public readonly Dictionary<uint, int> Modes = new Dictionary<uint, int>();
+        public readonly Dictionary<KeyValuePair<int, uint>, int> Resets = new Dictionary<KeyValuePair<int, uint>, int>();
         public readonly List<KeyValuePair<string, Dict>> HelperCommands = new List<KeyValuePair<string, Dict>>();
         readonly List<Action<Dict>> m_Observers = new List<Action<Dict>>();
 
@@ -71,11 +72,8 @@ namespace ReceiverSdk
             lock (this) return Active.Remove(new KeyValuePair<int, uint>(index, device)) ? 0 : -1;
         }
 
-        /// <summary>Deactivates the given devices (a Camera/Microphone/Speaker mask) of a slot.</summary>
-        public void Reset(uint index, uint devices)
-        {
-            foreach (uint d in new[] { Camera, Microphone, Speaker }.Where(d => (devices & d) != 0)) Deactivate((int)index, d);
-        }
+        /// <summary>Resets a device type of a slot (stage 0 before its audio starts, 1 after it stops).</summary>
+        public void Reset(uint type, uint index, int stage) { lock (this) Resets[new KeyValuePair<int, uint>((int)index, type)] = stage; }
 
         /// <summary>An application on this PC opens (EVENT 2) or closes (EVENT 0) an active virtual device.</summary>
         public bool Use(uint index, uint device, bool open)

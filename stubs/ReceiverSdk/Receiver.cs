@@ -75,7 +75,7 @@ namespace ReceiverSdk
             return new Dict {
                 { "Status", status }, { "m_SupportedFeatures", 0x1FFu }, { "m_WantedFeature", 128u }, { "m_Name", Name },
                 { "m_DisplayVersionNumber", DisplayVersion }, { "m_Password", "" }, { "m_Address", Address }, { "m_Options", "" },
-                { "m_Port", Port }, { "m_DeviceType", DeviceType }, { "m_DiscoveringState", state }, { "m_CommWay", 1 },
+                { "m_Port", Port }, { "m_DeviceType", DeviceType }, { "m_DiscoveringState", state }, { "m_CommWay", (int)DiscoveryWay.Lan },
                 { "m_Attr", 0 }, { "m_UIDLength", m_UIDBytes.Length }, { "m_UID", m_UID }, { "m_MACLength", m_MACBytes.Length },
                 { "m_MAC", m_MAC }, { "jid", Name + "@" + Address }, { "serverType", "Receiver" }, { "xmppSupport", false },
                 { "xfOptions", 0 }, { "wanIP", 0u }, { "wanAuthPort", (ushort)0 }, { "wanAudioPort", (ushort)0 },
@@ -129,6 +129,14 @@ namespace ReceiverSdk
         }
 
         List<Session> Sessions() { lock (this) return m_Sessions.ToList(); }
+
+        /// <summary>A key of the receiver's remote control (PageUp, PageDown, AspectRatioCycle, SuspendFromRC, StopFromRC) goes to the logged-in PC.</summary>
+        public bool RemoteControl(string key)
+        {
+            if (Sessions().Count == 0) return false;
+            Sdk.Notify("Command:" + key, new Dict { { "Command", key } });
+            return true;
+        }
 
         /// <summary>Sends a receiver command to every session's handlers of that name (except one).</summary>
         internal void Send(string command, Dict data, Func<Session, bool> to)

@@ -17,12 +17,12 @@ namespace ReceiverSdk
     {
         public const string ScanNotification = "PM_Notification_Belongings_Scan_Status";
         // Scan report statuses: 0 scan started, 1 record, 2 scan stopped, 3 probing started, 4 probed record, 5 probing stopped.
-        public const int FoundState = 1, LostState = 2;   // the record's m_DiscoveringState: found, lost
+        const int FoundState = (int)BelongingsState.BELONGING_FINDED, LostState = (int)BelongingsState.BELONGING_LOST;
 
         static readonly object s_Lock = new object();
         static readonly BlockingCollection<Action> s_Queue = new BlockingCollection<Action>();
         static readonly Dictionary<string, List<Action<Dict>>> s_Observers = new Dictionary<string, List<Action<Dict>>>();
-        static readonly Dictionary<string, Action<Action, bool>> s_Executors = new Dictionary<string, Action<Action, bool>>();
+        static readonly Dictionary<string, Action<string, Action<Dict, Dict>, bool>> s_Executors = new Dictionary<string, Action<string, Action<Dict, Dict>, bool>>();
         static List<Receiver> s_Receivers;
         static bool s_Scanning, s_Probing;
         static IntPtr s_DomainHandle;
@@ -84,7 +84,12 @@ namespace ReceiverSdk
                 foreach (KeyValuePair<string, Dictionary<string, string>> s in ini)
                 {
                     if (s.Key == "Properties")
-                        foreach (KeyValuePair<string, string> p in s.Value) Properties[p.Key] = ParseValue(p.Value);
+                        foreach (KeyValuePair<string, string> p in s.Value)
+                        {
+                            object now = ParseValue(p.Value), was;
+                            lock (Properties) { Properties.TryGetValue(p.Key, out was); Properties[p.Key] = now; }
+                            if (was != null && !was.Equals(now)) Notify("Property:" + p.Key, new Dict { { "OLD", was }, { "NEW", now } });
+                        }
                     else if (s.Key == "VirtualDevice")
                         Devices.Load(s.Value);
                     else
@@ -140,6 +145,12 @@ namespace ReceiverSdk
             lock (s_Observers) { if (s_Observers.ContainsKey(name)) s_Observers[name].Remove(token as Action<Dict>); }
         }
 
+        /// <summary>Observes a property of this PC; the handler gets its old and new value when a loaded settings file changes it.</summary>
+        public static object ObserveProperty(string name, Action<object, object> handler)
+        {
+            return Observe("Property:" + name, d => handler(d["OLD"], d["NEW"]));
+        }
+
         /// <summary>Delivers a notification to every observer of its name, each with its own copy, on the worker.</summary>
         public static void Notify(string name, Dict data)
         {
@@ -158,21 +169,30 @@ namespace ReceiverSdk
 
         // ---- operation manager: operations run through a named executor ----
 
-        public static void RegisterExecutor(string name, Action<Action, bool> executor)
+        public static void RegisterExecutor(string name, Action<string, Action<Dict, Dict>, bool> executor)
         {
             lock (s_Executors) s_Executors[name] = executor;
         }
 
-        /// <summary>Hands an operation to its executor on the worker; false when no such executor is registered.</summary>
-        public static bool Execute(string executor, Action operation, bool wait)
+        /// <summary>Hands a named operation to its executor on the worker; false when no such executor is registered.</summary>
+        public static bool Execute(string executor, string operation, Action<Dict, Dict> body, bool wait)
         {
-            Action<Action, bool> e;
+            Action<string, Action<Dict, Dict>, bool> e;
             lock (s_Executors) s_Executors.TryGetValue(executor, out e);
             if (e == null)
                 return false;
-            Post(() => e(operation, wait));
+            Post(() => e(operation, body, wait));
             return true;
         }
+
+        // ---- remote-control commands of the receivers to this PC ----
+
+        public static object AddCommandHandler(string name, Action<Dict, Dict> handler)
+        {
+            return Observe("Command:" + name, d => handler(d, new Dict()));
+        }
+
+        public static void RemoveCommandHandler(string name, object token) { Unobserve("Command:" + name, token); }
 
         // ---- player ----
 

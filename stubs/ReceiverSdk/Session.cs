@@ -207,6 +207,12 @@ namespace ReceiverSdk
             return Connected && files.Count > 0 && files.All(File.Exists) ? (uint)Sdk.NextId() : 0;
         }
 
+        /// <summary>This PC stops sharing: its files are no longer served.</summary>
+        public void StopShare(uint session)
+        {
+            lock (Receiver) if (Receiver.Shares.ContainsKey(session) && Receiver.Shares[session].Key == JoinerID) Receiver.Shares.Remove(session);
+        }
+
         public void StartDownloadSession(string joiner, uint session) { lock (m_Downloads) m_Downloads.Add(session); }
 
         public void StopDownloadSession(string joiner, uint session) { lock (m_Downloads) m_Downloads.Remove(session); }
