@@ -21,7 +21,7 @@ namespace ReceiverSdk
         public readonly uint Version;
         public string AdminPassword, Moderator, FullScreen, CameraHolder, CameraToken;
         public bool Online = true;
-        public readonly bool Speakerphone;
+        public readonly bool Speakerphone, ConferenceControl;
         public readonly List<string> Cameras, OtherJoiners;
         /// <summary>Attributes set by Set* commands and read back by Get* commands (Volume, Mute, Res, AspectRatio, StreamMode...).</summary>
         public readonly Dict Attributes = new Dict();
@@ -46,6 +46,7 @@ namespace ReceiverSdk
             DeviceType = int.Parse(get("DeviceType", "8"));
             AdminPassword = get("AdminPassword", "");
             Speakerphone = get("Speakerphone", "0") == "1";
+            ConferenceControl = get("ConferenceControl", "1") == "1";
             Cameras = List(get("Cameras", ""));
             OtherJoiners = List(get("Joiners", ""));
             foreach (string j in OtherJoiners)
@@ -224,7 +225,7 @@ namespace ReceiverSdk
                     return ErrNone;
                 }
                 string pwd = a.ContainsKey("Password") ? a["Password"] as string ?? "" : "";
-                if (Moderator != null && Moderator != from.JoinerID)
+                if (!ConferenceControl || (Moderator != null && Moderator != from.JoinerID))
                     return ErrFailed;
                 if (AdminPassword.Length == 0)
                 {

@@ -156,8 +156,8 @@ namespace ReceiverSdk
         {
             switch (name)
             {
-                case "IsRxControlBackChannel": return Receiver.Attributes.ContainsKey("USBBackChannelEnable");
-                case "IsConferenceControlDisable": return false;
+                case "IsRxControlBackChannel": return Receiver.Version >= 0x20000;
+                case "IsConferenceControlDisable": return !Receiver.ConferenceControl;
                 case "IsAdminExist": return Receiver.AdminPassword.Length > 0;
                 default: return null;
             }
