@@ -199,7 +199,7 @@ internal partial class Module1
 	unsafe internal static void _Init_head(std.fl* h)
 	{
 		*(int*)((byte*)h + 4) = 0;
-		*(int*)((byte*)h + 4) = (int)bhp((std.fg*)*(int*)h, 1u);
+		*(int*)((byte*)h + 4) = (int)AllocateMapNodes((std.fg*)*(int*)h, 1u);
 	}
 	/// <summary>
 	/// Stores the allocator pointer in the first 4 bytes and starts with no head. _Init_head must
@@ -773,13 +773,13 @@ internal partial class Module1
 		return (IxroVo.PBCReturnCallManaged)n.Target;
 	}
 	/// <summary>
-	/// The target is read from the source slot through bnd and then set on this slot's existing
+	/// The target is read from the source slot through Deref and then set on this slot's existing
 	/// handle.
 	/// </summary>
 	unsafe internal static go* Assign(go* h, go* r)
 	{
 		IntPtr m;
-		IxroVo.PBCReturnCallManaged n = bnd(r);
+		IxroVo.PBCReturnCallManaged n = Deref(r);
 		m = new IntPtr(*(int*)h);
 		GCHandle o = GCHandle.FromIntPtr(m);
 		o.Target = n;
@@ -833,13 +833,13 @@ internal partial class Module1
 		return (IxroVo.PMPBCGUIDelegateManaged)n.Target;
 	}
 	/// <summary>
-	/// The target is read from the source slot through bne and then set on this slot's existing
+	/// The target is read from the source slot through Deref and then set on this slot's existing
 	/// handle.
 	/// </summary>
 	unsafe internal static gp* Assign(gp* h, gp* r)
 	{
 		IntPtr m;
-		IxroVo.PMPBCGUIDelegateManaged n = bne(r);
+		IxroVo.PMPBCGUIDelegateManaged n = Deref(r);
 		m = new IntPtr(*(int*)h);
 		GCHandle o = GCHandle.FromIntPtr(m);
 		o.Target = n;

@@ -146,13 +146,13 @@ internal partial class Module1
 	}
 
 	/// <summary>
-	/// Clears the second word first, then fills it with the result of bcs for one element taken
+	/// Clears the second word first, then fills it with one node from AllocateTreeNodes, taken
 	/// from the allocator in the first word.
 	/// </summary>
 	internal unsafe static void cev(std.aak* h)
 	{
 		*(int*)((byte*)h + 4) = 0;
-		*(int*)((byte*)h + 4) = bcs(*(int*)h, 1u);
+		*(int*)((byte*)h + 4) = (int)AllocateTreeNodes((std.cg*)*(int*)h, 1u);
 	}
 
 	internal unsafe static std.aak* cew(std.aak* h, std.cg* _Al_)

@@ -602,10 +602,10 @@ internal partial class Module1
 			size = uint.MaxValue;
 		}
 		void* memory;
-		// Requests of 4096 bytes or more go through bde and smaller ones through new; a zero count
+		// Requests of 4096 bytes or more go through AllocateAligned and smaller ones through new; a zero count
 		// yields null, so an empty request never allocates.
 		if (size >= 4096u) {
-			memory = bde(size);
+			memory = AllocateAligned(size);
 		} else if (size != 0u) {
 			memory = @new(size);
 		} else {
@@ -845,9 +845,9 @@ internal partial class Module1
 	}
 
 	internal unsafe static VirtualUVCNotificationHandle* Assign(VirtualUVCNotificationHandle* h, VirtualUVCNotificationHandle* param0) {
-		// The source target is read through cre and the existing handle in h is retargeted, as in
+		// The source target is read through GetManaged and the existing handle in h is retargeted, as in
 		// the other Assign overloads.
-		VirtualUVCNotificationManaged t = cre(param0);
+		VirtualUVCNotificationManaged t = GetManaged(param0);
 		IntPtr intPtr = new IntPtr(*(int*)h);
 		GCHandle gCHandle = (GCHandle)intPtr;
 		gCHandle.Target = t;

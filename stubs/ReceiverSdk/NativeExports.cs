@@ -24,60 +24,63 @@ public enum DiscoveryWay : int
     kDiscoveryWay_TCPClient = 3,
 }
 
-[StructLayout(LayoutKind.Sequential)]
-public unsafe struct BelongingsRecordWin_Export
+namespace IxroVo
 {
-    public bool m_bValid;
-    public uint m_DefaultFeature;
-    public uint m_SupportedFeatures;
-    public uint m_WantedFeature;
-    public uint m_FeatureOptions;
-    public int m_Port;
-    public int m_DeviceType;
-    public BelongingsState m_DiscoveringState;
-    public DiscoveryWay m_CommWay;
-    public byte* m_UID;
-    public int m_UIDLength;
-    public byte* m_MAC;
-    public int m_MACLength;
-    public byte m_Attr;
-    public bool xmppSupport;
-    public int xfOptions;
-    public uint wanIP;
-    public ushort wanAuthPort;
-    public ushort wanVideoPort;
-    public ushort wanAudioPort;
-    public void* DomainHandle;
-    public uint m_Version;
-    public uint VideoWidth;
-    public uint VideoHeight;
-    public uint UseHostVideoDim;
-    public uint FPS;
-    public uint Brightness;
-    public uint Contrast;
-    public uint Hue;
-    public uint Saturation;
-    public uint Website;
-    public bool LiveStreamingFlag;
-    /// <summary>The native ParamMap of play arguments.</summary>
-    public void* m_PlayArgs;
-
-    public void Copy(BelongingsRecordWin_Export* record)
+    [StructLayout(LayoutKind.Sequential)]
+    public unsafe struct BelongingsRecordWin_Export
     {
-        this = *record;
+        public bool m_bValid;
+        public uint m_DefaultFeature;
+        public uint m_SupportedFeatures;
+        public uint m_WantedFeature;
+        public uint m_FeatureOptions;
+        public int m_Port;
+        public int m_DeviceType;
+        public BelongingsState m_DiscoveringState;
+        public DiscoveryWay m_CommWay;
+        public byte* m_UID;
+        public int m_UIDLength;
+        public byte* m_MAC;
+        public int m_MACLength;
+        public byte m_Attr;
+        public bool xmppSupport;
+        public int xfOptions;
+        public uint wanIP;
+        public ushort wanAuthPort;
+        public ushort wanVideoPort;
+        public ushort wanAudioPort;
+        public void* DomainHandle;
+        public uint m_Version;
+        public uint VideoWidth;
+        public uint VideoHeight;
+        public uint UseHostVideoDim;
+        public uint FPS;
+        public uint Brightness;
+        public uint Contrast;
+        public uint Hue;
+        public uint Saturation;
+        public uint Website;
+        public bool LiveStreamingFlag;
+        /// <summary>The native ParamMap of play arguments.</summary>
+        public void* m_PlayArgs;
+
+        public void Copy(BelongingsRecordWin_Export* record)
+        {
+            this = *record;
+        }
+
+        /// <summary>A record is usable when it is marked valid and its identity lengths fit its buffers.</summary>
+        public bool Validate()
+        {
+            return m_bValid && (m_UID != null || m_UIDLength == 0) && (m_MAC != null || m_MACLength == 0);
+        }
     }
 
-    /// <summary>A record is usable when it is marked valid and its identity lengths fit its buffers.</summary>
-    public bool Validate()
-    {
-        return m_bValid && (m_UID != null || m_UIDLength == 0) && (m_MAC != null || m_MACLength == 0);
-    }
+    public struct BelongingsManagerWin_Export { }
+
+    public struct PMJobWin_Export { }
+
+    public struct PMOperationWin_Export { }
+
+    public struct NSInformWallCallback_Export { }
 }
-
-public struct BelongingsManagerWin_Export { }
-
-public struct PMJobWin_Export { }
-
-public struct PMOperationWin_Export { }
-
-public struct NSInformWallCallback_Export { }

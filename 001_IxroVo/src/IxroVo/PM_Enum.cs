@@ -119,4 +119,123 @@ namespace IxroVo
             enumPlaying = 2,
         }
     }
+
+    /// <summary>
+    /// Bits of BelongingsRecordManaged.m_Attr (bit 0 means no login code is asked).
+    /// </summary>
+    public enum BelongingsAttr : uint
+    {
+        EN_BELONGING_ATTR_SELF_VIEW = 0x02,
+    }
+
+    public enum BelongingsAttribute : int
+    {
+        kBLAttr_Device = 0x04,
+    }
+
+    /// <summary>
+    /// Feature IDs of a record's default, supported and wanted features: the PMFeatureType flags.
+    /// </summary>
+    public enum BelongingsDefaultFeature : uint
+    {
+        kBLDFeature_Contents = PMFeatureType.kFeatureTypeDesktopFlag,
+        kBLDFeature_Control = PMFeatureType.kFeatureTypeConferenceInfoFlag,
+        kBLDFeature_AudioInputOutput = PMFeatureType.kFeatureTypeAudioInputOutputFlag,
+    }
+
+    public static partial class PMContext
+    {
+        public enum BelongingsFeaturesEnum : uint
+        {
+            WantVideoCapture = PMFeatureType.kFeatureTypeCamFlag,
+            WantAudioCapture = PMFeatureType.kFeatureTypeAudioInputOutputFlag,
+        }
+    }
+
+    /// <summary>
+    /// BelongingsRecordManaged.m_DeviceType values: those of PMDeviceType.
+    /// </summary>
+    public enum DeviceType : int
+    {
+        kDeviceType_Mac = PMDeviceType.kDevice_MacPC,
+        kDeviceType_AVStation = PMDeviceType.kDevice_mDNSTxtV1Hdmi,
+        kDeviceType_RTSPCamera = PMDeviceType.kDevice_mDNSTxtV1Camera,
+    }
+
+    /// <summary>
+    /// Virtual UVC devices: 0 camera, 1 microphone, 2 speaker.
+    /// </summary>
+    public enum VirtualUVCDeviceType : uint
+    {
+        kVirtualUVCDeviceType_Speaker = 2,
+    }
+
+    /// <summary>
+    /// The RTSP port a network camera serves its H.264 stream on.
+    /// </summary>
+    public enum RTSPVideoChannels : uint
+    {
+        kRTSPVideoCode_H264 = 554,
+    }
+
+    public static partial class PMEnums
+    {
+        public enum PM_ErrorCode : int
+        {
+            PM_ErrorCode_NoError = 0,
+        }
+    }
+
+    public static partial class VFCC
+    {
+        public enum ADSF_VFC_Feature : uint
+        {
+            ADSF_VFC_FID_Config_Audio_OUT = PMFeatureType.kFeatureTypeAudioInputOutputFlag,
+        }
+
+        public enum ADSF_VFC_PBC_MATCH_Requirement : uint
+        {
+            ADSF_VFC_PBC_MATCH_Requirement_Least = PMFeatureRequirement.kFeatureRequireDefault,
+        }
+    }
+
+    /// <summary>
+    /// Notification names of the video stream processing configuration.
+    /// </summary>
+    public static class VSPConfig
+    {
+        public const string kVideoEncoderName = "PM_VSP_VSVideoEncoder_Name";
+        public const string kFilterName = "PM_VSP_VSPFilter_Name";
+        public const string kPMVideoEncoderOptionSetName = "PM_VS_VideoEncoder_OptionSet_PMPlayer";
+    }
+
+    public static class Notification
+    {
+        public const string kDisableAero = "Desktop_Win_Options_DisableAero";
+    }
+
+    public static class PMVideo_EncoderOptions
+    {
+        public const uint kPMVEO_Disable_DXVA2_MMX = 0x01;
+    }
+
+    public enum eVideoEncoderOptionFlags : int
+    {
+        VS_VIDEOENCODER_OPTION_COMPRESSION_LOWLATENCY = 0x01,
+    }
+
+    /// <summary>
+    /// Rate control of the software encoder: constant quantizer or constant bitrate.
+    /// </summary>
+    public enum eVideoEncoderRateControl : int
+    {
+        VQP = 0,
+        CBR = 1,
+    }
+
+    public enum MultiFrameHwAVC_RateControlMethod : int
+    {
+        kPMRC_Method_CBR = 1,
+        kPMRC_Method_VBR = 2,
+    }
 }

@@ -45,4 +45,28 @@ namespace IxroVo
         NSRectManaged GetWallRect();
         void SetCallback(NSInformWallCallbackManaged callback);
     }
+
+    // The callback interfaces whose native wrappers (Module1) forward to them.
+    public interface IPMConferenceObserver
+    {
+        void OnStatusChange(uint State, Dictionary<string, object> Info);
+    }
+
+    public interface IPMJobDelegate
+    {
+        bool OnNewJob(string JobName, PMJobManaged Job);
+    }
+
+    public interface IPMJobImpl
+    {
+        void DoJob(Dictionary<string, object> JobParameters);
+        void OnTimeOut(uint cms);
+    }
+
+    public interface IPMOperationExecutor
+    {
+        bool ExecOperation(OperationManaged Operation, bool bWait);
+        bool SetOperation(OperationManaged Operation, uint BindingID);
+        bool RemoveOperation(uint BindingID);
+    }
 }

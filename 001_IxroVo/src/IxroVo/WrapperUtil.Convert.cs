@@ -32,7 +32,7 @@ namespace IxroVo
             while (node[13] == 0)
             {
                 AddTreeNodes(dict, (byte*)*(int*)node);
-                dict[ConvertString(*(uint*)(node + 36) < 16u ? (sbyte*)(node + 16) : (sbyte*)*(int*)(node + 16))] = ConvertObject((Obj*)(node + 40));
+                dict[ConvertString(Module1.StringPtr((std.aj*)(node + 16)))] = ConvertObject((Obj*)(node + 40));
                 node = (byte*)*(int*)(node + 8);
             }
         }
@@ -54,7 +54,6 @@ namespace IxroVo
                 case ObjType.Int64: return *(long*)value;
                 case ObjType.String: return ConvertString((sbyte*)*(int*)value);
                 case ObjType.Handle: return new IntPtr(*(int*)value);
-                case ObjType.Map: return ConvertParamDict((am*)*(int*)value);
                 case ObjType.List: return ConvertParamList((ParamList*)*(int*)value);
                 default: return null;
             }
