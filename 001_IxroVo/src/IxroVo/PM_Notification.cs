@@ -27,7 +27,9 @@ namespace IxroVo
 
         public object AddNotification(string Name, NotificationHandler Handler)
         {
-            return Sdk.Observe(Name, theData => Handler(theData));
+            NotificationManaged listener = new NotificationManaged();
+            listener.ListenerEvent += Handler;
+            return Sdk.Observe(Name, listener.raise_ListenerEvent);
         }
     }
 }

@@ -20,7 +20,9 @@ namespace IxroVo
         /// </summary>
         public uint RegisterDataReceiver(uint Channel, NotificationHandler Receiver)
         {
-            return m_Session.RegisterDataReceiver(Receiver.Invoke);
+            DataManaged listener = new DataManaged();
+            listener.ListenerEvent += Receiver;
+            return m_Session.RegisterDataReceiver(listener.raise_ListenerEvent);
         }
 
         public void UnregisterDataReceiver(uint Ticket)

@@ -44,7 +44,7 @@ namespace IxroVo
         /// </summary>
         public void SetInformWall(IInformWall Wall)
         {
-            InformWall.Default.SetWall(Wall == null ? null : new WallAdapter(Wall));
+            InformWall.Default.SetWall(Wall == null ? null : new IInformWallManaged { m_InformWall = Wall });
         }
 
         public NSInformViewInformManaged GetInformViewInform(object ViewHandle)
@@ -72,25 +72,6 @@ namespace IxroVo
         public void ReleaseDisplayView(int ViewID, PBCReturnHandler Handler)
         {
             InformWall.Default.Release(ViewID, Handler == null ? null : new Action<Dictionary<string, object>, Dictionary<string, object>>(Handler));
-        }
-
-        private sealed class WallAdapter : IWall
-        {
-            private readonly IInformWall m_Wall;
-
-            public WallAdapter(IInformWall Wall) { m_Wall = Wall; }
-
-            public int[] Rect()
-            {
-                NSRectManaged rect = m_Wall.GetWallRect();
-                return new[] { rect.x, rect.y, rect.width, rect.height };
-            }
-
-            public void LayoutChanged(int Layout) { m_Wall.LayoutDidChanged(Layout); }
-            public void ViewAcquired(InformWall.View View) { m_Wall.ViewAcquired(new NSInformViewInformManaged(View)); }
-            public void ViewReleased(InformWall.View View) { m_Wall.ViewRelease(new NSInformViewInformManaged(View)); }
-            public void ViewChanged(InformWall.View View) { m_Wall.ViewAppearanceChanged(new NSInformViewInformManaged(View)); }
-            public void SetCallback(InformWall Wall) { m_Wall.SetCallback(new NSInformWallCallbackManaged(Wall)); }
         }
     }
 }

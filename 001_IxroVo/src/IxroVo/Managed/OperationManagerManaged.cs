@@ -18,7 +18,9 @@ namespace IxroVo
 
         public void RegisterExecutor(string ExecutorName, ExecRequestHandler Handler)
         {
-            Sdk.RegisterExecutor(ExecutorName, (name, body, wait) => Handler(new OperationManaged(name, body), wait));
+            ExecRequestManaged listener = new ExecRequestManaged();
+            listener.ListenerEvent += Handler;
+            Sdk.RegisterExecutor(ExecutorName, (name, body, wait) => listener.raise_ListenerEvent(new OperationManaged(name, body), wait));
         }
     }
 }

@@ -7,17 +7,21 @@ namespace IxroVo
     /// </summary>
     public sealed partial class PMTaskObserverManaged
     {
-        private TaskStateHandler m_StateHandler;
+        private TaskStateManaged m_Listener;
 
+        /// <summary>
+        /// Replaces the observer set before.
+        /// </summary>
         public void SetStateObserver(TaskStateHandler Handler)
         {
-            m_StateHandler = Handler;
+            m_Listener = new TaskStateManaged();
+            m_Listener.ListenerEvent += Handler;
         }
 
         internal void OnStateChanged(Dictionary<string, object> theData)
         {
-            if (m_StateHandler != null)
-                m_StateHandler(theData);
+            if (m_Listener != null)
+                m_Listener.raise_ListenerEvent(theData);
         }
     }
 }

@@ -44,7 +44,9 @@ namespace IxroVo
 
         public object AddObserver(string Name, PropertyEventHandler Handler)
         {
-            return Sdk.ObserveProperty(Name, Handler.Invoke);
+            PropertyEventManaged listener = new PropertyEventManaged();
+            listener.ListenerEvent += Handler;
+            return Sdk.ObserveProperty(Name, listener.raise_ListenerEvent);
         }
     }
 }

@@ -20,7 +20,9 @@ namespace IxroVo
 
         public void AddNotification(VirtualUVCNotificationHandler Handler)
         {
-            Sdk.Devices.AddObserver(Handler.Invoke);
+            VirtualUVCNotificationManaged listener = new VirtualUVCNotificationManaged();
+            listener.ListenerEvent += Handler;
+            Sdk.Devices.AddObserver(listener.raise_ListenerEvent);
         }
 
         public void DeviceInit(uint DeviceID)
