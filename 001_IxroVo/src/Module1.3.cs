@@ -1,11 +1,5 @@
 using System;
-using System.Collections.Generic;
-using System.Runtime;
 using System.Runtime.InteropServices;
-using System.Security;
-using System.Security.Permissions;
-using System.Security.Policy;
-using System.Windows.Forms;
 using IxroVo;
 
 internal partial class Module1

@@ -602,8 +602,8 @@ internal partial class Module1
 			size = uint.MaxValue;
 		}
 		void* memory;
-		// Requests of 4096 bytes or more go through AllocateAligned and smaller ones through new; a zero count
-		// yields null, so an empty request never allocates.
+		// Requests of 4096 bytes or more go through AllocateAligned and smaller ones through new;
+		// a zero count yields null, so an empty request never allocates.
 		if (size >= 4096u) {
 			memory = AllocateAligned(size);
 		} else if (size != 0u) {
