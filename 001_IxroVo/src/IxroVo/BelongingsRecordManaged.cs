@@ -5,7 +5,8 @@ using System.Runtime.InteropServices;
 namespace IxroVo
 {
     /// <summary>
-    /// The record's own allocation and its string members, which live on the managed side.
+    /// The record's own allocation and the members kept on the managed side: the strings and the
+    /// play arguments, which Copy carries over too.
     /// </summary>
     public sealed unsafe partial class BelongingsRecordManaged
     {
@@ -24,6 +25,19 @@ namespace IxroVo
                 Marshal.FreeHGlobal((IntPtr)m_pRecord);
                 m_pRecord = null;
             }
+        }
+
+        private void CopyManagedMembers(BelongingsRecordManaged record)
+        {
+            m_PlayArgsValue = new Dictionary<string, object>(record.m_PlayArgsValue);
+            m_Name = record.m_Name;
+            m_Address = record.m_Address;
+            m_Password = record.m_Password;
+            m_OwnerID = record.m_OwnerID;
+            jid = record.jid;
+            m_DisplayVersionNumber = record.m_DisplayVersionNumber;
+            m_Options = record.m_Options;
+            serverType = record.serverType;
         }
 
         public string m_Name { get; set; } = "";

@@ -18,6 +18,7 @@ namespace IxroVo
 		{
 			// A null record throws here before any native call is made.
 			m_pRecord->Copy(record.m_pRecord);
+			CopyManagedMembers(record);
 		}
 
 		public bool Validate()
