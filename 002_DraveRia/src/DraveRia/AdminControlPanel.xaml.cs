@@ -134,10 +134,10 @@ namespace DraveRia
         public ConferenceAdmSceneController4AdmPanel m_AdmSceneController = null;
 
         // UI Infomation for AttendeeList
-        private UIInfoForListBox attendeListUIInfo = new UIInfoForListBox();
+        internal UIInfoForListBox attendeListUIInfo = new UIInfoForListBox();
 
         // Joinercount/Adminlabel setting
-        private bool joinerCountType = false;
+        internal bool joinerCountType = false;
 
 
         public AdminControlPanel(NSSScreenMirror m_ScreenMirror)

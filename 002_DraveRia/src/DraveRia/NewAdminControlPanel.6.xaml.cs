@@ -14,68 +14,51 @@ namespace DraveRia
     /// <summary>
     /// The parts of the expand-mode admin panel that its constructor and handlers call, done as
     /// their twins in AdminControlPanel do them. The attendee rows are NewAttendeeInfoForListBox
-    /// items, and the scene, play and full-screen state follow the selected row. Pure helpers of
-    /// the compact panel (getSubString, GetTxAspectRatio) are used from it: InitWindow builds both
-    /// panels together, the compact one first.
+    /// items, and the scene, play and full-screen state follow the selected row. What does not
+    /// depend on the panel (the [Functions] switches, the Position.ini list style, getSubString,
+    /// GetTxAspectRatio) is taken from the compact panel: InitWindow builds both panels
+    /// together, the compact one first.
     /// </summary>
     public partial class NewAdminControlPanel : Window
     {
         /// <summary>
-        /// The layout itself is in the markup. Position.ini gives the attendee list colours (read
-        /// by CreateTriggersForListBox on Loaded) and the joiner count style, as for the compact
-        /// panel.
+        /// The layout itself is in the markup. The attendee list colours (read by
+        /// CreateTriggersForListBox on Loaded) and the joiner count style come from Position.ini
+        /// as the compact panel read them.
         /// </summary>
         public void ChangeLocation()
         {
             imDocShare.IsEnabled = m_Setting.AllowDocShareControl;
-            if (!File.Exists(InitWindow.UiFolder + "\\Position.ini"))
-                return;
-            GetIniFile getIniFile = new GetIniFile(InitWindow.UiFolder + "\\Position.ini");
-            attendeListUIInfo.MouseOverBorder = getIniFile.GetStrValue("NewAdminPanel_AttendeeList", "MouseOverBorder", "#FFFFFFFF");
-            attendeListUIInfo.MouseOverBackground = getIniFile.GetStrValue("NewAdminPanel_AttendeeList", "MouseOverBackground", "#FF696969");
-            attendeListUIInfo.SelectedBorder = getIniFile.GetStrValue("NewAdminPanel_AttendeeList", "SelectedBorder", "#FFFFFFFF");
-            attendeListUIInfo.SelectedBackground = getIniFile.GetStrValue("NewAdminPanel_AttendeeList", "SelectedBackground", "#FF8B0000");
-            attendeListUIInfo.BorderCornerRadius = getIniFile.GetIntValue("NewAdminPanel_AttendeeList", "BorderCornerRadius", 15);
-            attendeListUIInfo.BorderThickness = getIniFile.GetIntValue("NewAdminPanel_AttendeeList", "BorderThickness", 1);
-            attendeListUIInfo.TextColor = getIniFile.GetStrValue("NewAdminPanel_AttendeeList", "TextColor", "#FFFFFFFF");
-            joinerCountType = Convert.ToBoolean(getIniFile.GetIntValue("AdminPanel_JoinerCount", "Type", 0));
-            getIniFile.Dispose();
+            attendeListUIInfo = InitWindow.m_AdmControlPanel.attendeListUIInfo;
+            joinerCountType = InitWindow.m_AdmControlPanel.joinerCountType;
         }
 
         /// <summary>
-        /// The same [Functions] switches as the compact panel reads.
+        /// The same [Functions] switches as the compact panel, which read them from Functions.ini
+        /// when InitWindow built it just before this one.
         /// </summary>
         public void FunctionSwitch()
         {
-            if (!File.Exists(InitWindow.UiFolder + @"\Functions.ini"))
-                return;
-            GetIniFile IniF = new GetIniFile(InitWindow.UiFolder + @"\Functions.ini");
-            try
-            {
-                isAllowSetResolution = Convert.ToBoolean(IniF.GetIntValue("Functions", "Resolution", 0));
-                isWebPageSetup = Convert.ToBoolean(IniF.GetIntValue("Functions", "WebPage", 0));
-                isDefaultWebPage = Convert.ToBoolean(IniF.GetIntValue("Functions", "DefaultWebPage", 0));
-                isAllowAdvanceSetting = Convert.ToBoolean(IniF.GetIntValue("Functions", "Advance", 0));
-                isAllowExtendMode = Convert.ToBoolean(IniF.GetIntValue("Functions", "ExtendMode", 0)) && m_ScreenMirror.hasVirtualDisplay;
-                isAllowMirrorExtend = Convert.ToBoolean(IniF.GetIntValue("Functions", "MirrorExtend", 0));
-                isAllowAutoSave = Convert.ToBoolean(IniF.GetIntValue("Functions", "AutoSave", 0));
-                isAllowZoomIn = Convert.ToBoolean(IniF.GetIntValue("Functions", "ZoomIn", 0));
-                isAllowStreamModeSwitch = Convert.ToBoolean(IniF.GetIntValue("Functions", "StreamModeSwitch", 0));
-                isAllowAutoAdj = Convert.ToBoolean(IniF.GetIntValue("Functions", "AutoAdj", 0));
-                isAllowAspectRatio = Convert.ToBoolean(IniF.GetIntValue("Functions", "AspectRatio", 0));
-                isAllowWebConfig = Convert.ToBoolean(IniF.GetIntValue("Functions", "WebConfiguration", 1));
-                isAllowUSBBackChannel = Convert.ToBoolean(IniF.GetIntValue("Functions", "USBBackChannel", 0));
-                isAllowRemoteCursor = Convert.ToBoolean(IniF.GetIntValue("Functions", "RemoteCursor", 0));
-                isAllowConfCtrl = Convert.ToBoolean(IniF.GetIntValue("Functions", "ConferenceControl", 0));
-                AdminPreviewRefreshScheme = IniF.GetIntValue("Functions", "AdminPreviewRefreshScheme", 0);
-                if (AdminPreviewRefreshScheme == 2)
-                    AdminPreviewRefreshScheme = 1;
-                isAllowMenuCheckUpdate = Convert.ToBoolean(IniF.GetIntValue("Functions", "MenuCheckUpdate", 0));
-                isAllowAirView = Convert.ToBoolean(IniF.GetIntValue("Functions", "AirView", 0));
-                isAllowAutoLoginAdmin = Convert.ToBoolean(IniF.GetIntValue("Functions", "AutoLoginAdmin", 0));
-            }
-            catch { }
-            IniF.Dispose();
+            AdminControlPanel compact = InitWindow.m_AdmControlPanel;
+            isAllowSetResolution = compact.isAllowSetResolution;
+            isWebPageSetup = compact.isWebPageSetup;
+            isDefaultWebPage = compact.isDefaultWebPage;
+            isAllowAdvanceSetting = compact.isAllowAdvanceSetting;
+            isAllowExtendMode = compact.isAllowExtendMode;
+            isAllowMirrorExtend = compact.isAllowMirrorExtend;
+            isAllowAutoSave = compact.isAllowAutoSave;
+            isAllowZoomIn = compact.isAllowZoomIn;
+            isAllowStreamModeSwitch = compact.isAllowStreamModeSwitch;
+            isAllowAutoAdj = compact.isAllowAutoAdj;
+            isAllowAspectRatio = compact.isAllowAspectRatio;
+            isAllowWebConfig = compact.isAllowWebConfig;
+            isAllowUSBBackChannel = compact.isAllowUSBBackChannel;
+            isAllowRemoteCursor = compact.isAllowRemoteCursor;
+            isAllowConfCtrl = compact.isAllowConfCtrl;
+            AdminPreviewRefreshScheme = compact.AdminPreviewRefreshScheme;
+            isAllowMenuCheckUpdate = compact.isAllowMenuCheckUpdate;
+            isAllowAirView = compact.isAllowAirView;
+            isAllowAutoLoginAdmin = compact.isAllowAutoLoginAdmin;
         }
 
         private void imAbout_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
