@@ -7,11 +7,7 @@ using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using System.Windows.Threading;
-using VASDK.Media;
-using Utility;
-using TalviVel;
-using WinFormLib;
-using AIWebsocketClient;
+using static DraveRia.Utility;
 
 namespace DraveRia
 {
@@ -77,7 +73,7 @@ namespace DraveRia
                             if (!System.IO.File.Exists(InitWindow.UiFolder + "\\Functions.ini"))
                                 return;
 
-                            TalviVel.GetIniFile TagIni = new TalviVel.GetIniFile(InitWindow.UiFolder + "\\Functions.ini");
+                            GetIniFile TagIni = new GetIniFile(InitWindow.UiFolder + "\\Functions.ini");
                             // The INI entry names the language string to look up. "STATION_MODE"
                             // and "Station Mode" are the fallbacks when either lookup misses.
                             m_Setting.m_RadioBand = GuiService.GetDefaultGuiService().GetLanuageString(TagIni.GetStrValue("AdminControlPanel", "RADIO_BAND_OTHER", "STATION_MODE"), "PanelForm", "Station Mode");

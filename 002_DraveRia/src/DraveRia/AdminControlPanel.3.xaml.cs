@@ -24,7 +24,7 @@ namespace DraveRia
             // the control's key in the section, with a built-in token passed as the third
             // argument. Then it hands that token, the section and an English text to
             // GetLanuageString.
-            var iniFile = new TalviVel.GetIniFile(InitWindow.UiFolder + "\\Functions.ini");
+            var iniFile = new GetIniFile(InitWindow.UiFolder + "\\Functions.ini");
 
             // This one section name is used both for the file lookups and for the language
             // lookups. Renaming it means changing the section header in Functions.ini as well.

@@ -8,7 +8,6 @@ using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using System.Windows.Threading;
 using System.Windows.Interop;
-using QuaveRiaDisplay;
 using NSSModel;
 using System.Collections.Generic;
 using IxroVo;
@@ -793,7 +792,7 @@ namespace DraveRia
             if (!File.Exists(InitWindow.UiFolder + "\\Functions.ini"))
                 return;
 
-            KWorld.GetIniFile gsini = new KWorld.GetIniFile(InitWindow.UiFolder + "\\Functions.ini");
+            GetIniFile gsini = new GetIniFile(InitWindow.UiFolder + "\\Functions.ini");
             string sWarning = GuiService.GetDefaultGuiService().GetLanuageString(gsini.GetStrValue("AdminControlPanel", "WARNING", "WARNING"), "AdminControlPanel", "Warning");
             string sMsgUnavailable = GuiService.GetDefaultGuiService().GetLanuageString(gsini.GetStrValue("AdminControlPanel", "MESSAGEBOX_ANNOTATOR_UNAVAILABLE_WARNING", "ANNOTATOR_UNAVAILABLE_WARNING"), "AdminControlPanel", "Annotator.exe is not available");
             string sMsgRunning = GuiService.GetDefaultGuiService().GetLanuageString(gsini.GetStrValue("AdminControlPanel", "MESSAGEBOX_ANNOTATOR_RUNNING_WARNING", "ANNOTATOR_RUNNING_WARNING"), "AdminControlPanel", "Annotator.exe is running");
@@ -907,7 +906,7 @@ namespace DraveRia
             if (!File.Exists(InitWindow.UiFolder + "\\Functions.ini"))
                 return;
 
-            KWorld.GetIniFile gsini = new KWorld.GetIniFile(InitWindow.UiFolder + "\\Functions.ini");
+            GetIniFile gsini = new GetIniFile(InitWindow.UiFolder + "\\Functions.ini");
             string sWarning = GuiService.GetDefaultGuiService().GetLanuageString(gsini.GetStrValue("AdminControlPanel", "WARNING", "WARNING"), "AdminControlPanel", "Warning");
             string sMessage = GuiService.GetDefaultGuiService().GetLanuageString(gsini.GetStrValue("AdminControlPanel", "MESSAGEBOX_DISABLE_CONFERENCE_MODE_WARNING", "DISABLE_CONFERENCE_MODE_WARNING"), "AdminControlPanel", "Do you really want to disable conference mode?");
 

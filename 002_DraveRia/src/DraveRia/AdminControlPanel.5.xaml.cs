@@ -8,21 +8,15 @@ using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using System.Diagnostics;
-using WPFMediaKit.DirectShow.Controls;
 using SWF = System.Windows.Forms;
 using SD = System.Drawing;
-using TalviVel;
-using NSSEncoderC;
 using IxroVo;
-using ViVAffs;
 using System.Windows.Resources;
 using System.Windows.Interop;
 using System.Windows.Controls.Primitives;
 using System.Windows.Documents;
 using Microsoft.Win32;
 using NSSModel;
-using IM;
-using ViVAPlayer;
 using System.Windows.Threading;
 
 

@@ -9,18 +9,11 @@ using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using System.Windows.Threading;
 using NSSModel;
-using NSS;
-using NSS.Feature;
-using NSS.Attendee;
-using NSS.Participant;
 using IxroVo;
 using System.Windows.Media.Effects;
 using System.Windows.Interop;
 using System.IO;
-using TalviVel;
-using System.Windows.Input.Manipulations;
 using System.Windows.Controls.Ribbon;
-using ViVA.Service;
 using Microsoft.Win32;
 
 
@@ -62,7 +55,7 @@ namespace DraveRia
                     {
                         (m_ScreenMirror as NSSModel.NSSScreenMirror).CurrentMode = NSSModel.NSSScreenMirror.MirrorMode.kSM_MirrorMode;
                     }
-                    m_Setting.MirrorDisplay = (int)eMirrorDisplay.MirrorValue;
+                    m_Setting.MirrorDisplay = (int)Utility.eSSMirrorDisplay.MirrorMainDisplay;
                 }
                 else
                 {

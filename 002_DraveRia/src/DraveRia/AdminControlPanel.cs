@@ -1,11 +1,6 @@
-using DeviceManaged;
-using TalviVel;
 using NAudio.CoreAudioApi;
-using NamedPipeManaged;
 using NSSModel;
 using IxroVo;
-using PMPlayerManaged;
-using Subpic;
 using System;
 using System.Diagnostics;
 using System.IO;
@@ -20,7 +15,6 @@ using System.Windows.Media;
 using System.Windows.Media.Effects;
 using System.Windows.Media.Imaging;
 using System.Xml.Serialization;
-using Zoo;
 
 namespace DraveRia
 {

@@ -10,19 +10,8 @@ using System.Runtime.InteropServices;
 using System.Threading;
 using System.Diagnostics;
 
-using DCSG;
 using NSSModel;
-using NSS_Tool;
-using PMPMMediaLib;
-using BaseViewControl;
 using DraveRia;
-using i8660DllCs;
-using PBCMacros;
-using libHid;
-using PBCErrorMacros;
-using NSSErrorMacros;
-using Streaming_Client;
-using WebConfig;
 using IxroVo;
 
 namespace DraveRia

@@ -1,20 +1,11 @@
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Input;
 
 namespace DraveRia
 {
     // Admin Control Panel
     public partial class AdminControlPanel : Window
     {
-        /// <summary>
-        /// Static so every binding sees one instance; a RoutedCommand acts only through a
-        /// CommandBinding.
-        /// </summary>
-        public static RoutedCommand scClosedCommand = new RoutedCommand();
-        public static RoutedCommand scSelfTestCommand = new RoutedCommand();
-        public static RoutedCommand scDebugModeCommand = new RoutedCommand();
-
         /// <summary>
         /// The string values, not the field names, are what configuration keys are matched by.
         /// </summary>

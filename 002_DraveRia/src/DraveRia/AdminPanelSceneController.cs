@@ -3,7 +3,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
-using TalviVel;
 using NSSModel;
 using System.Windows.Threading;
 using System.Windows.Controls.Primitives;

@@ -249,7 +249,7 @@ namespace DraveRia
             // empty.
             if (File.Exists(InitWindow.UiFolder + @"\Functions.ini") == true)
             {
-                KWorld.GetIniFile ini = new KWorld.GetIniFile(InitWindow.UiFolder + @"\Functions.ini");
+                GetIniFile ini = new GetIniFile(InitWindow.UiFolder + @"\Functions.ini");
 
                 foreach (string key in nvc)
                 {
@@ -520,7 +520,7 @@ namespace DraveRia
                 return;
             }
 
-            KWorld.GetIniFile ini = new KWorld.GetIniFile(InitWindow.UiFolder + @"\Position.ini");
+            GetIniFile ini = new GetIniFile(InitWindow.UiFolder + @"\Position.ini");
 
             //預設為開啟，須真正連線之後才能決定他的狀態。 
             cbRemoteCursor.IsEnabled = true;
@@ -836,8 +836,8 @@ namespace DraveRia
             // swallowed, so the window still closes.
             if (System.IO.File.Exists(InitWindow.UiFolder + @"\Functions.ini") == true)
             {
-                KWorld.GetIniFile ini =
-                    new KWorld.GetIniFile(InitWindow.UiFolder + @"\Functions.ini");
+                GetIniFile ini =
+                    new GetIniFile(InitWindow.UiFolder + @"\Functions.ini");
                 try
                 {
                     string message = GuiService.GetDefaultGuiService().GetLanuageString(ini.GetStrValue("AdvancedOptions", "MESSAGEBOX_ADVANCED_ENCODER_OPTIONS_WARNING", "ADVANCED_ENCODER_OPTIONS_WARNING"), "AdvancedOptions", "Will take effect at next connection.");
@@ -1024,8 +1024,8 @@ namespace DraveRia
 
             if (System.IO.File.Exists(InitWindow.UiFolder + @"\Functions.ini") == true)
             {
-                KWorld.GetIniFile ini =
-                    new KWorld.GetIniFile(InitWindow.UiFolder + @"\Functions.ini");
+                GetIniFile ini =
+                    new GetIniFile(InitWindow.UiFolder + @"\Functions.ini");
                 try
                 {
                     string message = GuiService.GetDefaultGuiService().GetLanuageString(ini.GetStrValue("AdvancedOptions", "MESSAGEBOX_ADVANCED_ENCODER_OPTIONS_WARNING", "ADVANCED_ENCODER_OPTIONS_WARNING"), "AdvancedOptions", "Will take effect at next connection.");
@@ -1053,8 +1053,8 @@ namespace DraveRia
                 return;
             }
 
-            KWorld.GetIniFile ini =
-                    new KWorld.GetIniFile(InitWindow.UiFolder + @"\Functions.ini");
+            GetIniFile ini =
+                    new GetIniFile(InitWindow.UiFolder + @"\Functions.ini");
             try
             {
                 this.isAllowAutoSave = Convert.ToBoolean(ini.GetIntValue("Functions", "AutoSave", 0));
@@ -1095,8 +1095,8 @@ namespace DraveRia
                 return;
             }
 
-            KWorld.GetIniFile ini =
-                new KWorld.GetIniFile(InitWindow.UiFolder + @"\Functions.ini");
+            GetIniFile ini =
+                new GetIniFile(InitWindow.UiFolder + @"\Functions.ini");
 
             try
             {
@@ -1369,8 +1369,8 @@ namespace DraveRia
 
             if (System.IO.File.Exists(InitWindow.UiFolder + @"\Functions.ini") == true)
             {
-                KWorld.GetIniFile ini =
-                    new KWorld.GetIniFile(InitWindow.UiFolder + @"\Functions.ini");
+                GetIniFile ini =
+                    new GetIniFile(InitWindow.UiFolder + @"\Functions.ini");
                 try
                 {
                     string message = GuiService.GetDefaultGuiService().GetLanuageString(ini.GetStrValue("AdvancedOptions", "MESSAGEBOX_ADVANCED_ENCODER_OPTIONS_WARNING", "ADVANCED_ENCODER_OPTIONS_WARNING"), "AdvancedOptions", "Will take effect at next connection.");
@@ -1439,8 +1439,8 @@ namespace DraveRia
 
                 if (System.IO.File.Exists(InitWindow.UiFolder + @"\Functions.ini") == true)
                 {
-                    KWorld.GetIniFile ini =
-                        new KWorld.GetIniFile(InitWindow.UiFolder + @"\Functions.ini");
+                    GetIniFile ini =
+                        new GetIniFile(InitWindow.UiFolder + @"\Functions.ini");
                     try
                     {
                         string message = GuiService.GetDefaultGuiService().GetLanuageString(ini.GetStrValue("AdvancedOptions", "MESSAGEBOX_ENABLED_FILE_SHARE_WARNING", "ENABLED_FILE_SHARE_WARNING"), "AdvancedOptions", "FileShare is enabled.");
@@ -1461,8 +1461,8 @@ namespace DraveRia
 
             if (System.IO.File.Exists(InitWindow.UiFolder + @"\Functions.ini") == true)
             {
-                KWorld.GetIniFile ini =
-                    new KWorld.GetIniFile(InitWindow.UiFolder + @"\Functions.ini");
+                GetIniFile ini =
+                    new GetIniFile(InitWindow.UiFolder + @"\Functions.ini");
                 try
                 {
                     string message = GuiService.GetDefaultGuiService().GetLanuageString(ini.GetStrValue("AdvancedOptions", "MESSAGEBOX_DISABLED_FILE_SHARE_WARNING", "DISABLED_FILE_SHARE_WARNING"), "AdvancedOptions", "FileShare is disabled.");
@@ -1558,8 +1558,8 @@ namespace DraveRia
 
             if (System.IO.File.Exists(InitWindow.UiFolder + @"\Functions.ini") == true)
             {
-                KWorld.GetIniFile ini =
-                    new KWorld.GetIniFile(InitWindow.UiFolder + @"\Functions.ini");
+                GetIniFile ini =
+                    new GetIniFile(InitWindow.UiFolder + @"\Functions.ini");
                 try
                 {
                     dialog.Description = GuiService.GetDefaultGuiService().GetLanuageString(ini.GetStrValue("AdvancedOptions", "MESSAGEBOX_FILE_SHARE_SELECT_FOLDER_WARNING", "FILE_SHARE_SELECT_FOLDER_WARNING"), "AdvancedOptions", "Select the directory that you want to use as the default.");

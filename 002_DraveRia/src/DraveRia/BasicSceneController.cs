@@ -155,7 +155,7 @@ namespace DraveRia
             // Without Functions.ini the tooltip keeps its previous text.
             if (File.Exists(InitWindow.UiFolder + "\\Functions.ini"))
             {
-                TalviVel.GetIniFile getIniFile = new TalviVel.GetIniFile(InitWindow.UiFolder + "\\Functions.ini");
+                GetIniFile getIniFile = new GetIniFile(InitWindow.UiFolder + "\\Functions.ini");
                 this.m_PanelForm.imPlay.ToolTip = GuiService.GetDefaultGuiService().GetLanuageString(getIniFile.GetStrValue("PanelForm", "IMAGE_PLAY", "PLAY"), "PanelForm", "Play");
                 getIniFile.Dispose();
             }
@@ -271,7 +271,7 @@ namespace DraveRia
                 if (this.m_PanelForm.isAllowConfCtrl)
                 {
                     this.m_PanelForm.MenuConfCtrl.Visibility = System.Windows.Visibility.Collapsed;
-                    TalviVel.GetIniFile getIniFile = new TalviVel.GetIniFile(InitWindow.UiFolder + "\\Functions.ini");
+                    GetIniFile getIniFile = new GetIniFile(InitWindow.UiFolder + "\\Functions.ini");
                     this.m_PanelForm.imConference.ToolTip = GuiService.GetDefaultGuiService().GetLanuageString(getIniFile.GetStrValue("PanelForm", "MENUITEM_ENABLE_CONF_CONTROL", "ENABLE_CONFERENCE_MODE"), "PanelForm", "Enable Conference Mode");
                     d = new BitmapImage(new Uri(AppDomain.CurrentDomain.BaseDirectory + "\\UI\\Default\\Buttons\\conference.png", UriKind.Absolute));
                     this.m_PanelForm.imConference.Source = d;
@@ -353,7 +353,7 @@ namespace DraveRia
                 this.m_PanelForm.imPlay.IsEnabled = true;
                 if (File.Exists(InitWindow.UiFolder + "\\Functions.ini"))
                 {
-                    TalviVel.GetIniFile getIniFile = new TalviVel.GetIniFile(InitWindow.UiFolder + "\\Functions.ini");
+                    GetIniFile getIniFile = new GetIniFile(InitWindow.UiFolder + "\\Functions.ini");
                     this.m_PanelForm.imPlay.ToolTip = GuiService.GetDefaultGuiService().GetLanuageString(getIniFile.GetStrValue("PanelForm", "IMAGE_PAUSE", "PAUSE"), "PanelForm", "Pause");
                     getIniFile.Dispose();
                 }
@@ -367,7 +367,7 @@ namespace DraveRia
                 this.m_PanelForm.imStop.IsEnabled = true;
                 if (File.Exists(InitWindow.UiFolder + "\\Functions.ini"))
                 {
-                    TalviVel.GetIniFile getIniFile2 = new TalviVel.GetIniFile(InitWindow.UiFolder + "\\Functions.ini");
+                    GetIniFile getIniFile2 = new GetIniFile(InitWindow.UiFolder + "\\Functions.ini");
                     this.m_PanelForm.imPlay.ToolTip = GuiService.GetDefaultGuiService().GetLanuageString(getIniFile2.GetStrValue("PanelForm", "IMAGE_PAUSE", "PAUSE"), "PanelForm", "Pause");
                     getIniFile2.Dispose();
                 }
@@ -427,7 +427,7 @@ namespace DraveRia
             ImageSource d;
             if (File.Exists(InitWindow.UiFolder + "\\Functions.ini"))
             {
-                TalviVel.GetIniFile getIniFile = new TalviVel.GetIniFile(InitWindow.UiFolder + "\\Functions.ini");
+                GetIniFile getIniFile = new GetIniFile(InitWindow.UiFolder + "\\Functions.ini");
                 this.m_PanelForm.imPlay.ToolTip = GuiService.GetDefaultGuiService().GetLanuageString(getIniFile.GetStrValue("PanelForm", "IMAGE_PLAY", "PLAY"), "PanelForm", "Play");
                 getIniFile.Dispose();
             }
@@ -451,7 +451,7 @@ namespace DraveRia
             this.m_PanelForm.imStop.Source = d;
             if (File.Exists(InitWindow.UiFolder + "\\Functions.ini"))
             {
-                TalviVel.GetIniFile getIniFile = new TalviVel.GetIniFile(InitWindow.UiFolder + "\\Functions.ini");
+                GetIniFile getIniFile = new GetIniFile(InitWindow.UiFolder + "\\Functions.ini");
                 this.m_PanelForm.imPlay.ToolTip = GuiService.GetDefaultGuiService().GetLanuageString(getIniFile.GetStrValue("PanelForm", "IMAGE_PLAY", "PLAY"), "PanelForm", "Play");
                 getIniFile.Dispose();
             }

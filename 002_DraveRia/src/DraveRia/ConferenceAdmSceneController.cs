@@ -9,11 +9,9 @@ using System.Windows.Threading;
 
 using System.Net.Sockets;
 
-using libHid;
 
 
 using NSSModel;
-using TalviVel;
 
 using System.Management;
 using System.Net.NetworkInformation;
@@ -436,7 +434,7 @@ namespace DraveRia
                 }
 
                 // Zoom and area mirroring are offered only outside MIRROR_EXTEND.
-                if (m_Setting.MirrorMode != (int)MirrorMode.MIRROR_EXTEND && m_PanelForm.isAllowZoomIn)
+                if (m_Setting.MirrorMode != (int)Utility.eSSMode.ExtendMode && m_PanelForm.isAllowZoomIn)
                 {
                     m_PanelForm.MenuZoomIn.Visibility = System.Windows.Visibility.Visible;
                     m_PanelForm.MirrorSpecificArea.Visibility = System.Windows.Visibility.Visible;
@@ -498,7 +496,7 @@ namespace DraveRia
                 // MirrorExtendDisplay visible.
                 return;
             }
-            else if (m_Setting.MirrorMode == (int)MirrorMode.MIRROR_MIRROR)
+            else if (m_Setting.MirrorMode == (int)Utility.eSSMode.MirrorMode)
             {
                 if (m_PanelForm.m_ScreenMirror != null)
                 {

@@ -1,5 +1,3 @@
-using PropertyMarioage;
-using PropertyMarioage.PropertyGrid;
 using System;
 using System.Windows;
 using System.Windows.Media;
@@ -7,8 +5,6 @@ using System.Windows.Media.Imaging;
 using System.Windows.Threading;
 using System.Net.Sockets;
 using Microsoft.Win32;
-using TalviVel;
-using Castor;
 using System.Windows.Shell;
 
 namespace DraveRia
@@ -131,7 +127,7 @@ namespace DraveRia
         public void SetupStateNone()
         {
             ImageSource imgSource;
-            TalviVel.GetIniFile UiFunction = new TalviVel.GetIniFile(InitWindow.UiFolder + @"\" + "Functions.ini");
+            GetIniFile UiFunction = new GetIniFile(InitWindow.UiFolder + @"\" + "Functions.ini");
             string strToolTip;
             imgSource = new BitmapImage(new Uri(AppDomain.CurrentDomain.BaseDirectory + @"\UI\Default\AdminPanel\Background.png", UriKind.Absolute));
             this.m_AdminControlPanel.imBackground.Source = imgSource;
@@ -323,7 +319,7 @@ namespace DraveRia
         public void SetupStateSuspend()
         {
             ImageSource imgSource;
-            TalviVel.GetIniFile UiFunction = new TalviVel.GetIniFile(InitWindow.UiFolder + @"\" + "Functions.ini");
+            GetIniFile UiFunction = new GetIniFile(InitWindow.UiFolder + @"\" + "Functions.ini");
 
             this.m_AdminControlPanel.imPlay.ToolTip = GuiService.GetDefaultGuiService().GetLanuageString(UiFunction.GetStrValue("AdminControlPanel", "IMAGE_PLAY", "PLAY"),
                                                                                                         "AdminControlPanel",
@@ -342,7 +338,7 @@ namespace DraveRia
         {
             ImageSource imgSource;
             
-            TalviVel.GetIniFile UiFunction = new TalviVel.GetIniFile(InitWindow.UiFolder + @"\" + "Functions.ini");
+            GetIniFile UiFunction = new GetIniFile(InitWindow.UiFolder + @"\" + "Functions.ini");
 
             imgSource = new BitmapImage(new Uri(AppDomain.CurrentDomain.BaseDirectory + @"\UI\Default\AdminPanel\Playback\Play.png", UriKind.Absolute));
             this.m_AdminControlPanel.imPlay.Source = imgSource;

@@ -9,11 +9,9 @@ using System.Windows.Threading;
 
 using System.Net.Sockets;
 
-using libHid;
 
 
 using NSSModel;
-using TalviVel;
 
 using System.Management;
 using System.Net.NetworkInformation;
@@ -264,7 +262,7 @@ namespace DraveRia
 
             // The dongle LED is set on every return to None, including the forced setup after
             // Engage.
-            DongleControl.SetDongleLed(libHid.Utility.eRole.None, libHid.Utility.eLedAction.LED_RING_ON);
+            DongleControl.SetDongleLed(Utility.eRole.None, Utility.eLedAction.LED_RING_ON);
 
             // Recorded last, so the same-state check in ChangeScene only skips once the setup has
             // fully run.
@@ -351,7 +349,7 @@ namespace DraveRia
                 m_PanelForm.MenuAdvOptions.Visibility = System.Windows.Visibility.Collapsed;
 
                 // Zoom and area mirroring are offered only outside MIRROR_EXTEND.
-                if (m_Setting.MirrorMode != (int)MirrorMode.MIRROR_EXTEND && m_PanelForm.isAllowZoomIn)
+                if (m_Setting.MirrorMode != (int)Utility.eSSMode.ExtendMode && m_PanelForm.isAllowZoomIn)
                 {
                     m_PanelForm.MenuZoomIn.Visibility = System.Windows.Visibility.Visible;
                     m_PanelForm.MirrorSpecificArea.Visibility = System.Windows.Visibility.Visible;
@@ -405,7 +403,7 @@ namespace DraveRia
                 // MirrorExtendDisplay visible.
                 return;
             }
-            else if (m_Setting.MirrorMode == (int)MirrorMode.MIRROR_MIRROR)
+            else if (m_Setting.MirrorMode == (int)Utility.eSSMode.MirrorMode)
             {
                 if (m_PanelForm.m_ScreenMirror != null)
                 {

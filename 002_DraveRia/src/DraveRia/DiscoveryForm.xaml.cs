@@ -86,7 +86,7 @@ namespace DraveRia
             // IP entry stays off.
             if(File.Exists(InitWindow.UiFolder + "\\Functions.ini"))
             {
-                TalviVel.GetIniFile pGetIni = new TalviVel.GetIniFile(InitWindow.UiFolder + "\\Functions.ini");
+                GetIniFile pGetIni = new GetIniFile(InitWindow.UiFolder + "\\Functions.ini");
                 m_strCompany = pGetIni.GetStrValue("Information", "Company", "");
                 m_strProduct = pGetIni.GetStrValue("Information", "Product", "nScreenShare");
                 
@@ -1004,7 +1004,7 @@ namespace DraveRia
                 return;
             }
 
-            TalviVel.GetIniFile pGetIni = new TalviVel.GetIniFile(InitWindow.UiFolder + "\\Functions.ini");
+            GetIniFile pGetIni = new GetIniFile(InitWindow.UiFolder + "\\Functions.ini");
             // A failure part way through keeps the strings set before it, leaves the rest
             // unchanged, and still reaches Dispose.
             try
@@ -1085,7 +1085,7 @@ namespace DraveRia
                 return;
             }
 
-            TalviVel.GetIniFile pGetIni = new TalviVel.GetIniFile(InitWindow.UiFolder + "\\Functions.ini");
+            GetIniFile pGetIni = new GetIniFile(InitWindow.UiFolder + "\\Functions.ini");
 
             if (Convert.ToBoolean(pGetIni.GetIntValue("Functions", "CustomizeConnectWindowUI", 0)) == true)
             {
@@ -1109,7 +1109,7 @@ namespace DraveRia
                 return;
             }
 
-            TalviVel.GetIniFile pGetIni = new TalviVel.GetIniFile(InitWindow.UiFolder + "\\Position.ini");
+            GetIniFile pGetIni = new GetIniFile(InitWindow.UiFolder + "\\Position.ini");
             this.Width = pGetIni.GetIntValue("SetupWindow_Discovery", "Width", 380);
             this.Height = pGetIni.GetIntValue("SetupWindow_Discovery", "Height", 190);
 

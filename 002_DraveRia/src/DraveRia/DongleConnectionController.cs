@@ -8,8 +8,6 @@ using System.Windows;
 using System.Windows.Forms;
 using System.Windows.Threading;
 using IxroVo;
-using Castor;
-using TalviVel;
 
 namespace DraveRia
 {
@@ -89,7 +87,7 @@ namespace DraveRia
             m_DongleConnectionController.ConnectStatus = (int)eConnectStatus.WifiConnecting;
             InitWindow.StartupWindow.Visibility = Visibility.Visible;
 
-            InitWindow.StartupWindow.tbkMsg.Text = Castor.GuiService.GetDefaultGuiService().GetLanuageString("CONNECTING", "Startup", "Connecting...");//"Connecting...";
+            InitWindow.StartupWindow.tbkMsg.Text = GuiService.GetDefaultGuiService().GetLanuageString("CONNECTING", "Startup", "Connecting...");//"Connecting...";
             Utility.RedrawUi();
 
             DongleControl.TestConnect();

@@ -7,7 +7,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
-using Webservice;
 using System.IO;
 using System.Security.AccessControl;
 using System.Security.Principal;
@@ -15,7 +14,6 @@ using System.Net.NetworkInformation;
 using Microsoft.Win32;
 using TalviVel;
 using System.Runtime.InteropServices;
-using HidLibrary;
 
 namespace DraveRia
 {
@@ -189,7 +187,7 @@ namespace DraveRia
 
 
             GuiService guiServ = new GuiService();
-            TalviVel.GetIniFile iniFunctions = new TalviVel.GetIniFile(UiFolder + @"\Functions.ini");
+            GetIniFile iniFunctions = new GetIniFile(UiFolder + @"\Functions.ini");
             CustomerInfo.m_PriorityName = iniFunctions.GetStrValue("Functions", "SearchAPName", "ViewSync3");
             // Any non-zero ReConnectionType value turns reconnection mode on.
             ReConnectionType = Convert.ToBoolean(iniFunctions.GetIntValue("Functions", "ReConnectionType", 0));

@@ -8,7 +8,6 @@ namespace DraveRia
     using System.Windows.Interop;
     using System.Windows.Media;
     using System.Windows.Media.Imaging;
-    using KWorld;
 
     public partial class LoginCodeWindow : Window
     {

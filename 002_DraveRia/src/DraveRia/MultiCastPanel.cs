@@ -572,19 +572,19 @@ namespace DraveRia
         {
             switch(status)
             {
-                case(int)ScanStatus.DOMAIN_SCAN_START:
+                case(int)BelongsScanStatus.BS_WORKING:
                     PMSystem.OutputDebugMessage("Domain Scan Start");
                     break;
-                case (int)ScanStatus.DOMAIN_SCAN_STOPPED:
+                case (int)BelongsScanStatus.BS_FINISHED:
                     PMSystem.OutputDebugMessage("Domain Scan stopped");
                     break;
-                case (int)ScanStatus.DOMAIN_PROBING_START:
+                case (int)BelongsScanStatus.BS_PROBING_DOMAIN_STARTED:
                     PMSystem.OutputDebugMessage("Domain probing Start, change UI");
                     break;
-                case (int)ScanStatus.DOMAIN_PROBING_INPROGRESS:
+                case (int)BelongsScanStatus.BS_PROBING_DOMAIN_INPROGRESS:
                     PMSystem.OutputDebugMessage("Domain probing Inprogress");
                     break;
-                case (int)ScanStatus.DOMAIN_PROBING_STOPPED:
+                case (int)BelongsScanStatus.BS_PROBING_DOMAIN_STOPPED:
                     PMSystem.OutputDebugMessage("Domain probing Stopped, change UI");
                     break;
                 default:
@@ -684,7 +684,7 @@ namespace DraveRia
             {
                 return;
             }
-            KWorld.GetIniFile fucIni = new KWorld.GetIniFile(sFunctionPath);
+            GetIniFile fucIni = new GetIniFile(sFunctionPath);
 
             const string section = "MultiCastPanel";
 
@@ -709,7 +709,7 @@ namespace DraveRia
             {
                 return;
             }
-            KWorld.GetIniFile posIni = new KWorld.GetIniFile(sPositionPath);
+            GetIniFile posIni = new GetIniFile(sPositionPath);
             try
             {
                 // Every value defaults to the XAML layout, so a missing key changes nothing. A
@@ -3058,7 +3058,7 @@ namespace DraveRia
             {
                 return;
             }
-            KWorld.GetIniFile fucIni = new KWorld.GetIniFile(sFunctionPath);
+            GetIniFile fucIni = new GetIniFile(sFunctionPath);
 
             fucIni.Dispose();
         }

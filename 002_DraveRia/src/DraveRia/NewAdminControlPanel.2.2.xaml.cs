@@ -6,11 +6,7 @@ using System.Windows.Controls;
 using System.Windows.Forms;
 using System.Windows.Media.Media3D;
 
-using UILib;
-using NSSProtocol;
 using NSSModel;
-using VASClientInteractor;
-using DraveRia.IniFileHandleLib;
 
 
 

@@ -9,8 +9,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Windows.Media.Animation;
 using System.Windows.Controls.Primitives;
-using SynCast.Plugins.BasicIF;
-using SynCast.Plugins.BasicUI;
 
 namespace DraveRia
 {
@@ -32,7 +30,7 @@ namespace DraveRia
                 return;
             // Keys are matched against the file exactly as spelled here. Renaming a key on only
             // one side drops that caption back to its defaults.
-            KWorld.GetIniFile oIF = new KWorld.GetIniFile(l_IniFile);
+            GetIniFile oIF = new GetIniFile(l_IniFile);
             String l_Section = "AdminControlPanel";
             // The title falls back to the product name from CustomerInfo rather than a fixed
             // English word, so an untranslated setup still shows that name.

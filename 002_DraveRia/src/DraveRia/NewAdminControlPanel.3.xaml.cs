@@ -9,7 +9,7 @@ using System.Windows.Threading;
 using Microsoft.Win32;
 using NSSModel;
 using IxroVo;
-using Utility;
+using static DraveRia.Utility;
 
 namespace DraveRia
 {

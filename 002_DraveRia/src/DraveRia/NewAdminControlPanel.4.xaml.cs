@@ -1,4 +1,3 @@
-using TalviVel;
 using Microsoft.Win32;
 using NAudio.CoreAudioApi;
 using IxroVo;
@@ -121,7 +120,7 @@ namespace DraveRia
                         // Returning here leaves the whole method, so any keys still ahead in
                         // InData are not handled for this reply.
                         if (!File.Exists(InitWindow.UiFolder + "\\Functions.ini")) return;
-                        TalviVel.GetIniFile Ip_ini2 = new TalviVel.GetIniFile(InitWindow.UiFolder + "\\Functions.ini");
+                        GetIniFile Ip_ini2 = new GetIniFile(InitWindow.UiFolder + "\\Functions.ini");
                         m_Setting.m_RadioBand = GuiService.GetDefaultGuiService().GetLanuageString(
                             Ip_ini2.GetStrValue("AdminControlPanel", "RADIO_BAND_OTHER", "STATION_MODE"),
                             "AdminControlPanel", "Station Mode");

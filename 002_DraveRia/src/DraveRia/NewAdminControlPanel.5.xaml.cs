@@ -8,11 +8,7 @@ using System.Windows.Media.Media3D;
 using System.Windows.Media.Imaging;
 using System.Net.Sockets;
 
-using UILib;
-using NSSProtocol;
 using NSSModel;
-using VASClientInteractor;
-using DraveRia.IniFileHandleLib;
 
 
 

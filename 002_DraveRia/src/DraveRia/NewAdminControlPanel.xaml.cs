@@ -13,7 +13,6 @@ using System.Windows.Media;
 using System.Windows.Media.Animation;
 
 using NSSModel;
-using PmPlayer;
 using IxroVo;
 
 using Color = System.Windows.Media.Color;
@@ -484,7 +483,7 @@ namespace DraveRia
             }
 
             // Conditionally highlight the display configure options
-            if (m_Setting.MirrorMode == (int)MirrorMode.kMirrorMode_Extend)
+            if (m_Setting.MirrorMode == (int)Utility.eSSMode.ExtendMode)
             {
                 MenuExtend.Foreground = new SolidColorBrush(Colors.Red);
                 MenuMirror.Foreground = new SolidColorBrush(Colors.Black);
@@ -497,7 +496,7 @@ namespace DraveRia
                 MenuMirror.Foreground = new SolidColorBrush(Colors.Red);
 
                 // Any display value other than Main highlights the extend display.
-                if (m_Setting.MirrorDisplay == (int)MirrorDisplay.kMirrorDisplay_Main)
+                if (m_Setting.MirrorDisplay == (int)Utility.eSSMirrorDisplay.MirrorMainDisplay)
                 {
                     MirrorMainDisplay.Foreground = new SolidColorBrush(Colors.Red);
                     MirrorExtendDisplay.Foreground = new SolidColorBrush(Colors.Black);

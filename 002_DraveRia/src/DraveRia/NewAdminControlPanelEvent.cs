@@ -12,33 +12,17 @@ using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Threading;
 using System.Windows.Interop;
-using libHid;
-using TalviVel;
 using IxroVo;
 using NSSModel;
-using NSSUtility;
-using PPTtoImg;
 using NAudio.Wave;
 using System.Windows.Media.Media3D;
 using System.Net.Http;
 using Object = System.Object;
-using WebSocketSharp;
-using System.Windows.Input.Manipulations;
 
 namespace DraveRia
 {
     public partial class NewAdminControlPanel : Window
     {
-        /// <summary>
-        /// Used together with ShowWindowAsync to bring an already running annotator instance to the
-        /// front.
-        /// </summary>
-        [System.Runtime.InteropServices.DllImport("user32.dll")]
-        public static extern bool SetForegroundWindow(IntPtr hWnd);
-
-        [DllImport("User32.dll")]
-        private static extern bool ShowWindowAsync(IntPtr hWnd, int cmdShow);
-
         /// <summary>
         /// Launches the annotator, or surfaces it if it is already running. The scene controller
         /// gets the click first, and DoEvents pumps pending messages before the ini read and the
@@ -54,7 +38,7 @@ namespace DraveRia
             {
                 return;
             }
-            TalviVel.GetIniFile setting = new TalviVel.GetIniFile(InitWindow.UiFolder + @"\Functions.ini");
+            GetIniFile setting = new GetIniFile(InitWindow.UiFolder + @"\Functions.ini");
             // Each message is looked up from an ini key, with the trailing English text as its
             // default.
             string defaultWarning = GuiService.GetDefaultGuiService().GetLanuageString(setting.GetStrValue("AdminControlPanel", "WARNING", "WARNING"),
@@ -246,7 +230,7 @@ namespace DraveRia
             {
                 return;
             }
-            TalviVel.GetIniFile setting = new TalviVel.GetIniFile(InitWindow.UiFolder + @"\Functions.ini");
+            GetIniFile setting = new GetIniFile(InitWindow.UiFolder + @"\Functions.ini");
             string defaultWarning = GuiService.GetDefaultGuiService().GetLanuageString(setting.GetStrValue("AdminControlPanel", "WARNING", "WARNING"),
                                 "AdminControlPanel", "Warning");
             string defaultDisableConferenceWarning = GuiService.GetDefaultGuiService().GetLanuageString(setting.GetStrValue("AdminControlPanel", "MESSAGEBOX_DISABLE_CONFERENCE_MODE_WARNING", "DISABLE_CONFERENCE_MODE_WARNING"),
@@ -319,7 +303,7 @@ namespace DraveRia
                     return;
                 }
                 // Load functions.ini 
-                TalviVel.GetIniFile setting = new TalviVel.GetIniFile(InitWindow.UiFolder + @"\Functions.ini");
+                GetIniFile setting = new GetIniFile(InitWindow.UiFolder + @"\Functions.ini");
                 string defaultWarning = GuiService.GetDefaultGuiService().GetLanuageString(setting.GetStrValue("AdminControlPanel", "WARNING", "WARNING"),
                                     "AdminControlPanel", "Warning");
                 string defaultUpdateDisable = GuiService.GetDefaultGuiService().GetLanuageString(setting.GetStrValue("AdminControlPanel", "MESSAGEBOX_SOFTWARE_UPDATE_WARNING", "SOFTWARE_UPDATE_WARNING"),
@@ -480,7 +464,7 @@ namespace DraveRia
             {
                 return;
             }
-            TalviVel.GetIniFile setting = new TalviVel.GetIniFile(InitWindow.UiFolder + @"\Functions.ini");
+            GetIniFile setting = new GetIniFile(InitWindow.UiFolder + @"\Functions.ini");
             string defaultWarning = GuiService.GetDefaultGuiService().GetLanuageString(setting.GetStrValue("AdminControlPanel", "WARNING", "WARNING"),
                                 "AdminControlPanel", "Warning");
             string defaultChangePswWarning = GuiService.GetDefaultGuiService().GetLanuageString(setting.GetStrValue("AdminControlPanel", "MESSAGEBOX_CHANGE_ADMIN_PASSWORD_WARNING", "CHANGE_ADMIN_PASSWORD_WARNING"),
@@ -514,7 +498,7 @@ namespace DraveRia
             {
                 return;
             }
-            TalviVel.GetIniFile setting = new TalviVel.GetIniFile(InitWindow.UiFolder + @"\Functions.ini");
+            GetIniFile setting = new GetIniFile(InitWindow.UiFolder + @"\Functions.ini");
             string defaultWarning = GuiService.GetDefaultGuiService().GetLanuageString(setting.GetStrValue("AdminControlPanel", "WARNING", "WARNING"),
                                 "AdminControlPanel", "Warning");
             string defaultResetPswWarning = GuiService.GetDefaultGuiService().GetLanuageString(setting.GetStrValue("AdminControlPanel", "MESSAGEBOX_RESET_ADMIN_PASSWORD_WARNING", "RESET_ADMIN_PASSWORD_WARNING"),
@@ -589,7 +573,7 @@ namespace DraveRia
             }
 
             // Load functions.ini 
-            TalviVel.GetIniFile setting = new TalviVel.GetIniFile(InitWindow.UiFolder + @"\Functions.ini");
+            GetIniFile setting = new GetIniFile(InitWindow.UiFolder + @"\Functions.ini");
             string defaultWarning = GuiService.GetDefaultGuiService().GetLanuageString(setting.GetStrValue("AdminControlPanel", "WARNING", "WARNING"),
                                 "AdminControlPanel", "Warning");
             string defaultExtendDisable = GuiService.GetDefaultGuiService().GetLanuageString(setting.GetStrValue("AdminControlPanel", "MESSAGEBOX_USB_BACK_CHANNEL_WARNING", "USB_BACK_CHANNEL_WARNING"),

@@ -5,16 +5,13 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media.Imaging;
 using System.Windows.Media;
-using KWorld;
 using IxroVo;
 using NSSModel;
 using System.IO;
 using System.Net.Http;
 using System.Collections.Generic;
-using LevelControl;
 using Microsoft.Win32;
 using System.Windows.Forms;
-using Bluetooth;
 using NAudio.CoreAudioApi;
 using System.Management;
 
@@ -107,7 +104,7 @@ namespace DraveRia
                                         string FunctionlistPath = InitWindow.UiFolder + @"\Functions.ini";
                                         if (File.Exists(FunctionlistPath) == false)
                                             return;
-                                        GetIniFile iniFile = new KWorld.GetIniFile(FunctionlistPath);
+                                        GetIniFile iniFile = new GetIniFile(FunctionlistPath);
                                         // The ini entry is used as the language key, not as
                                         // display text; it defaults to STATION_MODE.
                                         m_Setting.m_RadioBand = GuiService.GetDefaultGuiService().GetLanuageString(iniFile.GetStrValue("AdminControlPanel", "RADIO_BAND_OTHER", "STATION_MODE"), "PanelForm", "Station Mode");

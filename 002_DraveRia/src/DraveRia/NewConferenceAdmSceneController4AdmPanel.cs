@@ -1,5 +1,4 @@
 using System;
-using TalviVel;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using System.Windows;
@@ -305,7 +304,7 @@ namespace DraveRia
                  m_AdminControlPanel.MenuAdvOptions.Visibility = Visibility.Collapsed;
              }
              // Zoom and specific-area mirroring are offered only outside extend mode.
-             if (m_Setting.MirrorMode != (int)NSSScreenMirror.MirrorMode.kSM_ExtendMode && m_AdminControlPanel.isAllowZoomIn)
+             if (m_Setting.MirrorMode != (int)NSSScreenMirror.MirrorMode.kSM_ExtendedMode && m_AdminControlPanel.isAllowZoomIn)
              {
                  m_AdminControlPanel.MenuZoomIn.Visibility = Visibility.Visible;
                  m_AdminControlPanel.MirrorSpecificArea.Visibility = Visibility.Visible;

@@ -107,7 +107,7 @@ namespace DraveRia
             if (gs != null) this.Style = (Style)gs;
 
             // Read INI.
-            TalviVel.GetIniFile FunctionsIni = new TalviVel.GetIniFile(InitWindow.UiFolder + @"\Functions.ini");
+            GetIniFile FunctionsIni = new GetIniFile(InitWindow.UiFolder + @"\Functions.ini");
 
             //Title from multi-language file.
             Title = GuiService.GetDefaultGuiService().GetLanuageString(FunctionsIni.GetStrValue("PairingWindow", "WINDOW_TITLE", "TITLE"), "PairingWindow", CustomerInfo.m_NssProductionName);
@@ -234,7 +234,7 @@ namespace DraveRia
 
        private void loadWindowsParameter()
         {
-            TalviVel.GetIniFile MainIni = new TalviVel.GetIniFile(InitWindow.UiFolder + @"\Position.ini");
+            GetIniFile MainIni = new GetIniFile(InitWindow.UiFolder + @"\Position.ini");
             Background_Width = MainIni.GetIntValue("PairingWindow", "Background_Width", 700);
             Background_Height = MainIni.GetIntValue("PairingWindow", "Background_Height", 425);
             Background_Small_Width = MainIni.GetIntValue("PairingWindow", "Background_Small_Width", 348);
@@ -243,7 +243,7 @@ namespace DraveRia
 
         private void LoadOtherWidget()
         {
-            TalviVel.GetIniFile MainIni = new TalviVel.GetIniFile(InitWindow.UiFolder + @"\Position.ini");
+            GetIniFile MainIni = new GetIniFile(InitWindow.UiFolder + @"\Position.ini");
 
             if (Convert.ToBoolean(MainIni.GetIntValue("PairingWindow_VersionNumberLabel", "Visible", 1)))
             {
@@ -417,7 +417,7 @@ namespace DraveRia
 
         private void LoadButtons()
         {
-            TalviVel.GetIniFile MainIni = new TalviVel.GetIniFile(InitWindow.UiFolder + @"\Position.ini");
+            GetIniFile MainIni = new GetIniFile(InitWindow.UiFolder + @"\Position.ini");
             int i = 0;
             double m_dScaleRate = 1;
             string sVal = "";            
@@ -588,7 +588,7 @@ namespace DraveRia
                     tempButton.IsEnable = false;
                     break;
                 case eButtonState.State_Item_Selected:
-                    TalviVel.GetIniFile MainIni = new TalviVel.GetIniFile(InitWindow.UiFolder + @"\Position.ini");
+                    GetIniFile MainIni = new GetIniFile(InitWindow.UiFolder + @"\Position.ini");
 
                     tempButton = GetButton("ConfirmWifiPwd");
                     tempButton.Visibility = Visibility.Visible;
@@ -792,7 +792,7 @@ namespace DraveRia
                     lbxBrList.Visibility = Visibility.Hidden;
                     chkSaved.Visibility = Visibility.Hidden;
 
-                    TalviVel.GetIniFile PositionIni = new TalviVel.GetIniFile(InitWindow.UiFolder + @"\Position.ini");
+                    GetIniFile PositionIni = new GetIniFile(InitWindow.UiFolder + @"\Position.ini");
                     // The IP view reads the LeftOther and TopOther keys, so its layout is
                     // configured separately from the AP view.
                     tbkLoginCode.Margin = new Thickness(PositionIni.GetIntValue("PairingWindow_LoginCodeLabel", "LeftOther", 408), PositionIni.GetIntValue("PairingWindow_LoginCodeLabel", "TopOther", 252), 0, 0);
@@ -830,7 +830,7 @@ namespace DraveRia
         {
             string retVal = "";
             int i = 0;
-            TalviVel.GetIniFile MainIni = new TalviVel.GetIniFile(InitWindow.UiFolder + @"\Position.ini");
+            GetIniFile MainIni = new GetIniFile(InitWindow.UiFolder + @"\Position.ini");
             while (i < m_imgButtons.Length)
             {
                 if (MainIni.GetStrValue("PairingWindowButton " + i, "name", "") == name)
@@ -1512,7 +1512,7 @@ namespace DraveRia
             {
                 if (record.m_DeviceType == 4 || record.m_DeviceType == 10)
                 {
-                    TalviVel.GetIniFile MainIni = new TalviVel.GetIniFile(InitWindow.UiFolder + @"\Functions.ini");
+                    GetIniFile MainIni = new GetIniFile(InitWindow.UiFolder + @"\Functions.ini");
                     string title = GuiService.GetDefaultGuiService().GetLanuageString(MainIni.GetStrValue("PairingWindow", "WARNING", "WARNING"), "PairingWindow", "Warning");
                     string msg = GuiService.GetDefaultGuiService().GetLanuageString(MainIni.GetStrValue("PairingWindow", "MESSAGEBOX_IDS_PAIRING_WIN_RX_VERSION", "IDS_PAIRING_WIN_RX_VERSION"), "PairingWindow", "Please upgrade or choose another server.");
                     string ntvrxver = System.Reflection.Assembly.GetExecutingAssembly().GetName().Version.ToString();
@@ -1680,7 +1680,7 @@ namespace DraveRia
                     string sProductName = string.Empty;
                     if (System.IO.File.Exists(InitWindow.UiFolder + "\\Functions.ini"))
                     {
-                        TalviVel.GetIniFile FunctionsIni = new TalviVel.GetIniFile(InitWindow.UiFolder + "\\Functions.ini");
+                        GetIniFile FunctionsIni = new GetIniFile(InitWindow.UiFolder + "\\Functions.ini");
                         sProductName = FunctionsIni.GetStrValue("Information", "Product", "nScreenShare");
                         FunctionsIni.Dispose();
                     }
@@ -1970,7 +1970,7 @@ namespace DraveRia
             imPassword.Clear();
             imShowKey.Source = new BitmapImage(new Uri(InitWindow.UiFolder + @"PairingWindow\keyhide.png"));
 
-            TalviVel.GetIniFile MainIni = new TalviVel.GetIniFile(InitWindow.UiFolder + @"\Position.ini");
+            GetIniFile MainIni = new GetIniFile(InitWindow.UiFolder + @"\Position.ini");
 
             if (bToBasicMode)
             {
@@ -2116,7 +2116,7 @@ namespace DraveRia
                     // either way.
                     if (System.IO.File.Exists(InitWindow.UiFolder + "\\Functions.ini"))
                     {
-                        TalviVel.GetIniFile FunctionsIni = new TalviVel.GetIniFile(InitWindow.UiFolder + "\\Functions.ini");
+                        GetIniFile FunctionsIni = new GetIniFile(InitWindow.UiFolder + "\\Functions.ini");
                         string p = GuiService.GetDefaultGuiService().GetLanuageString(FunctionsIni.GetStrValue("SetupWindow", "MESSAGEBOX_LOST_CONNECT_WARNING", "LOST_CONNECT"), "SetupWindow", "Lost Connect");
                         string c = GuiService.GetDefaultGuiService().GetLanuageString(FunctionsIni.GetStrValue("SetupWindow", "CONNECT_ERROR", "CONNECT_ERROR"), "SetupWindow", "Connect Error");
                         MessageBox.Show(p, c, System.Windows.MessageBoxButton.OK, System.Windows.MessageBoxImage.Asterisk, System.Windows.MessageBoxResult.OK);

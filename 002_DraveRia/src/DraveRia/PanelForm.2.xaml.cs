@@ -9,19 +9,14 @@ using System.Windows.Media.Imaging;
 using System.Windows.Threading;
 using NSSModel;
 using IxroVo;
-using Utility;
+using static DraveRia.Utility;
 using System.Net.NetworkInformation;
 using System.Linq;
 using NAudio.CoreAudioApi;
 using System.IO;
-using PBCController;
-using INIFile;
 using System.Management;
 using System.Net.Http;
 using System.Security.Cryptography;
-using Monitor.Core.Utilities;
-using KWorld;
-using WindowsInput;
 using NAudio.Mixer;
 
 namespace DraveRia
@@ -178,12 +173,12 @@ namespace DraveRia
         }
         private void m_Setting_MirrorDisplayChanged(object Sender, int oldValue, int newValue)
         {
-            if (newValue == (int)MirrorDisplay.MAIN)
+            if (newValue == (int)Utility.eSSMirrorDisplay.MirrorMainDisplay)
             {
                 this.MirrorExtendDisplay.Foreground = new SolidColorBrush(Colors.Black);
                 this.MirrorMainDisplay.Foreground = new SolidColorBrush(Colors.Red);
             }
-            else if (newValue == (int)MirrorDisplay.EXTEND)
+            else if (newValue == (int)Utility.eSSMirrorDisplay.MirrorCustomDisplay)
             {
                 this.MirrorExtendDisplay.Foreground = new SolidColorBrush(Colors.Red);
                 this.MirrorMainDisplay.Foreground = new SolidColorBrush(Colors.Black);
@@ -191,16 +186,16 @@ namespace DraveRia
         }
         private void m_Setting_MirrorModeChanged(object Sender, int oldValue, int newValue)
         {
-            if (newValue == (int)MirrorMode.MODE_MIRROR)
+            if (newValue == (int)Utility.eSSMode.MirrorMode)
             {
                 CheckMonitors();
                 this.MenuExtend.Foreground = new SolidColorBrush(Colors.Black);
                 this.MenuMirror.Foreground = new SolidColorBrush(Colors.Red);
                 // newValue here is a MirrorMode value. The display highlight changes only if it
-                // equals MirrorDisplay.MAIN or EXTEND.
+                // equals eSSMirrorDisplay.MirrorMainDisplay or MirrorCustomDisplay.
                 m_Setting_MirrorDisplayChanged(Sender, oldValue, newValue);
             }
-            else if (newValue == (int)MirrorMode.MODE_EXTEND)
+            else if (newValue == (int)Utility.eSSMode.ExtendMode)
             {
                 this.MenuExtend.Foreground = new SolidColorBrush(Colors.Red);
                 this.MenuMirror.Foreground = new SolidColorBrush(Colors.Black);
@@ -280,7 +275,7 @@ namespace DraveRia
                         {
                             // The plug handler is invoked with null sender and arguments, so it
                             // has to accept both.
-                            NSSModel.UVCDeviceController.GetDefaultUVCDeviceController().UVCDevicePlugged(null, null);
+                            UVCDeviceController.GetDefaultUVCDeviceController().UVCDevicePlugged(null, null);
                         }
                     }
 

@@ -188,7 +188,7 @@ namespace DraveRia
                      if (File.Exists(InitWindow.UiFolder + "\\Functions.ini") == false)
                          return; 
 
-                     TalviVel.GetIniFile ini = new TalviVel.GetIniFile(InitWindow.UiFolder + "\\Functions.ini");
+                     GetIniFile ini = new GetIniFile(InitWindow.UiFolder + "\\Functions.ini");
 
                      string lCaption = GuiService.GetDefaultGuiService().GetLanuageString(ini.GetStrValue("PanelForm","WARNING","WARNING"),
                                                                                             "PanelForm",
@@ -382,7 +382,7 @@ namespace DraveRia
                  return;
 
 
-             TalviVel.GetIniFile ini = new TalviVel.GetIniFile(InitWindow.UiFolder + "\\Functions.ini");
+             GetIniFile ini = new GetIniFile(InitWindow.UiFolder + "\\Functions.ini");
 
              string lCaption = GuiService.GetDefaultGuiService().GetLanuageString(ini.GetStrValue("PanelForm","WARNING","WARNING"), 
                                                                                     "PanelForm",
@@ -417,7 +417,7 @@ namespace DraveRia
             if(File.Exists(InitWindow.UiFolder + "\\Functions.ini") == false)
                  return;
 
-             TalviVel.GetIniFile ini = new TalviVel.GetIniFile(InitWindow.UiFolder + "\\Functions.ini");
+             GetIniFile ini = new GetIniFile(InitWindow.UiFolder + "\\Functions.ini");
 
              string lCaption = GuiService.GetDefaultGuiService().GetLanuageString(ini.GetStrValue("PanelForm","WARNING","WARNING"), 
                                                                                 "PanelForm",
@@ -702,7 +702,7 @@ namespace DraveRia
              if (File.Exists(InitWindow.UiFolder + "\\Functions.ini") == false)
                  return;
 
-             TalviVel.GetIniFile ini = new TalviVel.GetIniFile(InitWindow.UiFolder +"\\Functions.ini");
+             GetIniFile ini = new GetIniFile(InitWindow.UiFolder +"\\Functions.ini");
 
              string lCaption = GuiService.GetDefaultGuiService().GetLanuageString(ini.GetStrValue("PanelForm","WARNING","WARNING"), 
                                                                                 "PanelForm",

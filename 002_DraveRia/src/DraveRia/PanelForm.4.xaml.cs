@@ -11,14 +11,11 @@ using System.Windows.Media.Imaging;
 using NSSModel;
 using IxroVo;
 using System.Net;
-using TalviVel;
 using System.Threading;
 using System.Windows.Interop;
 using Microsoft.Win32;
 using System.Collections.Concurrent;
 using System.ServiceModel;
-using System.ServiceModel.Security;
-using WebSocketSharp;
 
 namespace DraveRia
 {
@@ -265,7 +262,7 @@ namespace DraveRia
             m_Setting.StreamingMode = (int)StreamMode.PresentationMode;
             // Zoom and area options come back only outside extend mode, and only when zoom-in is
             // allowed.
-            if (m_Setting.MirrorMode != (int)MirrorMode.ExtendMode && isAllowZoomIn == true)
+            if (m_Setting.MirrorMode != (int)Utility.eSSMode.ExtendMode && isAllowZoomIn == true)
             {
                 MenuZoomIn.Visibility = System.Windows.Visibility.Visible;
                 MirrorSpecificArea.Visibility = System.Windows.Visibility.Visible;
@@ -484,7 +481,7 @@ namespace DraveRia
 
             // A non-admin in collaboration mode gets only the play button hidden and the status
             // images; the rest of the reset is skipped.
-            if ((m_Server.CurrentControlMode == (int)ControlMode.kCM_Collaboration) && (m_Server.isAdm == false))
+            if ((m_Server.CurrentControlMode == (int)ControlMode.kNSSServer_Mode_ConferenceControl) && (m_Server.isAdm == false))
             {
                 imPlay.Visibility = System.Windows.Visibility.Hidden;
                 try
@@ -509,13 +506,13 @@ namespace DraveRia
                 }
                 return;
             }
-            else if ((m_Server.CurrentControlMode == (int)ControlMode.kCM_Collaboration) && m_Server.isAdm == true)
+            else if ((m_Server.CurrentControlMode == (int)ControlMode.kNSSServer_Mode_ConferenceControl) && m_Server.isAdm == true)
             {
                 MenuDisableConfCtrl.Visibility = System.Windows.Visibility.Visible;
                 MenuConfCtrl.Visibility = System.Windows.Visibility.Hidden;
                 MenuAdmPwdManagement.Visibility = System.Windows.Visibility.Visible;
             }
-            else if (m_Server.CurrentControlMode == (int)ControlMode.kCM_Controled)
+            else if (m_Server.CurrentControlMode == (int)ControlMode.kNSSServer_Mode_Basic)
             {
 
                 MenuDisableConfCtrl.Visibility = System.Windows.Visibility.Hidden;
@@ -523,7 +520,7 @@ namespace DraveRia
                 MenuAdmPwdManagement.Visibility = System.Windows.Visibility.Hidden;
             }
 
-            if (m_Server.CurrentControlMode == (int)ControlMode.kCM_Collaboration)
+            if (m_Server.CurrentControlMode == (int)ControlMode.kNSSServer_Mode_ConferenceControl)
             {
                 imDrop.Visibility = System.Windows.Visibility.Visible;
                 imPlay.Visibility = System.Windows.Visibility.Visible;
@@ -588,20 +585,20 @@ namespace DraveRia
         /// </summary>
         private void CheckMonitors()
         {
-            if (System.Windows.Forms.SystemInformation.MonitorCount > 1 && isAllowMirrorExtend == true && m_Setting.MirrorMode == (int)MirrorMode.MirrorMode)
+            if (System.Windows.Forms.SystemInformation.MonitorCount > 1 && isAllowMirrorExtend == true && m_Setting.MirrorMode == (int)Utility.eSSMode.MirrorMode)
             {
                 MirrorExtendDisplay.Visibility = System.Windows.Visibility.Visible;
             }
             else
             {
                 // In mirror mode, falling back here pins mirroring to the primary display.
-                if (m_Setting.MirrorMode == (int)MirrorMode.MirrorMode)
+                if (m_Setting.MirrorMode == (int)Utility.eSSMode.MirrorMode)
                 {
                     if (m_ScreenMirror != null)
                     {
                         m_ScreenMirror.CurrentMode = NSSScreenMirror.MirrorMode.kSM_MirrorMode;
                     }
-                    m_Setting.MirrorDisplay = (int)MirrorDisplay.Primary;
+                    m_Setting.MirrorDisplay = (int)Utility.eSSMirrorDisplay.MirrorMainDisplay;
                 }
                 else
                 {
@@ -619,7 +616,7 @@ namespace DraveRia
             // Sharing is done for another joiner only in collaboration mode, and only when the
             // selected attendee name differs from this machine's host name. The comparison is
             // case-sensitive.
-            if(m_Server.CurrentControlMode == (int)ControlMode.kCM_Collaboration && TransferredJoinerName != System.Net.Dns.GetHostName())
+            if(m_Server.CurrentControlMode == (int)ControlMode.kNSSServer_Mode_ConferenceControl && TransferredJoinerName != System.Net.Dns.GetHostName())
             {
                 isWbmsShared = false;
             }
@@ -677,7 +674,7 @@ namespace DraveRia
             bool isWbmsShared = true;
             int result = 0;
             
-            if(m_Server.CurrentControlMode == (int)ControlMode.kCM_Collaboration && TransferredJoinerName != System.Net.Dns.GetHostName())
+            if(m_Server.CurrentControlMode == (int)ControlMode.kNSSServer_Mode_ConferenceControl && TransferredJoinerName != System.Net.Dns.GetHostName())
             {
                 isWbmsShared = false;
             }

@@ -7,15 +7,11 @@ using System.Windows.Documents;
 using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Interop;
-using NSSController;
 using NSSModel;
 using System.Runtime.InteropServices;
-using PMPlayerManaged;
 using System.Drawing.Drawing2D;
 using System.Drawing.Imaging;
 using System.Timers;
-using TalviVel;
-using libHid;
 using IxroVo;
 
 namespace DraveRia
@@ -65,7 +61,7 @@ namespace DraveRia
 
             // A failed command is only written to the console. The method does not return early,
             // so the notification below is posted whether or not the command succeeded.
-            if (m_CommandAssistant.IssueTo(m_Server.PlaybackController, szIssuedCommand, cmdArgs, 0, false, false) != NSSController.ResultCode.OK)
+            if (m_CommandAssistant.IssueTo(m_Server.PlaybackController, szIssuedCommand, cmdArgs, 0, false, false) != ErrorDef.PM_SYSTEM_NO_ERROR)
             {
                 Console.WriteLine("SetResolution failed!!!");
             }
@@ -274,7 +270,7 @@ namespace DraveRia
                 return;
             }
 
-            TalviVel.GetIniFile iniLanguage = new GetIniFile(InitWindow.UiFolder + @"\Functions.ini");
+            GetIniFile iniLanguage = new GetIniFile(InitWindow.UiFolder + @"\Functions.ini");
             // Every lookup uses this one section name, both for the ini read and for the
             // GetLanuageString call. All of the panel's entries must therefore sit under
             // PanelForm.

@@ -8,14 +8,12 @@ using System.Windows.Interop;
 using System.Management;
 using System.Windows.Threading;
 using System.IO;
-using TalviVel;
 using System.Net.NetworkInformation;
 using System.Net.Sockets;
 using NSSModel;
 using System.Drawing;
 using System.Windows.Forms;
 using System.IO.Ports;
-using Resources;
 using System.Collections.Generic;
 
 namespace DraveRia
@@ -30,8 +28,8 @@ namespace DraveRia
             // Without Position.ini nothing is changed, and the layout keeps its XAML values.
             if (File.Exists(InitWindow.UiFolder + "\\Position.ini"))
             {
-                TalviVel.GetIniFile UISetFile;
-                UISetFile = new TalviVel.GetIniFile(InitWindow.UiFolder + "\\Position.ini");
+                GetIniFile UISetFile;
+                UISetFile = new GetIniFile(InitWindow.UiFolder + "\\Position.ini");
                 // Any exception in this block stops the remaining assignments, and values already
                 // set stay applied. Order matters, because a bad entry hides every setting read
                 // after it.
@@ -292,8 +290,8 @@ namespace DraveRia
         {
             if (File.Exists(InitWindow.UiFolder + "\\Functions.ini") == true)
             {
-                TalviVel.GetIniFile FunctionSetFile;
-                FunctionSetFile = new TalviVel.GetIniFile(InitWindow.UiFolder + "\\Functions.ini");
+                GetIniFile FunctionSetFile;
+                FunctionSetFile = new GetIniFile(InitWindow.UiFolder + "\\Functions.ini");
                 try
                 {
                     this.isAllowSetResolution = Convert.ToBoolean(FunctionSetFile.GetIntValue("Functions", "Resolution", 0));

@@ -1,12 +1,6 @@
-using TalviVel;
-using TalviVelRTSP;
-using TalviVelSDK.PM;
 using NAudio.CoreAudioApi;
 using NAudio.Wave;
-using NSS;
 using NSSModel;
-using Naudio;
-using PModel;
 using IxroVo;
 using System;
 using System.Collections.Generic;
@@ -94,11 +88,11 @@ namespace DraveRia
 				{
 					if ((int)item.Value == 2)
 					{
-						PanelForm.m_Setting.m_RadioBand = "2.4 GHz";
+						m_Setting.m_RadioBand = "2.4 GHz";
 					}
 					else if ((int)item.Value == 5)
 					{
-						PanelForm.m_Setting.m_RadioBand = "5 GHz";
+						m_Setting.m_RadioBand = "5 GHz";
 					}
 					else
 					{
@@ -108,7 +102,7 @@ namespace DraveRia
 							return;
 						}
 						GetIniFile getIniFile = new GetIniFile(InitWindow.UiFolder + "\\Functions.ini");
-						PanelForm.m_Setting.m_RadioBand = GuiService.GetDefaultGuiService().GetLanuageString(getIniFile.GetStrValue("PanelForm", "RADIO_BAND_OTHER", "STATION_MODE"), "PanelForm", "Station Mode");
+						m_Setting.m_RadioBand = GuiService.GetDefaultGuiService().GetLanuageString(getIniFile.GetStrValue("PanelForm", "RADIO_BAND_OTHER", "STATION_MODE"), "PanelForm", "Station Mode");
 						getIniFile.Dispose();
 					}
 				}
@@ -242,14 +236,14 @@ namespace DraveRia
 					}
 					// AspectRatio 2 and 3 have their own entries. Every other value, including 4,
 					// marks the 16:9 entry.
-					if (PanelForm.m_Setting.AspectRatio == 2)
+					if (m_Setting.AspectRatio == 2)
 					{
 						base.Dispatcher.Invoke(new Action(delegate()
 						{
 							this.Menu4_3_Letter.Foreground = new SolidColorBrush(System.Windows.Media.Colors.Red);
 						}), System.Windows.Threading.DispatcherPriority.ApplicationIdle);
 					}
-					else if (PanelForm.m_Setting.AspectRatio == 3)
+					else if (m_Setting.AspectRatio == 3)
 					{
 						base.Dispatcher.Invoke(new Action(delegate()
 						{
@@ -280,11 +274,11 @@ namespace DraveRia
 					{
 						if ((int)keyValuePair.Value == 0)
 						{
-							PanelForm.m_Setting.ResolutionType = 1;
+							m_Setting.ResolutionType = 1;
 						}
 						else
 						{
-							PanelForm.m_Setting.ResolutionType = 0;
+							m_Setting.ResolutionType = 0;
 						}
 					}
 					else if (keyValuePair.Key == "Mute")
@@ -316,15 +310,15 @@ namespace DraveRia
 					{
 						if ((int)keyValuePair.Value == 0)
 						{
-							PanelForm.m_Setting.m_RadioBand = "Not available";
+							m_Setting.m_RadioBand = "Not available";
 						}
 						else if ((int)keyValuePair.Value == 2)
 						{
-							PanelForm.m_Setting.m_RadioBand = "2.4 GHz";
+							m_Setting.m_RadioBand = "2.4 GHz";
 						}
 						else if ((int)keyValuePair.Value == 5)
 						{
-							PanelForm.m_Setting.m_RadioBand = "5 GHz";
+							m_Setting.m_RadioBand = "5 GHz";
 						}
 						else
 						{
@@ -333,7 +327,7 @@ namespace DraveRia
 								return;
 							}
 							GetIniFile getIniFile = new GetIniFile(InitWindow.UiFolder + "\\Functions.ini");
-							PanelForm.m_Setting.m_RadioBand = GuiService.GetDefaultGuiService().GetLanuageString(getIniFile.GetStrValue("PanelForm", "RADIO_BAND_OTHER", "STATION_MODE"), "PanelForm", "Station Mode");
+							m_Setting.m_RadioBand = GuiService.GetDefaultGuiService().GetLanuageString(getIniFile.GetStrValue("PanelForm", "RADIO_BAND_OTHER", "STATION_MODE"), "PanelForm", "Station Mode");
 							getIniFile.Dispose();
 						}
 					}
@@ -363,7 +357,7 @@ namespace DraveRia
 						// Only with AutoRatio does the resolution choose the aspect ratio. For
 						// example, 11, 12 and 14 give 2, 13 gives 3, and 1 to 10 and 15 give 4,
 						// which OnReturnGetRes shows under the 16:9 entry.
-						if (PanelForm.m_Setting.AutoRatio)
+						if (m_Setting.AutoRatio)
 						{
 							switch ((int)keyValuePair.Value)
 							{
@@ -378,22 +372,22 @@ namespace DraveRia
 							case 9:
 							case 10:
 							case 15:
-								PanelForm.m_Setting.AspectRatio = 4;
+								m_Setting.AspectRatio = 4;
 								break;
 							case 11:
 							case 12:
 							case 14:
-								PanelForm.m_Setting.AspectRatio = 2;
+								m_Setting.AspectRatio = 2;
 								break;
 							case 13:
-								PanelForm.m_Setting.AspectRatio = 3;
+								m_Setting.AspectRatio = 3;
 								break;
 							}
 						}
 						// The index is stored and sent even when AutoRatio is off, and even when
 						// the value matches none of the cases above.
-						PanelForm.m_Setting.ResolutionIndex = (int)keyValuePair.Value;
-						this.SendRTD1185Res(PanelForm.m_Setting.ResolutionIndex);
+						m_Setting.ResolutionIndex = (int)keyValuePair.Value;
+						this.SendRTD1185Res(m_Setting.ResolutionIndex);
 					}
 				}
 			}), System.Windows.Threading.DispatcherPriority.ApplicationIdle);
@@ -569,13 +563,13 @@ namespace DraveRia
 		{
 			// The scheme must be set before ConfCtrl_Click runs so that the click opens the chosen
 			// panel.
-			PanelForm.m_Setting.m_AdmControlPanelScheme = 0;
+			m_Setting.m_AdmControlPanelScheme = 0;
 			this.ConfCtrl_Click(sender, e);
 		}
 
 		private void MenuConfCtrl_AdminPanel_Click(object sender, RoutedEventArgs e)
 		{
-			PanelForm.m_Setting.m_AdmControlPanelScheme = 1;
+			m_Setting.m_AdmControlPanelScheme = 1;
 			this.ConfCtrl_Click(sender, e);
 		}
 
@@ -631,7 +625,7 @@ namespace DraveRia
 		public void AutoPlay()
 		{
 			PMSystem.OutputDebugMessage_F("In");
-			if (PanelForm.m_Setting.m_psSetting.bAutoPlay)
+			if (m_Setting.m_psSetting.bAutoPlay)
 			{
 				Utility.CloseWarningMessageBox();
 				// When an admin already exists, auto-play is not started. A warning is shown and
@@ -652,7 +646,7 @@ namespace DraveRia
 				}
 				else
 				{
-					PanelForm.m_bOverwrite = false;
+					m_bOverwrite = false;
 					Rect workArea = System.Windows.SystemParameters.WorkArea;
 					// The main panel is centred using this window's background image size before
 					// play starts.
@@ -700,16 +694,16 @@ namespace DraveRia
 		{
 			// This captures the default endpoint before it is switched, so that
 			// SetDefaultAudioOutDevice(0) can restore it later.
-			this.m_originalAudioOutDevice = new MMDeviceEnumerator().GetDefaultAudioEndpoint(DataFlow.Render, Role.Multimedia);
+			m_originalAudioOutDevice = new MMDeviceEnumerator().GetDefaultAudioEndpoint(DataFlow.Render, Role.Multimedia);
 		}
 
 		public void CreateVirtualSpeaker()
 		{
 			// The flag prevents a second speaker from being created. RemoveVirtualSpeaker clears
 			// it unconditionally.
-			if (!this._createVirtualSpeaker)
+			if (!_createVirtualSpeaker)
 			{
-				this._createVirtualSpeaker = true;
+				_createVirtualSpeaker = true;
 				string targetDeviceDescription = AppDomain.CurrentDomain.FriendlyName;
 				// This drops the last four characters of the executable name, so "DraveRia.exe"
 				// becomes "DraveRia". The speaker is named after the program, which is how
@@ -721,31 +715,31 @@ namespace DraveRia
 
 		public void RemoveVMonitor()
 		{
-			if (this._m_addVMonitor)
+			if (_m_addVMonitor)
 			{
 				// Teardown runs in the reverse order of AddVMonitor: the monitor is removed first,
 				// then the adapter. The ids 0 and 3001 must match those used when adding.
 				PanelForm.RemVMon(0u);
 				PanelForm.RemVAdapter(3001);
-				this._m_addVMonitor = false;
+				_m_addVMonitor = false;
 			}
 		}
 
 		public void AddVMonitor()
 		{
-			if (!this._m_addVMonitor)
+			if (!_m_addVMonitor)
 			{
 				// The adapter is added before the monitor that attaches to it. The flag makes
 				// repeated calls do nothing.
 				PanelForm.AddVAdapter(3001, 0u);
 				PanelForm.AddVMon(0u, PanelForm.WH_KEYBOARD_LL);
-				this._m_addVMonitor = true;
+				_m_addVMonitor = true;
 			}
 		}
 
 		public void RemoveVirtualSpeaker()
 		{
-			this._createVirtualSpeaker = false;
+			_createVirtualSpeaker = false;
 			UVCDeviceController.GetDefaultUVCDeviceController().RemoveVirtualSpeaker();
 		}
 
@@ -760,7 +754,7 @@ namespace DraveRia
 			// nothing.
 			if (type == 0)
 			{
-				mmdevice = this.m_originalAudioOutDevice;
+				mmdevice = m_originalAudioOutDevice;
 			}
 			else if (type == 1)
 			{

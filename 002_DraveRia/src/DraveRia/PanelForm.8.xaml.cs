@@ -11,15 +11,12 @@ using System.Net;
 using System.Net.Sockets;
 using System.Management;
 using IxroVo;
-using TalviVel;
-using Win32;
 using NSSModel;
 using System.Windows.Interop;
 using System.Runtime.InteropServices;
 using System.Windows.Media.Animation;
 using System.Windows.Forms;
 using System.Threading;
-using WebSocketSharp;
 using System.Diagnostics;
 using System.Timers;
 
@@ -584,7 +581,7 @@ namespace DraveRia
                     {
                         this.Dispatcher.Invoke((Action)(() =>
                         {
-                            TalviVel.GetIniFile iniFile = new TalviVel.GetIniFile(InitWindow.UiFolder + "\\Functions.ini");
+                            GetIniFile iniFile = new GetIniFile(InitWindow.UiFolder + "\\Functions.ini");
                             String caption = GuiService.GetDefaultGuiService().
                                     GetLanuageString(iniFile.GetStrValue("PanelForm", "WARNING", "WARNING"),
                                     "PanelForm", "System Message");
@@ -610,7 +607,7 @@ namespace DraveRia
                     {
                         this.Dispatcher.Invoke((Action)(() =>
                         {
-                            TalviVel.GetIniFile iniFile = new TalviVel.GetIniFile(InitWindow.UiFolder + "\\Functions.ini");
+                            GetIniFile iniFile = new GetIniFile(InitWindow.UiFolder + "\\Functions.ini");
                             String caption = GuiService.GetDefaultGuiService().
                                     GetLanuageString(iniFile.GetStrValue("PanelForm", "WARNING", "WARNING"),
                                     "PanelForm", "System Message");
@@ -662,7 +659,7 @@ namespace DraveRia
 
         void AddItemToCbUVC(String devicename, bool isRtspCamera = false, BelongingsRecordManaged record = null)
         {
-            PanelForm.TxItem tx = new PanelForm.TxItem();
+            TxItem tx = new TxItem();
             if (isRtspCamera)
             {
                 tx.DeviceName = devicename + " Camera";
@@ -724,7 +721,7 @@ namespace DraveRia
                 // dropped only when both devices are gone.
                 if ((existCamera | existSpeakphone) && m_AlreadyAddCamera == false)
                 {
-                    PanelForm.TxItem tx = new PanelForm.TxItem();
+                    TxItem tx = new TxItem();
                     tx.DeviceName = m_Server.GetCurrentLoginRecord().m_Name + " Camera";
                     tx.isRtspCamera = true;
                     tx.record = m_Server.GetCurrentLoginRecord();

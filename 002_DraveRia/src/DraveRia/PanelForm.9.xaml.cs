@@ -15,20 +15,13 @@ using System.Media;
 using System.Windows.Threading;
 using Path = System.IO.Path;
 
-using PresentationMode;
 using NAudio.CoreAudioApi;
 using System.IO.Pipes;
 
-using LegacyBindingCode.PMPlayer;
 using Screen = System.Windows.Forms.Screen;
-using ViVADevInstaller;
 using System.Security.Principal;
-using ViVADevInstaller.Common;
 using System.Windows.Media.Effects;
-using PresentationMode.Utilities;
 using System.Security.Cryptography;
-using ViVADevInstaller.FujitsuTPDControl;
-using ViVADevInstaller.QualcommControl;
 
 
 namespace DraveRia

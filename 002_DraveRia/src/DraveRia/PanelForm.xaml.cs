@@ -4,7 +4,6 @@ using System;
 using System.Diagnostics;
 using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
-using QuaveRiaCommunity.Configuration;
 using System.Threading;
 using System.Windows;
 using System.Windows.Input;
@@ -13,7 +12,6 @@ using System.Windows.Interop;
 using System.Windows.Media;
 using System.Windows.Threading;
 using NAudio.CoreAudioApi;
-using QuaveRiaCommon;
 using Form = System.Windows.Forms;
 
 namespace DraveRia {

@@ -952,7 +952,7 @@ namespace DraveRia
             {
                 return;
             }
-            KWorld.GetIniFile prop = new KWorld.GetIniFile(InitWindow.UiFolder + "\\Functions.ini");
+            GetIniFile prop = new GetIniFile(InitWindow.UiFolder + "\\Functions.ini");
 
             string sTitle = GuiService.GetDefaultGuiService().GetLanuageString(prop.GetStrValue("PanelForm", "WARNING", "WARNING"), "PanelForm", "Warning");
             string sWarning = GuiService.GetDefaultGuiService().GetLanuageString(prop.GetStrValue("PanelForm", "MESSAGEBOX_ANNOTATOR_UNAVAILABLE_WARNING", "ANNOTATOR_UNAVAILABLE_WARNING"), "PanelForm", "Annotator.exe is not available");

@@ -6,7 +6,6 @@ namespace DraveRia
     using System.Windows;
     using System.Windows.Input;
     using IxroVo;
-    using TalviVel;
     using System.Windows.Interop;
     using System.Runtime.InteropServices;
     using System.Windows.Media;

@@ -3,12 +3,9 @@ using System.Windows;
 using System.Windows.Input;
 using System.Windows.Controls;
 using System.IO;
-using PMPlayerManaged;
-using TalviVel;
 using ThreadMessaging;
 using ThreadMessaging.Messages;
 using NSSModel;
-using NSSStrings;
 
 using System.Threading;
 

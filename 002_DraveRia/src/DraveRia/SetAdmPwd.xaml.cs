@@ -12,14 +12,8 @@ using System.Windows.Interop;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using System.Windows.Threading;
-using InteropPMP;
-using InteropDMP;
-using InteropLoader;
-using TalviVel;
 using System.Xml.XPath;
 using System.Windows.Media.Animation;
-using PMP;
-using PlayerManaged;
 using System.Windows.Media.TextFormatting;
 using NSSModel;
 

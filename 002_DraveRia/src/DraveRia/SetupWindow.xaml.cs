@@ -120,7 +120,7 @@ namespace DraveRia
             if (File.Exists(InitWindow.UiFolder + "\\Functions.ini") == false)
                 return;
             
-            TalviVel.GetIniFile m_IniFile = new TalviVel.GetIniFile(InitWindow.UiFolder + "\\Functions.ini");
+            GetIniFile m_IniFile = new GetIniFile(InitWindow.UiFolder + "\\Functions.ini");
              ImageSource image;
          
             // The logo has its own try, so a failure there still lets the button images load.
@@ -166,7 +166,7 @@ namespace DraveRia
             if (File.Exists(InitWindow.UiFolder + "\\Functions.ini") == false)
                 return;
 
-            TalviVel.GetIniFile m_IniFile = new TalviVel.GetIniFile(InitWindow.UiFolder + "\\Functions.ini");
+            GetIniFile m_IniFile = new GetIniFile(InitWindow.UiFolder + "\\Functions.ini");
             try
             {
                 (this).Title = GuiService.GetDefaultGuiService().GetLanuageString(m_IniFile.GetStrValue(strFormName, "WINDOW_TITLE", "TITLE"), strFormName, CustomerInfo.m_NssProductionName);
@@ -191,7 +191,7 @@ namespace DraveRia
                 return;
 
             string strFormName;
-            TalviVel.GetIniFile m_IniFile = new TalviVel.GetIniFile(InitWindow.UiFolder + "\\Position.ini");
+            GetIniFile m_IniFile = new GetIniFile(InitWindow.UiFolder + "\\Position.ini");
            
 			// One try covers the whole block. An exception partway through, such as an unparsable
 			// Color, leaves every later setting at its XAML value.
@@ -359,7 +359,7 @@ namespace DraveRia
                 {
                     if (File.Exists(InitWindow.UiFolder + "\\Functions.ini") == true)
                     {
-                        TalviVel.GetIniFile m_inifile = new TalviVel.GetIniFile(InitWindow.UiFolder + "\\Functions.ini");
+                        GetIniFile m_inifile = new GetIniFile(InitWindow.UiFolder + "\\Functions.ini");
                         string strTitle = GuiService.GetDefaultGuiService().GetLanuageString(m_inifile.GetStrValue("SetupWindow", "MESSAGEBOX_LOST_CONNECT_WARNING", "LOST_CONNECT"), "SetupWindow", "Lost Connect");
                         string strText = GuiService.GetDefaultGuiService().GetLanuageString(m_inifile.GetStrValue("SetupWindow", "CONNECT_ERROR", "CONNECT_ERROR"), "SetupWindow", "Connect Error");
                         MessageBox.Show(strTitle, strText, MessageBoxButton.OK, MessageBoxImage.Information, MessageBoxResult.OK);
@@ -392,7 +392,7 @@ namespace DraveRia
             {
                 if (File.Exists(InitWindow.UiFolder + "\\Functions.ini") == true)
                 {
-                    TalviVel.GetIniFile m_inifile = new TalviVel.GetIniFile(InitWindow.UiFolder + "\\Functions.ini");
+                    GetIniFile m_inifile = new GetIniFile(InitWindow.UiFolder + "\\Functions.ini");
                     string strTitle = GuiService.GetDefaultGuiService().GetLanuageString(m_inifile.GetStrValue("SetupWindow", "MESSAGEBOX_LOST_CONNECT_WARNING", "LOST_CONNECT"), "SetupWindow", "Lost Connect");
                     string strText = GuiService.GetDefaultGuiService().GetLanuageString(m_inifile.GetStrValue("SetupWindow", "CONNECT_ERROR", "CONNECT_ERROR"), "SetupWindow", "Connect Error");
                     MessageBox.Show(strTitle, strText, MessageBoxButton.OK, MessageBoxImage.Information, MessageBoxResult.OK);

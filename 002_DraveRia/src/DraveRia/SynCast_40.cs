@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Media;
-using Utility;
+using static DraveRia.Utility;
 
 namespace DraveRia
 {
@@ -276,6 +276,8 @@ namespace DraveRia
         public static int m_RemoteCursorMode = 1;
 
         public string m_bLanCode = "0409";
+        // The port of records made here by hand, as the other hand-made records use.
+        public int PlaybackPort = 6618;
         public bool AllowConnectFormerRx = true;
 
         public string RegistryKey
@@ -393,7 +395,7 @@ namespace DraveRia
         {
             Microsoft.Win32.RegistryKey key = null;
 
-            KWorld.GetIniFile ini = new KWorld.GetIniFile(InitWindow.UiFolder + "\\Functions.ini");
+            GetIniFile ini = new GetIniFile(InitWindow.UiFolder + "\\Functions.ini");
 
             // EncoderMode and RemoteCursorMode are static, so loading any instance changes them
             // for every instance.

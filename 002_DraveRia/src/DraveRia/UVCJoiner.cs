@@ -9,8 +9,6 @@ using System.Security.Cryptography;
 using System.Net.Sockets;
 using System.Net.NetworkInformation;
 using IxroVo;
-using TalviVel;
-using Robin;
 
 namespace DraveRia
 {

@@ -5,8 +5,8 @@ using System.Windows;
 using System.Windows.Media;
 using System.IO;
 using System.Runtime.InteropServices;
-using TalviVel.WlanClient;
-using TalviVel.Wlan;
+using static TalviVel.WlanClient;
+using static TalviVel.Wlan;
 using System.Collections.Generic;
 using System.Security.Cryptography;
 using System.Windows.Threading;
@@ -29,6 +29,9 @@ namespace DraveRia
         public const int DBT_DEVICEARRIVAL    = 0x8000;
         public const int DBT_DEVICEQUERYREMOVE = 0x8001;
         public const int DBT_DEVICEREMOVECOMPLETE = 0x8004;
+        public const int DBT_CONFIGCHANGED    = 0x0018;
+        public const int DBT_CONFIGCHANGECANCELED = 0x0019;
+        public const int DBT_DEVICEQUERYREMOVEFAILED = 0x8002;
         public const int DBT_DEVTYP_VOLUME    = 0x0002;
         public const int WM_REFRESH_PAIRING_SETTING = 0x1228;
 
@@ -114,12 +117,14 @@ namespace DraveRia
         public enum eRole
         {
             None = -1,
+            Oper = 0,
             ClientA = 3,
             ClientB,
             ClientC = 1,
             ClientD,
             Host = 5,
             Ring,
+            Clear,
         }
 
         public enum eLedAction
@@ -380,7 +385,19 @@ namespace DraveRia
             Saved,
             BelongingRecord,
             ApStation,
+            Company,
         }
+
+        // Values as AppSetting and InitWindow store them.
+        public enum eSSMode { MirrorMode = 0, ExtendMode = 1 }
+        public enum eSSMirrorDisplay { MirrorMainDisplay = 0, MirrorCustomDisplay = 1 }
+        public enum SupportMode { SupportMode_TeamViewerConference = 0 }
+        public enum eAxSupportMode { eASM_eHELP = 1, eASM_iWCS = 2 }
+        public enum DiscoveryMode { DiscoveryMode_Excluded = 1 }
+        public enum eDiscovery { eD_MultiCast = 2 }
+        public enum ShareMode { FullScreenShare = 1 }
+        public enum eEncoderMode { Time = 1, BestQuality = 2 }
+        public enum eRemoteCursorMode { All = 1 }
 
         public struct SystemInfo
         {

@@ -13,7 +13,6 @@ using System.Timers;
 using NSSModel;
 using System.Windows.Controls.Primitives;
 using System.Windows.Media.Animation;
-using TalviVel;
 using System.Windows.Markup;
 
 namespace DraveRia

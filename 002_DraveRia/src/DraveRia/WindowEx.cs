@@ -1,5 +1,4 @@
 using NSSModel;
-using TalviVel;
 using System;
 using System.IO;
 using System.Windows;

@@ -166,7 +166,7 @@ namespace DraveRia
             {
                 return;
             }
-            TalviVel.GetIniFile objIniFile = new TalviVel.GetIniFile($@"{InitWindow.UiFolder}\Position.ini");
+            GetIniFile objIniFile = new GetIniFile($@"{InitWindow.UiFolder}\Position.ini");
             if (Convert.ToBoolean(objIniFile.GetIntValue("Startup", "Logo", 0)))
             {
                 ImageSource imageSource =
@@ -236,7 +236,7 @@ namespace DraveRia
             {
                 return;
             }
-            TalviVel.GetIniFile objIniFile = new TalviVel.GetIniFile($@"{InitWindow.UiFolder}\Functions.ini");
+            GetIniFile objIniFile = new GetIniFile($@"{InitWindow.UiFolder}\Functions.ini");
 
             // The first failure skips the remaining assignments, and texts already set stay.
             try
@@ -271,7 +271,7 @@ namespace DraveRia
             {
                 return;
             }
-            TalviVel.GetIniFile objIniFile = new TalviVel.GetIniFile(InitWindow.UiFolder + "\\Position.ini");
+            GetIniFile objIniFile = new GetIniFile(InitWindow.UiFolder + "\\Position.ini");
             // Any read or color failure is swallowed, and properties set before it keep their
             // values.
             try

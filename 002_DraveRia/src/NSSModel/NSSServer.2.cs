@@ -5,7 +5,6 @@ namespace NSSModel
     using IxroVo;
     using ThreadMessaging;
     using ThreadMessaging.Messages;
-    using DeviceManager;
 
     /// <summary>
     /// The binding feature is passed by ref, so a handler may replace the instance the caller

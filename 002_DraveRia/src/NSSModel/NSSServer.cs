@@ -11,7 +11,6 @@ using System.Windows.Forms;
 using IxroVo;
 
 using NSSModel;
-using SynCast2;
 using DraveRia;
 
 namespace NSSModel
@@ -23,6 +22,8 @@ namespace NSSModel
     /// </summary>
     public class NSSServer : IPMPBCGUIDelegate
     {
+        /// <summary>The State JoinersChanged passes: 0 added, 1 removed.</summary>
+        public enum JoinerState { kNSSServer_JoinerState_Join = 0, kNSSServer_JoinerState_Leave = 1 }
 
         #region serverThreadControl
         // UI Thread
@@ -1510,8 +1511,8 @@ namespace NSSModel
                 // Full mode on the primary display uses the primary monitor size, for example 1920
                 // x 1080. Every other case uses the first non-primary screen. With no second
                 // screen, width and height stay 0 and 0 x 0 is sent.
-                if ((NSSScreenMirror.ScreenDimensionMode)currentFeature.CurrentMode == NSSScreenMirror.ScreenDimensionMode.kDMode_Full &&
-                    (NSSScreenMirror.ScreenDisplayID)currentFeature.CurrentDisplayID == NSSScreenMirror.ScreenDisplayID.kDID_Primary)
+                if ((NSSScreenMirror.MirrorMode)currentFeature.CurrentMode == NSSScreenMirror.MirrorMode.kSM_MirrorMode &&
+                    (NSSScreenMirror.DisplayID)currentFeature.CurrentDisplayID == NSSScreenMirror.DisplayID.kSM_MainDisplay)
                 {
                     width = System.Windows.Forms.SystemInformation.PrimaryMonitorSize.Width;
                     height = System.Windows.Forms.SystemInformation.PrimaryMonitorSize.Height;

@@ -418,6 +418,20 @@ namespace NSSModel
             return m_WorkingResult;
         }
 
+        /// <summary>
+        /// Sends without waiting for the reply (ExchangeID 0); the 4-argument form hands the reply
+        /// to Callback.
+        /// </summary>
+        public int IssueTo(PMPBCManaged Target, String Command, Dictionary<string, object> Argument)
+        {
+            return IssueTo(Target, Command, Argument, 0, false, false);
+        }
+
+        public int IssueTo(PMPBCManaged Target, String Command, Dictionary<string, object> Argument, PBCReturnHandler Callback)
+        {
+            return IssueTo(Target, Command, Argument, Callback, 0, false, false);
+        }
+
         //use Callback instead of Windows event to wait peer's return
         public int IssueTo(PMPBCManaged Target ,
                            String      Command,
