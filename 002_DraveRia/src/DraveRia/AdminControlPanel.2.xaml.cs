@@ -364,14 +364,14 @@ namespace DraveRia
 
         /// <summary>
         /// -1, the ListBox's no-selection index, gives None. Any other index must be in range and
-        /// the item must be an AttendeeInfoForListBox, or the indexer or the cast throws.
+        /// the item must be an NewAttendeeInfoForListBox, or the indexer or the cast throws.
         /// </summary>
         public Utility.eRole GetRoleEnumValue(int nIdx)
         {
             Utility.eRole FireRole = eRole.None;
             if (nIdx == -1)
                 return FireRole;
-            string sJoiner = ((AttendeeInfoForListBox)AttendeeList.Items[nIdx]).JoinerName;
+            string sJoiner = ((NewAttendeeInfoForListBox)AttendeeList.Items[nIdx]).JoinerName;
             FireRole = GetRoleEnumValue(sJoiner);
             return FireRole;
         }
@@ -431,7 +431,7 @@ namespace DraveRia
             {
                 for (int i = 0; i < AttendeeList.Items.Count; i++)
                 {
-                    if (((AttendeeInfoForListBox)AttendeeList.Items[i]).JoinerName.IndexOf(" (Admin)") >= 0)
+                    if (((NewAttendeeInfoForListBox)AttendeeList.Items[i]).JoinerName.IndexOf(" (Admin)") >= 0)
                     {
                         return i;
                     }
@@ -441,7 +441,7 @@ namespace DraveRia
             {
                 for (int i = 0; i < AttendeeList.Items.Count; i++)
                 {
-                    if (((AttendeeInfoForListBox)AttendeeList.Items[i]).JoinerName.IndexOf(FireRole.ToString()) >= 0)
+                    if (((NewAttendeeInfoForListBox)AttendeeList.Items[i]).JoinerName.IndexOf(FireRole.ToString()) >= 0)
                     {
                         return i;
                     }

@@ -358,7 +358,7 @@ namespace DraveRia
             // screen. In other modes the host always mirrors.
             if (m_Server.CurrentControlMode == (int)Utility.ShareMode.FullScreenShare)
             {
-                sJoinerName = ((AttendeeInfoForListBox)AttendeeList.SelectedItem).JoinerName;
+                sJoinerName = ((NewAttendeeInfoForListBox)AttendeeList.SelectedItem).JoinerName;
 
                 if (!sJoinerName.Contains(m_AdmNameInAttendeeList))
                     bIsAdmin = false;
@@ -421,7 +421,7 @@ namespace DraveRia
 
             if (m_Server.CurrentControlMode == (int)Utility.ShareMode.FullScreenShare)
             {
-                sJoinerName = ((AttendeeInfoForListBox)AttendeeList.SelectedItem).JoinerName;
+                sJoinerName = ((NewAttendeeInfoForListBox)AttendeeList.SelectedItem).JoinerName;
 
                 if (!sJoinerName.Contains(m_AdmNameInAttendeeList))
                     bIsAdmin = false;
@@ -942,7 +942,7 @@ namespace DraveRia
 
             m_CurrentSceneController.imDocShare_MouseLeftButtonDown_Scene();
 
-            InitWindow.ShowDocumentSharePanel();
+            InitWindow.ShowDocumentSharePanel(0);
 
             // Stops the opacity animation that flags unseen share sessions and resets their count.
             if (m_UndiscoverNewShareSessionCount != 0)

@@ -655,7 +655,7 @@ namespace DraveRia
                 {
                     // tell admin who he is 
                     string item = joiner.Key + " (Admin)";
-                    AttendeeInfoForListBox atd = new AttendeeInfoForListBox();
+                    NewAttendeeInfoForListBox atd = new NewAttendeeInfoForListBox();
                     atd.JoinerName = item;
                     atd.InfoPicPath = null;
                     if (getSubString(joiner.Key) == null)
@@ -676,7 +676,7 @@ namespace DraveRia
                 }
                 else
                 {
-                    AttendeeInfoForListBox atd = new AttendeeInfoForListBox();
+                    NewAttendeeInfoForListBox atd = new NewAttendeeInfoForListBox();
                     atd.JoinerName = joiner.Key;
                     atd.InfoPicPath = null;
                     if (getSubString(joiner.Key) == null)

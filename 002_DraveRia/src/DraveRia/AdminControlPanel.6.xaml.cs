@@ -120,7 +120,7 @@ namespace DraveRia
             foreach (KeyValuePair<string, object> entry in changeList)
             {
                 
-                AttendeeInfoForListBox infoForListBox = new AttendeeInfoForListBox();
+                NewAttendeeInfoForListBox infoForListBox = new NewAttendeeInfoForListBox();
                 infoForListBox.JoinerName = entry.Key;
                 infoForListBox.InfoPicPath = null;
                 // When getSubString yields null, the full key is shown as the name.
@@ -182,14 +182,14 @@ namespace DraveRia
             FunctionsIni.Dispose();
             foreach (KeyValuePair<string, object> entry in changeList)
             {
-                AttendeeInfoForListBox infoForListBox = null;
+                NewAttendeeInfoForListBox infoForListBox = null;
                 // Every value in a leave list must be an NSSJoiner, or the cast throws. Rows are
                 // matched on JoinerName against the joiner's JoinerID.
                 NSSJoiner joiner = (NSSJoiner)entry.Value;
                 bool foundList = false;
-                foreach (AttendeeInfoForListBox i in AttendeeList.Items)
+                foreach (NewAttendeeInfoForListBox i in AttendeeList.Items)
                 {
-                    infoForListBox = (AttendeeInfoForListBox)i;
+                    infoForListBox = (NewAttendeeInfoForListBox)i;
                     if (infoForListBox.JoinerName == joiner.JoinerID)
                     {
                         foundList = true;
@@ -274,7 +274,7 @@ namespace DraveRia
                 m_CurrentPreviewer = null;
             }
 
-            string adminName = ((AttendeeInfoForListBox)AttendeeList.SelectedItem).JoinerName;
+            string adminName = ((NewAttendeeInfoForListBox)AttendeeList.SelectedItem).JoinerName;
             // The admin's own row is matched by substring, as in IsAdminInAttendeeList. It gets no
             // previewer, so refresh is disabled.
             if (adminName.Contains(m_AdmNameInAttendeeList) == true)
@@ -420,7 +420,7 @@ namespace DraveRia
 
         private void ChangeAttendeeStatusInAttendeeList(NSSJoiner Attendee, int Status)
         {
-            AttendeeInfoForListBox infoForListBox = null;
+            NewAttendeeInfoForListBox infoForListBox = null;
             string joinerName = null;
             // A null attendee stands for the admin's own row.
             if (Attendee == null)
@@ -429,7 +429,7 @@ namespace DraveRia
                 joinerName = Attendee.JoinerID;
             foreach (Object o in AttendeeList.Items)
             {
-                infoForListBox = (AttendeeInfoForListBox)o;
+                infoForListBox = (NewAttendeeInfoForListBox)o;
                 if (infoForListBox.JoinerName == joinerName)
                     break;
             }
@@ -773,7 +773,7 @@ namespace DraveRia
         public string GetJoinerNameInAttendeeList(int index)
         {
             // The index must be within the list's items, or GetItemAt throws.
-            return ((AttendeeInfoForListBox)AttendeeList.Items.GetItemAt(index)).JoinerName;
+            return ((NewAttendeeInfoForListBox)AttendeeList.Items.GetItemAt(index)).JoinerName;
         }
 
         public bool IsAdminInAttendeeList(int index)

@@ -381,16 +381,16 @@ namespace DraveRia
         /// </summary>
         private void CheckMonitors()
         {
-            if (System.Windows.Forms.SystemInformation.MonitorCount > 1 && isAllowMirrorExtend && m_Setting.MirrorMode != (int)MirrorMode.kMirrorMode_Extend)
+            if (System.Windows.Forms.SystemInformation.MonitorCount > 1 && isAllowMirrorExtend && m_Setting.MirrorMode == (int)eBoolType.False)
             {
                 MirrorExtendDisplay.Visibility = Visibility.Visible;
                 return;
             }
-            if (m_Setting.MirrorMode != (int)MirrorMode.kMirrorMode_Extend)
+            if (m_Setting.MirrorMode == (int)eBoolType.False)
             {
                 if (m_ScreenMirror != null)
                     m_ScreenMirror.CurrentMode = NSSScreenMirror.MirrorMode.kSM_MirrorMode;
-                m_Setting.MirrorDisplay = (int)MirrorDisplay.kMirrorDisplay_Main;
+                m_Setting.MirrorDisplay = (int)Utility.eSSMirrorDisplay.MirrorMainDisplay;
             }
             else
                 MenuExtend.Visibility = Visibility.Visible;

@@ -241,7 +241,7 @@ namespace DraveRia
                 {
                     for (int i = 0; i < InitWindow.m_AdmControlPanel.AttendeeList.Items.Count; i++)
                     {
-                        if (((AttendeeInfoForListBox)InitWindow.m_AdmControlPanel.AttendeeList.Items[i]).JoinerName.IndexOf(" (Admin)") >= 0)
+                        if (((NewAttendeeInfoForListBox)InitWindow.m_AdmControlPanel.AttendeeList.Items[i]).JoinerName.IndexOf(" (Admin)") >= 0)
                         {
                             nFireIndex = i;
                             break;
@@ -266,7 +266,7 @@ namespace DraveRia
                 {
                     for (int i = 0; i < InitWindow.m_AdmControlPanel.AttendeeList.Items.Count; i++)
                     {
-                        if (((AttendeeInfoForListBox)InitWindow.m_AdmControlPanel.AttendeeList.Items[i]).JoinerName.IndexOf(role.ToString()) >= 0)
+                        if (((NewAttendeeInfoForListBox)InitWindow.m_AdmControlPanel.AttendeeList.Items[i]).JoinerName.IndexOf(role.ToString()) >= 0)
                         {
                             nFireIndex = i;
                             break;
