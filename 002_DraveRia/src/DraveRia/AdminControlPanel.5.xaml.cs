@@ -8,21 +8,15 @@ using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using System.Diagnostics;
-using WPFMediaKit.DirectShow.Controls;
 using SWF = System.Windows.Forms;
 using SD = System.Drawing;
-using TalviVel;
-using NSSEncoderC;
 using IxroVo;
-using ViVAffs;
 using System.Windows.Resources;
 using System.Windows.Interop;
 using System.Windows.Controls.Primitives;
 using System.Windows.Documents;
 using Microsoft.Win32;
 using NSSModel;
-using IM;
-using ViVAPlayer;
 using System.Windows.Threading;
 
 
@@ -661,7 +655,7 @@ namespace DraveRia
                 {
                     // tell admin who he is 
                     string item = joiner.Key + " (Admin)";
-                    AttendeeInfoForListBox atd = new AttendeeInfoForListBox();
+                    NewAttendeeInfoForListBox atd = new NewAttendeeInfoForListBox();
                     atd.JoinerName = item;
                     atd.InfoPicPath = null;
                     if (getSubString(joiner.Key) == null)
@@ -682,7 +676,7 @@ namespace DraveRia
                 }
                 else
                 {
-                    AttendeeInfoForListBox atd = new AttendeeInfoForListBox();
+                    NewAttendeeInfoForListBox atd = new NewAttendeeInfoForListBox();
                     atd.JoinerName = joiner.Key;
                     atd.InfoPicPath = null;
                     if (getSubString(joiner.Key) == null)

@@ -10,19 +10,8 @@ using System.Runtime.InteropServices;
 using System.Threading;
 using System.Diagnostics;
 
-using DCSG;
 using NSSModel;
-using NSS_Tool;
-using PMPMMediaLib;
-using BaseViewControl;
 using DraveRia;
-using i8660DllCs;
-using PBCMacros;
-using libHid;
-using PBCErrorMacros;
-using NSSErrorMacros;
-using Streaming_Client;
-using WebConfig;
 using IxroVo;
 
 namespace DraveRia
@@ -134,10 +123,10 @@ namespace DraveRia
         public ConferenceAdmSceneController4AdmPanel m_AdmSceneController = null;
 
         // UI Infomation for AttendeeList
-        private UIInfoForListBox attendeListUIInfo = new UIInfoForListBox();
+        internal UIInfoForListBox attendeListUIInfo = new UIInfoForListBox();
 
         // Joinercount/Adminlabel setting
-        private bool joinerCountType = false;
+        internal bool joinerCountType = false;
 
 
         public AdminControlPanel(NSSScreenMirror m_ScreenMirror)
