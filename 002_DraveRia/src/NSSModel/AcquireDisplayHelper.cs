@@ -14,14 +14,15 @@ namespace NSSModel
         }
 
         /// <summary>
-        /// The handle of the acquired view, or null when the wall manager returns an error.
+        /// The handle of a new view (ViewID 0: the wall manager picks it), or null when the wall
+        /// manager returns an error.
         /// </summary>
         public object AcquireDisplayView()
         {
             m_WorkingAcquireDisplayViewError = 0;
             m_WorkingDisplayViewHandle = null;
             m_AcquireDisplayViewEvent.Reset();
-            m_InformWallManager.AcquireDisplayView(OnAcquireDisplayViewReturn);
+            m_InformWallManager.AcquireDisplayView(0, OnAcquireDisplayViewReturn);
             NSSModelUtils.Wait(m_AcquireDisplayViewEvent, NSSModelUtils.InfiniteTimeout);
             return (m_WorkingAcquireDisplayViewError == 0) ? m_WorkingDisplayViewHandle : null;
         }
@@ -31,7 +32,7 @@ namespace NSSModel
             System.Collections.Generic.Dictionary<string, object> OutData)
         {
             m_WorkingAcquireDisplayViewError = (int)InData["ErrorCode"];
-            if (InData.ContainsKey("DisplayViewHandle")) m_WorkingDisplayViewHandle = InData["DisplayViewHandle"];
+            if (InData.ContainsKey("ViewHandle")) m_WorkingDisplayViewHandle = InData["ViewHandle"];
             PMSystem.OutputDebugMessage("OnAcquireDisplayViewReturn, ret:{0}", m_WorkingAcquireDisplayViewError);
             m_AcquireDisplayViewEvent.Set();
         }
