@@ -942,7 +942,7 @@ namespace DraveRia
 
             m_CurrentSceneController.imDocShare_MouseLeftButtonDown_Scene();
 
-            InitWindow.ShowDocumentSharePanel();
+            InitWindow.ShowDocumentSharePanel(0);
 
             // Stops the opacity animation that flags unseen share sessions and resets their count.
             if (m_UndiscoverNewShareSessionCount != 0)

@@ -294,7 +294,7 @@ namespace DraveRia
                 // recorded outside this session.
                 AppSetting.SaveAttachedDisplay(ExtendedDisplayController.AttachedDeviceName,
                     ExtendedDisplayController.AttachedTargetID);
-                m_Setting.MirrorMode = (int)NSSDesktop.eDisplayMode.kDM_ExtendMode;
+                m_Setting.MirrorMode = (int)Utility.eSSMode.ExtendMode;
                 // Extend mode switches off USB back channel and remote cursor, matching the
                 // warning just shown.
                 m_Setting.m_bUSBBackChannelEnable = false;
@@ -317,8 +317,8 @@ namespace DraveRia
             }
             // The stored setting and the live mirror object are updated together so they describe
             // the same mode and display.
-            m_Setting.MirrorMode = (int)NSSDesktop.eDisplayMode.kDM_MirrorMode;
-            m_Setting.MirrorDisplay = (int)NSSDesktop.eDisplayID.kD_MainDisplay;
+            m_Setting.MirrorMode = (int)Utility.eSSMode.MirrorMode;
+            m_Setting.MirrorDisplay = (int)Utility.eSSMirrorDisplay.MirrorMainDisplay;
             m_ScreenMirror.CurrentMode = NSSScreenMirror.MirrorMode.kSM_MirrorMode;
             m_ScreenMirror.CurrentDisplayID = NSSScreenMirror.DisplayID.kSM_MainDisplay;
         }
@@ -331,8 +331,8 @@ namespace DraveRia
                 ExtendedDisplayController.DeattachExtendedDisplay();
                 AppSetting.SaveAttachedDisplay("", 0);
             }
-            m_Setting.MirrorMode = (int)NSSDesktop.eDisplayMode.kDM_MirrorMode;
-            m_Setting.MirrorDisplay = (int)NSSDesktop.eDisplayID.kD_SecondDisplay;
+            m_Setting.MirrorMode = (int)Utility.eSSMode.MirrorMode;
+            m_Setting.MirrorDisplay = (int)Utility.eSSMirrorDisplay.MirrorCustomDisplay;
             m_ScreenMirror.CurrentMode = NSSScreenMirror.MirrorMode.kSM_MirrorMode;
             m_ScreenMirror.CurrentDisplayID = NSSScreenMirror.DisplayID.kSM_SecondDisplay;
         }
@@ -350,7 +350,7 @@ namespace DraveRia
                 DesktopAreaSelectionForm.StartPosition = System.Windows.Forms.FormStartPosition.Manual;
                 // The selection form opens at the origin of the mirrored display. For the second
                 // display it reads AllScreens[1], so at least two screens must exist.
-                if (m_Setting.MirrorDisplay == (int)NSSDesktop.eDisplayID.kD_MainDisplay)
+                if (m_Setting.MirrorDisplay == (int)Utility.eSSMirrorDisplay.MirrorMainDisplay)
                 {
                     DesktopAreaSelectionForm.Location = new SD.Point(0, 0);
                 }
@@ -604,7 +604,7 @@ namespace DraveRia
 
             // Zoom and area menus come back only outside extend mode and only when zoom is
             // allowed.
-            if (m_Setting.MirrorMode != (int)NSSDesktop.eDisplayMode.kDM_ExtendMode && isAllowZoomIn)
+            if (m_Setting.MirrorMode != (int)Utility.eSSMode.ExtendMode && isAllowZoomIn)
             {
                 MenuZoomIn.Visibility = Visibility.Visible;
                 MirrorSpecificArea.Visibility = Visibility.Visible;
@@ -876,7 +876,7 @@ namespace DraveRia
         public int GetTxAspectRatio()
         {
             int iAspectRatio = 0;
-            if (m_Setting.MirrorMode == (int)NSSDesktop.eDisplayMode.kDM_MirrorMode && m_Setting.MirrorDisplay == (int)NSSDesktop.eDisplayID.kD_MainDisplay)
+            if (m_Setting.MirrorMode == (int)Utility.eSSMode.MirrorMode && m_Setting.MirrorDisplay == (int)Utility.eSSMirrorDisplay.MirrorMainDisplay)
             {
                 m_iScreenWidth = SWF.SystemInformation.PrimaryMonitorSize.Width;
                 m_iScreenHeight = SWF.SystemInformation.PrimaryMonitorSize.Height;

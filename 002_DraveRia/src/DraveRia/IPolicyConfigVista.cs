@@ -9,6 +9,7 @@ namespace DraveRia
     /// Every member must keep its position, since COM calls by vtable slot. Removing one shifts
     /// SetDefaultEndpoint.
     /// </summary>
+    [ComImport]
     [Guid("568b9108-44bf-40b4-9006-86afe5b5a620")]
     [InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
     internal interface IPolicyConfigVista

@@ -203,7 +203,7 @@ namespace DraveRia
 
             // The request carries no input attributes, and OnInitRatio is passed to handle the
             // reply. A return other than PBC_OK is only logged, and the panel is left as it was.
-            uint ret = m_CommandAssistant.IssueTo(m_Server.PlaybackController, cmd,
+            uint ret = (uint)m_CommandAssistant.IssueTo(m_Server.PlaybackController, cmd,
                                         PlayerAttributesIn, OnInitRatio, 0, false, false);
             if (ret != (uint)PBCErrorCodeManaged.PBC_OK)
                 Console.WriteLine("GetResolution failed!!!");

@@ -51,7 +51,7 @@ namespace DraveRia
             // Suspend.
             if (m_Presenter != null)
             {
-                if (m_Presenter.FeatureStatus == NSSModel.FeatureState.kNSSServer_FeatureState_Running)
+                if (m_Presenter.FeatureStatus == (int)NSSModel.FeatureState.kNSSServer_FeatureState_Running)
                 {
                     if (m_Server.StopJoinerFeature(m_Presenter, m_Presenter.CurrentFeature) == -10)
                     {
@@ -61,7 +61,7 @@ namespace DraveRia
             }
             else
             {
-                if (m_Server.FeatureStatus == NSSModel.FeatureState.kNSSServer_FeatureState_Running || m_Server.FeatureStatus == NSSModel.FeatureState.kNSSServer_FeatureState_Suspend)
+                if (m_Server.FeatureStatus == (int)NSSModel.FeatureState.kNSSServer_FeatureState_Running || m_Server.FeatureStatus == (int)NSSModel.FeatureState.kNSSServer_FeatureState_Suspend)
                 {
                     // Set before StopFeature runs, so the flag is already true during the stop.
                     m_bSystemExiting = true;    //mark for exiting

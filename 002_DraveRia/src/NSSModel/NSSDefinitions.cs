@@ -54,4 +54,14 @@ namespace NSSModel
     {
         public const string kHasMFX264 = "PM_Property_Encoder_HasMFX264";
     }
+
+    /// <summary>Bits of a record's m_Attr (IxroVo.BelongingsAttr's): bit 0, no login code asked.</summary>
+    public enum ServerAttrDef { ATTR_USER_PASSWORD = 0x01 }
+
+    /// <summary>The feature a multicast record wants: the PC's desktop.</summary>
+    public enum FeatureTypeDef : uint { PLAYER_FEATURE_SCREEN_CAST = IxroVo.PMFeatureType.kFeatureTypeDesktopFlag }
+
+    /// <summary>From this receiver version on the back-channel switches are start arguments (as
+    /// in NewAdminControlPanel's twin check).</summary>
+    public enum NSSProtocolVersionDef : uint { MCAST_PROTOCOL_VERSION_MAJOR = 1, MCAST_PROTOCOL_VERSION_MINOR = 0 }
 }
