@@ -6,6 +6,7 @@ using Xunit;
 namespace DraveRia.Tests
 {
     /// <summary>GuiService reads the Language folder beside the program (the test's output folder).</summary>
+    [Collection("AppSetting")]
     public class HelpersGuiServiceTests : IDisposable
     {
         readonly string m_File = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Language", "0C0A.ini");
