@@ -332,12 +332,12 @@ namespace DraveRia
 
             // Default shows the full-screen icon and FullScreen shows the minimise icon. Any other
             // status value leaves the image unchanged.
-            if (FullScreenStatus == (int)FullScreenState.kNSSServer_FullScreenStatus_Nomal)
+            if (FullScreenStatus == (int)NSSModel.FullScreenState.kNSSServer_FullScreenStatus_Nomal)
             {
                 MouseEnter_Source = new BitmapImage(new Uri(AppDomain.CurrentDomain.BaseDirectory + @"\UI\Default\AdminPanel\Playback\FullScreen_O.png", UriKind.Absolute));
                 m_AdminControlPanel.imFullScreen.Source = MouseEnter_Source;
             }
-            else if (FullScreenStatus == (int)FullScreenState.kNSSServer_FullScreenStatus_Full)
+            else if (FullScreenStatus == (int)NSSModel.FullScreenState.kNSSServer_FullScreenStatus_Full)
             {
                 MouseEnter_Source = new BitmapImage(new Uri(AppDomain.CurrentDomain.BaseDirectory + @"\UI\Default\AdminPanel\Playback\MinimizeScreen_O.png", UriKind.Absolute));
                 m_AdminControlPanel.imFullScreen.Source = MouseEnter_Source;
@@ -358,12 +358,12 @@ namespace DraveRia
             else
                 FullScreenStatus = m_AdminControlPanel.m_SelectedJoiner.FullScreenStatus;
 
-            if (FullScreenStatus == (int)FullScreenState.kNSSServer_FullScreenStatus_Nomal)
+            if (FullScreenStatus == (int)NSSModel.FullScreenState.kNSSServer_FullScreenStatus_Nomal)
             {
                 MouseEnter_Source = new BitmapImage(new Uri(AppDomain.CurrentDomain.BaseDirectory + @"\UI\Default\AdminPanel\Playback\FullScreen.png", UriKind.Absolute));
                 m_AdminControlPanel.imFullScreen.Source = MouseEnter_Source;
             }
-            else if (FullScreenStatus == (int)FullScreenState.kNSSServer_FullScreenStatus_Full)
+            else if (FullScreenStatus == (int)NSSModel.FullScreenState.kNSSServer_FullScreenStatus_Full)
             {
                 MouseEnter_Source = new BitmapImage(new Uri(AppDomain.CurrentDomain.BaseDirectory + @"\UI\Default\AdminPanel\Playback\MinimizeScreen.png", UriKind.Absolute));
                 m_AdminControlPanel.imFullScreen.Source = MouseEnter_Source;
@@ -384,12 +384,12 @@ namespace DraveRia
                 FullScreenStatus = m_AdminControlPanel.m_SelectedJoiner.FullScreenStatus;
 
             
-            if (FullScreenStatus == (int)FullScreenState.kNSSServer_FullScreenStatus_Nomal)
+            if (FullScreenStatus == (int)NSSModel.FullScreenState.kNSSServer_FullScreenStatus_Nomal)
             {
                 MouseEnter_Source = new BitmapImage(new Uri(AppDomain.CurrentDomain.BaseDirectory + @"\UI\Default\AdminPanel\Playback\FullScreen_P.png", UriKind.Absolute));
                 m_AdminControlPanel.imFullScreen.Source = MouseEnter_Source;
             }
-            else if (FullScreenStatus == (int)FullScreenState.kNSSServer_FullScreenStatus_Full)
+            else if (FullScreenStatus == (int)NSSModel.FullScreenState.kNSSServer_FullScreenStatus_Full)
             {
                 MouseEnter_Source = new BitmapImage(new Uri(AppDomain.CurrentDomain.BaseDirectory + @"\UI\Default\AdminPanel\Playback\MinimizeScreen_P.png", UriKind.Absolute));
                 m_AdminControlPanel.imFullScreen.Source = MouseEnter_Source;

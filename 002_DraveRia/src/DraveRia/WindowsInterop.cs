@@ -22,18 +22,6 @@ namespace DraveRia
         }
     }
 
-    public static class EnumDesktopActiveWindows
-    {
-        [DllImport("user32.dll")]
-        public static extern bool IsWindowVisible(IntPtr hWnd);
-    }
-
-    public static class Enums
-    {
-        /// <summary>ShowWindow's nCmdShow.</summary>
-        public enum WindowShowStyle { ShowNormal = 1 }
-    }
-
     /// <summary>The Windows audio policy-config COM class behind IPolicyConfigVista.</summary>
     [ComImport, Guid("294935CE-F637-4E7C-A41B-AB255460B862")]
     internal class _CPolicyConfigVistaClient
