@@ -26,12 +26,9 @@ namespace DraveRia
                 if (line.StartsWith("[") && line.IndexOf(']') > 0)
                 {
                     string name = line.Substring(1, line.IndexOf(']') - 1).Trim();
-                    section = GetSection(name);
-                    if (section == null)
-                    {
-                        section = new NameValueCollection(StringComparer.OrdinalIgnoreCase);
-                        m_Sections.Add(new KeyValuePair<string, NameValueCollection>(name, section));
-                    }
+                    // A repeated section is kept apart; lookups find the first one only.
+                    section = new NameValueCollection(StringComparer.OrdinalIgnoreCase);
+                    m_Sections.Add(new KeyValuePair<string, NameValueCollection>(name, section));
                     continue;
                 }
                 int eq = line.IndexOf('=');
