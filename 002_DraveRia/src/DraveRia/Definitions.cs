@@ -55,4 +55,23 @@ namespace DraveRia
         public const int MIRROR_MODE = 0;
         public const int FULL_FLEDGE_MODE = 1;
     }
+
+    /// <summary>IxroVo.NSSError's codes as the int case labels the admin panels' ShowNSSError switches on.</summary>
+    public static class NSSError
+    {
+        public const int kNSSError_Generic = (int)IxroVo.NSSError.kNSSErrorCode_GenericError;
+        public const int kNSSError_Argument = (int)IxroVo.NSSError.kNSSErrorCode_ArgError;
+        public const int kNSSError_JoinerNotExist = (int)IxroVo.NSSError.kNSSErrorCode_JoinerNotExist;
+        public const int kNSSError_PresenterNotExist = (int)IxroVo.NSSError.kNSSErrorCode_PresenterNotExist;
+        public const int kNSSError_FeatureNotSupport = (int)IxroVo.NSSError.kNSSErrorCode_FeatureNotSupport;
+        public const int kNSSError_FeatureExist = (int)IxroVo.NSSError.kNSSErrorCode_FeatureExist;
+        public const int kNSSError_OtherTaskInProgress = (int)IxroVo.NSSError.kNSSErrorCode_OtherTaskInprogress;
+        public const int kNSSError_PresenterExist = (int)IxroVo.NSSError.kNSSErrorCode_PresenterExist;
+    }
+
+    /// <summary>IxroVo.PMError's success code as the int the encoder settings compare with.</summary>
+    public static class PMError
+    {
+        public const int PMError_NoError = (int)IxroVo.PMError.kError_Success;
+    }
 }

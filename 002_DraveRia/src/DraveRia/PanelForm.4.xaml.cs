@@ -711,6 +711,7 @@ namespace DraveRia
 
             return result;
         }
+        private TalviVel.UtilityManager m_UtilityManager = new TalviVel.UtilityManager();
         /// <summary>
         /// Presentation mode with the hardware encoder uses the IPPNV12 filter and the MFX264
         /// encoder. Without it, rate control is CBR; otherwise it is VBR. Aero is disabled only in
