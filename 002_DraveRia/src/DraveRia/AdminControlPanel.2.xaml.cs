@@ -7,11 +7,7 @@ using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using System.Windows.Threading;
-using VASDK.Media;
-using Utility;
-using TalviVel;
-using WinFormLib;
-using AIWebsocketClient;
+using static DraveRia.Utility;
 
 namespace DraveRia
 {
@@ -77,7 +73,7 @@ namespace DraveRia
                             if (!System.IO.File.Exists(InitWindow.UiFolder + "\\Functions.ini"))
                                 return;
 
-                            TalviVel.GetIniFile TagIni = new TalviVel.GetIniFile(InitWindow.UiFolder + "\\Functions.ini");
+                            GetIniFile TagIni = new GetIniFile(InitWindow.UiFolder + "\\Functions.ini");
                             // The INI entry names the language string to look up. "STATION_MODE"
                             // and "Station Mode" are the fallbacks when either lookup misses.
                             m_Setting.m_RadioBand = GuiService.GetDefaultGuiService().GetLanuageString(TagIni.GetStrValue("AdminControlPanel", "RADIO_BAND_OTHER", "STATION_MODE"), "PanelForm", "Station Mode");
@@ -368,14 +364,14 @@ namespace DraveRia
 
         /// <summary>
         /// -1, the ListBox's no-selection index, gives None. Any other index must be in range and
-        /// the item must be an AttendeeInfoForListBox, or the indexer or the cast throws.
+        /// the item must be an NewAttendeeInfoForListBox, or the indexer or the cast throws.
         /// </summary>
         public Utility.eRole GetRoleEnumValue(int nIdx)
         {
             Utility.eRole FireRole = eRole.None;
             if (nIdx == -1)
                 return FireRole;
-            string sJoiner = ((AttendeeInfoForListBox)AttendeeList.Items[nIdx]).JoinerName;
+            string sJoiner = ((NewAttendeeInfoForListBox)AttendeeList.Items[nIdx]).JoinerName;
             FireRole = GetRoleEnumValue(sJoiner);
             return FireRole;
         }
@@ -435,7 +431,7 @@ namespace DraveRia
             {
                 for (int i = 0; i < AttendeeList.Items.Count; i++)
                 {
-                    if (((AttendeeInfoForListBox)AttendeeList.Items[i]).JoinerName.IndexOf(" (Admin)") >= 0)
+                    if (((NewAttendeeInfoForListBox)AttendeeList.Items[i]).JoinerName.IndexOf(" (Admin)") >= 0)
                     {
                         return i;
                     }
@@ -445,7 +441,7 @@ namespace DraveRia
             {
                 for (int i = 0; i < AttendeeList.Items.Count; i++)
                 {
-                    if (((AttendeeInfoForListBox)AttendeeList.Items[i]).JoinerName.IndexOf(FireRole.ToString()) >= 0)
+                    if (((NewAttendeeInfoForListBox)AttendeeList.Items[i]).JoinerName.IndexOf(FireRole.ToString()) >= 0)
                     {
                         return i;
                     }
