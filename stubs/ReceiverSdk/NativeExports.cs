@@ -5,7 +5,7 @@
 using System.Runtime.InteropServices;
 
 /// <summary>Discovery state of a receiver record; same numbers as IxroVo.BelongingsState.</summary>
-public enum BelongingsState : int
+internal enum BelongingsState : int
 {
     BELONGS_VALIDATEING = 0,
     BELONGING_FINDED = 1,
@@ -16,7 +16,7 @@ public enum BelongingsState : int
 }
 
 /// <summary>How a receiver was found; same numbers as IxroVo.DiscoveryWay.</summary>
-public enum DiscoveryWay : int
+internal enum DiscoveryWay : int
 {
     eUNKNOWN = 0,
     Lan = 1,
@@ -36,8 +36,8 @@ namespace IxroVo
         public uint m_FeatureOptions;
         public int m_Port;
         public int m_DeviceType;
-        public BelongingsState m_DiscoveringState;
-        public DiscoveryWay m_CommWay;
+        internal BelongingsState m_DiscoveringState;
+        internal DiscoveryWay m_CommWay;
         public byte* m_UID;
         public int m_UIDLength;
         public byte* m_MAC;
