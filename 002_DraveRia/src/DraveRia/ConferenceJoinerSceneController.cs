@@ -9,7 +9,6 @@ using System.Windows.Threading;
 
 using System.Net.Sockets;
 
-using libHid;
 
 
 using NSSModel;
@@ -264,7 +263,7 @@ namespace DraveRia
 
             // The dongle LED is set on every return to None, including the forced setup after
             // Engage.
-            DongleControl.SetDongleLed(libHid.Utility.eRole.None, libHid.Utility.eLedAction.LED_RING_ON);
+            DongleControl.SetDongleLed(Utility.eRole.None, Utility.eLedAction.LED_RING_ON);
 
             // Recorded last, so the same-state check in ChangeScene only skips once the setup has
             // fully run.
