@@ -10,6 +10,8 @@ namespace DraveRia.Tests
 {
     // The dongle and the Wi-Fi adapter are the stand-ins of stubs/, pointed at settings files in a temp folder.
     // (GetRole and secured networks go through Utility's static constructor, which needs WPF: not under Mono.)
+    // The collection keeps tests that use AppSetting's default instance from running at the same time.
+    [Collection("AppSetting")]
     public class DongleTests : IDisposable
     {
         private readonly string m_Dir = Path.Combine(Path.GetTempPath(), "DongleTests-" + Guid.NewGuid().ToString("N"));
