@@ -282,6 +282,10 @@ namespace ReceiverSdk
                     case "GetAirViewAddress":
                         reply["AirViewAddress"] = "http://" + Address + ":" + Port + "/airview";
                         break;
+                    case "GetPlayerAttributes":
+                        foreach (KeyValuePair<string, object> attr in Attributes) reply[attr.Key] = attr.Value;
+                        reply["ServerIP"] = Address;
+                        break;
                     case "PMS_Command_Cal_Statistics":
                         reply["Joiners"] = Joiners.Count;
                         break;

@@ -111,7 +111,7 @@ namespace ReceiverSdk
             return true;
         }
 
-        /// <summary>Issues a job; null when the session is gone. done gets {ErrorCode, JobName} on the worker.</summary>
+        /// <summary>Issues a job; null when the session is gone. done gets {ErrorCode, JobName} on the worker, after the feature states.</summary>
         public Job IssueJob(string name, Dict args, Action<Dict, Dict> done)
         {
             if (!Connected)
@@ -126,7 +126,8 @@ namespace ReceiverSdk
                 else
                     job.ErrorCode = Receiver.Job(this, name, job.Args);
                 job.Done = true;
-                if (done != null) done(new Dict { { "ErrorCode", job.ErrorCode }, { "JobName", name } }, new Dict());
+                // The job's end comes after the feature states it caused, as the program expects (Logout after StopFeature).
+                if (done != null) Sdk.Post(() => done(new Dict { { "ErrorCode", job.ErrorCode }, { "JobName", name } }, new Dict()));
             });
             return job;
         }

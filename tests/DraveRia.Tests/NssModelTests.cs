@@ -1,0 +1,174 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using IxroVo;
+using NSSModel;
+using ReceiverSdk;
+using Xunit;
+
+namespace DraveRia.Tests
+{
+    // NSSModel (PMSystem, NSSServer) over the receiver-SDK stand-in, each test with its own receivers file.
+    // NSSServer's callbacks that name System.Windows.Application (OnPBCStatusChanged, OnFeatureStatusChanged) can't
+    // run under Mono, so the tests stop short of them (PLAN.md).
+    [Collection("ReceiverSdk")]
+    public class NssModelTests : IDisposable
+    {
+        readonly string m_Dir = Path.Combine(Path.GetTempPath(), "NssModelTests_" + Guid.NewGuid().ToString("N"));
+        readonly PMSystem m_System;
+
+        class Observer : BelongingsScanObserver
+        {
+            public readonly List<string> Added = new List<string>(), Lost = new List<string>();
+            public void OnScanEvent(int status) { }
+            public void addDiscoverBelongingRecord(BelongingsRecordManaged record) { lock (this) Added.Add(record.m_Name + "@" + record.m_Address); }
+            public void delDiscoverBelongingRecord(BelongingsRecordManaged record) { lock (this) Lost.Add(record.m_Name); }
+        }
+
+        public NssModelTests()
+        {
+            Directory.CreateDirectory(m_Dir);
+            string ini = Path.Combine(m_Dir, "receivers.ini");
+            File.WriteAllText(ini, "[Room A]\nAddress=127.0.0.11\nLoginCode=2468\nVersion=2.5\nJoiners=Alice-PC\n[Room B]\nAddress=127.0.0.12\nLoginCode=\nVersion=2.1\n");
+            Sdk.Load(ini);
+            // As InitWindow does: one PMSystem, made by the default NSSServer when none exists.
+            NSSServer.ReleaseDefaultNSSServer();
+            PMSystem.ReleaseDefaultPMSystem();
+            NSSServer.GetDefaultNSSServer();
+            m_System = PMSystem.GetDefaultPMSystem();
+            m_System.SetHostName("Test-PC");
+        }
+
+        public void Dispose()
+        {
+            // Their sessions end with them, so the next test's receivers start empty.
+            foreach (Receiver r in Sdk.Receivers) r.GoAway();
+            Directory.Delete(m_Dir, true);
+        }
+
+        static void WaitFor(Func<bool> done)
+        {
+            for (int i = 0; i < 500 && !done(); i++) Thread.Sleep(10);
+            Assert.True(done());
+        }
+
+        BelongingsRecordManaged Probe(string ip)
+        {
+            // As DiscoveryForm/PairingWindow make a record for an address typed in.
+            BelongingsRecordManaged record = new BelongingsRecordManaged();
+            record.m_Address = ip;
+            record.m_bValid = true;
+            record.m_Port = 6618;
+            record.m_WantedFeature = 128u;
+            record.DomainHandle = m_System.m_DomainHandle;
+            return m_System.ProbeBelonging(record) ? record : null;
+        }
+
+        NSSServer Login(string code)
+        {
+            BelongingsRecordManaged record = Probe("127.0.0.11");
+            record.m_Password = code;
+            record.m_OwnerID = "Test-PC";
+            NSSServer server = NSSServer.GetDefaultNSSServer();
+            Assert.Equal(PMPlayerError.kPM_Player_Error_NoError, server.Login(record));
+            return server;
+        }
+
+        [Fact]
+        public void ScanReportsEachReceiverAndOneGoneIsLost()
+        {
+            Observer observer = new Observer();
+            m_System.m_BelongingsScanObserver = observer;
+            m_System.StartScanBelongings();
+            WaitFor(() => { lock (observer) return observer.Added.Count == 2; });
+            Assert.Equal(new[] { "Room A@127.0.0.11", "Room B@127.0.0.12" }, observer.Added.OrderBy(n => n));
+
+            Sdk.Find("127.0.0.12").GoAway();
+            WaitFor(() => { lock (observer) return observer.Lost.Contains("Room B"); });
+            m_System.StopScanBelongings();
+        }
+
+        [Fact]
+        public void LanDomainLoginGivesTheHandleThatProbingNeeds()
+        {
+            // The domain status notification reaches PMSystem's handler, which keeps the handle.
+            WaitFor(() => m_System.m_DomainHandle != IntPtr.Zero);
+            Observer observer = new Observer();
+            m_System.m_BelongingsScanObserver = observer;
+            Assert.True(m_System.StartProbeLanDomain());
+            WaitFor(() => { lock (observer) return observer.Added.Count == 2; });
+            m_System.StopProbeLanDomain();
+        }
+
+        [Fact]
+        public void ProbeByAddressFindsAReceiverOnlyWhereOneIs()
+        {
+            Assert.Equal("Room A", Probe("127.0.0.11").m_Name);
+            Assert.Null(Probe("127.0.0.99"));
+        }
+
+        [Fact]
+        public void LoginWithTheCodeConnectsAndAWrongCodeIsRefused()
+        {
+            BelongingsRecordManaged record = Probe("127.0.0.11");
+            record.m_Password = "1111";
+            record.m_OwnerID = "Test-PC";
+            NSSServer server = NSSServer.GetDefaultNSSServer();
+            Assert.Equal(PMPlayerError.kPMSError_AuthenticationFailed, server.Login(record));
+            Assert.Equal(1, server.ConnectStatus);
+
+            Login("2468");
+            Assert.Equal(0, server.ConnectStatus);
+            Assert.Contains("Test-PC", Sdk.Find("127.0.0.11").Joiners);
+            Assert.Equal(PMPlayerError.kPM_Player_Error_Busy, server.Login(record));
+        }
+
+        [Fact]
+        public void MirroringJobMakesThisPCThePresenterAndTheFeatureStarts()
+        {
+            NSSServer server = Login("2468");
+            lock (Sdk.Config) Sdk.Config.Remove("PM_Desktop_Reconstruct");
+            NSSScreenMirror mirror = new NSSScreenMirror();
+            Assert.Equal(0, server.StartFeature(mirror));
+            Assert.Equal("Test-PC", Sdk.Find("127.0.0.11").Presenter);
+            // The receiver's BeforeFeatureStart reaches NSSServer, which hands the start to the mirror.
+            WaitFor(() => { lock (Sdk.Config) return Sdk.Config.ContainsKey("PM_Desktop_Reconstruct"); });
+            Assert.Same(mirror, server.CurrentFeature);
+        }
+
+        [Fact]
+        public void ModeratorPutsAJoinerOnScreen()
+        {
+            NSSServer server = Login("2468");
+            // The first admin password given becomes the receiver's (FirstAuth: 1).
+            Assert.Equal(1, server.EnableConferenceControl("Test-PC", "secret"));
+            NSSJoiner alice = (NSSJoiner)server.Joiners["Alice-PC"];
+            Assert.Equal(0, server.StartJoinerFeature(alice, new NSSScreenMirror()));
+            Assert.Equal("Alice-PC", Sdk.Find("127.0.0.11").Presenter);
+        }
+
+        [Fact]
+        public void VolumeSetIsReadBack()
+        {
+            NSSServer server = Login("2468");
+            PBCCommandAssistant assistant = new PBCCommandAssistant();
+            Assert.Equal(0, assistant.IssueTo(server.PlaybackController, "SetAudioVolume", new Dictionary<string, object> { { "Index", 17 } }, 0, false, false));
+            object volume = null;
+            assistant.IssueTo(server.PlaybackController, "GetAudioVolume", new Dictionary<string, object>(), (i, o) => volume = i["Volume"], 0, true, false);
+            Assert.Equal(17, volume);
+        }
+
+        [Fact]
+        public void LogoutEndsTheSession()
+        {
+            NSSServer server = Login("2468");
+            // Logout waits for the disconnect through OnPBCStatusChanged, which Mono can't run: it waits on its own thread.
+            Thread logout = new Thread(server.Logout) { IsBackground = true };
+            logout.Start();
+            WaitFor(() => !Sdk.Find("127.0.0.11").Joiners.Contains("Test-PC"));
+            Assert.Equal(3, server.ConnectStatus);
+        }
+    }
+}
