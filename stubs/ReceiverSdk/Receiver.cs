@@ -14,7 +14,7 @@ namespace ReceiverSdk
     public sealed class Receiver
     {
         public const int Running = 1002, Stopped = 1004, Paused = 1005;
-        public const int ErrNone = 0, ErrFailed = -1, ErrAuth = -3;
+        public const int ErrNone = 0, ErrFailed = -1, ErrAuth = -3, ErrPresenterExist = -8;
 
         public readonly string Name, Address, LoginCode, DisplayVersion;
         public readonly int Port, DeviceType;
@@ -328,6 +328,10 @@ namespace ReceiverSdk
             {
                 case "NS_CMD_Transfer":
                     if (feature != 1 && feature != 2) return ErrFailed;
+                    // Another joiner presenting is replaced only when the start says Force, or by the moderator.
+                    string presenter = Presenter;
+                    if (presenter != null && presenter != joiner && Moderator != from.JoinerID && !(a.ContainsKey("Force") && (bool)a["Force"]))
+                        return ErrPresenterExist;
                     return SetFeature(joiner, feature, Running);
                 case "NSS_CMD_StopFeature":
                     return SetFeature(joiner, feature, Stopped);

@@ -139,6 +139,20 @@ namespace DraveRia.Tests
         }
 
         [Fact]
+        public void StartingWhileAnotherPresentsNeedsForce()
+        {
+            Receiver room = Sdk.Find("127.0.0.11");
+            room.Connect("Other-PC", "2468", "PBC_ConferenceService", null).IssueJob("NS_CMD_Transfer", new Dictionary<string, object> { { "FeatureID", 1u } }, null);
+            WaitFor(() => room.Presenter == "Other-PC");
+            NSSServer server = Login("2468");
+            // Auto-play doesn't force: the receiver is occupied (-8); the Play button forces and takes over.
+            Assert.Equal(-8, server.StartFeature(new NSSScreenMirror(), new Dictionary<string, object> { { "Force", false } }));
+            Assert.Equal(5, server.FeatureStatus);
+            Assert.Equal(0, server.StartFeature(new NSSScreenMirror(), new Dictionary<string, object> { { "Force", true } }));
+            Assert.Equal("Test-PC", room.Presenter);
+        }
+
+        [Fact]
         public void ModeratorPutsAJoinerOnScreen()
         {
             NSSServer server = Login("2468");
