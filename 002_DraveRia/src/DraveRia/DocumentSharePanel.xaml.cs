@@ -1625,16 +1625,16 @@ namespace DraveRia
             return;
         }
 
-        void ConnectionStatusChanged(object Sender, E_NSSConnectionStatus oldValue,
-                                        E_NSSConnectionStatus newValue)
+        void ConnectionStatusChanged(object Sender, int oldValue,
+                                        int newValue)
         {
             // The window is disabled while connected and enabled again at NDS_NONE. Other statuses
             // leave it as it is.
-            if (newValue == E_NSSConnectionStatus.NDS_NONE)
+            if (newValue == (int)E_NSSConnectionStatus.NDS_NONE)
             {
                 this.IsEnabled = true;
             }
-            else if (newValue == E_NSSConnectionStatus.NDS_CONNECTED)
+            else if (newValue == (int)E_NSSConnectionStatus.NDS_CONNECTED)
             {
                 this.IsEnabled = false;
                 m_CommandAssistant.CancelWait();
