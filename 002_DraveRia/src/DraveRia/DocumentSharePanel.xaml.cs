@@ -13,10 +13,9 @@ using System.Diagnostics;
 using System.Windows.Controls;
 using System.IO;
 
-using TalviVel;
 using NSSModel;
 using IxroVo;
-using Utility;
+using static DraveRia.Utility;
 using System.Threading;
 
 namespace DraveRia
