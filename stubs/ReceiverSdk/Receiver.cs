@@ -296,7 +296,9 @@ namespace ReceiverSdk
                                 .Select(i => Encoding.UTF8.GetString(Convert.FromBase64String((string)a["File" + i]))).ToList());
                         else
                             Shares.Remove(id);
-                        Send(name, a, s => s != from);
+                        // The notices go to the chosen joiners (Joiner0...), to every other joiner when none is chosen.
+                        List<object> to = Enumerable.Range(0, a.ContainsKey("JoinerCount") ? Convert.ToInt32(a["JoinerCount"]) : 0).Select(i => a["Joiner" + i]).ToList();
+                        Send(name, a, s => s != from && (to.Count == 0 || to.Contains(s.JoinerID)));
                         break;
                     default:
                         // Get<Name> reads back what Set<Name> (its Index) or another command (its first value) kept.

@@ -1627,8 +1627,8 @@ namespace DraveRia
         void ConnectionStatusChanged(object Sender, int oldValue,
                                         int newValue)
         {
-            // The window is disabled while connected and enabled again at NDS_NONE. Other statuses
-            // leave it as it is.
+            // The window is enabled at NDS_NONE (logged in) and disabled at NDS_CONNECTED (logged
+            // out). Other statuses leave it as it is.
             if (newValue == (int)E_NSSConnectionStatus.NDS_NONE)
             {
                 this.IsEnabled = true;

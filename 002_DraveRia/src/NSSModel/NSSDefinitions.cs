@@ -21,7 +21,9 @@ namespace NSSModel
         public const int DISCONNECTED = 1;
     }
 
-    public enum E_NSSConnectionStatus { NDS_CONNECTED = 0, NDS_NONE = 1 }
+    /// <summary>NSSServer.ConnectStatus as DocumentSharePanel reads it. The panel is built before the login, enables
+    /// itself at NDS_NONE and disables itself (cancelling its waits) at NDS_CONNECTED: 0 logged in, 1 logged out.</summary>
+    public enum E_NSSConnectionStatus { NDS_NONE = 0, NDS_CONNECTED = 1 }
 
     /// <summary>The type NSSServer raises DocumentShareEvent with.</summary>
     public enum E_DocumentShareType { NDSR_REQ_SHARE_FILE = 0, NDSR_CANCEL = 1 }
