@@ -69,7 +69,7 @@ namespace DraveRia.Tests
         }
     }
 
-    [Collection("AppSetting")]
+    [Collection("ReceiverSdk")]
     public class DocumentShareTests : IClassFixture<DocumentShareFixture>
     {
         readonly DocumentShareFixture m_F;
