@@ -17,7 +17,7 @@ namespace ReceiverSdk
         public const int ErrNone = 0, ErrFailed = -1, ErrAuth = -3;
 
         public readonly string Name, Address, LoginCode, DisplayVersion;
-        public readonly int Port, DeviceType;
+        public readonly int Port, DeviceType, Attr;
         public readonly uint Version;
         public string AdminPassword, Moderator, FullScreen, CameraHolder, CameraToken;
         public bool Online = true;
@@ -44,6 +44,7 @@ namespace ReceiverSdk
             string[] v = DisplayVersion.Split('.');
             Version = (uint.Parse(v[0]) << 16) | (v.Length > 1 ? uint.Parse(v[1]) & 0xFFFF : 0);
             DeviceType = int.Parse(get("DeviceType", "8"));
+            Attr = int.Parse(get("Attr", "0"));
             AdminPassword = get("AdminPassword", "");
             Speakerphone = get("Speakerphone", "0") == "1";
             ConferenceControl = get("ConferenceControl", "1") == "1";
@@ -77,7 +78,7 @@ namespace ReceiverSdk
                 { "Status", status }, { "m_SupportedFeatures", 0x1FFu }, { "m_WantedFeature", 128u }, { "m_Name", Name },
                 { "m_DisplayVersionNumber", DisplayVersion }, { "m_Password", "" }, { "m_Address", Address }, { "m_Options", "" },
                 { "m_Port", Port }, { "m_DeviceType", DeviceType }, { "m_DiscoveringState", state }, { "m_CommWay", (int)DiscoveryWay.Lan },
-                { "m_Attr", 0 }, { "m_UIDLength", m_UIDBytes.Length }, { "m_UID", m_UID }, { "m_MACLength", m_MACBytes.Length },
+                { "m_Attr", Attr }, { "m_UIDLength", m_UIDBytes.Length }, { "m_UID", m_UID }, { "m_MACLength", m_MACBytes.Length },
                 { "m_MAC", m_MAC }, { "jid", Name + "@" + Address }, { "serverType", "Receiver" }, { "xmppSupport", false },
                 { "xfOptions", 0 }, { "wanIP", 0u }, { "wanAuthPort", (ushort)0 }, { "wanAudioPort", (ushort)0 },
                 { "wanVideoPort", (ushort)0 }, { "DomainHandle", Sdk.DomainHandle }, { "m_Version", Version } };
@@ -110,15 +111,17 @@ namespace ReceiverSdk
 
         internal void Leave(Session s, bool report)
         {
+            bool moderator;
             lock (this)
             {
                 m_Sessions.Remove(s);
                 if (!m_Sessions.Any(x => x.JoinerID == s.JoinerID)) Features.Remove(s.JoinerID);
-                if (Moderator == s.JoinerID) Moderator = null;
+                if (moderator = Moderator == s.JoinerID) Moderator = null;
                 if (CameraHolder == s.JoinerID) CameraHolder = null;
             }
             s.Dropped(report);
             SendToModerator("RemoveJoiner", new Dict { { "JoinerID", s.JoinerID } });
+            if (moderator) Send("ChangeToNormal", new Dict(), x => true);
         }
 
         /// <summary>The receiver is switched off or leaves the network: it is reported lost and every session drops.</summary>
@@ -146,6 +149,14 @@ namespace ReceiverSdk
         }
 
         void SendToModerator(string command, Dict data) { Send(command, data, s => s.JoinerID == Moderator); }
+
+        /// <summary>Sends a command to a joiner's own PCs; false when the joiner is only listed in the settings (the receiver acts for it).</summary>
+        bool AskJoiner(string joiner, string command, Dict data)
+        {
+            if (!Sessions().Any(s => s.JoinerID == joiner)) return false;
+            Send(command, data, s => s.JoinerID == joiner);
+            return true;
+        }
 
         static string Feature(uint id) { return id == 2 ? "PM_Feature_Cam" : "PM_Feature_Desktop"; }
 
@@ -213,7 +224,10 @@ namespace ReceiverSdk
             return reply;
         }
 
-        /// <summary>RoleType 2 or 3 asks to become moderator with the admin password; the first password sets it. 1 leaves.</summary>
+        /// <summary>
+        /// RoleType 2 or 3 asks to become moderator with the admin password; the first password sets it. 1 leaves. The other
+        /// joiners follow: conference control under a moderator of role 2 (the mixed role 3 leaves them as they are), normal after.
+        /// </summary>
         int SetRole(Session from, Dict a, Dict reply)
         {
             int role = Convert.ToInt32(a["RoleType"]);
@@ -221,7 +235,7 @@ namespace ReceiverSdk
             {
                 if (role == 1)
                 {
-                    if (Moderator == from.JoinerID) Moderator = null;
+                    if (Moderator == from.JoinerID) { Moderator = null; Send("ChangeToNormal", new Dict(), s => s.JoinerID != from.JoinerID); }
                     return ErrNone;
                 }
                 string pwd = a.ContainsKey("Password") ? a["Password"] as string ?? "" : "";
@@ -235,6 +249,7 @@ namespace ReceiverSdk
                 else if (pwd != AdminPassword)
                     return ErrAuth;
                 Moderator = from.JoinerID;
+                if (role == 2) Send("ChangeToConfCtrl", new Dict(), s => s.JoinerID != from.JoinerID);
             }
             return ErrNone;
         }
@@ -254,7 +269,7 @@ namespace ReceiverSdk
                         foreach (string j in Joiners) reply["Joiner" + n++] = j;
                         return reply;
                     case "CheckAdminExist":
-                        reply["AdminExist"] = AdminPassword.Length > 0;
+                        reply["AdminExist"] = Moderator != null;     // a moderator is in: newcomers join under conference control
                         break;
                     case "SetAdminPassword":
                         if (Moderator != null && Moderator != from.JoinerID) err = ErrFailed;
@@ -324,8 +339,12 @@ namespace ReceiverSdk
             {
                 case "NS_CMD_Transfer":
                     if (feature != 1 && feature != 2) return ErrFailed;
+                    // A PC the moderator puts on screen is asked to present (it starts its feature itself).
+                    if (joiner != from.JoinerID && AskJoiner(joiner, "NS_CMD_Replay", new Dict { { "FeatureID", feature } })) return ErrNone;
                     return SetFeature(joiner, feature, Running);
                 case "NSS_CMD_StopFeature":
+                    // A PC the moderator stops is told its presenting state, stopped, and stops its feature itself.
+                    if (joiner != from.JoinerID && AskJoiner(joiner, "NSS_CMD_CheckPresentState", new Dict { { "State", Stopped }, { "FeatureID", feature } })) return ErrNone;
                     return SetFeature(joiner, feature, Stopped);
                 case "NSS_CMD_SuspendFeature":
                     return SetFeature(joiner, feature, Paused);

@@ -158,7 +158,7 @@ namespace ReceiverSdk
             {
                 case "IsRxControlBackChannel": return Receiver.Version >= 0x20000;
                 case "IsConferenceControlDisable": return !Receiver.ConferenceControl;
-                case "IsAdminExist": return Receiver.AdminPassword.Length > 0;
+                case "IsAdminExist": return Receiver.Moderator != null;
                 default: return null;
             }
         }

@@ -2,16 +2,19 @@ namespace NSSModel
 {
     // Names the windows compare NSSServer and PBCCommandAssistant values with.
 
-    /// <summary>NSSServer.FeatureStatus: 1 starting, 2 running, 3 suspended, 5 stand-by.</summary>
+    /// <summary>
+    /// NSSServer.FeatureStatus: 1 starting, 2 running, 3 suspended, 5 stand-by. A multicast row plays from stand-by
+    /// (STATUS_READY, as Play All's DISABLED) and is logged out unless idle, a state NSSServer never reports.
+    /// </summary>
     public static class FeatureStatusDef
     {
         public const int READY = 1;
         public const int MIRRORING = 2;
         public const int DISABLED = 5;
-        public const int STATUS_READY = 1;
+        public const int STATUS_READY = 5;
         public const int STATUS_PLAY = 2;
         public const int STATUS_SUSPEND = 3;
-        public const int STATUS_IDLE = 5;
+        public const int STATUS_IDLE = 0;
     }
 
     /// <summary>NSSServer.ConnectStatus: 0 in (kNSSServer_In), 1 out.</summary>

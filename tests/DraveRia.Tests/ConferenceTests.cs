@@ -1,0 +1,157 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Runtime.InteropServices;
+using System.Threading;
+using System.Threading.Tasks;
+using IxroVo;
+using NSSModel;
+using Xunit;
+
+namespace DraveRia.Tests
+{
+    /// <summary>
+    /// Moderator jobs against stand-in receivers of a test settings file, one receiver a test. The PCs log in and are not
+    /// logged out (NSSServer.Logout waits on a callback that names WPF); the admin panels' calls are made on NSSServer
+    /// and NSSJoiner, whose waits have no timeout, so each call runs within a bounded wait here.
+    /// </summary>
+    public sealed class ConferenceFixture : IDisposable
+    {
+        readonly string m_Folder = Path.Combine(Path.GetTempPath(), "ConferenceTests-" + Guid.NewGuid().ToString("N"));
+
+        public ConferenceFixture()
+        {
+            Directory.CreateDirectory(m_Folder);
+            string ini = Path.Combine(m_Folder, "receivers.ini");
+            string room = "\r\nLoginCode=\r\nVersion=2.5\r\nJoiners=Alice-PC,Bob-PC\r\n";
+            File.WriteAllText(ini, "[Room 1]\r\nAddress=127.0.0.71\r\nAdminPassword=secret" + room + "[Room 2]\r\nAddress=127.0.0.72\r\nAdminPassword=secret" + room +
+                "[Room 3]\r\nAddress=127.0.0.73\r\nAdminPassword=secret" + room + "[Room 4]\r\nAddress=127.0.0.74" + room);
+            ReceiverSdk.Sdk.Load(ini);
+        }
+
+        public void Dispose()
+        {
+            try { Directory.Delete(m_Folder, true); } catch (IOException) { }
+        }
+    }
+
+    [Collection("AppSetting")]
+    public class ConferenceTests : IClassFixture<ConferenceFixture>
+    {
+        public ConferenceTests(ConferenceFixture f) { }
+
+        static T Within<T>(Func<T> call)
+        {
+            Task<T> task = Task.Run(call);
+            Assert.True(task.Wait(TimeSpan.FromSeconds(20)), "no answer from the receiver");
+            return task.Result;
+        }
+
+        static NSSServer Login(string address, string owner)
+        {
+            NSSServer server = new NSSServer(null);
+            server.CreatedHandleNotifyDSSession = false;
+            BelongingsRecordManaged record = new BelongingsRecordManaged { m_Address = address, m_Password = "", m_OwnerID = owner, m_Version = 0x20005 };
+            Assert.Equal(PMPlayerError.kPM_Player_Error_NoError, server.Login(record));
+            return server;
+        }
+
+        [Fact]
+        public void ModeratorNeedsTheAdminPasswordThenSeesTheAttendeesAndLeaves()
+        {
+            NSSServer me = Login("127.0.0.71", "Carol-PC");
+
+            Assert.Equal(-3, Within(() => me.EnableConferenceControl("Carol", "wrong")));
+            Assert.Equal(0, me.CurrentControlMode);
+            Assert.False(me.isAdm);
+
+            Assert.Equal(0, Within(() => me.EnableConferenceControl("Carol", "secret")));
+            Assert.Equal(1, me.CurrentControlMode);
+            Assert.True(me.isAdm);
+            Assert.Equal(new[] { "Alice-PC", "Bob-PC", "Carol-PC" }, me.Joiners.Keys.OrderBy(k => k));
+
+            // A PC logging in now joins under conference control and cannot take the moderator's place.
+            NSSServer dave = Login("127.0.0.71", "Dave-PC");
+            Assert.Equal(1, dave.CurrentControlMode);
+            Assert.Equal(-1, Within(() => dave.EnableConferenceControl("Dave", "secret")));
+
+            Assert.Equal(0, Within(() => me.DisableConferenceControl()));
+            Assert.Equal(0, me.CurrentControlMode);
+            Assert.False(me.isAdm);
+            Assert.Empty(me.Joiners);
+        }
+
+        [Fact]
+        public void PuttingAnAttendeeOnScreenIssuesHisJobAndTheReceiverShowsHim()
+        {
+            NSSServer me = Login("127.0.0.72", "Carol-PC");
+            Assert.Equal(0, Within(() => me.EnableConferenceControl("Carol", "secret")));
+            NSSJoiner alice = (NSSJoiner)me.Joiners["Alice-PC"];
+            NSSFeature mirror = new NSSFeature(NSSFeature.FeatureID.kNSSServer_Feature_ScreenMirror);
+
+            Assert.Equal(0, Within(() => me.StartJoinerFeature(alice, mirror)));
+            Assert.Equal(NSSJoiner.kFT_Active, alice.FeatureStatus);     // Running comes with UpdateAdmUIPlay, on the GUI thread
+            Assert.Equal("Alice-PC", ReceiverSdk.Sdk.Find("127.0.0.72").Presenter);
+            // A second start for him is refused until his state comes back.
+            Assert.Equal(-1, Within(() => me.StartJoinerFeature(alice, mirror)));
+        }
+
+        [Fact]
+        public void AdminPasswordSetByTheModeratorIsTheOneAskedNextAndResetLetsTheNextOneSetIt()
+        {
+            NSSServer me = Login("127.0.0.73", "Carol-PC");
+            Assert.Equal(0, Within(() => me.EnableConferenceControl("Carol", "secret")));
+            Assert.Equal(0, me.ChangeAdminPassword("secret", "n3w"));
+            Assert.Equal(0, Within(() => me.DisableConferenceControl()));
+
+            Assert.Equal(-3, Within(() => me.EnableConferenceControl("Carol", "secret")));
+            Assert.Equal(0, Within(() => me.EnableConferenceControl("Carol", "n3w")));
+
+            Assert.Equal(0, me.ResetAdminPassword());
+            Assert.Equal(0, Within(() => me.DisableConferenceControl()));
+            // The first password given after a reset becomes the admin password (FirstAuth).
+            Assert.Equal(1, Within(() => me.EnableConferenceControl("Carol", "other")));
+            Assert.True(me.isAdm);
+        }
+
+        [Fact]
+        public void PreviewRequestBringsTheAttendeesScreenToTheRegisteredReceiver()
+        {
+            // The calls of JoinerPreviewer.Init and StartPreview, whose class names WPF types.
+            PMPBCManaged pbc = Login("127.0.0.74", "Carol-PC").PlaybackController;
+            Dictionary<string, object> opened = null;
+            ManualResetEventSlim done = new ManualResetEventSlim();
+            Dictionary<string, object> open = new Dictionary<string, object> { { "ExchangeType", 0 }, { "JoinerCount", 1 }, { "JoinerID_0", "Bob-PC" } };
+            Assert.True(pbc.Command("PM_PBC_CMD_OpenMsgDataExchange", open, (i, o) => { opened = i; done.Set(); }));
+            Assert.True(done.Wait(TimeSpan.FromSeconds(20)));
+            Assert.Equal(0, (int)opened["ErrorCode"]);
+
+            object service = null;
+            Assert.True(pbc.GetServiceProvider("PMCom_DataService", ref service));
+            MemoryStream received = new MemoryStream();
+            ManualResetEventSlim complete = new ManualResetEventSlim();
+            long length = -1;
+            uint ticket = ((DataServiceManaged)service).RegisterDataReceiver(0, d =>
+            {
+                uint n = (uint)d["DataLen"];
+                if (n == 0) return;
+                byte[] unit = new byte[n];
+                Marshal.Copy((IntPtr)d["Data"], unit, 0, (int)n);
+                if (length < 0) { length = IPAddress.NetworkToHostOrder(BitConverter.ToInt64(unit, 0)); return; }
+                received.Write(unit, 0, unit.Length);
+                if (received.Length == length) complete.Set();
+            });
+            Dictionary<string, object> request = new Dictionary<string, object> { { "Width", 160.0 }, { "Height", 120.0 }, { "Quality", 5 },
+                { "RxTicket", ticket }, { "ExchangeID", (uint)opened["DataExchangeID"] } };
+            Assert.True(pbc.IssueCommand2Peer("PM_DTS_CMD_GetPreview2", request, null, (uint)opened["MsgExchangeID"]));
+
+            Assert.True(complete.Wait(TimeSpan.FromSeconds(20)), "no preview came");
+            byte[] image = received.ToArray();
+            Assert.Equal("BM", System.Text.Encoding.ASCII.GetString(image, 0, 2));
+            Assert.Equal(160, BitConverter.ToInt32(image, 18));
+            Assert.Equal(120, BitConverter.ToInt32(image, 22));
+        }
+    }
+}
