@@ -12,7 +12,6 @@ using System.Net.Sockets;
 
 
 using NSSModel;
-using TalviVel;
 
 using System.Management;
 using System.Net.NetworkInformation;
@@ -350,7 +349,7 @@ namespace DraveRia
                 m_PanelForm.MenuAdvOptions.Visibility = System.Windows.Visibility.Collapsed;
 
                 // Zoom and area mirroring are offered only outside MIRROR_EXTEND.
-                if (m_Setting.MirrorMode != (int)MirrorMode.MIRROR_EXTEND && m_PanelForm.isAllowZoomIn)
+                if (m_Setting.MirrorMode != (int)Utility.eSSMode.ExtendMode && m_PanelForm.isAllowZoomIn)
                 {
                     m_PanelForm.MenuZoomIn.Visibility = System.Windows.Visibility.Visible;
                     m_PanelForm.MirrorSpecificArea.Visibility = System.Windows.Visibility.Visible;
@@ -404,7 +403,7 @@ namespace DraveRia
                 // MirrorExtendDisplay visible.
                 return;
             }
-            else if (m_Setting.MirrorMode == (int)MirrorMode.MIRROR_MIRROR)
+            else if (m_Setting.MirrorMode == (int)Utility.eSSMode.MirrorMode)
             {
                 if (m_PanelForm.m_ScreenMirror != null)
                 {
