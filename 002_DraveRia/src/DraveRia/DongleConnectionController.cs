@@ -17,6 +17,16 @@ namespace DraveRia
     /// </summary>
     class DongleConnectionController : NSSModel.BelongingsScanObserver
     {
+        /// <summary>
+        /// The steps of a connection, in order; ConnectStatus holds them as ints.
+        /// </summary>
+        public enum eConnectStatus { Initial, Connecting, WifiConnecting, WifiConnected, Scaning, Connected, Logined }
+
+        /// <summary>
+        /// A record's m_SupportedFeatures, as DiscoveryForm's twin check compares them.
+        /// </summary>
+        enum VideoType { AUDIO_ONLY = 2, AUDIO_VIDEO = 3, AUDIO_VIDEO_DOCUMENT = 7 }
+
         private static DongleConnectionController m_DongleConnectionController;
         private static AppSetting m_Setting;
         private NSSModel.NSSServer m_Server;

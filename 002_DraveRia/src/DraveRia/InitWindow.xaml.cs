@@ -1144,31 +1144,31 @@ namespace DraveRia
 
         private void DongleConnectionStatusChanged(Object Sender, int oldValue, int newValue)
         {
-            if (newValue == (int)DongleConnectionController.ConnectStatus.Reset)
+            if (newValue == (int)DongleConnectionController.eConnectStatus.Initial)
             {
 
             }
-            else if (newValue == (int)DongleConnectionController.ConnectStatus.BluetoothConnect)
+            else if (newValue == (int)DongleConnectionController.eConnectStatus.Connecting)
             {
                 DongleConnectionController.WifiConnect();
             }
-            else if (newValue == (int)DongleConnectionController.ConnectStatus.BluetoothReady)
+            else if (newValue == (int)DongleConnectionController.eConnectStatus.WifiConnecting)
             {
                 
             }
-            else if (newValue == (int)DongleConnectionController.ConnectStatus.WifiStartJoining)
+            else if (newValue == (int)DongleConnectionController.eConnectStatus.WifiConnected)
             {
                 DongleConnectionController.StartScan();
             }
-            else if (newValue == (int)DongleConnectionController.ConnectStatus.WifiJoinReady)
+            else if (newValue == (int)DongleConnectionController.eConnectStatus.Scaning)
             {
 
             }
-            else if (newValue == (int)DongleConnectionController.ConnectStatus.WifiConnected)
+            else if (newValue == (int)DongleConnectionController.eConnectStatus.Connected)
             {
 
             }
-            else if (newValue == (int)DongleConnectionController.ConnectStatus.Ready)
+            else if (newValue == (int)DongleConnectionController.eConnectStatus.Logined)
             {
                 if (StartupWindow != null)
                     StartupWindow.Visibility = Visibility.Hidden;
