@@ -26,11 +26,12 @@ namespace DraveRia
         }
 
         /// <summary>
-        /// Returns true when the receiver accepted the password and this client is now the admin.
+        /// Returns true when the receiver accepted the password and this client is now the admin
+        /// (EnableConferenceControl gives 1 when this first password became the admin password).
         /// </summary>
         private bool Login(string password)
         {
-            if (m_Server.EnableConferenceControl(Environment.MachineName, password) != 0)
+            if (m_Server.EnableConferenceControl(Environment.MachineName, password) < 0)
                 return false;
             m_bLoggedIn = true;
             AppSetting.GetDefaultSetting().strAdmPwd = password;

@@ -781,7 +781,7 @@ namespace DraveRia
             m_AdmControlPanel = new AdminControlPanel(m_ScreenMirror);
             m_NewAdmControlPanel = new NewAdminControlPanel(m_ScreenMirror);
 
-            // m_DocumentPanel is created only on this path. The document panel methods require it.
+            // The document panel methods require m_DocumentPanel; StartAP_Normal creates it too.
             m_DocumentPanel = new DocumentSharePanel();
 
             MainPanel.GetDefaultAudioOutSpeaker();
@@ -805,19 +805,17 @@ namespace DraveRia
 
             if (bSelfTestSelection)
             {
-                // Both self-test branches return before the mirror and the panels are created, so
-                // MainPanel and the admin panels stay null on those paths.
+                // Both self-test branches go on to create the mirror and the panels below, which a
+                // later login shows.
                 if (CheckProcessExist())
                 {
                     SetupWindowSF = new SetupWindow();
                     SetupWindowSF.Hide();
                     System.Windows.MessageBox.Show(MessageBox_StartApp_Warning);
-                    return;
                 }
                 else
                 {
                     SelfTestConfirmation();
-                    return;
                 }
             }
             else
@@ -855,6 +853,7 @@ namespace DraveRia
 
             m_AdmControlPanel = new AdminControlPanel(m_ScreenMirror);
             m_NewAdmControlPanel = new NewAdminControlPanel(m_ScreenMirror);
+            m_DocumentPanel = new DocumentSharePanel();
         }
 
         private void StartAP()

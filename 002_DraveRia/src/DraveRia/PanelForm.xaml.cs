@@ -309,9 +309,10 @@ namespace DraveRia {
             imDrop.MouseLeftButtonDown += new MouseButtonEventHandler(imDrop_MouseLeftButtonDown);
 
             AttendeeList.SelectionChanged += new SelectionChangedEventHandler(AttendeeList_SelectionChanged);
-            // The handler is only created here, not attached. Keeping one instance lets it be
-            // added to and removed from a Click event with the same delegate.
+            // Keeping one instance lets it be added to and removed from a Click event with the
+            // same delegate.
             m_EnableConfCtrlHandler = new RoutedEventHandler(ConfCtrl_Click);
+            MenuDisableConfCtrl.Click += m_EnableConfCtrlHandler;
 
             // m_Setting is the shared default setting as well. These handlers run whenever any
             // code changes the matching value, not only this window.
