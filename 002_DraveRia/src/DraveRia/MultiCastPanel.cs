@@ -188,8 +188,8 @@ namespace DraveRia
             // drops from the list.
             this.m_updatingServer_Timer.Interval = new System.TimeSpan(0, 0, 30);
             this.m_updatingServer_Timer.Start();
-            // A null or empty name (the multicast start mode) leaves m_LoginRecordName null, and
-            // every discovered receiver is then added to the list.
+            // A null or empty name leaves m_LoginRecordName null, and discovered receivers are
+            // then never added to the list.
             if (LoginRecordName != null && LoginRecordName.Length > 0)
             {
                 m_LoginRecordName = LoginRecordName;
@@ -510,10 +510,9 @@ namespace DraveRia
                 multiCastAttendeeInfo.SelectBtState = false;
                 multiCastAttendeeInfo.IsMute = false;
                 // m_LoginRecordName is non-null only when the constructor received a non-empty
-                // name. Without one, every discovered receiver is added.
-                if (m_LoginRecordName == null)
-                    AttendeeList.Items.Add(multiCastAttendeeInfo);
-                else
+                // name. Without one, no discovered receiver is ever added, although its server and
+                // handlers are still created above.
+                if (m_LoginRecordName != null)
                 {
                     // Receivers whose name contains the login record name are left out of the
                     // list.
