@@ -131,11 +131,11 @@ namespace ReceiverSdk
 
         List<Session> Sessions() { lock (this) return m_Sessions.ToList(); }
 
-        /// <summary>A key of the receiver's remote control (PageUp, PageDown, AspectRatioCycle, SuspendFromRC, StopFromRC) goes to the logged-in PC.</summary>
+        /// <summary>A key of the receiver's remote control (PageUp, PageDown, AspectRatioCycle, SuspendFromRC, StopFromRC) goes to the logged-in PC, its name under "index".</summary>
         public bool RemoteControl(string key)
         {
             if (Sessions().Count == 0) return false;
-            Sdk.Notify("Command:" + key, new Dict { { "Command", key } });
+            Sdk.Notify("Command:" + key, new Dict { { "index", key } });
             return true;
         }
 
