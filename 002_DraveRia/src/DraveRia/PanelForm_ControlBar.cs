@@ -1008,7 +1008,7 @@ namespace DraveRia
         public static void HandleRunningInstance(System.Diagnostics.Process instance)
         {
             // Make sure the window is not minimized or maximized
-            ShowWindowAsync(instance.MainWindowHandle, (int)Enums.WindowShowStyle.ShowNormal);
+            ShowWindowAsync(instance.MainWindowHandle, WS_SHOWNORMAL);
 
             // Set the real intance to foreground window
             SetForegroundWindow(instance.MainWindowHandle);
