@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading;
+using System.Threading.Tasks;
 using IxroVo;
 using NSSModel;
 using ReceiverSdk;
@@ -157,7 +158,9 @@ namespace DraveRia.Tests
         {
             NSSServer server = Login("2468");
             // The first admin password given becomes the receiver's (FirstAuth: 1).
-            Assert.Equal(1, server.EnableConferenceControl("Test-PC", "secret"));
+            Task<int> enable = Task.Run(() => server.EnableConferenceControl("Test-PC", "secret"));
+            Assert.True(enable.Wait(5000));
+            Assert.Equal(1, enable.Result);
             NSSJoiner alice = (NSSJoiner)server.Joiners["Alice-PC"];
             Assert.Equal(0, server.StartJoinerFeature(alice, new NSSScreenMirror()));
             Assert.Equal("Alice-PC", Sdk.Find("127.0.0.11").Presenter);
@@ -170,7 +173,8 @@ namespace DraveRia.Tests
             PBCCommandAssistant assistant = new PBCCommandAssistant();
             Assert.Equal(0, assistant.IssueTo(server.PlaybackController, "SetAudioVolume", new Dictionary<string, object> { { "Index", 17 } }, 0, false, false));
             object volume = null;
-            assistant.IssueTo(server.PlaybackController, "GetAudioVolume", new Dictionary<string, object>(), (i, o) => volume = i["Volume"], 0, true, false);
+            assistant.IssueTo(server.PlaybackController, "GetAudioVolume", new Dictionary<string, object>(), (i, o) => volume = i["Volume"], 0, false, false);
+            WaitFor(() => volume != null);
             Assert.Equal(17, volume);
         }
 
