@@ -6,6 +6,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
+using System.Threading;
 using Dict = System.Collections.Generic.Dictionary<string, object>;
 
 namespace ReceiverSdk
@@ -128,8 +129,9 @@ namespace ReceiverSdk
         public static readonly InformWall Default = new InformWall();
         public bool AutoLayout, Started;
         public int Layout, DisplayMode;
-        /// <summary>The program's display-view controller: gives a view handle for a view ID, or null.</summary>
+        /// <summary>The program's display-view controller: gives a view handle for a view ID, or null; takes a view back.</summary>
         public Func<int, object> AcquireView;
+        public Action<int> ReleaseView;
         readonly Dictionary<int, View> m_Views = new Dictionary<int, View>();
         IWall m_Wall;
 
@@ -202,6 +204,16 @@ namespace ReceiverSdk
             object handle = AcquireView != null ? AcquireView(viewID) : null;
             IWall wall = m_Wall;
             if (handle != null && wall != null) wall.LayoutChanged(Layout);
+        }
+
+        /// <summary>
+        /// Media stops playing in a view: the display-view controller is told to release it, on a thread of its own,
+        /// since the controller waits for the wall's answer, which comes on the worker.
+        /// </summary>
+        internal void StopIn(int viewID)
+        {
+            Action<int> release = ReleaseView;
+            if (release != null) ThreadPool.QueueUserWorkItem(_ => release(viewID));
         }
     }
 }

@@ -90,8 +90,11 @@ namespace ReceiverSdk
 
         public string Presenter
         {
-            get { lock (this) return Features.Where(f => f.Value.Count > 0).Select(f => f.Key).FirstOrDefault(); }
+            get { lock (this) return Features.Where(f => f.Value.Keys.Any(Presenting)).Select(f => f.Key).FirstOrDefault(); }
         }
+
+        /// <summary>Desktop (1) and camera (2) present; the audio input/output feature (0x1000) runs beside them.</summary>
+        static bool Presenting(uint feature) { return feature == 1 || feature == 2; }
 
         /// <summary>Logs a joiner in with the login code; null when the code is wrong.</summary>
         public Session Connect(string joinerID, string loginCode, string api, Dict playArgs)
@@ -99,26 +102,48 @@ namespace ReceiverSdk
             if (!Online || (LoginCode.Length > 0 && loginCode != LoginCode))
                 return null;
             Session s = new Session(this, joinerID ?? "", api, playArgs);
+            bool first;
             lock (this)
             {
+                first = !m_Sessions.Any(x => x.JoinerID == s.JoinerID);
                 m_Sessions.Add(s);
                 if (!Features.ContainsKey(s.JoinerID)) Features[s.JoinerID] = new Dictionary<uint, int>();
             }
-            SendToModerator("AddJoiner", new Dict { { "JoinerID", s.JoinerID } });
+            if (first) SendToModerator("AddJoiner", new Dict { { "JoinerID", s.JoinerID } });
             return s;
         }
 
+        /// <summary>
+        /// Serves the receiver's camera and speakerphone over RTSP (rtsp://address:554/mjpg&lt;token&gt;?w=&amp;h=) to the
+        /// camera holder's token only; null otherwise. The stream is one more session of the holder, and its device is
+        /// reported connected (PM_UVC_RTSP_CONNECTION_STATUS: Status 2, DeviceID).
+        /// </summary>
+        public Session Stream(string device, Uri url, string api, Dict playArgs)
+        {
+            string holder;
+            lock (this) holder = Online && CameraHolder != null && url.AbsolutePath == "/mjpg" + CameraToken ? CameraHolder : null;
+            if (holder == null)
+                return null;
+            Session s = new Session(this, holder, api, playArgs);
+            lock (this) m_Sessions.Add(s);
+            Sdk.Notify("PM_UVC_RTSP_CONNECTION_STATUS", new Dict { { "Status", 2 }, { "DeviceID", device } });
+            return s;
+        }
+
+        /// <summary>A joiner is gone with its last session (a PC may hold more: screen view, camera stream).</summary>
         internal void Leave(Session s, bool report)
         {
+            bool last;
             lock (this)
             {
                 m_Sessions.Remove(s);
-                if (!m_Sessions.Any(x => x.JoinerID == s.JoinerID)) Features.Remove(s.JoinerID);
-                if (Moderator == s.JoinerID) Moderator = null;
-                if (CameraHolder == s.JoinerID) CameraHolder = null;
+                last = !m_Sessions.Any(x => x.JoinerID == s.JoinerID);
+                if (last) Features.Remove(s.JoinerID);
+                if (last && Moderator == s.JoinerID) Moderator = null;
+                if (last && CameraHolder == s.JoinerID) CameraHolder = null;
             }
             s.Dropped(report);
-            SendToModerator("RemoveJoiner", new Dict { { "JoinerID", s.JoinerID } });
+            if (last) SendToModerator("RemoveJoiner", new Dict { { "JoinerID", s.JoinerID } });
         }
 
         /// <summary>The receiver is switched off or leaves the network: it is reported lost and every session drops.</summary>
@@ -147,7 +172,7 @@ namespace ReceiverSdk
 
         void SendToModerator(string command, Dict data) { Send(command, data, s => s.JoinerID == Moderator); }
 
-        static string Feature(uint id) { return id == 2 ? "PM_Feature_Cam" : "PM_Feature_Desktop"; }
+        static string Feature(uint id) { return id == 2 ? "PM_Feature_Cam" : id == 0x1000 ? "PM_Feature_AudioInputOutput" : "PM_Feature_Desktop"; }
 
         /// <summary>Sets a joiner's feature state and tells that joiner's sessions and the moderator.</summary>
         int SetFeature(string joiner, uint feature, int state)
@@ -159,13 +184,13 @@ namespace ReceiverSdk
                 if (state == Running && !f.ContainsKey(feature))
                 {
                     string other = Presenter;       // one presenter at a time: the one before stops
-                    if (other != null && other != joiner) foreach (uint id in Features[other].Keys.ToList()) SetFeature(other, id, Stopped);
+                    if (Presenting(feature) && other != null && other != joiner) foreach (uint id in Features[other].Keys.Where(Presenting).ToList()) SetFeature(other, id, Stopped);
                 }
                 else if (!f.ContainsKey(feature)) return ErrFailed;
                 if (state == Stopped) f.Remove(feature); else f[feature] = state;
             }
             foreach (Session s in Sessions().Where(x => x.JoinerID == joiner)) s.FeatureChanged(Feature(feature), state);
-            SendToModerator(state == Stopped ? "UpdateAdmUIStop" : "UpdateAdmUIPlay", new Dict { { "Presenter", joiner }, { "FeatureName", Feature(feature) } });
+            if (Presenting(feature)) SendToModerator(state == Stopped ? "UpdateAdmUIStop" : "UpdateAdmUIPlay", new Dict { { "Presenter", joiner }, { "FeatureName", Feature(feature) } });
             return ErrNone;
         }
 

@@ -39,8 +39,14 @@ namespace ReceiverSdk
             PlayArgs = playArgs ?? new Dict();
             Connected = true;
             // Playing the receiver's media in a window: the player asks the program's display-view controller for the view.
-            if (api.StartsWith("PBC_MultiMode") && PlayArgs.ContainsKey("PM_Display_DisplayViewID"))
-                Sdk.Post(() => InformWall.Default.PlayIn(Convert.ToInt32(PlayArgs["PM_Display_DisplayViewID"])));
+            if (ViewID != 0)
+                Sdk.Post(() => InformWall.Default.PlayIn(ViewID));
+        }
+
+        /// <summary>The display view the receiver's media plays in; 0 when none.</summary>
+        int ViewID
+        {
+            get { return Api.StartsWith("PBC_MultiMode") && PlayArgs.ContainsKey("PM_Display_DisplayViewID") ? Convert.ToInt32(PlayArgs["PM_Display_DisplayViewID"]) : 0; }
         }
 
         public void Disconnect()
@@ -52,6 +58,7 @@ namespace ReceiverSdk
         {
             Connected = false;
             if (report) Sdk.Post(() => { if (StatusChanged != null) StatusChanged(Handle, Receiver.Stopped, new Dict()); });
+            if (ViewID != 0) InformWall.Default.StopIn(ViewID);
         }
 
         public object AddCommandHandler(string name, Action<Dict, Dict> handler)

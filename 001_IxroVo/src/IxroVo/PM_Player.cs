@@ -1,3 +1,4 @@
+using System;
 using ReceiverSdk;
 
 namespace IxroVo
@@ -53,16 +54,20 @@ namespace IxroVo
         }
 
         /// <summary>
-        /// Logs in to the receiver at the record's address as joiner m_OwnerID with the login code in m_Password.
+        /// Logs in to the receiver at the record's address as joiner m_OwnerID with the login code in m_Password;
+        /// with a "PM_UVC_CUSTOMIZED_ADDRESS" play argument, plays that RTSP address for the device m_Name instead.
         /// PBC is set only on success.
         /// </summary>
         public PMPlayerError Connect(BelongingsRecordManaged Record, string APIName, ref PMPBCManaged PBC)
         {
-            Receiver receiver = Sdk.Find(Record.m_Address);
+            object rtsp;
+            Uri url = Record.m_PlayArgs.TryGetValue("PM_UVC_CUSTOMIZED_ADDRESS", out rtsp) ? new Uri((string)rtsp) : null;
+            Receiver receiver = Sdk.Find(url != null ? url.Host : Record.m_Address);
             if (receiver == null)
                 return PMPlayerError.kPMSError_PeerUnreachable;
 
-            Session session = receiver.Connect(Record.m_OwnerID, Record.m_Password, APIName, Record.m_PlayArgs);
+            Session session = url != null ? receiver.Stream(Record.m_Name, url, APIName, Record.m_PlayArgs)
+                                          : receiver.Connect(Record.m_OwnerID, Record.m_Password, APIName, Record.m_PlayArgs);
             if (session == null)
                 return PMPlayerError.kPMSError_AuthenticationFailed;
 

@@ -457,8 +457,9 @@ namespace DraveRia
             {
                 return;
             }
-            m_System.m_PMPlayer.Disconnect(m_PBC);
+            // Reset before disconnecting, so the report of the end cannot come before it and be lost.
             m_StopMediaFinishEvent.Reset();
+            m_System.m_PMPlayer.Disconnect(m_PBC);
             // Blocks with no timeout until OnPBCStatusChanged sets the event.
             NSSModelUtils.Wait(m_StopMediaFinishEvent, NSSModelUtils.InfiniteTimeout);
         }

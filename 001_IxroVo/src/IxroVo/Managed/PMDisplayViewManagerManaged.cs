@@ -22,15 +22,18 @@ namespace IxroVo
         }
 
         /// <summary>
-        /// A view handle is taken only when the controller returns true with a boxed IntPtr.
+        /// A view handle is taken only when the controller returns true with a boxed IntPtr; the controller releases
+        /// the view when what plays in it stops.
         /// </summary>
         public void SetDisplayViewController(IPMGUIDisplayViewController Controller)
         {
             if (Controller == null)
             {
                 InformWall.Default.AcquireView = null;
+                InformWall.Default.ReleaseView = null;
                 return;
             }
+            InformWall.Default.ReleaseView = Controller.ReleaseDisplayView;
             InformWall.Default.AcquireView = ViewID =>
             {
                 object handle = null;
