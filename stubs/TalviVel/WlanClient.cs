@@ -18,14 +18,14 @@ namespace TalviVel
         private static string s_LoadedFile;
         private static WlanInterface[] s_Interfaces;
 
-        /// <summary>No [Adapter] section in the settings file: no Wi-Fi interface.</summary>
+        /// <summary>No [Adapter] Name in the settings file: no Wi-Fi interface.</summary>
         public WlanClient()
         {
             if (s_LoadedFile != SettingsFile)
             {
                 List<string[]> entries = StubSettings.Read(SettingsFile);
                 string[] name = entries.Find(e => e[0] == "Adapter" && e[1] == "Name");
-                s_Interfaces = name == null ? new WlanInterface[0] : new[] { new WlanInterface(name[2], SettingsFile) };
+                s_Interfaces = name == null ? new WlanInterface[0] : new[] { new WlanInterface(SettingsFile) };
                 s_LoadedFile = SettingsFile;
             }
         }
@@ -47,11 +47,8 @@ namespace TalviVel
             /// <summary>"connect SSID", "connect-failed SSID", "disconnect SSID", in order.</summary>
             public readonly List<string> History = new List<string>();
 
-            public string InterfaceName { get; private set; }
-
-            internal WlanInterface(string name, string settingsFile)
+            internal WlanInterface(string settingsFile)
             {
-                InterfaceName = name;
                 m_SettingsFile = settingsFile;
                 Scan();
                 string[] connected = StubSettings.Read(settingsFile).Find(e => e[0] == "Adapter" && e[1] == "Connected");
