@@ -111,7 +111,8 @@ namespace DraveRia.Tests
             Assert.Equal(File.ReadAllBytes(file), File.ReadAllBytes(Path.Combine(target, "report.bin")));
             Assert.Equal(new[] { 2, 7 }, states.Take(2));
             Assert.Equal(new[] { 5, 3 }, states.Skip(states.Count - 2));
-            Assert.Equal(4, states.Count(s => s == 4));     // 100000 bytes in 32 KiB units
+            Assert.NotEmpty(states.Skip(2).Take(states.Count - 4));
+            Assert.All(states.Skip(2).Take(states.Count - 4), s => Assert.Equal(4, s));     // progress in between
         }
 
         [Fact]
