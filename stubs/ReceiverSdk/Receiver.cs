@@ -14,7 +14,7 @@ namespace ReceiverSdk
     public sealed class Receiver
     {
         public const int Running = 1002, Stopped = 1004, Paused = 1005;
-        public const int ErrNone = 0, ErrFailed = -1, ErrAuth = -3;
+        public const int ErrNone = 0, ErrFailed = -1, ErrAuth = -3, ErrPresenterExist = -8;
 
         public readonly string Name, Address, LoginCode, DisplayVersion;
         public readonly int Port, DeviceType;
@@ -131,11 +131,11 @@ namespace ReceiverSdk
 
         List<Session> Sessions() { lock (this) return m_Sessions.ToList(); }
 
-        /// <summary>A key of the receiver's remote control (PageUp, PageDown, AspectRatioCycle, SuspendFromRC, StopFromRC) goes to the logged-in PC.</summary>
+        /// <summary>A key of the receiver's remote control (PageUp, PageDown, AspectRatioCycle, SuspendFromRC, StopFromRC) goes to the logged-in PC, its name under "index".</summary>
         public bool RemoteControl(string key)
         {
             if (Sessions().Count == 0) return false;
-            Sdk.Notify("Command:" + key, new Dict { { "Command", key } });
+            Sdk.Notify("Command:" + key, new Dict { { "index", key } });
             return true;
         }
 
@@ -330,6 +330,10 @@ namespace ReceiverSdk
             {
                 case "NS_CMD_Transfer":
                     if (feature != 1 && feature != 2) return ErrFailed;
+                    // Another joiner presenting is replaced only when the start says Force, or by the moderator.
+                    string presenter = Presenter;
+                    if (presenter != null && presenter != joiner && Moderator != from.JoinerID && !(a.ContainsKey("Force") && (bool)a["Force"]))
+                        return ErrPresenterExist;
                     return SetFeature(joiner, feature, Running);
                 case "NSS_CMD_StopFeature":
                     return SetFeature(joiner, feature, Stopped);
