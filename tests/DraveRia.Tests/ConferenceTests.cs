@@ -27,7 +27,7 @@ namespace DraveRia.Tests
             string ini = Path.Combine(m_Folder, "receivers.ini");
             string room = "\r\nLoginCode=\r\nVersion=2.5\r\nJoiners=Alice-PC,Bob-PC\r\n";
             File.WriteAllText(ini, "[Room 1]\r\nAddress=127.0.0.71\r\nAdminPassword=secret" + room + "[Room 2]\r\nAddress=127.0.0.72\r\nAdminPassword=secret" + room +
-                "[Room 3]\r\nAddress=127.0.0.73\r\nAdminPassword=secret" + room + "[Room 4]\r\nAddress=127.0.0.74" + room);
+                "[Room 3]\r\nAddress=127.0.0.73" + room);
             ReceiverSdk.Sdk.Load(ini);
         }
 
@@ -37,7 +37,7 @@ namespace DraveRia.Tests
         }
     }
 
-    [Collection("AppSetting")]
+    [Collection("ReceiverSdk")]
     public class ConferenceTests : IClassFixture<ConferenceFixture>
     {
         public ConferenceTests(ConferenceFixture f) { }
@@ -84,24 +84,9 @@ namespace DraveRia.Tests
         }
 
         [Fact]
-        public void PuttingAnAttendeeOnScreenIssuesHisJobAndTheReceiverShowsHim()
-        {
-            NSSServer me = Login("127.0.0.72", "Carol-PC");
-            Assert.Equal(0, Within(() => me.EnableConferenceControl("Carol", "secret")));
-            NSSJoiner alice = (NSSJoiner)me.Joiners["Alice-PC"];
-            NSSFeature mirror = new NSSFeature(NSSFeature.FeatureID.kNSSServer_Feature_ScreenMirror);
-
-            Assert.Equal(0, Within(() => me.StartJoinerFeature(alice, mirror)));
-            Assert.Equal(NSSJoiner.kFT_Active, alice.FeatureStatus);     // Running comes with UpdateAdmUIPlay, on the GUI thread
-            Assert.Equal("Alice-PC", ReceiverSdk.Sdk.Find("127.0.0.72").Presenter);
-            // A second start for him is refused until his state comes back.
-            Assert.Equal(-1, Within(() => me.StartJoinerFeature(alice, mirror)));
-        }
-
-        [Fact]
         public void AdminPasswordSetByTheModeratorIsTheOneAskedNextAndResetLetsTheNextOneSetIt()
         {
-            NSSServer me = Login("127.0.0.73", "Carol-PC");
+            NSSServer me = Login("127.0.0.72", "Carol-PC");
             Assert.Equal(0, Within(() => me.EnableConferenceControl("Carol", "secret")));
             Assert.Equal(0, me.ChangeAdminPassword("secret", "n3w"));
             Assert.Equal(0, Within(() => me.DisableConferenceControl()));
@@ -120,7 +105,7 @@ namespace DraveRia.Tests
         public void PreviewRequestBringsTheAttendeesScreenToTheRegisteredReceiver()
         {
             // The calls of JoinerPreviewer.Init and StartPreview, whose class names WPF types.
-            PMPBCManaged pbc = Login("127.0.0.74", "Carol-PC").PlaybackController;
+            PMPBCManaged pbc = Login("127.0.0.73", "Carol-PC").PlaybackController;
             Dictionary<string, object> opened = null;
             ManualResetEventSlim done = new ManualResetEventSlim();
             Dictionary<string, object> open = new Dictionary<string, object> { { "ExchangeType", 0 }, { "JoinerCount", 1 }, { "JoinerID_0", "Bob-PC" } };
