@@ -27,6 +27,9 @@ namespace ReceiverSdk
         static bool s_Scanning, s_Probing;
         static IntPtr s_DomainHandle;
         static int s_NextId = 1;
+        // While a scan runs, the receivers on the network announce themselves again every 10 s, as on a LAN (the
+        // program drops a receiver that is not seen again within 30 s).
+        static readonly Timer s_Announce = new Timer(_ => { if (s_Scanning) Announce(); }, null, 10000, 10000);
 
         /// <summary>Last value posted for every configuration key (PM_Desktop_*, PM_VS_*, ...).</summary>
         public static readonly Dict Config = new Dict();
@@ -226,6 +229,11 @@ namespace ReceiverSdk
         {
             s_Scanning = true;
             Notify(ScanNotification, new Dict { { "Status", 0 } });
+            Announce();
+        }
+
+        static void Announce()
+        {
             foreach (Receiver r in Receivers.Where(r => r.Online)) Notify(ScanNotification, r.Report(1, FoundState));
         }
 
