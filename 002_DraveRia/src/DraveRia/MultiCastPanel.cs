@@ -188,8 +188,8 @@ namespace DraveRia
             // drops from the list.
             this.m_updatingServer_Timer.Interval = new System.TimeSpan(0, 0, 30);
             this.m_updatingServer_Timer.Start();
-            // A null or empty name leaves m_LoginRecordName null, and discovered receivers are
-            // then never added to the list.
+            // A null or empty name leaves m_LoginRecordName null, and no discovered receiver is
+            // then left out of the list.
             if (LoginRecordName != null && LoginRecordName.Length > 0)
             {
                 m_LoginRecordName = LoginRecordName;
@@ -510,16 +510,11 @@ namespace DraveRia
                 multiCastAttendeeInfo.SelectBtState = false;
                 multiCastAttendeeInfo.IsMute = false;
                 // m_LoginRecordName is non-null only when the constructor received a non-empty
-                // name. Without one, no discovered receiver is ever added, although its server and
-                // handlers are still created above.
-                if (m_LoginRecordName != null)
+                // name. Receivers whose name contains it are left out of the list; without one
+                // (multicast start mode) every receiver is listed.
+                if (m_LoginRecordName == null || multiCastAttendeeInfo.ServerName.Contains(this.m_LoginRecordName) == false)
                 {
-                    // Receivers whose name contains the login record name are left out of the
-                    // list.
-                    if (multiCastAttendeeInfo.ServerName.Contains(this.m_LoginRecordName) == false)
-                    {
-                        AttendeeList.Items.Add(multiCastAttendeeInfo);
-                    }
+                    AttendeeList.Items.Add(multiCastAttendeeInfo);
                 }
                 // The count is refreshed even when the row was filtered out.
                 LabSelectingCount.Content = selected_row_count + "/" + AttendeeList.Items.Count;
