@@ -27,7 +27,7 @@ namespace DraveRia.Tests
             string ini = Path.Combine(m_Folder, "receivers.ini");
             string room = "\r\nLoginCode=\r\nVersion=2.5\r\nJoiners=Alice-PC,Bob-PC\r\n";
             File.WriteAllText(ini, "[Room 1]\r\nAddress=127.0.0.71\r\nAdminPassword=secret" + room + "[Room 2]\r\nAddress=127.0.0.72\r\nAdminPassword=secret" + room +
-                "[Room 3]\r\nAddress=127.0.0.73" + room);
+                "[Room 3]\r\nAddress=127.0.0.73" + room + "[Room 4]\r\nAddress=127.0.0.74\r\nConferenceControl=0" + room);
             ReceiverSdk.Sdk.Load(ini);
         }
 
@@ -72,8 +72,12 @@ namespace DraveRia.Tests
             Assert.True(me.isAdm);
             Assert.Equal(new[] { "Alice-PC", "Bob-PC", "Carol-PC" }, me.Joiners.Keys.OrderBy(k => k));
 
-            // A PC logging in now joins under conference control and cannot take the moderator's place.
+            // A PC logging in now joins the moderator's list, under conference control, and cannot take his place.
+            ManualResetEventSlim joined = new ManualResetEventSlim();
+            me.JoinersChanged += (s, state, list) => { if (state == 0 && list.ContainsKey("Dave-PC")) joined.Set(); };
             NSSServer dave = Login("127.0.0.71", "Dave-PC");
+            Assert.True(joined.Wait(TimeSpan.FromSeconds(20)));
+            Assert.IsType<NSSJoiner>(me.Joiners["Dave-PC"]);
             Assert.Equal(1, dave.CurrentControlMode);
             Assert.Equal(-1, Within(() => dave.EnableConferenceControl("Dave", "secret")));
 
@@ -81,6 +85,16 @@ namespace DraveRia.Tests
             Assert.Equal(0, me.CurrentControlMode);
             Assert.False(me.isAdm);
             Assert.Empty(me.Joiners);
+        }
+
+        [Fact]
+        public void ReceiverWithoutConferenceControlRefusesAModerator()
+        {
+            NSSServer me = Login("127.0.0.74", "Carol-PC");
+            Assert.True(me.isConferenceControlDisable);     // as the receiver told at login
+            Assert.Equal(-1, Within(() => me.EnableConferenceControl("Carol", "secret")));
+            Assert.Equal(0, me.CurrentControlMode);
+            Assert.False(me.isAdm);
         }
 
         [Fact]
