@@ -14,7 +14,7 @@ namespace ReceiverSdk
     public sealed class Receiver
     {
         public const int Running = 1002, Stopped = 1004, Paused = 1005;
-        public const int ErrNone = 0, ErrFailed = -1, ErrAuth = -3;
+        public const int ErrNone = 0, ErrFailed = -1, ErrAuth = -3, ErrPresenterExist = -8;
 
         public readonly string Name, Address, LoginCode, DisplayVersion;
         public readonly int Port, DeviceType, Attr;
@@ -30,6 +30,7 @@ namespace ReceiverSdk
         /// <summary>Shared documents: session ID to the sharer and the paths of its files.</summary>
         public readonly Dictionary<uint, KeyValuePair<string, List<string>>> Shares = new Dictionary<uint, KeyValuePair<string, List<string>>>();
         readonly List<Session> m_Sessions = new List<Session>();
+        string m_Invited;       // the PC the moderator last asked to present
         readonly IntPtr m_UID, m_MAC;
         readonly byte[] m_UIDBytes, m_MACBytes;
 
@@ -134,11 +135,11 @@ namespace ReceiverSdk
 
         List<Session> Sessions() { lock (this) return m_Sessions.ToList(); }
 
-        /// <summary>A key of the receiver's remote control (PageUp, PageDown, AspectRatioCycle, SuspendFromRC, StopFromRC) goes to the logged-in PC.</summary>
+        /// <summary>A key of the receiver's remote control (PageUp, PageDown, AspectRatioCycle, SuspendFromRC, StopFromRC) goes to the logged-in PC, its name under "index".</summary>
         public bool RemoteControl(string key)
         {
             if (Sessions().Count == 0) return false;
-            Sdk.Notify("Command:" + key, new Dict { { "Command", key } });
+            Sdk.Notify("Command:" + key, new Dict { { "index", key } });
             return true;
         }
 
@@ -343,8 +344,13 @@ namespace ReceiverSdk
             {
                 case "NS_CMD_Transfer":
                     if (feature != 1 && feature != 2) return ErrFailed;
+                    // Another joiner presenting is replaced only when the start says Force, or by the moderator (or the PC he asked).
+                    string presenter = Presenter;
+                    if (presenter != null && presenter != joiner && Moderator != from.JoinerID && m_Invited != joiner && !(a.ContainsKey("Force") && (bool)a["Force"]))
+                        return ErrPresenterExist;
                     // A PC the moderator puts on screen is asked to present (it starts its feature itself).
-                    if (joiner != from.JoinerID && AskJoiner(joiner, "NS_CMD_Replay", new Dict { { "FeatureID", feature } })) return ErrNone;
+                    if (joiner != from.JoinerID && AskJoiner(joiner, "NS_CMD_Replay", new Dict { { "FeatureID", feature } })) { m_Invited = joiner; return ErrNone; }
+                    if (m_Invited == joiner) m_Invited = null;
                     return SetFeature(joiner, feature, Running);
                 case "NSS_CMD_StopFeature":
                     // A PC the moderator stops is told its presenting state, stopped, and stops its feature itself.

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading;
+using System.Threading.Tasks;
 using IxroVo;
 using NSSModel;
 using ReceiverSdk;
@@ -139,11 +140,27 @@ namespace DraveRia.Tests
         }
 
         [Fact]
+        public void StartingWhileAnotherPresentsNeedsForce()
+        {
+            Receiver room = Sdk.Find("127.0.0.11");
+            room.Connect("Other-PC", "2468", "PBC_ConferenceService", null).IssueJob("NS_CMD_Transfer", new Dictionary<string, object> { { "FeatureID", 1u } }, null);
+            WaitFor(() => room.Presenter == "Other-PC");
+            NSSServer server = Login("2468");
+            // Auto-play doesn't force: the receiver is occupied (-8); the Play button forces and takes over.
+            Assert.Equal(-8, server.StartFeature(new NSSScreenMirror(), new Dictionary<string, object> { { "Force", false } }));
+            Assert.Equal(5, server.FeatureStatus);
+            Assert.Equal(0, server.StartFeature(new NSSScreenMirror(), new Dictionary<string, object> { { "Force", true } }));
+            Assert.Equal("Test-PC", room.Presenter);
+        }
+
+        [Fact]
         public void ModeratorPutsAJoinerOnScreen()
         {
             NSSServer server = Login("2468");
             // The first admin password given becomes the receiver's (FirstAuth: 1).
-            Assert.Equal(1, server.EnableConferenceControl("Test-PC", "secret"));
+            Task<int> enable = Task.Run(() => server.EnableConferenceControl("Test-PC", "secret"));
+            Assert.True(enable.Wait(5000));
+            Assert.Equal(1, enable.Result);
             NSSJoiner alice = (NSSJoiner)server.Joiners["Alice-PC"];
             Assert.Equal(0, server.StartJoinerFeature(alice, new NSSScreenMirror()));
             Assert.Equal("Alice-PC", Sdk.Find("127.0.0.11").Presenter);
@@ -156,8 +173,20 @@ namespace DraveRia.Tests
             PBCCommandAssistant assistant = new PBCCommandAssistant();
             Assert.Equal(0, assistant.IssueTo(server.PlaybackController, "SetAudioVolume", new Dictionary<string, object> { { "Index", 17 } }, 0, false, false));
             object volume = null;
-            assistant.IssueTo(server.PlaybackController, "GetAudioVolume", new Dictionary<string, object>(), (i, o) => volume = i["Volume"], 0, true, false);
+            assistant.IssueTo(server.PlaybackController, "GetAudioVolume", new Dictionary<string, object>(), (i, o) => volume = i["Volume"], 0, false, false);
+            WaitFor(() => volume != null);
             Assert.Equal(17, volume);
+        }
+
+        [Fact]
+        public void RemoteControlKeyReachesTheHandlerAsPanelFormReadsIt()
+        {
+            Login("2468");
+            // As PanelForm registers on login, and reads the key's name under "index".
+            object key = null;
+            m_System.m_CommandManager.AddCommandHandler("PageUp", (i, o) => key = i["index"]);
+            Assert.True(Sdk.Find("127.0.0.11").RemoteControl("PageUp"));
+            WaitFor(() => "PageUp".Equals(key));
         }
 
         [Fact]
