@@ -30,6 +30,7 @@ namespace ReceiverSdk
         /// <summary>Shared documents: session ID to the sharer and the paths of its files.</summary>
         public readonly Dictionary<uint, KeyValuePair<string, List<string>>> Shares = new Dictionary<uint, KeyValuePair<string, List<string>>>();
         readonly List<Session> m_Sessions = new List<Session>();
+        string m_Invited;       // the PC the moderator last asked to present
         readonly IntPtr m_UID, m_MAC;
         readonly byte[] m_UIDBytes, m_MACBytes;
 
@@ -369,12 +370,13 @@ namespace ReceiverSdk
             {
                 case "NS_CMD_Transfer":
                     if (feature != 1 && feature != 2) return ErrFailed;
-                    // Another joiner presenting is replaced only when the start says Force, or by the moderator.
+                    // Another joiner presenting is replaced only when the start says Force, or by the moderator (or the PC he asked).
                     string presenter = Presenter;
-                    if (presenter != null && presenter != joiner && Moderator != from.JoinerID && !(a.ContainsKey("Force") && (bool)a["Force"]))
+                    if (presenter != null && presenter != joiner && Moderator != from.JoinerID && m_Invited != joiner && !(a.ContainsKey("Force") && (bool)a["Force"]))
                         return ErrPresenterExist;
                     // A PC the moderator puts on screen is asked to present (it starts its feature itself).
-                    if (joiner != from.JoinerID && AskJoiner(joiner, "NS_CMD_Replay", new Dict { { "FeatureID", feature } })) return ErrNone;
+                    if (joiner != from.JoinerID && AskJoiner(joiner, "NS_CMD_Replay", new Dict { { "FeatureID", feature } })) { m_Invited = joiner; return ErrNone; }
+                    if (m_Invited == joiner) m_Invited = null;
                     return SetFeature(joiner, feature, Running);
                 case "NSS_CMD_StopFeature":
                     // A PC the moderator stops is told its presenting state, stopped, and stops its feature itself.
