@@ -642,6 +642,7 @@ namespace DraveRia
             {
                 m_SelectedJoiner = (NSSJoiner)m_Server.Joiners[joinerName];
                 var joiner = m_SelectedJoiner;
+                ListenToJoiner(joiner);
                 result = m_Server.StartJoinerFeature(joiner, m_ScreenMirror, args);
             }
 
@@ -683,6 +684,7 @@ namespace DraveRia
             {
                 m_SelectedJoiner = (NSSJoiner)m_Server.Joiners[joinerName];
                 var joiner = m_SelectedJoiner;
+                ListenToJoiner(joiner);
                 result = m_Server.StartJoinerFeature(joiner, m_ScreenMirror, args);
             }
 

@@ -87,8 +87,9 @@ namespace DraveRia
         private void imClose_MouseEnter(object sender, MouseEventArgs e) { m_CurrentSceneController.imClose_MouseEnter_Scene(); }
 
         /// <summary>
-        /// Closing asks to leave conference mode, as in the compact panel; every running share is
-        /// stopped first. Without Functions.ini nothing happens.
+        /// Closing asks to leave conference mode, as in the compact panel, which first stops its
+        /// own share (a suspended one is resumed first); attendees' shares are left running.
+        /// Without Functions.ini nothing happens.
         /// </summary>
         private void imClose_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
@@ -101,7 +102,15 @@ namespace DraveRia
             if (MessageBox.Show(message, caption, MessageBoxButton.YesNo, MessageBoxImage.Asterisk, MessageBoxResult.Yes) != MessageBoxResult.Yes)
                 return;
             m_CurrentSceneController.imClose_MouseLeftButtonDown_Scene();
-            stopAll();
+            if (m_Server.FeatureStatus == (int)FeatureState.kNSSServer_FeatureState_Running)
+            {
+                StopMirror(null);
+            }
+            if (m_Server.FeatureStatus == (int)FeatureState.kNSSServer_FeatureState_Suspend)
+            {
+                ResumeMirror();
+                StopMirror(null);
+            }
             ConfCtrl_Click(this, null);
         }
 
@@ -217,15 +226,21 @@ namespace DraveRia
 
         /// <summary>
         /// This panel tells the rows apart by sender, so it listens to every presenting joiner as
-        /// well as to the server (once per joiner).
+        /// well as to the server: a joiner that starts on his own (FeatureIncoming) and one the
+        /// admin starts (StartMirror, before the start call, since the joiner raises no
+        /// FeatureIncoming then). Once per joiner.
         /// </summary>
-        private void OnJoinerFeatureIncoming(object Sender, NSSFeature.FeatureID id, ref NSSFeature bindingFeature)
+        private void ListenToJoiner(NSSJoiner joiner)
         {
-            NSSJoiner joiner = (NSSJoiner)Sender;
             joiner.FeatureStatusChanged -= m_FeatureStatusChangedHandler;
             joiner.FeatureStatusChanged += m_FeatureStatusChangedHandler;
             joiner.FullScreenStatusChanged -= m_FullScreenStatusChangedHandler;
             joiner.FullScreenStatusChanged += m_FullScreenStatusChangedHandler;
+        }
+
+        private void OnJoinerFeatureIncoming(object Sender, NSSFeature.FeatureID id, ref NSSFeature bindingFeature)
+        {
+            ListenToJoiner((NSSJoiner)Sender);
             if (id == NSSFeature.FeatureID.kNSSServer_Feature_ScreenMirror)
                 bindingFeature = (NSSFeature)m_ScreenMirror;
         }
