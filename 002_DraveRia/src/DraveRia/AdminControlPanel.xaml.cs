@@ -123,10 +123,10 @@ namespace DraveRia
         public ConferenceAdmSceneController4AdmPanel m_AdmSceneController = null;
 
         // UI Infomation for AttendeeList
-        internal UIInfoForListBox attendeListUIInfo = new UIInfoForListBox();
+        private UIInfoForListBox attendeListUIInfo = new UIInfoForListBox();
 
         // Joinercount/Adminlabel setting
-        internal bool joinerCountType = false;
+        private bool joinerCountType = false;
 
 
         public AdminControlPanel(NSSScreenMirror m_ScreenMirror)

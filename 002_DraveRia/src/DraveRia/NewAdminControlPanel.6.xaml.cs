@@ -15,22 +15,31 @@ namespace DraveRia
     /// The parts of the expand-mode admin panel that its constructor and handlers call, done as
     /// their twins in AdminControlPanel do them. The attendee rows are NewAttendeeInfoForListBox
     /// items, and the scene, play and full-screen state follow the selected row. What does not
-    /// depend on the panel (the [Functions] switches, the Position.ini list style, getSubString,
-    /// GetTxAspectRatio) is taken from the compact panel: InitWindow builds both panels
-    /// together, the compact one first.
+    /// depend on the panel (the [Functions] switches, getSubString, GetTxAspectRatio) is taken
+    /// from the compact panel: InitWindow builds both panels together, the compact one first.
     /// </summary>
     public partial class NewAdminControlPanel : Window
     {
         /// <summary>
         /// The layout itself is in the markup. The attendee list colours (read by
-        /// CreateTriggersForListBox on Loaded) and the joiner count style come from Position.ini
-        /// as the compact panel read them.
+        /// CreateTriggersForListBox on Loaded) and the joiner count style come from Position.ini,
+        /// from the sections and keys the compact panel reads them from.
         /// </summary>
         public void ChangeLocation()
         {
             imDocShare.IsEnabled = m_Setting.AllowDocShareControl;
-            attendeListUIInfo = InitWindow.m_AdmControlPanel.attendeListUIInfo;
-            joinerCountType = InitWindow.m_AdmControlPanel.joinerCountType;
+            if (!File.Exists(InitWindow.UiFolder + "\\Position.ini"))
+                return;
+            GetIniFile getIniFile = new GetIniFile(InitWindow.UiFolder + "\\Position.ini");
+            attendeListUIInfo.MouseOverBorder = getIniFile.GetStrValue("NewAdminPanel_AttendeeList", "MouseOverBorder", "#FFFFFFFF");
+            attendeListUIInfo.MouseOverBackground = getIniFile.GetStrValue("NewAdminPanel_AttendeeList", "MouseOverBackground", "#FF696969");
+            attendeListUIInfo.SelectedBorder = getIniFile.GetStrValue("NewAdminPanel_AttendeeList", "SelectedBorder", "#FFFFFFFF");
+            attendeListUIInfo.SelectedBackground = getIniFile.GetStrValue("NewAdminPanel_AttendeeList", "SelectedBackground", "#FF8B0000");
+            attendeListUIInfo.BorderCornerRadius = getIniFile.GetIntValue("NewAdminPanel_AttendeeList", "BorderCornerRadius", 15);
+            attendeListUIInfo.BorderThickness = getIniFile.GetIntValue("NewAdminPanel_AttendeeList", "BorderThickness", 1);
+            attendeListUIInfo.TextColor = getIniFile.GetStrValue("NewAdminPanel_AttendeeList", "TextColor", "#FFFFFFFF");
+            joinerCountType = Convert.ToBoolean(getIniFile.GetIntValue("AdminPanel_JoinerCount", "Type", 0));
+            getIniFile.Dispose();
         }
 
         /// <summary>
@@ -72,19 +81,40 @@ namespace DraveRia
             af.Show();
         }
 
-        private void imAbout_MouseLeave(object sender, MouseEventArgs e) { m_CurrentSceneController.imAbout_MouseLeave_Scene(); }
+        private void imAbout_MouseLeave(object sender, MouseEventArgs e)
+        {
+            m_CurrentSceneController.imAbout_MouseLeave_Scene();
+        }
 
-        private void imAbout_MouseEnter(object sender, MouseEventArgs e) { m_CurrentSceneController.imAbout_MouseEnter_Scene(); }
+        private void imAbout_MouseEnter(object sender, MouseEventArgs e)
+        {
+            m_CurrentSceneController.imAbout_MouseEnter_Scene();
+        }
 
-        private void imMin_MouseLeftButtonDown(object sender, MouseButtonEventArgs e) { m_CurrentSceneController.imMin_MouseLeftButtonDown_Scene(); }
+        private void imMin_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
+        {
+            m_CurrentSceneController.imMin_MouseLeftButtonDown_Scene();
+        }
 
-        private void imMin_MouseLeave(object sender, MouseEventArgs e) { m_CurrentSceneController.imMin_MouseLeave_Scene(); }
+        private void imMin_MouseLeave(object sender, MouseEventArgs e)
+        {
+            m_CurrentSceneController.imMin_MouseLeave_Scene();
+        }
 
-        private void imMin_MouseEnter(object sender, MouseEventArgs e) { m_CurrentSceneController.imMin_MouseEnter_Scene(); }
+        private void imMin_MouseEnter(object sender, MouseEventArgs e)
+        {
+            m_CurrentSceneController.imMin_MouseEnter_Scene();
+        }
 
-        private void imClose_MouseLeave(object sender, MouseEventArgs e) { m_CurrentSceneController.imClose_MouseLeave_Scene(); }
+        private void imClose_MouseLeave(object sender, MouseEventArgs e)
+        {
+            m_CurrentSceneController.imClose_MouseLeave_Scene();
+        }
 
-        private void imClose_MouseEnter(object sender, MouseEventArgs e) { m_CurrentSceneController.imClose_MouseEnter_Scene(); }
+        private void imClose_MouseEnter(object sender, MouseEventArgs e)
+        {
+            m_CurrentSceneController.imClose_MouseEnter_Scene();
+        }
 
         /// <summary>
         /// Closing asks to leave conference mode, as in the compact panel, which first stops its

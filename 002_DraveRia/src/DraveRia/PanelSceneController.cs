@@ -27,47 +27,133 @@ namespace DraveRia
             image.Source = new BitmapImage(new Uri(AppDomain.CurrentDomain.BaseDirectory + "\\UI\\Default\\" + file, UriKind.Absolute));
         }
 
-        public void imAbout_MouseEnter_Scene() { SetImage(m_PanelForm.imAbout, "Buttons\\About_O.png"); }
-        public void imAbout_MouseLeave_Scene() { SetImage(m_PanelForm.imAbout, "Buttons\\About.png"); }
-        public void imAbout_MouseLeftButtonDown_Scene() { SetImage(m_PanelForm.imAbout, "Buttons\\About_P.png"); }
+        public void imAbout_MouseEnter_Scene()
+        {
+            SetImage(m_PanelForm.imAbout, "Buttons\\About_O.png");
+        }
 
-        public void imMin_MouseEnter_Scene() { SetImage(m_PanelForm.imMin, "Buttons\\Min_O.png"); }
-        public void imMin_MouseLeave_Scene() { SetImage(m_PanelForm.imMin, "Buttons\\Min.png"); }
+        public void imAbout_MouseLeave_Scene()
+        {
+            SetImage(m_PanelForm.imAbout, "Buttons\\About.png");
+        }
+
+        public void imAbout_MouseLeftButtonDown_Scene()
+        {
+            SetImage(m_PanelForm.imAbout, "Buttons\\About_P.png");
+        }
+
+        public void imMin_MouseEnter_Scene()
+        {
+            SetImage(m_PanelForm.imMin, "Buttons\\Min_O.png");
+        }
+
+        public void imMin_MouseLeave_Scene()
+        {
+            SetImage(m_PanelForm.imMin, "Buttons\\Min.png");
+        }
+
         public void imMin_MouseLeftButtonDown_Scene()
         {
             SetImage(m_PanelForm.imMin, "Buttons\\Min_P.png");
             m_PanelForm.WindowState = WindowState.Minimized;
         }
 
-        public void imClose_MouseEnter_Scene() { SetImage(m_PanelForm.imClose, "Buttons\\Exit_O.png"); }
-        public void imClose_MouseLeave_Scene() { SetImage(m_PanelForm.imClose, "Buttons\\Exit.png"); }
-        public void imClose_MouseLeftButtonDown_Scene() { SetImage(m_PanelForm.imClose, "Buttons\\Exit_P.png"); }
+        public void imClose_MouseEnter_Scene()
+        {
+            SetImage(m_PanelForm.imClose, "Buttons\\Exit_O.png");
+        }
 
-        public void imAnnotator_MouseEnter_Scene() { SetImage(m_PanelForm.imAnnotator, "Buttons\\annotator_O.png"); }
-        public void imAnnotator_MouseLeave_Scene() { SetImage(m_PanelForm.imAnnotator, "Buttons\\annotator.png"); }
-        public void imAnnotator_MouseLeftButtonDown_Scene() { SetImage(m_PanelForm.imAnnotator, "Buttons\\annotator_P.png"); }
+        public void imClose_MouseLeave_Scene()
+        {
+            SetImage(m_PanelForm.imClose, "Buttons\\Exit.png");
+        }
 
-        public void imConference_MouseEnter_Scene() { SetImage(m_PanelForm.imConference, "Buttons\\Conference_O.png"); }
-        public void imConference_MouseLeave_Scene() { SetImage(m_PanelForm.imConference, "Buttons\\Conference.png"); }
-        public void imConference_MouseLeftButtonDown_Scene() { SetImage(m_PanelForm.imConference, "Buttons\\Conference_P.png"); }
-        public void imConference_Disable_Scene() { SetImage(m_PanelForm.imConference, "Buttons\\conference_D.png"); }
+        public void imClose_MouseLeftButtonDown_Scene()
+        {
+            SetImage(m_PanelForm.imClose, "Buttons\\Exit_P.png");
+        }
 
-        public void imDocShare_MouseEnter_Scene() { SetImage(m_PanelForm.imDocShare, "Buttons\\DocShare_O.png"); }
-        public void imDocShare_MouseLeftButtonDown_Scene() { SetImage(m_PanelForm.imDocShare, "Buttons\\DocShare_P.png"); }
+        public void imAnnotator_MouseEnter_Scene()
+        {
+            SetImage(m_PanelForm.imAnnotator, "Buttons\\annotator_O.png");
+        }
+
+        public void imAnnotator_MouseLeave_Scene()
+        {
+            SetImage(m_PanelForm.imAnnotator, "Buttons\\annotator.png");
+        }
+
+        public void imAnnotator_MouseLeftButtonDown_Scene()
+        {
+            SetImage(m_PanelForm.imAnnotator, "Buttons\\annotator_P.png");
+        }
+
+        public void imConference_MouseEnter_Scene()
+        {
+            SetImage(m_PanelForm.imConference, "Buttons\\Conference_O.png");
+        }
+
+        public void imConference_MouseLeave_Scene()
+        {
+            SetImage(m_PanelForm.imConference, "Buttons\\Conference.png");
+        }
+
+        public void imConference_MouseLeftButtonDown_Scene()
+        {
+            SetImage(m_PanelForm.imConference, "Buttons\\Conference_P.png");
+        }
+
+        public void imConference_Disable_Scene()
+        {
+            SetImage(m_PanelForm.imConference, "Buttons\\conference_D.png");
+        }
+
+        public void imDocShare_MouseEnter_Scene()
+        {
+            SetImage(m_PanelForm.imDocShare, "Buttons\\DocShare_O.png");
+        }
+
+        public void imDocShare_MouseLeftButtonDown_Scene()
+        {
+            SetImage(m_PanelForm.imDocShare, "Buttons\\DocShare_P.png");
+        }
+
         public void imDocShare_MouseLeave_Scene()
         {
             // As in the admin panel: the leave image follows AllowDocShareControl at that moment.
             SetImage(m_PanelForm.imDocShare, AppSetting.GetDefaultSetting().AllowDocShareControl ? "Buttons\\DocShare.png" : "Buttons\\DocShare_D.png");
         }
 
-        public void imAirView_MouseEnter_Scene() { SetImage(m_PanelForm.imAirView, "Buttons\\AirView_O.png"); }
-        public void imAirView_MouseLeave_Scene() { SetImage(m_PanelForm.imAirView, "Buttons\\AirView.png"); }
-        public void imAirView_MouseLeftButtonDown_Scene() { SetImage(m_PanelForm.imAirView, "Buttons\\AirView_P.png"); }
+        public void imAirView_MouseEnter_Scene()
+        {
+            SetImage(m_PanelForm.imAirView, "Buttons\\AirView_O.png");
+        }
 
-        public void imMulticast_MouseEnter_Scene() { SetImage(m_PanelForm.imMulticast, "Buttons\\Multicast_O.png"); }
-        public void imMulticast_MouseLeave_Scene() { SetImage(m_PanelForm.imMulticast, "Buttons\\Multicast.png"); }
+        public void imAirView_MouseLeave_Scene()
+        {
+            SetImage(m_PanelForm.imAirView, "Buttons\\AirView.png");
+        }
 
-        public void imWConference_MouseEnter_Scene() { SetImage(m_PanelForm.imWConference, "Buttons\\WConference_O.png"); }
+        public void imAirView_MouseLeftButtonDown_Scene()
+        {
+            SetImage(m_PanelForm.imAirView, "Buttons\\AirView_P.png");
+        }
+
+        public void imMulticast_MouseEnter_Scene()
+        {
+            SetImage(m_PanelForm.imMulticast, "Buttons\\Multicast_O.png");
+        }
+
+        public void imMulticast_MouseLeave_Scene()
+        {
+            SetImage(m_PanelForm.imMulticast, "Buttons\\Multicast.png");
+        }
+
+        public void imWConference_MouseEnter_Scene()
+        {
+            SetImage(m_PanelForm.imWConference, "Buttons\\WConference_O.png");
+        }
+
         /// <summary>
         /// sharing is true while camera, screen or speakerphone sharing is on: the lit image stays.
         /// </summary>
@@ -89,7 +175,10 @@ namespace DraveRia
             System.Windows.Forms.Application.DoEvents();
         }
 
-        public void imSetup_MouseLeftButtonDown_Scene() { SetImage(m_PanelForm.imSetup, "Buttons\\Setup_P.png"); }
+        public void imSetup_MouseLeftButtonDown_Scene()
+        {
+            SetImage(m_PanelForm.imSetup, "Buttons\\Setup_P.png");
+        }
 
         public void imSetup_MouseRightButtonDown_Scene()
         {
@@ -132,7 +221,10 @@ namespace DraveRia
             System.Windows.Forms.Application.DoEvents();
         }
 
-        public void imStop_MouseEnter_Scene() { SetImage(m_PanelForm.imStop, "Playback\\Stop_O.png"); }
+        public void imStop_MouseEnter_Scene()
+        {
+            SetImage(m_PanelForm.imStop, "Playback\\Stop_O.png");
+        }
 
         public void imStop_MouseLeave_Scene()
         {
