@@ -1,7 +1,8 @@
 // Stands in for a presentation receiver box (the PBC peer on another machine) as the vendor's SDK sees it: its
 // settings come from one section of receivers.ini; it keeps its attributes (volume, mute, resolution, aspect ratio,
-// stream mode...), its joiners and what each one runs, the moderator and its password, shared documents and
-// cameras, and answers commands and jobs from that state.
+// stream mode...), its joiners and what each one runs with which start options, the moderator and its password, shared
+// documents, cameras and the input it gets, and answers commands and jobs from that state; its USB back channel sends
+// input to the presenting PC.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -18,7 +19,7 @@ namespace ReceiverSdk
 
         public readonly string Name, Address, LoginCode, DisplayVersion;
         public readonly int Port, DeviceType, Attr;
-        public readonly uint Version;
+        public readonly uint Version, SupportedFeatures;
         public string AdminPassword, Moderator, FullScreen, CameraHolder, CameraToken;
         public bool Online = true;
         public readonly bool Speakerphone, ConferenceControl;
@@ -27,6 +28,10 @@ namespace ReceiverSdk
         public readonly Dict Attributes = new Dict();
         /// <summary>Running features per joiner: joiner ID, then feature ID to state (1002 running, 1005 paused).</summary>
         public readonly Dictionary<string, Dictionary<uint, int>> Features = new Dictionary<string, Dictionary<uint, int>>();
+        /// <summary>The options each joiner started its presenting feature with (EnableUSBBackChannel, EnableRemoteCursor, Force).</summary>
+        public readonly Dictionary<string, Dict> StartOptions = new Dictionary<string, Dict>();
+        /// <summary>Mouse, keyboard and touch events a window of this PC sent to the receiver's screen (HIDType, HIDAction, MouseParam1/2 or Symbol).</summary>
+        public readonly List<Dict> HidEvents = new List<Dict>();
         /// <summary>Shared documents: session ID to the sharer and the paths of its files.</summary>
         public readonly Dictionary<uint, KeyValuePair<string, List<string>>> Shares = new Dictionary<uint, KeyValuePair<string, List<string>>>();
         readonly List<Session> m_Sessions = new List<Session>();
@@ -46,6 +51,7 @@ namespace ReceiverSdk
             Version = (uint.Parse(v[0]) << 16) | (v.Length > 1 ? uint.Parse(v[1]) & 0xFFFF : 0);
             DeviceType = int.Parse(get("DeviceType", "8"));
             Attr = int.Parse(get("Attr", "0"));
+            SupportedFeatures = uint.Parse(get("SupportedFeatures", "7"));
             AdminPassword = get("AdminPassword", "");
             Speakerphone = get("Speakerphone", "0") == "1";
             ConferenceControl = get("ConferenceControl", "1") == "1";
@@ -76,7 +82,7 @@ namespace ReceiverSdk
         public Dict Report(int status, int state)
         {
             return new Dict {
-                { "Status", status }, { "m_SupportedFeatures", 0x1FFu }, { "m_WantedFeature", 128u }, { "m_Name", Name },
+                { "Status", status }, { "m_SupportedFeatures", SupportedFeatures }, { "m_WantedFeature", 128u }, { "m_Name", Name },
                 { "m_DisplayVersionNumber", DisplayVersion }, { "m_Password", "" }, { "m_Address", Address }, { "m_Options", "" },
                 { "m_Port", Port }, { "m_DeviceType", DeviceType }, { "m_DiscoveringState", state }, { "m_CommWay", (int)DiscoveryWay.Lan },
                 { "m_Attr", Attr }, { "m_UIDLength", m_UIDBytes.Length }, { "m_UID", m_UID }, { "m_MACLength", m_MACBytes.Length },
@@ -167,6 +173,26 @@ namespace ReceiverSdk
             return true;
         }
 
+        /// <summary>A receiver of version 2.0 or later runs its USB back channel itself (IsRxControlBackChannel).</summary>
+        public bool ControlsBackChannel { get { return Version >= 0x20000; } }
+
+        /// <summary>
+        /// An event of the receiver's USB back channel (HIDType, HIDAction, MouseParam1/2 or Symbol) goes to the presenting PC
+        /// through its GUIThreadExecutor (ProcessHIDEvent), only while the back channel is on: the receiver runs it itself or the
+        /// presenter started with EnableUSBBackChannel. The operation injects it there (Sdk.Injected). False when it is not sent.
+        /// </summary>
+        public bool BackChannel(Dict hidEvent)
+        {
+            string presenter = Presenter;
+            Dict options;
+            lock (this)
+                if (presenter == null || !m_Sessions.Any(s => s.JoinerID == presenter) || !(ControlsBackChannel || StartOptions.TryGetValue(presenter, out options)
+                        && options.ContainsKey("EnableUSBBackChannel") && (bool)options["EnableUSBBackChannel"]))
+                    return false;
+            Dict e = new Dict(hidEvent);
+            return Sdk.Execute("GUIThreadExecutor", "ProcessHIDEvent", (i, o) => { lock (Sdk.Injected) Sdk.Injected.Add(e); }, false);
+        }
+
         /// <summary>Sends a receiver command to every session's handlers of that name (except one).</summary>
         internal void Send(string command, Dict data, Func<Session, bool> to)
         {
@@ -186,7 +212,7 @@ namespace ReceiverSdk
         static string Feature(uint id) { return id == 2 ? "PM_Feature_Cam" : id == 0x1000 ? "PM_Feature_AudioInputOutput" : "PM_Feature_Desktop"; }
 
         /// <summary>Sets a joiner's feature state and tells that joiner's sessions and the moderator.</summary>
-        int SetFeature(string joiner, uint feature, int state)
+        int SetFeature(string joiner, uint feature, int state, Dict options = null)
         {
             lock (this)
             {
@@ -196,6 +222,7 @@ namespace ReceiverSdk
                 {
                     string other = Presenter;       // one presenter at a time: the one before stops
                     if (Presenting(feature) && other != null && other != joiner) foreach (uint id in Features[other].Keys.Where(Presenting).ToList()) SetFeature(other, id, Stopped);
+                    if (Presenting(feature)) StartOptions[joiner] = options ?? new Dict();
                 }
                 else if (!f.ContainsKey(feature)) return ErrFailed;
                 if (state == Stopped) f.Remove(feature); else f[feature] = state;
@@ -377,7 +404,7 @@ namespace ReceiverSdk
                     // A PC the moderator puts on screen is asked to present (it starts its feature itself).
                     if (joiner != from.JoinerID && AskJoiner(joiner, "NS_CMD_Replay", new Dict { { "FeatureID", feature } })) { m_Invited = joiner; return ErrNone; }
                     if (m_Invited == joiner) m_Invited = null;
-                    return SetFeature(joiner, feature, Running);
+                    return SetFeature(joiner, feature, Running, a);
                 case "NSS_CMD_StopFeature":
                     // A PC the moderator stops is told its presenting state, stopped, and stops its feature itself.
                     if (joiner != from.JoinerID && AskJoiner(joiner, "NSS_CMD_CheckPresentState", new Dict { { "State", Stopped }, { "FeatureID", feature } })) return ErrNone;

@@ -35,6 +35,8 @@ namespace ReceiverSdk
         public static readonly Dict Config = new Dict();
         /// <summary>This PC's hardware properties, from the [Properties] section.</summary>
         public static readonly Dict Properties = new Dict();
+        /// <summary>Mouse and keyboard events a receiver's back channel injected into this PC (ProcessHIDEvent run by the program's executor).</summary>
+        public static readonly List<Dict> Injected = new List<Dict>();
         /// <summary>The virtual camera, microphone and speaker driver.</summary>
         public static readonly VirtualDevices Devices = new VirtualDevices();
         public static string SettingsPath { get; private set; }

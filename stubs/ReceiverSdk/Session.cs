@@ -1,6 +1,6 @@
 // Stands in for the vendor SDK's playback controller (PBC): one login of this PC to a receiver box, with its
-// command handlers, commands, jobs, data service (previews) and document-share transfers. Everything it reports
-// goes out on the SDK's worker thread.
+// command handlers, commands, jobs, data service (previews), input operation and document-share transfers.
+// Everything it reports goes out on the SDK's worker thread.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -47,6 +47,12 @@ namespace ReceiverSdk
         int ViewID
         {
             get { return Api.StartsWith("PBC_MultiMode") && PlayArgs.ContainsKey("PM_Display_DisplayViewID") ? Convert.ToInt32(PlayArgs["PM_Display_DisplayViewID"]) : 0; }
+        }
+
+        /// <summary>The receiver's input operation, served while its screen plays in a window of this PC: it records each event it gets.</summary>
+        public Action<Dict, Dict> HIDOperation
+        {
+            get { return ViewID == 0 ? null : new Action<Dict, Dict>((i, o) => { if (Connected) lock (Receiver.HidEvents) Receiver.HidEvents.Add(new Dict(i)); }); }
         }
 
         public void Disconnect()
@@ -164,7 +170,7 @@ namespace ReceiverSdk
         {
             switch (name)
             {
-                case "IsRxControlBackChannel": return Receiver.Version >= 0x20000;
+                case "IsRxControlBackChannel": return Receiver.ControlsBackChannel;
                 case "IsConferenceControlDisable": return !Receiver.ConferenceControl;
                 case "IsAdminExist": return Receiver.Moderator != null;
                 default: return null;

@@ -24,7 +24,8 @@ namespace DraveRia.Tests
         {
             public readonly List<string> Added = new List<string>(), Lost = new List<string>();
             public void OnScanEvent(int status) { }
-            public void addDiscoverBelongingRecord(BelongingsRecordManaged record) { lock (this) Added.Add(record.m_Name + "@" + record.m_Address); }
+            // DiscoveryForm and DongleConnectionController keep a discovered record only when it announces features 7.
+            public void addDiscoverBelongingRecord(BelongingsRecordManaged record) { if (record.m_SupportedFeatures == 7u) lock (this) Added.Add(record.m_Name + "@" + record.m_Address); }
             public void delDiscoverBelongingRecord(BelongingsRecordManaged record) { lock (this) Lost.Add(record.m_Name); }
         }
 
@@ -32,7 +33,7 @@ namespace DraveRia.Tests
         {
             Directory.CreateDirectory(m_Dir);
             string ini = Path.Combine(m_Dir, "receivers.ini");
-            File.WriteAllText(ini, "[Room A]\nAddress=127.0.0.11\nLoginCode=2468\nVersion=2.5\nJoiners=Alice-PC\n[Room B]\nAddress=127.0.0.12\nLoginCode=\nVersion=2.1\n");
+            File.WriteAllText(ini, "[Room A]\nAddress=127.0.0.11\nLoginCode=2468\nVersion=2.5\nJoiners=Alice-PC\n[Room B]\nAddress=127.0.0.12\nLoginCode=\nVersion=1.2\n");
             Sdk.Load(ini);
             // As InitWindow does: one PMSystem, made by the default NSSServer when none exists.
             NSSServer.ReleaseDefaultNSSServer();
@@ -187,6 +188,23 @@ namespace DraveRia.Tests
             m_System.m_CommandManager.AddCommandHandler("PageUp", (i, o) => key = i["index"]);
             Assert.True(Sdk.Find("127.0.0.11").RemoteControl("PageUp"));
             WaitFor(() => "PageUp".Equals(key));
+        }
+
+        [Fact]
+        public void BackChannelReachesThisPCOnlyWhileItsStartTurnedItOn()
+        {
+            BelongingsRecordManaged record = Probe("127.0.0.12");
+            record.m_OwnerID = "Test-PC";
+            NSSServer server = NSSServer.GetDefaultNSSServer();
+            Assert.Equal(PMPlayerError.kPM_Player_Error_NoError, server.Login(record));
+            Receiver room = Sdk.Find("127.0.0.12");
+            Dictionary<string, object> key = new Dictionary<string, object> { { "HIDType", 2 }, { "HIDAction", 8 }, { "Symbol", 0x21 } };
+            Assert.False(room.BackChannel(key));
+            // As PanelForm.StartMirror starts a receiver that leaves the back channel to this PC (1.0 or later).
+            Assert.False(server.isRxControlBackChannel);
+            Assert.Equal(0, server.StartFeature(new NSSScreenMirror(), new Dictionary<string, object> { { "EnableUSBBackChannel", true }, { "EnableRemoteCursor", false }, { "Force", true } }));
+            // The event goes to the executor PMSystem registers (its body, Dispatcher-bound, can't run under Mono).
+            Assert.True(room.BackChannel(key));
         }
 
         [Fact]

@@ -203,6 +203,13 @@ namespace DraveRia.Tests
                 Assert.Equal(PMPlayerError.kPM_Player_Error_NoError, m_System.m_PMPlayer.Connect(record, "PBC_MultiMode", ref pbc));
                 WaitFor(() => window.Saw("acquired " + view.ID, "asked " + view.ID, "layout"));
 
+                // PlayMedia hands the window the session's HID operation; a key the window sends reaches the receiver.
+                object hid = null;
+                Assert.True(pbc.GetServiceProvider("ProcessHIDEvent", ref hid));
+                Dict none = null;
+                ((OperationManaged)hid).ExecOperation(new Dict { { "HIDType", 2 }, { "HIDAction", 8 }, { "Symbol", 0x41 } }, ref none);
+                Assert.Equal(0x41, Assert.Single(Sdk.Find("127.0.0.81").HidEvents)["Symbol"]);
+
                 // The window is resized: the view follows.
                 window.Callback.WallSizeChanged(new NSRectManaged(0, 0, 1600, 900));
                 Assert.Equal(1600, manager.GetInformViewInform(handle).Rect.width);

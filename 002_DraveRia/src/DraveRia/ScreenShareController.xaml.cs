@@ -442,6 +442,13 @@ namespace DraveRia
             m_PBC.SetGUIDelegate(this);
             m_hPBC = m_PBC.GetHandle();
 
+            // The window's mouse and keyboard go to the receiver through the session's HID operation.
+            Object hidOperation = null;
+            if (m_PBC.GetServiceProvider("ProcessHIDEvent", ref hidOperation))
+            {
+                m_ShareWin.SetHIDOperation((OperationManaged)hidOperation);
+            }
+
             return RetCode;
         }
 

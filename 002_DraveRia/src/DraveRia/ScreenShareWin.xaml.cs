@@ -121,6 +121,8 @@ namespace DraveRia
         {
             WindowHandle = new WindowInteropHelper(this).Handle;
             IntPtr hMenu = GetSystemMenu(WindowHandle, false);
+            // The back-channel handlers are attached once the window is up and laid out.
+            this.Dispatcher.BeginInvoke(new ShowVideoDelegate(ShowVideoAction));
         }
 
         /// <summary>

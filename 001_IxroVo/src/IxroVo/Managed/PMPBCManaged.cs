@@ -44,11 +44,20 @@ namespace IxroVo
             return true;
         }
 
+        /// <summary>
+        /// "PMCom_DataService" gives a DataServiceManaged; "ProcessHIDEvent", while the receiver's screen plays, the
+        /// OperationManaged that sends input to it.
+        /// </summary>
         public bool GetServiceProvider(string Name, ref object Provider)
         {
-            if (Name != "PMCom_DataService" || !m_Session.Connected)
+            if (!m_Session.Connected)
                 return false;
-            Provider = new DataServiceManaged(m_Session);
+            if (Name == "PMCom_DataService")
+                Provider = new DataServiceManaged(m_Session);
+            else if (Name == "ProcessHIDEvent" && m_Session.HIDOperation != null)
+                Provider = new OperationManaged(Name, m_Session.HIDOperation);
+            else
+                return false;
             return true;
         }
 
