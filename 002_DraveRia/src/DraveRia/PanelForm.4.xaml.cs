@@ -280,6 +280,7 @@ namespace DraveRia
             }
 
             m_Server.ChangeStreamMode(m_ScreenMirror, PMStream_AttributeSet.VIDEOTEXT_MODE);
+            m_Setting.StreamingMode = (int)StreamMode.VideoMode;
             // Zoom-in is not offered in video mode.
             MenuZoomIn.Visibility = System.Windows.Visibility.Hidden;
         }
