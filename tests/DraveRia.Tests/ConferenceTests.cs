@@ -27,7 +27,8 @@ namespace DraveRia.Tests
             string ini = Path.Combine(m_Folder, "receivers.ini");
             string room = "\r\nLoginCode=\r\nVersion=2.5\r\nJoiners=Alice-PC,Bob-PC\r\n";
             File.WriteAllText(ini, "[Room 1]\r\nAddress=127.0.0.71\r\nAdminPassword=secret" + room + "[Room 2]\r\nAddress=127.0.0.72\r\nAdminPassword=secret" + room +
-                "[Room 3]\r\nAddress=127.0.0.73" + room + "[Room 4]\r\nAddress=127.0.0.74\r\nConferenceControl=0" + room);
+                "[Room 3]\r\nAddress=127.0.0.73" + room + "[Room 4]\r\nAddress=127.0.0.74\r\nConferenceControl=0" + room +
+                "[Room 5]\r\nAddress=127.0.0.75\r\nAdminPassword=secret" + room);
             ReceiverSdk.Sdk.Load(ini);
         }
 
@@ -95,6 +96,13 @@ namespace DraveRia.Tests
             Assert.Equal(-1, Within(() => me.EnableConferenceControl("Carol", "secret")));
             Assert.Equal(0, me.CurrentControlMode);
             Assert.False(me.isAdm);
+
+            // The next receiver of the run, on the same server. Logout's teardown (ConnectStatus 1) can't be reached
+            // under Mono: it waits on OnPBCStatusChanged, which names WPF.
+            me.ConnectStatus = 1;
+            BelongingsRecordManaged next = new BelongingsRecordManaged { m_Address = "127.0.0.75", m_Password = "", m_OwnerID = "Carol-PC", m_Version = 0x20005 };
+            Assert.Equal(PMPlayerError.kPM_Player_Error_NoError, me.Login(next));
+            Assert.Equal(0, Within(() => me.EnableConferenceControl("Carol", "secret")));
         }
 
         [Fact]

@@ -588,8 +588,10 @@ namespace NSSModel
 
             Dictionary<String, Object> param = new Dictionary<string, object>();
 
-            // Cleared so the previous session's admin flag does not carry into the probes below.
+            // Cleared so the previous session's flags do not carry into the probes below.
             m_bWorkingAdmExist = false;
+            m_isRxControlBackChannel = false;
+            m_isConferenceControlDisable = false;
 
             // Capabilities are read by receiver version. 2.0 and above also report the back
             // channel. 1.2 and above report whether conference control is disabled and whether an
