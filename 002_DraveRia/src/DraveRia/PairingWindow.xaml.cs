@@ -1109,6 +1109,7 @@ namespace DraveRia
                             Marshal.Copy(tempRecord.m_MAC, bsMAC, 0, tempRecord.m_MACLength);
                             string sMAC = BitConverter.ToString(bsMAC).Replace("-", "");
 
+                            m_Setting.m_prRecord = new Utility.PairingRecord();
                             m_Setting.m_prRecord.sPairingName = selectedItem.ItemName;
                             m_Setting.m_prRecord.sPairingNtvMac = sMAC;
 
@@ -1320,6 +1321,7 @@ namespace DraveRia
                         Marshal.Copy(tempRecord2.m_MAC, bsMAC, 0, tempRecord2.m_MACLength);
                         string sMAC = BitConverter.ToString(bsMAC).Replace("-", "");
 
+                        m_Setting.m_prRecord = new Utility.PairingRecord();
                         m_Setting.m_prRecord.sPairingName = selectedItem2.ItemName;
                         m_Setting.m_prRecord.sPairingNtvMac = sMAC;
                         // The four single-digit boxes are joined in order, and empty boxes add
@@ -1345,6 +1347,7 @@ namespace DraveRia
                         Utility.RedrawUi();
                         this.Hide();
                         ApInfo apinfo = (ApInfo)selectedItem2.ItemData;
+                        m_Setting.m_prRecord = new Utility.PairingRecord();
                         m_Setting.m_prRecord.sPairingRouterName = apinfo.ItemSsid;
                         // The router MAC is stored in the same separator-free hex form.
                         m_Setting.m_prRecord.sPairingRouterMac = BitConverter.ToString(apinfo.ItemMac).Replace("-", "");
