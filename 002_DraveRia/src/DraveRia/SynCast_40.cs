@@ -521,6 +521,7 @@ namespace DraveRia
             Setting.m_bDisableAero = Convert.ToBoolean(key.GetValue("DisableAero", false));
             Setting.m_bEnableHWEncoder = Convert.ToBoolean(key.GetValue("EnableHWEncoder", false));
             Setting.m_iHWEncIdx = Convert.ToInt32(key.GetValue("HWEncIdx", 0));
+            Setting.m_iFPSConstraint = Convert.ToInt32(key.GetValue("FPSConstraint", 35));
 
             // A missing EO_BitRate reads as 0 here, while Reset2Default uses -1.
             Setting.m_iEO_BitRate = Convert.ToInt32(key.GetValue("EO_BitRate", 0));
