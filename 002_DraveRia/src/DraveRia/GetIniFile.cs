@@ -85,7 +85,7 @@ namespace DraveRia
 
         public void Dispose()
         {
-            m_Sections.Clear();
+            // Nothing is held open, and callers still read after Dispose: the sections stay.
         }
     }
 }
