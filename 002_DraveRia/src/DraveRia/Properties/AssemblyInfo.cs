@@ -1,0 +1,3 @@
+using DraveRia;
+
+[assembly: ExtraVersionInformation("1.0.0.0")]
