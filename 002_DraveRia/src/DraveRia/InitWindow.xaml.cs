@@ -1129,13 +1129,14 @@ namespace DraveRia
         }
         public static SelfTestWindow GetSelfTester()
         {
-            // Created and shown only on the first call, and later calls return the same window.
-            // The panels passed to SetPanel are captured then, so the first call must come after
+            // Created and shown when none is open, and later calls return the same window until it
+            // closes. The panels passed to SetPanel are captured then, so the call must come after
             // they exist.
             if (m_SelfTestWin != null)
                 return m_SelfTestWin;
 
             m_SelfTestWin = new SelfTestWindow();
+            m_SelfTestWin.Closed += (sender, e) => m_SelfTestWin = null;
             m_SelfTestWin.SetPanel(MainPanel, m_NewAdmControlPanel);
             m_SelfTestWin.Show();
             return m_SelfTestWin;
