@@ -840,6 +840,7 @@ namespace DraveRia
                 }
                 else
                 {
+                    StartupWindow.Visibility = Visibility.Hidden;
                     SetupWindowSF.Show();
                     SetupWindowSF.Activate();
                 }
