@@ -1896,6 +1896,7 @@ namespace DraveRia
 
                         }
                         info.DisConnectBt = target_image;
+                        info.DisConnectBt.Source = new BitmapImage(new Uri(AppDomain.CurrentDomain.BaseDirectory + @"\UI\Default\MultiCastWindow\Disconnect_logo.png", UriKind.Absolute));
                         info.DisConnectBt.ToolTip = GuiService.GetDefaultGuiService().GetLanuageString("SERVERVIEW_DISCONNECT_BUTTON", "MultiCastPanel", "Disconnect");
                     }
                 }
