@@ -1,3 +1,1 @@
-using DraveRia;
-
-[assembly: ExtraVersionInformation("1.0.0.0")]
+[assembly: DraveRia.ExtraVersionInformation("1.0.0.0")]
