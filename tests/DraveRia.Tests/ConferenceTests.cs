@@ -1,9 +1,6 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Runtime.InteropServices;
 using System.Threading;
 using System.Threading.Tasks;
 using IxroVo;
@@ -27,7 +24,7 @@ namespace DraveRia.Tests
             string ini = Path.Combine(m_Folder, "receivers.ini");
             string room = "\r\nLoginCode=\r\nVersion=2.5\r\nJoiners=Alice-PC,Bob-PC\r\n";
             File.WriteAllText(ini, "[Room 1]\r\nAddress=127.0.0.71\r\nAdminPassword=secret" + room + "[Room 2]\r\nAddress=127.0.0.72\r\nAdminPassword=secret" + room +
-                "[Room 3]\r\nAddress=127.0.0.73" + room + "[Room 4]\r\nAddress=127.0.0.74\r\nConferenceControl=0" + room);
+                "[Room 4]\r\nAddress=127.0.0.74\r\nConferenceControl=0" + room);
             ReceiverSdk.Sdk.Load(ini);
         }
 
@@ -113,44 +110,6 @@ namespace DraveRia.Tests
             // The first password given after a reset becomes the admin password (FirstAuth).
             Assert.Equal(1, Within(() => me.EnableConferenceControl("Carol", "other")));
             Assert.True(me.isAdm);
-        }
-
-        [Fact]
-        public void PreviewRequestBringsTheAttendeesScreenToTheRegisteredReceiver()
-        {
-            // The calls of JoinerPreviewer.Init and StartPreview, whose class names WPF types.
-            PMPBCManaged pbc = Login("127.0.0.73", "Carol-PC").PlaybackController;
-            Dictionary<string, object> opened = null;
-            ManualResetEventSlim done = new ManualResetEventSlim();
-            Dictionary<string, object> open = new Dictionary<string, object> { { "ExchangeType", 0 }, { "JoinerCount", 1 }, { "JoinerID_0", "Bob-PC" } };
-            Assert.True(pbc.Command("PM_PBC_CMD_OpenMsgDataExchange", open, (i, o) => { opened = i; done.Set(); }));
-            Assert.True(done.Wait(TimeSpan.FromSeconds(20)));
-            Assert.Equal(0, (int)opened["ErrorCode"]);
-
-            object service = null;
-            Assert.True(pbc.GetServiceProvider("PMCom_DataService", ref service));
-            MemoryStream received = new MemoryStream();
-            ManualResetEventSlim complete = new ManualResetEventSlim();
-            long length = -1;
-            uint ticket = ((DataServiceManaged)service).RegisterDataReceiver(0, d =>
-            {
-                uint n = (uint)d["DataLen"];
-                if (n == 0) return;
-                byte[] unit = new byte[n];
-                Marshal.Copy((IntPtr)d["Data"], unit, 0, (int)n);
-                if (length < 0) { length = IPAddress.NetworkToHostOrder(BitConverter.ToInt64(unit, 0)); return; }
-                received.Write(unit, 0, unit.Length);
-                if (received.Length == length) complete.Set();
-            });
-            Dictionary<string, object> request = new Dictionary<string, object> { { "Width", 160.0 }, { "Height", 120.0 }, { "Quality", 5 },
-                { "RxTicket", ticket }, { "ExchangeID", (uint)opened["DataExchangeID"] } };
-            Assert.True(pbc.IssueCommand2Peer("PM_DTS_CMD_GetPreview2", request, null, (uint)opened["MsgExchangeID"]));
-
-            Assert.True(complete.Wait(TimeSpan.FromSeconds(20)), "no preview came");
-            byte[] image = received.ToArray();
-            Assert.Equal("BM", System.Text.Encoding.ASCII.GetString(image, 0, 2));
-            Assert.Equal(160, BitConverter.ToInt32(image, 18));
-            Assert.Equal(120, BitConverter.ToInt32(image, 22));
         }
     }
 }

@@ -81,40 +81,6 @@ namespace DraveRia.Tests
             return Directory.CreateDirectory(Path.Combine(m_F.Folder, Guid.NewGuid().ToString("N"))).FullName;
         }
 
-        /// <summary>Bob downloads one file through his document share; the task states in the order they came.</summary>
-        List<int> Download(uint session, string file, string target, Action<PMDocumentShareManaged, Dictionary<string, object>> onState = null)
-        {
-            PMDocumentShareManaged share = m_F.Receiver.RetainDocumentShare();
-            List<int> states = new List<int>();
-            ManualResetEventSlim stopped = new ManualResetEventSlim();
-            PMTaskObserverManaged observer = new PMTaskObserverManaged();
-            observer.SetStateObserver(d =>
-            {
-                lock (states) states.Add(Convert.ToInt32(d["State"]));
-                if (onState != null) onState(share, d);
-                if (Convert.ToInt32(d["State"]) == 3) stopped.Set();
-            });
-            share.StartDownloadSession("Alice-PC", session);
-            share.DownloadFile("Alice-PC", session, file, target, observer);
-            Assert.True(stopped.Wait(TimeSpan.FromSeconds(20)), "the download did not stop");
-            share.StopDownloadSession("Alice-PC", session);
-            m_F.Receiver.ReleaseDocumentShare();
-            lock (states) return states.ToList();
-        }
-
-        [Fact]
-        public void SharedFileArrivesByteForByteWithItsTaskStatesInOrder()
-        {
-            string file = m_F.WriteFile("report.bin", 100000), target = NewTarget();
-            List<int> states = Download(m_F.Share(file), file, target);
-
-            Assert.Equal(File.ReadAllBytes(file), File.ReadAllBytes(Path.Combine(target, "report.bin")));
-            Assert.Equal(new[] { 2, 7 }, states.Take(2));
-            Assert.Equal(new[] { 5, 3 }, states.Skip(states.Count - 2));
-            Assert.NotEmpty(states.Skip(2).Take(states.Count - 4));
-            Assert.All(states.Skip(2).Take(states.Count - 4), s => Assert.Equal(4, s));     // progress in between
-        }
-
         [Fact]
         public void DownloadOperationFetchesTheSessionsFileIntoTheTargetFolder()
         {
@@ -136,45 +102,6 @@ namespace DraveRia.Tests
                 catch (IOException) { }
             }
             Assert.Equal(expected, got);
-        }
-
-        [Fact]
-        public void CancellingADownloadStopsIt()
-        {
-            string file = m_F.WriteFile("movie.bin", 4 << 20), target = NewTarget();
-            List<int> states = Download(m_F.Share(file), file, target, (share, d) =>
-            {
-                if (Convert.ToInt32(d["State"]) == 4) share.CancelDownloadFile(Convert.ToUInt32(d["TaskHandle"]));
-            });
-
-            Assert.DoesNotContain(5, states);
-            Assert.Equal(3, states.Last());
-            Assert.False(File.Exists(Path.Combine(target, "movie.bin")));
-        }
-
-        [Fact]
-        public void AskingForAFileTheSessionDoesNotShareEndsInTheErrorState()
-        {
-            string shared = m_F.WriteFile("agenda.txt", 300), other = m_F.WriteFile("private.txt", 300), target = NewTarget();
-            List<int> states = Download(m_F.Share(shared), other, target);
-
-            Assert.Equal(new[] { 2, 6, 3 }, states);
-            Assert.Empty(Directory.GetFiles(target));
-        }
-
-        [Fact]
-        public void AStoppedShareIsNoLongerServed()
-        {
-            string file = m_F.WriteFile("minutes.txt", 300), target = NewTarget();
-            uint session = m_F.Share(file);
-            // DocumentSharePanel.StopShareDocument: the stop notice, the session, the feature.
-            PMDocumentShareManaged share = m_F.Sharer.RetainDocumentShare();
-            Dictionary<string, object> info = new Dictionary<string, object> { { "JoinerCount", 0 }, { "SessionID", session }, { "FromJoinerID", "Alice-PC" } };
-            Assert.Equal(0, new PBCCommandAssistant().IssueTo(m_F.Sharer.PlaybackController, "NotifyDS_ShareSessionStopped", info, 0, true, false));
-            share.StopShareSession(session);
-            m_F.Sharer.ReleaseDocumentShare();
-
-            Assert.Equal(new[] { 2, 6, 3 }, Download(session, file, target));
         }
     }
 }

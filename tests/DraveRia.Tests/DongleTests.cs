@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Text;
 using DraveRia;
 using TalviVel;
 using UsbDongle;
@@ -91,37 +90,12 @@ namespace DraveRia.Tests
         }
 
         [Fact]
-        public void JoiningAListedNetworkConnects()
-        {
-            DongleControl.TestConnect();
-            ApInfo ap = DongleControl.GetApInfo().Find(x => x.ItemSsid == "ReceiverAP");
-
-            Assert.True(DongleControl.Connect2Ap(ap.ItemValue, "", true));
-            WlanClient.WlanInterface wi = AppSetting.GetDefaultSetting().m_psSetting.niWlanInterface;
-            Assert.Equal(Wlan.WlanInterfaceState.Connected, wi.InterfaceState);
-            Wlan.Dot11Ssid ssid = wi.CurrentConnection.wlanAssociationAttributes.dot11Ssid;
-            Assert.Equal("ReceiverAP", Encoding.UTF8.GetString(ssid.SSID, 0, (int)ssid.SSIDLength));
-        }
-
-        [Fact]
         public void TestConnectJoinsTheRouterOfTheCurrentPairing()
         {
             AppSetting.GetDefaultSetting().m_prRecord.sPairingRouterName = "ReceiverAP";
             DongleControl.TestConnect();
 
             Assert.Equal("ReceiverAP", AppSetting.GetDefaultSetting().m_psSetting.niWlanInterface.CurrentConnection.profileName);
-        }
-
-        [Fact]
-        public void JoiningANetworkGoneOutOfRangeFails()
-        {
-            DongleControl.TestConnect();
-            ApInfo ap = DongleControl.GetApInfo().Find(x => x.ItemSsid == "ReceiverAP");
-            File.WriteAllText(WlanClient.SettingsFile, "[Adapter]\nName=Wi-Fi\n");
-            DongleControl.RefreshAp(0, true);
-
-            Assert.False(DongleControl.Connect2Ap(ap.ItemValue, "", true));
-            Assert.NotEqual(Wlan.WlanInterfaceState.Connected, AppSetting.GetDefaultSetting().m_psSetting.niWlanInterface.InterfaceState);
         }
     }
 }

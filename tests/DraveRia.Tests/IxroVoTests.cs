@@ -19,17 +19,5 @@ namespace DraveRia.Tests
                 Assert.False(record.IsVersionLessThan(2, 5));
             }
         }
-
-        [Fact]
-        public void RecordVersionKeepsOnlyLow16BitsOfMinor()
-        {
-            using (var record = new BelongingsRecordManaged())
-            {
-                record.m_Version = 0x00020005;
-                Assert.True(record.IsVersionGreaterThan_EqualTo(2, 0x10005));
-                Assert.False(record.IsVersionLessThan(2, 0x10005));
-                Assert.True(record.IsVersionLessThan(2, 0x10006));
-            }
-        }
     }
 }

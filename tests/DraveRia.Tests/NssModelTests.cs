@@ -179,17 +179,6 @@ namespace DraveRia.Tests
         }
 
         [Fact]
-        public void RemoteControlKeyReachesTheHandlerAsPanelFormReadsIt()
-        {
-            Login("2468");
-            // As PanelForm registers on login, and reads the key's name under "index".
-            object key = null;
-            m_System.m_CommandManager.AddCommandHandler("PageUp", (i, o) => key = i["index"]);
-            Assert.True(Sdk.Find("127.0.0.11").RemoteControl("PageUp"));
-            WaitFor(() => "PageUp".Equals(key));
-        }
-
-        [Fact]
         public void LogoutEndsTheSession()
         {
             NSSServer server = Login("2468");

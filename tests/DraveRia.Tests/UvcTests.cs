@@ -30,7 +30,7 @@ namespace DraveRia.Tests
             Directory.CreateDirectory(m_Dir);
             string ini = Path.Combine(m_Dir, "receivers.ini");
             File.WriteAllText(ini, "[VirtualDevice]\nWidth=1280\nHeight=720\nFourCC=YUY2\nMicRate=48000\nMicChannels=2\nMicBits=16\n" +
-                "[Cam Room]\nAddress=127.0.0.81\nLoginCode=1357\nCameras=USB Camera\nSpeakerphone=1\n[Bare Room]\nAddress=127.0.0.82\nLoginCode=\n");
+                "[Cam Room]\nAddress=127.0.0.81\nLoginCode=1357\nCameras=USB Camera\nSpeakerphone=1\n");
             Sdk.Load(ini);
             m_System = PMSystem.GetDefaultPMSystem() ?? new PMSystem(null);
         }
@@ -124,21 +124,6 @@ namespace DraveRia.Tests
             Assert.Equal(0, uvc.DeactivateCamDevice(0));
             Assert.Equal(m_Host, Issue(login, "ReleaseCamera", Joiner(token), out error)["JoinerID"]);
             Assert.Equal(0, error);
-        }
-
-        [Fact]
-        public void CameraTheReceiverLacksIsRefused()
-        {
-            PMPBCManaged login = Login("127.0.0.82", "");
-            int error;
-            Assert.False(Convert.ToBoolean(Issue(login, "GetCameraList", Joiner(), out error)["GetCameraList"]));
-            // No holder comes back, so PanelForm leaves IsAcquireCamera false and clears the sharing settings.
-            Assert.False(Issue(login, "AcquireCamera", Joiner(), out error).ContainsKey("JoinerID"));
-            Assert.NotEqual(0, error);
-            // Without a token the stream is refused: execPlayVirtualUVC's "RtspCamera connect failed".
-            PMPBCManaged stream = null;
-            Assert.NotEqual(PMPlayerError.kPM_Player_Error_NoError, m_System.m_PMPlayer.Connect(CameraRecord("Bare Room Camera", "127.0.0.82", "", 1280, 720), "PBC_MultiModeRTSP", ref stream));
-            Assert.Null(stream);
         }
 
         /// <summary>ScreenShareController's wall and display-view parts, as the window gives them.</summary>

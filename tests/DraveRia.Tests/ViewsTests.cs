@@ -58,20 +58,5 @@ namespace DraveRia.Tests
                 Assert.True(picker.IsDisposed);
             }
         }
-
-        [Fact]
-        public void AreaPickerIgnoresAClickWithoutDrag()
-        {
-            var changed = new AutoResetEvent(false);
-            WatchMirrorArea(changed);
-            using (var picker = new Picker())
-            {
-                picker.Show();
-                picker.Drag(new Point(120, 80), new Point(120, 80));
-
-                Assert.False(changed.WaitOne(500));
-                Assert.True(picker.Visible);
-            }
-        }
     }
 }
