@@ -312,10 +312,10 @@ namespace IxroVo
         kStreamAS_VideoDimension,
         kPresentationMode = kStreamAS_Presentation,
         TEXT_MODE = kStreamAS_Presentation,
-        PM_LowLatency = kStreamAS_Presentation,
+        PM_BetterQualityHighLatency = kStreamAS_Presentation,
         kVideoMode = kStreamAS_Video,
         VIDEOTEXT_MODE = kStreamAS_Video,
-        PM_BetterQualityHighLatency = kStreamAS_Video,
+        PM_LowLatency = kStreamAS_Video,
     }
 
     public enum PMMsgDataExchangeType : int
