@@ -32,7 +32,7 @@ namespace DraveRia.Tests
         {
             Directory.CreateDirectory(m_Dir);
             string ini = Path.Combine(m_Dir, "receivers.ini");
-            File.WriteAllText(ini, "[Room A]\nAddress=127.0.0.11\nLoginCode=2468\nVersion=2.5\nJoiners=Alice-PC\n[Room B]\nAddress=127.0.0.12\nLoginCode=\nVersion=2.1\n");
+            File.WriteAllText(ini, "[VirtualDevice]\nDisplayName=\\\\.\\DISPLAY9\n[Room A]\nAddress=127.0.0.11\nLoginCode=2468\nVersion=2.5\nJoiners=Alice-PC\n[Room B]\nAddress=127.0.0.12\nLoginCode=\nVersion=2.1\n");
             Sdk.Load(ini);
             // As InitWindow does: one PMSystem, made by the default NSSServer when none exists.
             NSSServer.ReleaseDefaultNSSServer();
@@ -187,6 +187,64 @@ namespace DraveRia.Tests
             logout.Start();
             WaitFor(() => !Sdk.Find("127.0.0.11").Joiners.Contains("Test-PC"));
             Assert.Equal(3, server.ConnectStatus);
+        }
+
+        [Fact]
+        public void DisplayChosenInTheMenuIsTheOneCaptured()
+        {
+            // PanelForm's MenuExtend, MirrorExtendDisplay and MirrorMainDisplay in turn.
+            NSSScreenMirror mirror = new NSSScreenMirror();
+            ExtendedDisplayControllerManaged edc = ExtendedDisplayControllerManaged.defaultExtendedDisplayController();
+            Assert.True(edc.AttachExtendedDisplay());
+            mirror.CurrentMode = NSSScreenMirror.MirrorMode.kSM_ExtendedMode;
+            mirror.ExtendedDisplayName = edc.AttachedDeviceName;
+            Func<object[]> capture = () => { lock (Sdk.Config) return new[] { Sdk.Config["PM_Desktop_Extended"], Sdk.Config["PM_Desktop_MirrorMain"] }; };
+            Assert.Equal(new object[] { true, false }, capture());
+            lock (Sdk.Config) Assert.Equal(@"\\.\DISPLAY9", Sdk.Config["PM_Desktop_Extended_DisplayName"]);
+
+            edc.DeattachExtendedDisplay();
+            mirror.CurrentMode = NSSScreenMirror.MirrorMode.kSM_MirrorMode;
+            mirror.CurrentDisplayID = NSSScreenMirror.DisplayID.kSM_SecondDisplay;
+            Assert.Equal(new object[] { false, false }, capture());
+
+            mirror.CurrentDisplayID = NSSScreenMirror.DisplayID.kSM_MainDisplay;
+            Assert.Equal(new object[] { false, true }, capture());
+        }
+
+        [Fact]
+        public void StreamModeItemsOfEachPanelSwitchTheReceiver()
+        {
+            NSSServer server = Login("2468");
+            NSSScreenMirror mirror = new NSSScreenMirror();
+            Assert.Equal(0, server.StartFeature(mirror));
+            // The receiver's "running" reaches NSSServer through OnFeatureStatusChanged, which names WPF: its step here.
+            server.FeatureStatus = 2;
+            Receiver room = Sdk.Find("127.0.0.11");
+            // The video then the presentation item of PanelForm, AdminControlPanel and NewAdminControlPanel.
+            PMStream_AttributeSet[,] items = { { PMStream_AttributeSet.VIDEOTEXT_MODE, PMStream_AttributeSet.TEXT_MODE },
+                { PMStream_AttributeSet.PM_LowLatency, PMStream_AttributeSet.PM_BetterQualityHighLatency },
+                { PMStream_AttributeSet.kVideoMode, PMStream_AttributeSet.kPresentationMode } };
+            for (int i = 0; i < items.GetLength(0); i++)
+            {
+                Assert.Equal(0, server.ChangeStreamMode(mirror, items[i, 0]));
+                WaitFor(() => { lock (room) return (int)PMStream_AttributeSet.kStreamAS_Video == (int)room.Attributes["StreamMode"]; });
+                Assert.Equal(0, server.ChangeStreamMode(mirror, items[i, 1]));
+                WaitFor(() => { lock (room) return (int)PMStream_AttributeSet.kStreamAS_Presentation == (int)room.Attributes["StreamMode"]; });
+            }
+        }
+
+        [Fact]
+        public void ResolutionAndAspectRatioPickedAreTheReceiversAfter()
+        {
+            NSSServer server = Login("2468");
+            PBCCommandAssistant assistant = new PBCCommandAssistant();
+            // PanelForm's setResolution(5) (720P 50) and setAspectRatio(4) (16:9), then getPlayerAttributes.
+            Assert.Equal(0, assistant.IssueTo(server.PlaybackController, "SetResolution", new Dictionary<string, object> { { "Index", 5 } }, 0, false, false));
+            Assert.Equal(0, assistant.IssueTo(server.PlaybackController, "SetAspectRatio", new Dictionary<string, object> { { "Index", 4 } }));
+            Dictionary<string, object> attributes = null;
+            assistant.IssueTo(server.PlaybackController, "GetPlayerAttributes", new Dictionary<string, object>(), (i, o) => attributes = i);
+            WaitFor(() => attributes != null);
+            Assert.Equal(new object[] { 5, 4 }, new[] { attributes["Res"], attributes["AspectRatio"] });
         }
     }
 }
