@@ -11,6 +11,14 @@ namespace IxroVo
     public sealed unsafe partial class BelongingsRecordManaged
     {
         private Dictionary<string, object> m_PlayArgsValue = new Dictionary<string, object>();
+        private string m_NameValue = "";
+        private string m_AddressValue = "";
+        private string m_PasswordValue = "";
+        private string m_OwnerIDValue = "";
+        private string jidValue = "";
+        private string m_DisplayVersionNumberValue = "";
+        private string m_OptionsValue = "";
+        private string serverTypeValue = "";
 
         public BelongingsRecordManaged()
         {
@@ -40,13 +48,45 @@ namespace IxroVo
             serverType = record.serverType;
         }
 
-        public string m_Name { get; set; } = "";
-        public string m_Address { get; set; } = "";
-        public string m_Password { get; set; } = "";
-        public string m_OwnerID { get; set; } = "";
-        public string jid { get; set; } = "";
-        public string m_DisplayVersionNumber { get; set; } = "";
-        public string m_Options { get; set; } = "";
-        public string serverType { get; set; } = "";
+        public string m_Name
+        {
+            get { return m_NameValue; }
+            set { m_NameValue = value; }
+        }
+        public string m_Address
+        {
+            get { return m_AddressValue; }
+            set { m_AddressValue = value; }
+        }
+        public string m_Password
+        {
+            get { return m_PasswordValue; }
+            set { m_PasswordValue = value; }
+        }
+        public string m_OwnerID
+        {
+            get { return m_OwnerIDValue; }
+            set { m_OwnerIDValue = value; }
+        }
+        public string jid
+        {
+            get { return jidValue; }
+            set { jidValue = value; }
+        }
+        public string m_DisplayVersionNumber
+        {
+            get { return m_DisplayVersionNumberValue; }
+            set { m_DisplayVersionNumberValue = value; }
+        }
+        public string m_Options
+        {
+            get { return m_OptionsValue; }
+            set { m_OptionsValue = value; }
+        }
+        public string serverType
+        {
+            get { return serverTypeValue; }
+            set { serverTypeValue = value; }
+        }
     }
 }

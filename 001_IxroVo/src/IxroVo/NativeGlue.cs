@@ -49,10 +49,6 @@ namespace IxroVo
         }
     }
 
-    public sealed partial class NSInformViewInformManaged { }
-
-    public sealed partial class NSRectManaged { }
-
     public partial class CommandManaged { }
 
     public partial class ConferenceHostReturnCallManaged { }
@@ -83,8 +79,6 @@ namespace IxroVo
 
     public partial class ExecuteEventManaged { }
 
-    public partial class ExtendedDisplayControllerManaged { }
-
     public partial class GUIEventManaged
     {
         public event OnReturnHandler ListenerEvent;
@@ -96,8 +90,6 @@ namespace IxroVo
                 handler(EventName, InData);
         }
     }
-
-    public partial class HelperServiceBrokerManaged { }
 
     public partial class IInformWallManaged
     {
@@ -125,10 +117,6 @@ namespace IxroVo
         }
     }
 
-    public partial class NotificationManagerManaged { }
-
-    public partial class OperationManagerManaged { }
-
     public partial class PBCReturnCallManaged { }
 
     public partial class PMConferenceHostManaged { }
@@ -137,8 +125,6 @@ namespace IxroVo
     {
         internal IPMConferenceObserver m_Observer;
     }
-
-    public partial class PMDisplayViewManagerManaged { }
 
     public partial class PMGUIDisplayViewControllerManaged
     {
@@ -172,8 +158,6 @@ namespace IxroVo
         }
     }
 
-    public partial class PropertyManagerManaged { }
-
     public partial class ReturnEventManaged
     {
         public event OnReturnHandler ListenerEvent;
@@ -199,8 +183,6 @@ namespace IxroVo
                 handler(theData);
         }
     }
-
-    public partial class VirtualUVCDeviceControllerWinManaged { }
 
     public partial class VirtualUVCNotificationManaged
     {
