@@ -168,6 +168,21 @@ namespace DraveRia.Tests
         }
 
         [Fact]
+        public void ModeratorPutsTheJoinerOnScreenFullScreen()
+        {
+            NSSServer server = Login("2468");
+            Task<int> enable = Task.Run(() => server.EnableConferenceControl("Test-PC", "secret"));
+            Assert.True(enable.Wait(5000));
+            NSSJoiner alice = (NSSJoiner)server.Joiners["Alice-PC"];
+            Assert.Equal(0, server.StartJoinerFeature(alice, new NSSScreenMirror()));
+            // Alice's Running report reaches NSSJoiner through WPF's Application, which Mono lacks: set as it would.
+            alice.FeatureStatus = 2;
+            // As NewAdminControlPanel's full-screen button does for the selected row.
+            Assert.Equal(0, server.StartJoinerFullScreen(alice));
+            Assert.Equal("Alice-PC", Sdk.Find("127.0.0.11").FullScreen);
+        }
+
+        [Fact]
         public void VolumeSetIsReadBack()
         {
             NSSServer server = Login("2468");
