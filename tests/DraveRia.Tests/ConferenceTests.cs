@@ -65,6 +65,15 @@ namespace DraveRia.Tests
             Assert.Equal(0, me.CurrentControlMode);
             Assert.False(me.isAdm);
 
+            // A stream-mode change first, whose reply (not waited for) has come before the moderator's call.
+            NSSScreenMirror mirror = new NSSScreenMirror();
+            Assert.Equal(0, me.StartFeature(mirror));
+            me.FeatureStatus = 2;
+            Assert.Equal(0, me.ChangeStreamMode(mirror, PMStream_AttributeSet.kVideoMode));
+            ManualResetEventSlim replied = new ManualResetEventSlim();
+            ReceiverSdk.Sdk.Post(replied.Set);
+            Assert.True(replied.Wait(TimeSpan.FromSeconds(20)));
+
             Assert.Equal(0, Within(() => me.EnableConferenceControl("Carol", "secret")));
             Assert.Equal(1, me.CurrentControlMode);
             Assert.True(me.isAdm);

@@ -35,6 +35,7 @@ namespace DraveRia
                 rkRoot.Close();
             }
             InitWindow.SetupWindowSF = new SetupWindow();
+            InitWindow.StartupWindow.Visibility = Visibility.Hidden;
             InitWindow.SetupWindowSF.Show();
         }
     }

@@ -1008,6 +1008,7 @@ namespace DraveRia
                 else
                 {
                     SetupWindowSF = new SetupWindow();
+                    StartupWindow.Visibility = Visibility.Hidden;
                     SetupWindowSF.Show();
                 }
             }

@@ -925,6 +925,7 @@ namespace DraveRia
                 return;
             }
             m_Server.ChangeStreamMode(m_ScreenMirror, PMStream_AttributeSet.kVideoMode);
+            m_Setting.StreamingMode = 1;
             MenuZoomIn.Visibility = Visibility.Collapsed;
         }
     }

@@ -227,12 +227,7 @@ namespace DraveRia
                     cmdHandleStopFromRC = cmdMgr.AddCommandHandler("StopFromRC", OnStopFromRC);
 
                     // Feature control.
-                    if (m_Server.isConferenceControlDisable == true)
-                    {
-                        // This only ever clears isAllowConfCtrl; nothing here sets it back to
-                        // true.
-                        isAllowConfCtrl = false;
-                    }
+                    isAllowConfCtrl = isConfCtrlSwitch && !m_Server.isConferenceControlDisable;
                 }
                 else if (newValue == (int)STATUS.STATUS_WAITING)
                 {

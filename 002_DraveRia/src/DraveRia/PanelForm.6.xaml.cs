@@ -309,7 +309,8 @@ namespace DraveRia
                     this.isAllowWebConfig = Convert.ToBoolean(FunctionSetFile.GetIntValue("Functions", "WebConfiguration", 1));
                     this.isAllowUSBBackChannel = Convert.ToBoolean(FunctionSetFile.GetIntValue("Functions", "USBBackChannel", 0));
                     this.isAllowRemoteCursor = Convert.ToBoolean(FunctionSetFile.GetIntValue("Functions", "RemoteCursor", 0));
-                    this.isAllowConfCtrl = Convert.ToBoolean(FunctionSetFile.GetIntValue("Functions", "ConferenceControl", 0));
+                    this.isConfCtrlSwitch = Convert.ToBoolean(FunctionSetFile.GetIntValue("Functions", "ConferenceControl", 0));
+                    this.isAllowConfCtrl = this.isConfCtrlSwitch;
                     this.isAllowMulticast = Convert.ToBoolean(FunctionSetFile.GetIntValue("Functions", "Multicast", 0));
 
                     this.isAllowAutoScaleDown = Convert.ToBoolean(FunctionSetFile.GetIntValue("Functions", "AutoScaleDown", 0));

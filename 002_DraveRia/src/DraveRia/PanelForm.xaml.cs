@@ -143,6 +143,7 @@ namespace DraveRia {
 
         public bool m_bBCasExtransmit = false;
         public bool isAllowConfCtrl = false;
+        private bool isConfCtrlSwitch = false;
         public bool isAllowMulticast = false;
         public AdmAuthWinInSettings AuthWin = null;
         public string strAdmPwd = null; 

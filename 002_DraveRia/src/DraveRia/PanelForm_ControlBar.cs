@@ -256,8 +256,7 @@ namespace DraveRia
                 }
             }
 
-            // This only ever clears isAllowConfCtrl. It is not set back to true here.
-            if (m_Server.isConferenceControlDisable) isAllowConfCtrl = false;
+            isAllowConfCtrl = isConfCtrlSwitch && !m_Server.isConferenceControlDisable;
 
             m_CurrentSceneController.Engage();
 

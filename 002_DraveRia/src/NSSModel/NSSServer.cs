@@ -832,6 +832,7 @@ namespace NSSModel
 
             m_WorkingCallError = -1;
 
+            m_CMDReturnEvent.Reset();
             m_CSPBC.Command("PM_PBC_CMD_Set_Attributes",
                         param,
                         OnSetAttrReturn);
@@ -872,6 +873,7 @@ namespace NSSModel
                 // Exit Admin
                 param = new Dictionary<string, object>();
                 param["RoleType"] = 1;
+                m_CMDReturnEvent.Reset();
                 m_CSPBC.Command("PM_PBC_CMD_Set_Attributes",
                             param,
                             OnSetAttrReturn);
@@ -931,6 +933,7 @@ namespace NSSModel
 
             param["RoleType"] = 1;
 
+            m_CMDReturnEvent.Reset();
             m_CSPBC.Command("PM_PBC_CMD_Set_Attributes",
                         param,
                         OnSetAttrReturn);
@@ -1383,6 +1386,7 @@ namespace NSSModel
             paras["Width"] = Width;
             paras["Height"] = Height;
 
+            m_CMDReturnEvent.Reset();
             bool bRet = m_CSPBC.Command("PM_PBC_CMD_Set_StreamMode", paras, OnSetModeReturn);
             NSSModelUtils.Wait(m_CMDReturnEvent, NSSModelUtils.InfiniteTimeout);
 
