@@ -368,7 +368,14 @@ namespace IxroVo
 			// The text is converted to the ANSI code page, so characters outside it may not
 			// survive.
 			sbyte* nativelog = (sbyte*)Marshal.StringToHGlobalAnsi(log).ToPointer();
-			Module1.OutputLogMessage(sev, nativelog);
+			try
+			{
+				Module1.OutputLogMessage(sev, nativelog);
+			}
+			finally
+			{
+				Marshal.FreeHGlobal(new IntPtr(nativelog));
+			}
 		}
 
 		public WrapperUtil()
