@@ -278,7 +278,10 @@ namespace DraveRia
             String sWarning = GuiService.GetDefaultGuiService().GetLanuageString(IniF.GetStrValue("AdminControlPanel", "WARNING", "WARNING"), "AdminControlPanel", "Warning");
             String strMsg = GuiService.GetDefaultGuiService().GetLanuageString(IniF.GetStrValue("AdminControlPanel", "MESSAGEBOX_USB_BACK_CHANNEL_WARNING", "USB_BACK_CHANNEL_WARNING"), "AdminControlPanel", "USB back channel control is not available in extend mode");
             IniF.Dispose();
-            MessageBox.Show(strMsg, sWarning, MessageBoxButton.YesNo, MessageBoxImage.Question);
+            if (MessageBox.Show(strMsg, sWarning, MessageBoxButton.YesNo, MessageBoxImage.Question) != MessageBoxResult.Yes)
+            {
+                return;
+            }
 
             IxroVo.ExtendedDisplayControllerManaged ExtendedDisplayController = IxroVo.ExtendedDisplayControllerManaged.defaultExtendedDisplayController();
             // If the virtual display cannot be attached, nothing below runs and mode settings stay
@@ -349,7 +352,7 @@ namespace DraveRia
                 DesktopAreaSelectionForm.InstanceRef = this;
                 DesktopAreaSelectionForm.StartPosition = System.Windows.Forms.FormStartPosition.Manual;
                 // The selection form opens at the origin of the mirrored display. For the second
-                // display it reads AllScreens[1], so at least two screens must exist.
+                // display it reads AllScreens[1], or uses the origin when only one screen exists.
                 if (m_Setting.MirrorDisplay == (int)Utility.eSSMirrorDisplay.MirrorMainDisplay)
                 {
                     DesktopAreaSelectionForm.Location = new SD.Point(0, 0);
@@ -357,7 +360,7 @@ namespace DraveRia
                 else
                 {
                     SWF.Screen[] sA = SWF.Screen.AllScreens;
-                    DesktopAreaSelectionForm.Location = sA[1].Bounds.Location;
+                    DesktopAreaSelectionForm.Location = sA.Length > 1 ? sA[1].Bounds.Location : new SD.Point(0, 0);
                 }
                 DesktopAreaSelectionForm.WindowState = System.Windows.Forms.FormWindowState.Maximized;
                 // This panel hides while the area selection form is up.
