@@ -322,7 +322,9 @@ namespace DraveRia
 		}
 
 		private void imAbout_MouseLeftButtonDown(object sender, MouseButtonEventArgs e) {
-			m_CurrentSceneController.imAbout_MouseLeftButtonDown_Scene();
+			if (m_CurrentSceneController != null) {
+				m_CurrentSceneController.imAbout_MouseLeftButtonDown_Scene();
+			}
 			// WPF cannot show a closed Window again, so a new AboutForm is built every time. An
 			// open one is closed first, so only one about box is ever up.
 			if (af == null) {
@@ -337,11 +339,15 @@ namespace DraveRia
 		}
 
 		private void imAbout_MouseLeave(object sender, MouseEventArgs e) {
-			m_CurrentSceneController.imAbout_MouseLeave_Scene();
+			if (m_CurrentSceneController != null) {
+				m_CurrentSceneController.imAbout_MouseLeave_Scene();
+			}
 		}
 
 		private void imAbout_MouseEnter(object sender, MouseEventArgs e) {
-			m_CurrentSceneController.imAbout_MouseEnter_Scene();
+			if (m_CurrentSceneController != null) {
+				m_CurrentSceneController.imAbout_MouseEnter_Scene();
+			}
 		}
 
 		/// <summary>
@@ -361,7 +367,9 @@ namespace DraveRia
 			if (MessageBox.Show(languanageString2, languanageString, MessageBoxButton.YesNo, MessageBoxImage.Asterisk, MessageBoxResult.Yes) != MessageBoxResult.Yes) {
 				return;
 			}
-			m_CurrentSceneController.imClose_MouseLeftButtonDown_Scene();
+			if (m_CurrentSceneController != null) {
+				m_CurrentSceneController.imClose_MouseLeftButtonDown_Scene();
+			}
 			if (m_Server.FeatureStatus == 2) {
 				StopMirror();
 			}
@@ -375,11 +383,15 @@ namespace DraveRia
 		}
 
 		private void imClose_MouseLeave(object sender, MouseEventArgs e) {
-			m_CurrentSceneController.imClose_MouseLeave_Scene();
+			if (m_CurrentSceneController != null) {
+				m_CurrentSceneController.imClose_MouseLeave_Scene();
+			}
 		}
 
 		private void imClose_MouseEnter(object sender, MouseEventArgs e) {
-			m_CurrentSceneController.imClose_MouseEnter_Scene();
+			if (m_CurrentSceneController != null) {
+				m_CurrentSceneController.imClose_MouseEnter_Scene();
+			}
 		}
 
 		private void imMin_MouseLeftButtonDown(object sender, MouseButtonEventArgs e) {
