@@ -411,9 +411,10 @@ namespace DraveRia
         private void AdminPanel_IsVisibleChanged(Object sender, DependencyPropertyChangedEventArgs e)
         {
             // do what has to be done when it is closed
-            if (!IsVisible && m_CurrentSceneController != null)
+            if (!IsVisible)
             {
-                m_CurrentSceneController.TakeRest();
+                if (m_CurrentSceneController != null)
+                    m_CurrentSceneController.TakeRest();
                 if (m_UndiscoverNewShareSessionCount != 0)
                 {
                     imDocShare.BeginAnimation(Image.OpacityProperty, null);
