@@ -263,7 +263,7 @@ namespace DraveRia
             }
 
             // A null result leaves the preview combo empty and stores null in preview_time_nvc,
-            // which btnBasicApply iterates.
+            // which btnBasicApply then skips.
             NameValueCollection nvc_preview_time =
                 GuiService.GetDefaultGuiService().GetSection("PreviewTime", InitWindow.UiFolder + @"\Functions.ini");
 
@@ -918,7 +918,7 @@ namespace DraveRia
 
             // The items are plain strings, so SelectedValue is the display name. It is matched
             // against the "Language" section keys. With no match, m_bLanCode is left unchanged.
-            string lang_code = cbLanguage.SelectedValue.ToString();
+            string lang_code = Convert.ToString(cbLanguage.SelectedValue);
 
             //設定語言代碼
             foreach (string key in lang_string_code_nvc)
@@ -931,9 +931,10 @@ namespace DraveRia
             }
 
             //設定bannder時間
-            string banner_time = cbPreviewTime.SelectedValue.ToString();
+            string banner_time = Convert.ToString(cbPreviewTime.SelectedValue);
             // Reverses the formatting done in FillAdvOptForm. For example, "5 Sec" maps back to
             // PreviewTime 5. With no match, PreviewTime is left unchanged.
+            if (preview_time_nvc != null)
             foreach (string key in preview_time_nvc)
             {
                 if (preview_time_nvc[key] + " " + previewTimeUint == banner_time)
@@ -954,7 +955,7 @@ namespace DraveRia
             info = new Dictionary<string, object>();
 
 
-            if (this.cbHwEncoder.IsEnabled)
+            if (this.cbHwEncoder.IsChecked == true)
             {
                 isHwEncoderEnable = true;
             }
