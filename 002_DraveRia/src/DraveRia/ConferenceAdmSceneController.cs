@@ -187,6 +187,14 @@ namespace DraveRia
             // started. Stop stays disabled until Running.
             m_PanelForm.imPlay.IsEnabled = true;
             m_PanelForm.imPlay.Visibility = System.Windows.Visibility.Visible;
+            k_signal = new BitmapImage(new Uri(AppDomain.CurrentDomain.BaseDirectory + "\\UI\\Default\\Playback\\Play_O.png", UriKind.Absolute));
+            m_PanelForm.imPlay.Source = k_signal;
+            if (File.Exists(InitWindow.UiFolder + "\\Functions.ini"))
+            {
+                GetIniFile k_gUi = new GetIniFile(InitWindow.UiFolder + "\\Functions.ini");
+                m_PanelForm.imPlay.ToolTip = GuiService.GetDefaultGuiService().GetLanuageString(k_gUi.GetStrValue("PanelForm", "IMAGE_PLAY", "PLAY"), "PanelForm", "Play");
+                k_gUi.Dispose();
+            }
                         
             if (m_Setting.AllowDocShareControl == false)
             {
