@@ -325,7 +325,8 @@ namespace DraveRia
                 // cbSelectServer_SelectionChanged and VerifySelectrecord read m_ServerRecord by
                 // combo index, so records and combo items have to be added and removed in the same
                 // order.
-                m_ServerRecord.Add(record);
+                lock (m_ServerRecord)
+                    m_ServerRecord.Add(record);
                 if (m_Setting.m_psSetting.bEnable == true)
                 {
                     // Auto-connect path. SetStatus adds the combo item itself and may show
@@ -371,10 +372,11 @@ namespace DraveRia
         {
 	        // Manually entered records are never removed by scan events.
 	        if(record.m_CommWay != (IxroVo.DiscoveryWay)DiscoveryWay.DC_MANUAL) {
+                lock (m_ServerRecord)
                 for (int i = 0; i < m_ServerRecord.Count; i++)
                 {
-                    // The lambda runs later on the UI thread. Copying i gives it this iteration's
-                    // position, because a for-loop variable is shared across all iterations.
+                    // The lambda runs later on the UI thread and looks up the record's current
+                    // position there, because the list may change before it runs.
                     int index = i;
                     var chk = (IxroVo.BelongingsRecordManaged)m_ServerRecord[i];
                     // Jingle records match on jid and LAN records on address. Other discovery ways
@@ -383,10 +385,16 @@ namespace DraveRia
                     {
                         if (record.jid == chk.jid)
                         {
-                            m_ServerRecord.Remove(m_ServerRecord[i]);
                             this.Dispatcher.BeginInvoke(new Action(() =>
                             {
-                                cbSelectServer.Items.Remove(cbSelectServer.Items[index]);
+                                lock (m_ServerRecord)
+                                {
+                                    index = m_ServerRecord.IndexOf(chk);
+                                    if (index < 0)
+                                        return;
+                                    m_ServerRecord.RemoveAt(index);
+                                }
+                                cbSelectServer.Items.RemoveAt(index);
                                 if (cbSelectServer.Items.Count > 0)
                                 {
                                     cbSelectServer.SelectedIndex = 0;
@@ -409,10 +417,16 @@ namespace DraveRia
                     {
                         if (record.m_Address == chk.m_Address)
                         {
-                            m_ServerRecord.Remove(m_ServerRecord[i]);
                             this.Dispatcher.BeginInvoke(new Action(() =>
                             {
-                                cbSelectServer.Items.Remove(cbSelectServer.Items[index]);
+                                lock (m_ServerRecord)
+                                {
+                                    index = m_ServerRecord.IndexOf(chk);
+                                    if (index < 0)
+                                        return;
+                                    m_ServerRecord.RemoveAt(index);
+                                }
+                                cbSelectServer.Items.RemoveAt(index);
                                 cbSelectServer.SelectedIndex = 0;
                             }
                             ), System.Windows.Threading.DispatcherPriority.ApplicationIdle);
@@ -460,6 +474,7 @@ namespace DraveRia
             // A record counts as present when it has the same jid (Jingle) or address (LAN). It
             // also counts when any LAN record already listed has the same name, whichever way the
             // new record arrived.
+            lock (m_ServerRecord)
             for (int index = 0; index < m_ServerRecord.Count; index++)
             {
                 IxroVo.BelongingsRecordManaged chk = (IxroVo.BelongingsRecordManaged)m_ServerRecord[index];
@@ -507,14 +522,15 @@ namespace DraveRia
         }
         
         /// <summary>
-        /// Auto-connect for the paired device, run on the UI thread. It does nothing while the main
-        /// panel is shown. Otherwise it lists the device and continues only when the device's MAC
+        /// Auto-connect for the paired device, run on the UI thread. While the main panel is shown
+        /// it only lists the device. Otherwise it lists the device and continues only when the device's MAC
         /// equals the saved pairing MAC.
         /// </summary>
         private void SetStatus(IxroVo.BelongingsRecordManaged record)
         {
             if (InitWindow.MainPanel.IsVisible == true)
             {
+                cbSelectServer.Items.Add(record.m_Name);
                 return;
             }
             // m_MACLength bytes are copied out of unmanaged memory at m_MAC.
