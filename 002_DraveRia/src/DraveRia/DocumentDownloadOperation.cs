@@ -78,6 +78,8 @@ namespace DraveRia
                 return true;
             }
 
+            // Place the index on the last file so the coming stop callback ends the operation.
+            CurrentFileIndex = FilePathes.Count - 1;
             m_DocumentShareFeature.CancelDownloadFile(m_CurrentTaskHandle);
             m_DocumentShareFeature.StopDownloadSession(SourceJoiner, SessionID);
             return true;
