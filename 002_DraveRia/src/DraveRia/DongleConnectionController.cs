@@ -89,8 +89,8 @@ namespace DraveRia
 
         /// <summary>
         /// Reports WifiConnecting and shows the startup message, then requires the WLAN interface
-        /// to be connected to the paired router's SSID. Only on a match does the discovery timeout
-        /// start and the status become WifiConnected.
+        /// to be connected to the paired router's SSID. Only on a match does the status become
+        /// WifiConnected; the discovery timeout is started either way, so a mismatch retries later.
         /// </summary>
         public static void WifiConnect()
         {
@@ -136,7 +136,7 @@ namespace DraveRia
 
             if (error)
             {
-                WifiConnect();
+                m_DongleConnectionController.m_trDiscoveryTimer.Start();
                 return;
             }
 
