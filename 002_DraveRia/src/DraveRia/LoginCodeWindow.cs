@@ -41,8 +41,8 @@ namespace DraveRia
         }
 
         /// <summary>
-        /// Hit test for the drag handler. Each button is taken as the rectangle at its left and top
-        /// margin with its width and height. The scan stops at the first empty slot, because
+        /// Hit test for the drag handler. Each button is taken as the rectangle at its left (or, when
+        /// right-anchored, right) and top margin with its width and height. The scan stops at the first empty slot, because
         /// LoadButtons fills m_imgButtons from index 0 without gaps.
         /// </summary>
         private bool isImageButton(Point p)
@@ -55,7 +55,7 @@ namespace DraveRia
                     break;
                 }
                 Rect rect = new Rect {
-                    X = this.m_imgButtons[i].Margin.Left,
+                    X = (this.m_imgButtons[i].HorizontalAlignment == System.Windows.HorizontalAlignment.Right) ? (this.MainGrid.ActualWidth - this.m_imgButtons[i].Margin.Right - this.m_imgButtons[i].Width) : this.m_imgButtons[i].Margin.Left,
                     Y = this.m_imgButtons[i].Margin.Top,
                     Width = this.m_imgButtons[i].Width,
                     Height = this.m_imgButtons[i].Height
