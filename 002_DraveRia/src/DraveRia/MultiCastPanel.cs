@@ -213,6 +213,7 @@ namespace DraveRia
             // Rows are collected first and removed afterwards, because changing Items inside its
             // own foreach throws InvalidOperationException.
             Dictionary<string, MultiCastAttendeeInfoForListBox> remove_items = new Dictionary<string, MultiCastAttendeeInfoForListBox>();
+            lock (this.mRecords)
             foreach (MultiCastAttendeeInfoForListBox info in AttendeeList.Items)
             {
                 bool exist = false;
@@ -249,6 +250,7 @@ namespace DraveRia
             }
             // Clearing starts the next 30-second window. mRecords is refilled only by
             // addDiscoverBelongingRecord.
+            lock (this.mRecords)
             this.mRecords.Clear();
         }
 
@@ -302,11 +304,16 @@ namespace DraveRia
                 imSetting.IsEnabled = false;
             }
 
-            // This pass reads SelectBt, ConnectBt and the other controls directly. It relies on
-            // the pass above having assigned them, which is why it runs second.
+            // This pass reads SelectBt, ConnectBt and the other controls directly. It runs after
+            // the pass above has assigned them, and skips a row whose controls are not found yet.
             foreach (MultiCastAttendeeInfoForListBox info in AttendeeList.Items)
             {
                 var item = AttendeeList.ItemContainerGenerator.ContainerFromItem(info);
+                if (info.SelectBt == null || info.ConnectBt == null || info.PlayBt == null ||
+                    info.StopBt == null || info.MuteBt == null || info.VolumeSr == null)
+                {
+                    continue;
+                }
                 if ((info.NSSServerRecord.m_Record.m_Attr & (uint)BelongingsAttr.EN_BELONGING_ATTR_SELF_VIEW) != 0)
                 {
                     info.SelectBt.IsEnabled = true;
@@ -387,6 +394,7 @@ namespace DraveRia
             bool update_data = false;
             // Records with an eUNKNOWN discovery way are not stored in mRecords, so the 30-second
             // sweep cannot use them to keep a row alive.
+            lock (this.mRecords)
             if (record.m_CommWay != DiscoveryWay.eUNKNOWN)
             {
                 if (!this.mRecords.ContainsKey(record.m_Address))
