@@ -1354,10 +1354,16 @@ namespace DraveRia
                         m_Setting.m_prRecord.sPairingName = lbxBrList.SelectedValue.ToString();
                         m_Setting.m_prRecord.sPairingRouterWord = Utility.Encrypt(pbxWifiPwd.Password);
 
-                        // The index selected in lbxBrList is used directly as an index into
-                        // m_listServerRecord, so both must hold the same receivers in the same
-                        // order. ProbeBr clears both of them together before a new probe.
-                        tempRecord2 = (BelongingsRecordManaged)m_listServerRecord[lbxBrList.SelectedIndex];
+                        // The receiver is looked up in m_listServerRecord by the name selected
+                        // in lbxBrList, since the two lists need not hold the same entries.
+                        // ProbeBr clears both of them together before a new probe.
+                        tempRecord2 = FindServerRecord(lbxBrList.SelectedValue.ToString());
+                        if (tempRecord2 == null)
+                        {
+                            ShowUp();
+                            Utility.RedrawUi();
+                            break;
+                        }
                         byte[] bsMAC = new byte[tempRecord2.m_MACLength];
                         Marshal.Copy(tempRecord2.m_MAC, bsMAC, 0, tempRecord2.m_MACLength);
                         string sMAC = BitConverter.ToString(bsMAC).Replace("-", "");
@@ -1870,6 +1876,7 @@ namespace DraveRia
             }
             else if (result == MessageBoxResult.No)
             {
+                m_bSavedData = false;
                 ShowUp();
                 LoadItems();
                 RefreshItemList();
@@ -2017,6 +2024,16 @@ namespace DraveRia
             }
         }
 
+        private BelongingsRecordManaged FindServerRecord(string name)
+        {
+            foreach (BelongingsRecordManaged r in m_listServerRecord)
+            {
+                if (r.m_Name == name)
+                    return r;
+            }
+            return null;
+        }
+
         private bool CheckServerExist(BelongingsRecordManaged record)
         {
             BelongingsRecordManaged tempRecord = null;
@@ -2047,10 +2064,11 @@ namespace DraveRia
         private void lbxBrList_MouseDoubleClick(object sender, RoutedEventArgs e)
         {
             PMSystem.OutputDebugMessage_F("In");
-            // This uses the same index mapping as Play. When bit 0 of m_Attr is set, the receiver
+            // This uses the same name lookup as Play. When bit 0 of m_Attr is set, the receiver
             // needs no login code, so a double click logs in at once. Otherwise the user must type
             // the code and press Play.
-            if ((((BelongingsRecordManaged)m_listServerRecord[lbxBrList.SelectedIndex]).m_Attr & 1) != 0)
+            BelongingsRecordManaged clickedRecord = lbxBrList.SelectedItem == null ? null : FindServerRecord(lbxBrList.SelectedItem.ToString());
+            if (clickedRecord != null && (clickedRecord.m_Attr & 1) != 0)
             {
                 ImageButton playIB = GetButton("Play");
                 ImgBtnClick(playIB, null);
@@ -2071,7 +2089,8 @@ namespace DraveRia
                 return;
             }
 
-            if ((((BelongingsRecordManaged)m_listServerRecord[lbxBrList.SelectedIndex]).m_Attr & 1) != 0)
+            BelongingsRecordManaged selRecord = FindServerRecord(lbxBrList.SelectedItem.ToString());
+            if (selRecord != null && (selRecord.m_Attr & 1) != 0)
             {
                 tbkLoginCode.Foreground = new SolidColorBrush(Colors.Gray);
                 tbxLoginCode.IsEnabled = false;
