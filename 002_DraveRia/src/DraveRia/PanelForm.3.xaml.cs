@@ -713,6 +713,8 @@ namespace DraveRia
              ini.Dispose();
              MessageBoxResult lResult = MessageBox.Show(lMsg, lCaption, MessageBoxButton.YesNo,
                  MessageBoxImage.Question);
+             if (lResult != MessageBoxResult.Yes)
+                 return;
              ExtendedDisplayControllerManaged edc = ExtendedDisplayControllerManaged.defaultExtendedDisplayController();
              if (edc != null)
              {
@@ -794,10 +796,10 @@ namespace DraveRia
                  }
                  else//extend display
                  {
-                     // With MirrorDisplay 1 this expects at least two entries in AllScreens, and
-                     // it uses the one at index 1.
+                     // With MirrorDisplay 1 this uses the entry at index 1 in AllScreens, or the
+                     // main display origin when only one screen is connected.
                      System.Windows.Forms.Screen[] allScreens = System.Windows.Forms.Screen.AllScreens;
-                     DesktopAreaSelectionForm.Location = allScreens[1].Bounds.Location;
+                     DesktopAreaSelectionForm.Location = allScreens.Length > 1 ? allScreens[1].Bounds.Location : new System.Drawing.Point(0, 0);
                  }
                  // StartPosition is Manual and Location is set first, so the form maximizes on the
                  // screen holding that location.
