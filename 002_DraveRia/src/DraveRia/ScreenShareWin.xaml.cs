@@ -466,8 +466,8 @@ namespace DraveRia
             {
                 x = points[i].Position.X - ScreenLeft;
                 y = points[i].Position.Y - ScreenTop;
-                // Contacts outside the window's size are skipped and produce no entry. Count still
-                // holds the number of points reported.
+                // Contacts outside the window's size are skipped and produce no entry. Count holds
+                // the number of contacts kept.
                 if (x < 0 || x > ScreenWidth || y < 0 || y > ScreenHeight)
                 {
                     continue;
@@ -498,6 +498,7 @@ namespace DraveRia
 
                 ExitCount++;
             }
+            exrInParams["Count"] = ExitCount;
             
             if (m_CurrentHIDOperation != null)
             {
