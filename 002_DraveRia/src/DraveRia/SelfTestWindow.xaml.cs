@@ -326,8 +326,8 @@ namespace DraveRia
 
 		private void execAttendedListPlayStopTest(int loopCount, int interval)
 		{
-			// This guard only blocks restarting the same test.
-			if (m_CurrentTest == SelfTestMode.kSTAttendedListPlayStop)
+			// This guard blocks starting while any test is running.
+			if (m_CurrentTest != SelfTestMode.kSTNone)
 				return;
 
 			m_PlayStopLoopCount = loopCount;
@@ -566,7 +566,7 @@ namespace DraveRia
 
 		private void execAttendedListPreviewTest(int loopCount, int interval)
 		{
-			if (m_CurrentTest == SelfTestMode.kSTAttendedListPreview)
+			if (m_CurrentTest != SelfTestMode.kSTNone)
 				return;
 
 			m_PlayStopLoopCount = loopCount;
