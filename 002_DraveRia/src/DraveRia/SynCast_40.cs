@@ -473,7 +473,7 @@ namespace DraveRia
             if (Setting.AutoSave == false)
             {
                 //Language
-                Setting.m_bLanCode = Convert.ToString(key.GetValue("Language"));
+                Setting.m_bLanCode = Convert.ToString(key.GetValue("Language", Setting.m_bLanCode));
 
                 return true;
             }
