@@ -158,7 +158,7 @@ namespace DraveRia
 
         /// <summary>
         /// The driver calls run on a background thread, so the constructor returns before the
-        /// devices exist. isUVCInited becomes true only when that thread finishes.
+        /// devices exist. isUVCInited becomes true as soon as that thread is started.
         /// </summary>
         public void InitUVC()
         {
@@ -177,7 +177,7 @@ namespace DraveRia
                     pVirtualUVCDeviceController.DeviceInit(this.VirtualUVCDeviceID);
                     isUVCInited = true;
                 });
-                
+                isUVCInited = true;
 
                 thread.Start();
             }
@@ -219,7 +219,7 @@ namespace DraveRia
                 {
                     TxItem thisItem = null;
                     thisItem = (TxItem)this.ActivatedUVCDevice;
-                    if (String.Equals(deviceName, thisItem.DeviceName))
+                    if (thisItem != null && String.Equals(deviceName, thisItem.DeviceName))
                     {
                         if (thisItem.joiner != null)
                         {
@@ -644,7 +644,7 @@ namespace DraveRia
             TxItem item = (TxItem)ActivatedUVCDevice;
             // Connects only when this slot is still mapped to the currently activated item.
             // Otherwise nothing is connected here and the status is left as set above.
-            if (String.Equals(tx_name, item.DeviceName))
+            if (item != null && String.Equals(tx_name, item.DeviceName))
             {
                 PMPBCManaged temp_pbc = null;
                
@@ -744,7 +744,8 @@ namespace DraveRia
                         {
                             UVCJoiner new_joiner = new UVCJoiner();
                             new_joiner.JoinerPBC = temp_pbc;
-                            new_joiner.JoinerPBC.SetGUIDelegate(new_joiner);
+                            if (new_joiner.JoinerPBC != null)
+                                new_joiner.JoinerPBC.SetGUIDelegate(new_joiner);
                             item.joiner = new_joiner;
                         }
 
@@ -802,7 +803,8 @@ namespace DraveRia
                     {
                         UVCJoiner new_joiner = new UVCJoiner();
                         new_joiner.JoinerPBC = temp_pbc;
-                        new_joiner.JoinerPBC.SetGUIDelegate(new_joiner);
+                        if (new_joiner.JoinerPBC != null)
+                            new_joiner.JoinerPBC.SetGUIDelegate(new_joiner);
                         item.joiner = new_joiner;
                     }
 
@@ -845,7 +847,7 @@ namespace DraveRia
             string tx_name = this.UVCDeviceMap[index];
             TxItem item = null;
             item = (TxItem)this.ActivatedUVCDevice;
-            if (String.Equals(tx_name, item.DeviceName))
+            if (item != null && String.Equals(tx_name, item.DeviceName))
             {
 
                 if (item.joiner != null)
