@@ -583,6 +583,10 @@ namespace DraveRia
 
             MessageBoxResult result = MessageBox.Show(defaultExtendDisable, defaultWarning, MessageBoxButton.YesNo, 
                                                         MessageBoxImage.Question);
+            if (result != MessageBoxResult.Yes)
+            {
+                return;
+            }
 
             ExtendedDisplayControllerManaged controller = ExtendedDisplayControllerManaged.defaultExtendedDisplayController();
             if (controller != null)
@@ -660,8 +664,9 @@ namespace DraveRia
                 {
                     System.Windows.Forms.Screen[] sc;
                     sc = System.Windows.Forms.Screen.AllScreens;
-                    // Places the selection form on the second entry of Screen.AllScreens.
-                    DesktopAreaSelectionForm.Location = sc[1].Bounds.Location;
+                    // Places the selection form on the second entry of Screen.AllScreens, or at the
+                    // origin when only one screen exists.
+                    DesktopAreaSelectionForm.Location = sc.Length > 1 ? sc[1].Bounds.Location : new System.Drawing.Point(0, 0);
                 }
                 DesktopAreaSelectionForm.WindowState = System.Windows.Forms.FormWindowState.Maximized;
                 this.Hide();
