@@ -478,9 +478,9 @@ namespace DraveRia
             brBase.MouseLeftButtonDown += new MouseButtonEventHandler(brBase_MouseLeftButtonDown);
         }
         /// <summary>
-        /// The hit test uses Margin.Left and Margin.Top as the position, which matches left-aligned
-        /// buttons. It stops at the first empty slot because LoadButtons fills the slots without
-        /// gaps.
+        /// The hit test uses Margin.Left (or, for a right-aligned button, Margin.Right from the
+        /// right edge) and Margin.Top as the position. It stops at the first empty slot because
+        /// LoadButtons fills the slots without gaps.
         /// </summary>
         private bool isImageButton(Point p)
         {
@@ -493,7 +493,7 @@ namespace DraveRia
             {
                 if (m_imgButtons[j] == null)
                     break;
-                rTemp.X = m_imgButtons[j].Margin.Left;
+                rTemp.X = (m_imgButtons[j].HorizontalAlignment == HorizontalAlignment.Right) ? (MainGrid.ActualWidth - m_imgButtons[j].Margin.Right - m_imgButtons[j].Width) : m_imgButtons[j].Margin.Left;
                 rTemp.Y = m_imgButtons[j].Margin.Top;
                 rTemp.Width = m_imgButtons[j].Width;
                 rTemp.Height = m_imgButtons[j].Height;
