@@ -179,7 +179,7 @@ namespace IxroVo
     [StructLayout(LayoutKind.Sequential, Size = 8)]
     public struct am { }
 
-    /// <summary>The same ParamMap under the name the listeners of Module1.4 give it.</summary>
+    /// <summary>The same ParamMap under the name the listeners of Module1.InformWall.cs give it.</summary>
     [StructLayout(LayoutKind.Sequential, Size = 8)]
     public struct ParameterMap { }
 
