@@ -388,7 +388,7 @@ internal partial class Module1
 	/// and the cast throws if it holds another type.
 	/// </summary>
 	[System.Security.SecuritySafeCritical]
-	internal unsafe static ExtendedDisplayControllerManaged cgr(aba* h)
+	internal unsafe static ExtendedDisplayControllerManaged Deref(aba* h)
 	{
 		GCHandle target = (GCHandle)(IntPtr)(*(int*)h);
 		return (ExtendedDisplayControllerManaged)target.Target;
@@ -396,7 +396,7 @@ internal partial class Module1
 
 	[System.Diagnostics.DebuggerStepThrough]
 	[System.Security.SecurityCritical]
-	internal unsafe static aba* cgs(aba* h, ExtendedDisplayControllerManaged t)
+	internal unsafe static aba* Assign(aba* h, ExtendedDisplayControllerManaged t)
 	{
 		// Retargets the existing handle in place; no new handle is allocated and the old one is
 		// not freed.
@@ -407,7 +407,7 @@ internal partial class Module1
 
 	[System.Diagnostics.DebuggerStepThrough]
 	[System.Security.SecurityCritical]
-	internal unsafe static void cgt(aba* h)
+	internal unsafe static void FreeHandle(aba* h)
 	{
 		// Frees the handle and zeroes the stored word, so a later use of the zeroed word fails
 		// rather than reaching a freed handle. Free must not run twice on the same value.
@@ -421,7 +421,7 @@ internal partial class Module1
 	/// its own, and freeing one leaves the other valid.
 	/// </summary>
 	[System.Runtime.CompilerServices.SpecialName]
-	internal unsafe static aba* cgu(aba* h, aba* r)
+	internal unsafe static aba* ConstructHandle(aba* h, aba* r)
 	{
 		GCHandle target = (GCHandle)(IntPtr)(*(int*)r);
 		IntPtr gCHandle = (IntPtr)GCHandle.Alloc(target.Target);
@@ -429,7 +429,7 @@ internal partial class Module1
 		return h;
 	}
 
-	internal unsafe static aba* cgu(aba* h, ExtendedDisplayControllerManaged t)
+	internal unsafe static aba* ConstructHandle(aba* h, ExtendedDisplayControllerManaged t)
 	{
 		IntPtr gCHandle = (IntPtr)GCHandle.Alloc(t);
 		*(int*)h = (int)gCHandle.ToPointer();
@@ -495,11 +495,11 @@ internal partial class Module1
 	internal unsafe static void cha(IxroVo.NotificationListener* h, IxroVo.am* p)
 	{
 		System.Collections.Generic.Dictionary<string, object> data = WrapperUtil.ConvertParamDict(p);
-		chj((abi*)((byte*)h + 4)).raise_ListenerEvent(data);
+		Deref((abi*)((byte*)h + 4)).raise_ListenerEvent(data);
 	}
 
 	[System.Security.SecuritySafeCritical]
-	internal unsafe static NotificationManagerManaged chf(abj* h)
+	internal unsafe static NotificationManagerManaged Deref(abj* h)
 	{
 		GCHandle target = (GCHandle)(IntPtr)(*(int*)h);
 		return (NotificationManagerManaged)target.Target;
@@ -507,7 +507,7 @@ internal partial class Module1
 
 	[System.Diagnostics.DebuggerStepThrough]
 	[System.Security.SecurityCritical]
-	internal unsafe static abj* chg(abj* h, NotificationManagerManaged t)
+	internal unsafe static abj* Assign(abj* h, NotificationManagerManaged t)
 	{
 		GCHandle target = (GCHandle)(IntPtr)(*(int*)h);
 		target.Target = t;
@@ -516,7 +516,7 @@ internal partial class Module1
 
 	[System.Diagnostics.DebuggerStepThrough]
 	[System.Security.SecurityCritical]
-	internal unsafe static void chh(abj* h)
+	internal unsafe static void FreeHandle(abj* h)
 	{
 		GCHandle target = (GCHandle)(IntPtr)(*(int*)h);
 		target.Free();
@@ -524,7 +524,7 @@ internal partial class Module1
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal unsafe static abj* chi(abj* h, abj* r)
+	internal unsafe static abj* ConstructHandle(abj* h, abj* r)
 	{
 		GCHandle target = (GCHandle)(IntPtr)(*(int*)r);
 		IntPtr gCHandle = (IntPtr)GCHandle.Alloc(target.Target);
@@ -532,7 +532,7 @@ internal partial class Module1
 		return h;
 	}
 
-	internal unsafe static abj* chi(abj* h, NotificationManagerManaged t)
+	internal unsafe static abj* ConstructHandle(abj* h, NotificationManagerManaged t)
 	{
 		IntPtr gCHandle = (IntPtr)GCHandle.Alloc(t);
 		*(int*)h = (int)gCHandle.ToPointer();
@@ -540,7 +540,7 @@ internal partial class Module1
 	}
 
 	[System.Security.SecuritySafeCritical]
-	internal unsafe static NotificationManaged chj(abi* h)
+	internal unsafe static NotificationManaged Deref(abi* h)
 	{
 		GCHandle target = (GCHandle)(IntPtr)(*(int*)h);
 		return (NotificationManaged)target.Target;
@@ -550,9 +550,9 @@ internal partial class Module1
 	/// Unlike the copy form, this reuses the handle h already owns and only changes its target, so
 	/// h must already hold a live handle.
 	/// </summary>
-	internal unsafe static abi* chk(abi* h, abi* r)
+	internal unsafe static abi* Assign(abi* h, abi* r)
 	{
-		NotificationManaged target = chn(r);
+		NotificationManaged target = GetTarget(r);
 		GCHandle target2 = (GCHandle)(IntPtr)(*(int*)h);
 		target2.Target = target;
 		return h;
@@ -560,7 +560,7 @@ internal partial class Module1
 
 	[System.Diagnostics.DebuggerStepThrough]
 	[System.Security.SecurityCritical]
-	internal unsafe static void chl(abi* h)
+	internal unsafe static void FreeHandle(abi* h)
 	{
 		GCHandle target = (GCHandle)(IntPtr)(*(int*)h);
 		target.Free();
@@ -568,7 +568,7 @@ internal partial class Module1
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal unsafe static abi* chm(abi* h, abi* r)
+	internal unsafe static abi* ConstructHandle(abi* h, abi* r)
 	{
 		GCHandle target = (GCHandle)(IntPtr)(*(int*)r);
 		IntPtr gCHandle = (IntPtr)GCHandle.Alloc(target.Target);
@@ -576,7 +576,7 @@ internal partial class Module1
 		return h;
 	}
 
-	internal unsafe static abi* chm(abi* h, NotificationManaged t)
+	internal unsafe static abi* ConstructHandle(abi* h, NotificationManaged t)
 	{
 		IntPtr gCHandle = (IntPtr)GCHandle.Alloc(t);
 		*(int*)h = (int)gCHandle.ToPointer();
@@ -589,7 +589,7 @@ internal partial class Module1
 	/// </summary>
 	[System.Diagnostics.DebuggerStepThrough]
 	[System.Security.SecuritySafeCritical]
-	internal unsafe static abi* chm(abi* h)
+	internal unsafe static abi* ConstructHandle(abi* h)
 	{
 		IntPtr gCHandle = (IntPtr)GCHandle.Alloc(null);
 		*(int*)h = (int)gCHandle.ToPointer();
@@ -597,7 +597,7 @@ internal partial class Module1
 	}
 
 	[System.Security.SecuritySafeCritical]
-	internal unsafe static NotificationManaged chn(abi* h)
+	internal unsafe static NotificationManaged GetTarget(abi* h)
 	{
 		GCHandle target = (GCHandle)(IntPtr)(*(int*)h);
 		return (NotificationManaged)target.Target;
@@ -612,7 +612,7 @@ internal partial class Module1
 		System.Collections.Generic.Dictionary<string, object> data = null;
 		string opName = WrapperUtil.ConvertString(OperationName);
 		data = WrapperUtil.ConvertParamDict(InData);
-		ciy((abs*)((byte*)h + 8)).raise_ListenerEvent(opName, data);
+		Deref((abs*)((byte*)h + 8)).raise_ListenerEvent(opName, data);
 	}
 
 	/// <summary>
@@ -621,7 +621,7 @@ internal partial class Module1
 	/// </summary>
 	internal unsafe static void chv(IxroVo.OPExecutorManaged* h, IxroVo.PMOperationWin_Export* pOperationExport, [MarshalAs(UnmanagedType.U1)] bool bWait)
 	{
-		ciu((abt*)((byte*)h + 4)).raise_ListenerEvent(new OperationManaged(pOperationExport), bWait);
+		Deref((abt*)((byte*)h + 4)).raise_ListenerEvent(new OperationManaged(pOperationExport), bWait);
 	}
 
 	/// <summary>
@@ -658,14 +658,14 @@ internal partial class Module1
 	internal unsafe static void cid(IxroVo.OPExecutorWrapper* h, IxroVo.PMOperationWin_Export* pOperationExport, [MarshalAs(UnmanagedType.U1)] bool bWait)
 	{
 		OperationManaged operationManaged = new OperationManaged(pOperationExport);
-		ciq((abu*)((byte*)h + 4)).m_Executor.ExecOperation(operationManaged, bWait);
+		Deref((abu*)((byte*)h + 4)).m_Executor.ExecOperation(operationManaged, bWait);
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal unsafe static bool cie(IxroVo.OPExecutorWrapper* h, IxroVo.PMOperationWin_Export* pOperationExport, [MarshalAs(UnmanagedType.U1)] bool bWait)
 	{
 		OperationManaged operationManaged = new OperationManaged(pOperationExport);
-		return ciq((abu*)((byte*)h + 4)).m_Executor.ExecOperation(operationManaged, bWait);
+		return Deref((abu*)((byte*)h + 4)).m_Executor.ExecOperation(operationManaged, bWait);
 	}
 
 	/// <summary>
@@ -676,17 +676,17 @@ internal partial class Module1
 	internal unsafe static bool cig(IxroVo.OPExecutorWrapper* h, IxroVo.PMOperationWin_Export* pOperationExport, uint BindingID)
 	{
 		OperationManaged operationManaged = new OperationManaged(pOperationExport);
-		return ciq((abu*)((byte*)h + 4)).m_Executor.SetOperation(operationManaged, BindingID);
+		return Deref((abu*)((byte*)h + 4)).m_Executor.SetOperation(operationManaged, BindingID);
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal unsafe static bool cih(IxroVo.OPExecutorWrapper* h, uint BindingID)
 	{
-		return ciq((abu*)((byte*)h + 4)).m_Executor.RemoveOperation(BindingID);
+		return Deref((abu*)((byte*)h + 4)).m_Executor.RemoveOperation(BindingID);
 	}
 
 	[System.Security.SecuritySafeCritical]
-	internal unsafe static OperationManagerManaged cim(abv* h)
+	internal unsafe static OperationManagerManaged Deref(abv* h)
 	{
 		GCHandle target = (GCHandle)(IntPtr)(*(int*)h);
 		return (OperationManagerManaged)target.Target;
@@ -694,7 +694,7 @@ internal partial class Module1
 
 	[System.Diagnostics.DebuggerStepThrough]
 	[System.Security.SecurityCritical]
-	internal unsafe static abv* cin(abv* h, OperationManagerManaged t)
+	internal unsafe static abv* Assign(abv* h, OperationManagerManaged t)
 	{
 		GCHandle target = (GCHandle)(IntPtr)(*(int*)h);
 		target.Target = t;
@@ -703,7 +703,7 @@ internal partial class Module1
 
 	[System.Diagnostics.DebuggerStepThrough]
 	[System.Security.SecurityCritical]
-	internal unsafe static void cio(abv* h)
+	internal unsafe static void FreeHandle(abv* h)
 	{
 		GCHandle target = (GCHandle)(IntPtr)(*(int*)h);
 		target.Free();
@@ -711,7 +711,7 @@ internal partial class Module1
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal unsafe static abv* cip(abv* h, abv* r)
+	internal unsafe static abv* ConstructHandle(abv* h, abv* r)
 	{
 		GCHandle target = (GCHandle)(IntPtr)(*(int*)r);
 		IntPtr gCHandle = (IntPtr)GCHandle.Alloc(target.Target);
@@ -719,7 +719,7 @@ internal partial class Module1
 		return h;
 	}
 
-	internal unsafe static abv* cip(abv* h, OperationManagerManaged t)
+	internal unsafe static abv* ConstructHandle(abv* h, OperationManagerManaged t)
 	{
 		IntPtr gCHandle = (IntPtr)GCHandle.Alloc(t);
 		*(int*)h = (int)gCHandle.ToPointer();
@@ -727,7 +727,7 @@ internal partial class Module1
 	}
 
 	[System.Security.SecuritySafeCritical]
-	internal unsafe static PMOperationExecutorManaged ciq(abu* h)
+	internal unsafe static PMOperationExecutorManaged Deref(abu* h)
 	{
 		GCHandle target = (GCHandle)(IntPtr)(*(int*)h);
 		return (PMOperationExecutorManaged)target.Target;
@@ -737,9 +737,9 @@ internal partial class Module1
 	/// Reads the source's target and sets it on h's existing handle; h must already hold a live
 	/// handle.
 	/// </summary>
-	internal unsafe static abu* cir(abu* h, abu* r)
+	internal unsafe static abu* Assign(abu* h, abu* r)
 	{
-		PMOperationExecutorManaged target = cjg(r);
+		PMOperationExecutorManaged target = GetTarget(r);
 		GCHandle target2 = (GCHandle)(IntPtr)(*(int*)h);
 		target2.Target = target;
 		return h;
@@ -747,7 +747,7 @@ internal partial class Module1
 
 	[System.Diagnostics.DebuggerStepThrough]
 	[System.Security.SecurityCritical]
-	internal unsafe static void cis(abu* h)
+	internal unsafe static void FreeHandle(abu* h)
 	{
 		GCHandle target = (GCHandle)(IntPtr)(*(int*)h);
 		target.Free();
@@ -755,7 +755,7 @@ internal partial class Module1
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal unsafe static abu* cit(abu* h, abu* r)
+	internal unsafe static abu* ConstructHandle(abu* h, abu* r)
 	{
 		GCHandle target = (GCHandle)(IntPtr)(*(int*)r);
 		IntPtr gCHandle = (IntPtr)GCHandle.Alloc(target.Target);
@@ -763,7 +763,7 @@ internal partial class Module1
 		return h;
 	}
 
-	internal unsafe static abu* cit(abu* h, PMOperationExecutorManaged t)
+	internal unsafe static abu* ConstructHandle(abu* h, PMOperationExecutorManaged t)
 	{
 		IntPtr gCHandle = (IntPtr)GCHandle.Alloc(t);
 		*(int*)h = (int)gCHandle.ToPointer();
@@ -772,7 +772,7 @@ internal partial class Module1
 
 	[System.Diagnostics.DebuggerStepThrough]
 	[System.Security.SecuritySafeCritical]
-	internal unsafe static abu* cit(abu* h)
+	internal unsafe static abu* ConstructHandle(abu* h)
 	{
 		IntPtr gCHandle = (IntPtr)GCHandle.Alloc(null);
 		*(int*)h = (int)gCHandle.ToPointer();
@@ -780,15 +780,15 @@ internal partial class Module1
 	}
 
 	[System.Security.SecuritySafeCritical]
-	internal unsafe static ExecRequestManaged ciu(abt* h)
+	internal unsafe static ExecRequestManaged Deref(abt* h)
 	{
 		GCHandle target = (GCHandle)(IntPtr)(*(int*)h);
 		return (ExecRequestManaged)target.Target;
 	}
 
-	internal unsafe static abt* civ(abt* h, abt* r)
+	internal unsafe static abt* Assign(abt* h, abt* r)
 	{
-		ExecRequestManaged target = cjh(r);
+		ExecRequestManaged target = GetTarget(r);
 		GCHandle target2 = (GCHandle)(IntPtr)(*(int*)h);
 		target2.Target = target;
 		return h;
@@ -796,7 +796,7 @@ internal partial class Module1
 
 	[System.Diagnostics.DebuggerStepThrough]
 	[System.Security.SecurityCritical]
-	internal unsafe static void ciw(abt* h)
+	internal unsafe static void FreeHandle(abt* h)
 	{
 		GCHandle target = (GCHandle)(IntPtr)(*(int*)h);
 		target.Free();
@@ -804,7 +804,7 @@ internal partial class Module1
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal unsafe static abt* cix(abt* h, abt* r)
+	internal unsafe static abt* ConstructHandle(abt* h, abt* r)
 	{
 		GCHandle target = (GCHandle)(IntPtr)(*(int*)r);
 		IntPtr gCHandle = (IntPtr)GCHandle.Alloc(target.Target);
@@ -812,7 +812,7 @@ internal partial class Module1
 		return h;
 	}
 
-	internal unsafe static abt* cix(abt* h, ExecRequestManaged t)
+	internal unsafe static abt* ConstructHandle(abt* h, ExecRequestManaged t)
 	{
 		IntPtr gCHandle = (IntPtr)GCHandle.Alloc(t);
 		*(int*)h = (int)gCHandle.ToPointer();
@@ -821,7 +821,7 @@ internal partial class Module1
 
 	[System.Diagnostics.DebuggerStepThrough]
 	[System.Security.SecuritySafeCritical]
-	internal unsafe static abt* cix(abt* h)
+	internal unsafe static abt* ConstructHandle(abt* h)
 	{
 		IntPtr gCHandle = (IntPtr)GCHandle.Alloc(null);
 		*(int*)h = (int)gCHandle.ToPointer();
@@ -829,15 +829,15 @@ internal partial class Module1
 	}
 
 	[System.Security.SecuritySafeCritical]
-	internal unsafe static ReturnEventManaged ciy(abs* h)
+	internal unsafe static ReturnEventManaged Deref(abs* h)
 	{
 		GCHandle target = (GCHandle)(IntPtr)(*(int*)h);
 		return (ReturnEventManaged)target.Target;
 	}
 
-	internal unsafe static abs* ciz(abs* h, abs* r)
+	internal unsafe static abs* Assign(abs* h, abs* r)
 	{
-		ReturnEventManaged target = cji(r);
+		ReturnEventManaged target = GetTarget(r);
 		GCHandle target2 = (GCHandle)(IntPtr)(*(int*)h);
 		target2.Target = target;
 		return h;
@@ -845,7 +845,7 @@ internal partial class Module1
 
 	[System.Diagnostics.DebuggerStepThrough]
 	[System.Security.SecurityCritical]
-	internal unsafe static void cja(abs* h)
+	internal unsafe static void FreeHandle(abs* h)
 	{
 		GCHandle target = (GCHandle)(IntPtr)(*(int*)h);
 		target.Free();
@@ -853,7 +853,7 @@ internal partial class Module1
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal unsafe static abs* cjb(abs* h, abs* r)
+	internal unsafe static abs* ConstructHandle(abs* h, abs* r)
 	{
 		GCHandle target = (GCHandle)(IntPtr)(*(int*)r);
 		IntPtr gCHandle = (IntPtr)GCHandle.Alloc(target.Target);
@@ -861,7 +861,7 @@ internal partial class Module1
 		return h;
 	}
 
-	internal unsafe static abs* cjb(abs* h, ReturnEventManaged t)
+	internal unsafe static abs* ConstructHandle(abs* h, ReturnEventManaged t)
 	{
 		IntPtr gCHandle = (IntPtr)GCHandle.Alloc(t);
 		*(int*)h = (int)gCHandle.ToPointer();
@@ -870,7 +870,7 @@ internal partial class Module1
 
 	[System.Diagnostics.DebuggerStepThrough]
 	[System.Security.SecuritySafeCritical]
-	internal unsafe static abs* cjb(abs* h)
+	internal unsafe static abs* ConstructHandle(abs* h)
 	{
 		IntPtr gCHandle = (IntPtr)GCHandle.Alloc(null);
 		*(int*)h = (int)gCHandle.ToPointer();
@@ -878,15 +878,15 @@ internal partial class Module1
 	}
 
 	[System.Security.SecuritySafeCritical]
-	internal unsafe static ExecuteEventManaged cjc(abr* h)
+	internal unsafe static ExecuteEventManaged Deref(abr* h)
 	{
 		GCHandle target = (GCHandle)(IntPtr)(*(int*)h);
 		return (ExecuteEventManaged)target.Target;
 	}
 
-	internal unsafe static abr* cjd(abr* h, abr* r)
+	internal unsafe static abr* Assign(abr* h, abr* r)
 	{
-		ExecuteEventManaged target = cjj(r);
+		ExecuteEventManaged target = GetTarget(r);
 		GCHandle target2 = (GCHandle)(IntPtr)(*(int*)h);
 		target2.Target = target;
 		return h;
@@ -894,7 +894,7 @@ internal partial class Module1
 
 	[System.Diagnostics.DebuggerStepThrough]
 	[System.Security.SecurityCritical]
-	internal unsafe static void cje(abr* h)
+	internal unsafe static void FreeHandle(abr* h)
 	{
 		GCHandle target = (GCHandle)(IntPtr)(*(int*)h);
 		target.Free();
@@ -902,7 +902,7 @@ internal partial class Module1
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal unsafe static abr* cjf(abr* h, abr* r)
+	internal unsafe static abr* ConstructHandle(abr* h, abr* r)
 	{
 		GCHandle target = (GCHandle)(IntPtr)(*(int*)r);
 		IntPtr gCHandle = (IntPtr)GCHandle.Alloc(target.Target);
@@ -910,7 +910,7 @@ internal partial class Module1
 		return h;
 	}
 
-	internal unsafe static abr* cjf(abr* h, ExecuteEventManaged t)
+	internal unsafe static abr* ConstructHandle(abr* h, ExecuteEventManaged t)
 	{
 		IntPtr gCHandle = (IntPtr)GCHandle.Alloc(t);
 		*(int*)h = (int)gCHandle.ToPointer();
@@ -919,7 +919,7 @@ internal partial class Module1
 
 	[System.Diagnostics.DebuggerStepThrough]
 	[System.Security.SecuritySafeCritical]
-	internal unsafe static abr* cjf(abr* h)
+	internal unsafe static abr* ConstructHandle(abr* h)
 	{
 		IntPtr gCHandle = (IntPtr)GCHandle.Alloc(null);
 		*(int*)h = (int)gCHandle.ToPointer();
@@ -927,28 +927,28 @@ internal partial class Module1
 	}
 
 	[System.Security.SecuritySafeCritical]
-	internal unsafe static PMOperationExecutorManaged cjg(abu* h)
+	internal unsafe static PMOperationExecutorManaged GetTarget(abu* h)
 	{
 		GCHandle target = (GCHandle)(IntPtr)(*(int*)h);
 		return (PMOperationExecutorManaged)target.Target;
 	}
 
 	[System.Security.SecuritySafeCritical]
-	internal unsafe static ExecRequestManaged cjh(abt* h)
+	internal unsafe static ExecRequestManaged GetTarget(abt* h)
 	{
 		GCHandle target = (GCHandle)(IntPtr)(*(int*)h);
 		return (ExecRequestManaged)target.Target;
 	}
 
 	[System.Security.SecuritySafeCritical]
-	internal unsafe static ReturnEventManaged cji(abs* h)
+	internal unsafe static ReturnEventManaged GetTarget(abs* h)
 	{
 		GCHandle target = (GCHandle)(IntPtr)(*(int*)h);
 		return (ReturnEventManaged)target.Target;
 	}
 
 	[System.Security.SecuritySafeCritical]
-	internal unsafe static ExecuteEventManaged cjj(abr* h)
+	internal unsafe static ExecuteEventManaged GetTarget(abr* h)
 	{
 		GCHandle target = (GCHandle)(IntPtr)(*(int*)h);
 		return (ExecuteEventManaged)target.Target;
@@ -963,11 +963,11 @@ internal partial class Module1
 		System.Collections.Generic.Dictionary<string, object> data = null;
 		string eventName = WrapperUtil.ConvertString(strEventName);
 		data = WrapperUtil.ConvertParamDict(InData);
-		cjo((gq*)((byte*)h + 4)).raise_ListenerEvent(eventName, data);
+		Deref((gq*)((byte*)h + 4)).raise_ListenerEvent(eventName, data);
 	}
 
 	[System.Security.SecuritySafeCritical]
-	internal unsafe static GUIEventManaged cjo(gq* h)
+	internal unsafe static GUIEventManaged Deref(gq* h)
 	{
 		GCHandle target = (GCHandle)(IntPtr)(*(int*)h);
 		return (GUIEventManaged)target.Target;
