@@ -93,7 +93,7 @@ internal partial class Module1
         {
             DeallocateBytes((void*)*(int*)key, capacity + 1u);
         }
-        ctx((Obj*)((byte*)_Ptr + 40));
+        DestroyObj((Obj*)((byte*)_Ptr + 40));
         FreeTreeNode(_Al, _Ptr);
     }
 
@@ -270,13 +270,13 @@ internal partial class Module1
 
     internal unsafe static void dea(std.Item* _Ptr, std.Item* _Val)
     {
-        cyd((Obj*)_Ptr, (Obj*)_Val);
+        CopyConstructObj((Obj*)_Ptr, (Obj*)_Val);
     }
 
     /// <summary>
     /// Obj destructor: frees the chars of a string or the ParamList it owns.
     /// </summary>
-    internal unsafe static void ctx(Obj* h)
+    internal unsafe static void DestroyObj(Obj* h)
     {
         int owned = *(int*)((byte*)h + 8);
         if (h->m_Type == (int)ObjType.String && owned != 0)
@@ -294,7 +294,7 @@ internal partial class Module1
     /// <summary>
     /// Obj copy constructor: a string or a ParamList is copied, not shared.
     /// </summary>
-    internal unsafe static void cyd(Obj* h, Obj* _Right)
+    internal unsafe static void CopyConstructObj(Obj* h, Obj* _Right)
     {
         Buffer.MemoryCopy(_Right, h, 24, 24);
         int owned = *(int*)((byte*)_Right + 8);
@@ -320,7 +320,7 @@ internal partial class Module1
     /// Obj operator&lt;: by type first, then by value (strings as char_traits compare, lists
     /// item by item).
     /// </summary>
-    internal unsafe static bool cyr(Obj* _Left, Obj* _Right)
+    internal unsafe static bool ObjLess(Obj* _Left, Obj* _Right)
     {
         if (_Left->m_Type != _Right->m_Type)
         {
@@ -340,8 +340,8 @@ internal partial class Module1
                 int li = *(int*)l, ri = *(int*)r;
                 for (; li != *(int*)(l + 4) && ri != *(int*)(r + 4); li += 24, ri += 24)
                 {
-                    if (cyr((Obj*)li, (Obj*)ri)) return true;
-                    if (cyr((Obj*)ri, (Obj*)li)) return false;
+                    if (ObjLess((Obj*)li, (Obj*)ri)) return true;
+                    if (ObjLess((Obj*)ri, (Obj*)li)) return false;
                 }
                 return li == *(int*)(l + 4) && ri != *(int*)(r + 4);
             case ObjType.None: return false;

@@ -60,13 +60,13 @@ internal partial class Module1
 	}
 
 	/// <summary>
-	/// Destroys the 24-byte element through ctx, then frees its storage only when bit 0 of the
+	/// Destroys the 24-byte element through DestroyObj, then frees its storage only when bit 0 of the
 	/// flags is set. Without that bit the memory stays with the caller, as for array or in-place
 	/// elements.
 	/// </summary>
 	internal unsafe static void* cei(IxroVo.Obj* h, uint A_0)
 	{
-		ctx(h);
+		DestroyObj(h);
 		if ((A_0 & 1u) != 0)
 		{
 			delete((void*)h, 24u);
@@ -96,7 +96,7 @@ internal partial class Module1
 		IxroVo.Obj* result = (IxroVo.Obj*)*(int*)h;
 		while (result != end)
 		{
-			ctx(result);
+			DestroyObj(result);
 			result = (IxroVo.Obj*)((byte*)result + 24);
 		}
 	}
@@ -128,7 +128,7 @@ internal partial class Module1
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal unsafe static bool cet(std.aab* h, IxroVo.Obj* _Left, IxroVo.Obj* _Right)
 	{
-		return cyr(_Left, _Right);
+		return ObjLess(_Left, _Right);
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
@@ -256,12 +256,12 @@ internal partial class Module1
 
 	/// <summary>
 	/// Copy-constructs m into the slot at the end pointer, then moves the end on by one 24-byte
-	/// element. The slot must already be allocated, and the end pointer only advances after cyd
+	/// element. The slot must already be allocated, and the end pointer only advances after CopyConstructObj
 	/// returns.
 	/// </summary>
 	internal unsafe static void cfr(std.aav* h, IxroVo.Obj* m)
 	{
-		cyd((IxroVo.Obj*)*(int*)((byte*)h + 4), m);
+		CopyConstructObj((IxroVo.Obj*)*(int*)((byte*)h + 4), m);
 		*(int*)((byte*)h + 4) = *(int*)((byte*)h + 4) + 24;
 	}
 
@@ -270,7 +270,7 @@ internal partial class Module1
 	/// </summary>
 	internal unsafe static void cfs(std.aav* h, IxroVo.Obj* m)
 	{
-		cyd((IxroVo.Obj*)*(int*)((byte*)h + 4), m);
+		CopyConstructObj((IxroVo.Obj*)*(int*)((byte*)h + 4), m);
 		*(int*)((byte*)h + 4) = *(int*)((byte*)h + 4) + 24;
 	}
 
@@ -338,7 +338,7 @@ internal partial class Module1
 
 	internal unsafe static void cgc(std.zw* __unnamed000, IxroVo.Obj* _Ptr, IxroVo.Obj* h)
 	{
-		cyd(_Ptr, h);
+		CopyConstructObj(_Ptr, h);
 	}
 
 	internal unsafe static IxroVo.Obj* cgd(IxroVo.Obj* _Arg)
@@ -348,7 +348,7 @@ internal partial class Module1
 
 	internal unsafe static void cge(std.zw* __unnamed000, IxroVo.Obj* _Ptr, IxroVo.Obj* h)
 	{
-		cyd(_Ptr, h);
+		CopyConstructObj(_Ptr, h);
 	}
 
 	internal unsafe static std.aay* cgg(std.aay* h, IxroVo.Obj* _Arg)
