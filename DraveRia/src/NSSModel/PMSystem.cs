@@ -29,8 +29,8 @@ namespace NSSModel
         {
             // string.Format throws FormatException when the text names more {n} slots than objects
             // holds, so literal braces in log text must be doubled.
-            string galvorioSendMsg = string.Format(sFotmat, objects);
-            WrapperUtil.OutputLog(level, galvorioSendMsg);
+            string logMessage = string.Format(sFotmat, objects);
+            WrapperUtil.OutputLog(level, logMessage);
         }
     }
 
@@ -335,8 +335,8 @@ namespace NSSModel
         /// </summary>
         static public void OutputDebugMessage(string sFotmat, params object[] objects)
         {
-            string galvorioSendMsg = string.Format(sFotmat, objects);
-            WrapperUtil.OutputLog(Logger.LS_INFO, galvorioSendMsg);
+            string logMessage = string.Format(sFotmat, objects);
+            WrapperUtil.OutputLog(Logger.LS_INFO, logMessage);
         }
 
         static public void OutputDebugMessage_F(string sFotmat, params object[] objects)
@@ -347,7 +347,7 @@ namespace NSSModel
             System.Reflection.MethodBase methodName = stackFrame.GetMethod();
             string sClassName = methodName.DeclaringType.Name;
 
-            string galvorioSendMsg = string.Format(sFotmat, objects);
+            string logMessage = string.Format(sFotmat, objects);
 
             string functionName = stackFrame.GetMethod().Name;
 
@@ -358,9 +358,9 @@ namespace NSSModel
             
             
             // "hh" is a 12-hour clock with no AM/PM marker, so 13:05 prints as 01:05.
-            galvorioSendMsg = "[NSS] [" + DateTime.Now.ToString("yyyy-MM-dd hh:mm:ss") + "] "  + sClassName + ":" + functionName
-                                      + ", " + galvorioSendMsg;
-            WrapperUtil.OutputLog(Logger.LS_INFO , galvorioSendMsg);
+            logMessage = "[NSS] [" + DateTime.Now.ToString("yyyy-MM-dd hh:mm:ss") + "] "  + sClassName + ":" + functionName
+                                      + ", " + logMessage;
+            WrapperUtil.OutputLog(Logger.LS_INFO , logMessage);
         }
     }//end of PMSystem
 
