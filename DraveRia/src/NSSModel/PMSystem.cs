@@ -214,7 +214,7 @@ namespace NSSModel
             switch (ErrorCode)
             {
                 //0
-                case 0 :
+                case (int)BelongsScanStatus.BS_WORKING:
                     
                     PMSystem.OutputDebugMessage_F("Domain Scan Start");
                     break;
@@ -223,20 +223,20 @@ namespace NSSModel
                     bUpdateData = false;
                     break;
                 //2
-                case 2:
+                case (int)BelongsScanStatus.BS_FINISHED:
                     PMSystem.OutputDebugMessage_F("Domain Scan stopped");
                     break;
                 //3    
-                case 3:
+                case (int)BelongsScanStatus.BS_PROBING_DOMAIN_STARTED:
                     PMSystem.OutputDebugMessage_F("Domain probing Start, change UI");
                     break;
                  //4   
-                case 4:
+                case (int)BelongsScanStatus.BS_PROBING_DOMAIN_INPROGRESS:
                     PMSystem.OutputDebugMessage_F("Domain probing Inprogress");
                     bUpdateData = false;
                     break;
                  //5   
-                case 5:
+                case (int)BelongsScanStatus.BS_PROBING_DOMAIN_STOPPED:
                     PMSystem.OutputDebugMessage_F("Domain probing Stopped, change UI");                    
                     break;
                 default :
