@@ -127,7 +127,7 @@ namespace NSSModel
         /// 1 is the only state Login accepts and the one teardown returns to. Login sets 2 while
         /// connecting and 0 once connected; Logout sets 3 while it waits for the disconnect.
         /// </summary>
-        private int m_ConnectStatus = 1;
+        private int m_ConnectStatus = (int)ConnectionState.kNSSServer_Out;
 
         public int ConnectStatus
         {
@@ -154,7 +154,7 @@ namespace NSSModel
         /*******************************************************/
         public event FeatureStatusChangedEventHandler FeatureStatusChanged;
         
-        private int m_FeatureStatue = 5;
+        private int m_FeatureStatue = (int)FeatureState.kNSSServer_FeatureState_None;
 
         /*
         NSSServer_FeatureStatus_StandBy        = 5,
@@ -187,7 +187,7 @@ namespace NSSModel
         /*******************************************************/
         public event FullScreenStatusChangedEventHandler FullScreenStatusChanged;
         
-        private int m_OldFullScreenStatus = 0;
+        private int m_OldFullScreenStatus = (int)FullScreenState.kNSSServer_FullScreenStatus_Nomal;
         public int OldFullScreenStatus
         {
             get { return m_OldFullScreenStatus; }
@@ -200,7 +200,7 @@ namespace NSSModel
             }
         }
 
-        private int m_FullScreenStatus = 0;
+        private int m_FullScreenStatus = (int)FullScreenState.kNSSServer_FullScreenStatus_Nomal;
         /*
         NSSServer_FullScreenStatus_None       = 0,
         NSSServer_FullScreenStatus_Exist      = 1
@@ -238,7 +238,7 @@ namespace NSSModel
         /// 0 is normal mode and 1 is conference control mode. isAdm tells whether this client is
         /// the admin in mode 1.
         /// </summary>
-        private int m_CurrentControlMode = 0;
+        private int m_CurrentControlMode = (int)ControlMode.kNSSServer_Mode_Basic;
 
         public int CurrentControlMode
         {
@@ -519,7 +519,7 @@ namespace NSSModel
 
             // State 1004 while the feature status is not StandBy asks the PBC to stop the current
             // feature. A message without State is ignored.
-            if (State == 1004 && FeatureStatus != 5)
+            if (State == 1004 && FeatureStatus != (int)FeatureState.kNSSServer_FeatureState_None)
             {
                 Dictionary<string, object> param = new Dictionary<string, object>();
                 param["FeatureID"] = NSSFeature.TranslateFeatureID(CurrentFeature.m_FeatureID);
@@ -540,7 +540,7 @@ namespace NSSModel
         public PMPlayerError   Login(BelongingsRecordManaged record)
         {
             // Refused with Busy unless fully disconnected (1).
-            if (m_ConnectStatus != 1)
+            if (m_ConnectStatus != (int)ConnectionState.kNSSServer_Out)
                 return PMPlayerError.kPM_Player_Error_Busy;
             // With AllowConnectFormerRx false, receivers whose record version is below 2.0 are
             // refused.
@@ -558,11 +558,11 @@ namespace NSSModel
             record.m_Port = 6618;
             record.m_WantedFeature = 128;
 
-            ConnectStatus = 2;
+            ConnectStatus = (int)ConnectionState.kNSSServer_LoginProgress;
 
             // Mode and role are reset before connecting so nothing from the previous session
             // survives.
-            CurrentControlMode = 0;
+            CurrentControlMode = (int)ControlMode.kNSSServer_Mode_Basic;
             isAdm = false;
 
             PMPBCManaged CSPBC = null;
@@ -571,7 +571,7 @@ namespace NSSModel
             if (!(err == PMPlayerError.kPM_Player_Error_NoError))
             {
                 // Going back to 1 lets Login be retried.
-                ConnectStatus = 1;
+                ConnectStatus = (int)ConnectionState.kNSSServer_Out;
                 return err;
             }
 
@@ -642,12 +642,12 @@ namespace NSSModel
             // mode as a non-admin. In MixMode it always starts in normal mode.
             if (!Setting.MixMode && m_bWorkingAdmExist == true)
             {
-                CurrentControlMode = 1;
+                CurrentControlMode = (int)ControlMode.kNSSServer_Mode_ConferenceControl;
                 isAdm = false;
             }
             else
             {
-                CurrentControlMode = 0;
+                CurrentControlMode = (int)ControlMode.kNSSServer_Mode_Basic;
                 isAdm = false;
             }            
 
@@ -665,9 +665,9 @@ namespace NSSModel
 
             cmdHandleCheckPresentState = m_CSPBC.AddCommandHandler("NSS_CMD_CheckPresentState", OnCheckPresentState);
 
-            FeatureStatus = 5;
+            FeatureStatus = (int)FeatureState.kNSSServer_FeatureState_None;
             // Connected (0) is set last, after every handler is registered.
-            ConnectStatus = 0;
+            ConnectStatus = (int)ConnectionState.kNSSServer_In;
 
             // Lets a running screen mirror follow resolution changes.
             Microsoft.Win32.SystemEvents.DisplaySettingsChanged += SystemEvents_DisplaySettingsChanged;
@@ -688,15 +688,15 @@ namespace NSSModel
         {
             // Refused silently unless connected (0) with no feature active (5). Stop the feature
             // first.
-            if (m_ConnectStatus != 0)
+            if (m_ConnectStatus != (int)ConnectionState.kNSSServer_In)
                 return;
 
-            if (m_FeatureStatue != 5)
+            if (m_FeatureStatue != (int)FeatureState.kNSSServer_FeatureState_None)
                 return;
             
             // Must be set before Disconnect, because OnPBCStatusChanged uses it to tell a
             // requested logout from a dropped connection.
-            ConnectStatus = 3;
+            ConnectStatus = (int)ConnectionState.kNSSServer_LogoutProgress;
 
             PMSystem.GetDefaultPMSystem().m_PMPlayer.Disconnect(m_CSPBC);
 
@@ -724,7 +724,7 @@ namespace NSSModel
             // are dropped.
             m_CommandAssistant.CancelWait();
 
-            ConnectStatus = 1;
+            ConnectStatus = (int)ConnectionState.kNSSServer_Out;
 
             // command handler
             if (cmdHandleChangeToConfCtrl != null)
@@ -807,7 +807,7 @@ namespace NSSModel
                 return -1;
 
             // Already in conference control mode: this succeeds only if this client is the admin.
-            if (m_CurrentControlMode != 0)
+            if (m_CurrentControlMode != (int)ControlMode.kNSSServer_Mode_Basic)
             {
                 if (isAdm == true)
                     return 0;
@@ -918,7 +918,7 @@ namespace NSSModel
             }
 
             // The mode changes last. The result can be 1 when OnSetAttrReturn saw FirstAuth.
-            CurrentControlMode = 1;
+            CurrentControlMode = (int)ControlMode.kNSSServer_Mode_ConferenceControl;
 
             return m_WorkingCallError;
         }
@@ -926,7 +926,7 @@ namespace NSSModel
         public int  DisableConferenceControl()
         {
             // Only valid in conference control mode (1). isAdm is not checked.
-            if (m_CurrentControlMode != 1)
+            if (m_CurrentControlMode != (int)ControlMode.kNSSServer_Mode_ConferenceControl)
                 return -1;
 
             Dictionary<string, object> param = new Dictionary<string, object>();
@@ -975,7 +975,7 @@ namespace NSSModel
             m_Self = null;
             isAdm = false;
             // The mode changes last, so listeners see isAdm already false.
-            CurrentControlMode = 0;
+            CurrentControlMode = (int)ControlMode.kNSSServer_Mode_Basic;
 
             return m_WorkingCallError;
         }
@@ -994,7 +994,7 @@ namespace NSSModel
             if (m_CSPBC == null)
                 return -1;
 
-            if (m_CurrentControlMode == 0)
+            if (m_CurrentControlMode == (int)ControlMode.kNSSServer_Mode_Basic)
                 return StartFeatureSelf(Feature, Options);
             else
             {
@@ -1011,11 +1011,11 @@ namespace NSSModel
             if (m_CSPBC == null)
                 return 0;
 
-            if (m_FeatureStatue != 2 && m_FeatureStatue != 3)
+            if (m_FeatureStatue != (int)FeatureState.kNSSServer_FeatureState_Running && m_FeatureStatue != (int)FeatureState.kNSSServer_FeatureState_Suspend)
                 return 0;
 
             // StopFeature just intended for releasing resource
-            if (m_CurrentControlMode == 0)
+            if (m_CurrentControlMode == (int)ControlMode.kNSSServer_Mode_Basic)
                 return StopFeatureSelf(Feature);
             else
             {
@@ -1036,13 +1036,13 @@ namespace NSSModel
             if (CurrentFeature != Feature)
                 return -1;
 
-            if (m_FeatureStatue == 3)
+            if (m_FeatureStatue == (int)FeatureState.kNSSServer_FeatureState_Suspend)
                 return 0;
 
-            if (m_FeatureStatue != 2)
+            if (m_FeatureStatue != (int)FeatureState.kNSSServer_FeatureState_Running)
                 return -1;
 
-            if (m_CurrentControlMode == 0)
+            if (m_CurrentControlMode == (int)ControlMode.kNSSServer_Mode_Basic)
                 return SuspendFeatureSelf(Feature);
             else
             {
@@ -1064,13 +1064,13 @@ namespace NSSModel
             if (CurrentFeature != Feature)
                 return -1;
 
-            if (m_FeatureStatue == 2)
+            if (m_FeatureStatue == (int)FeatureState.kNSSServer_FeatureState_Running)
                 return 0;
 
-            if (m_FeatureStatue != 3)
+            if (m_FeatureStatue != (int)FeatureState.kNSSServer_FeatureState_Suspend)
                 return -1;
 
-            if (m_CurrentControlMode == 0)
+            if (m_CurrentControlMode == (int)ControlMode.kNSSServer_Mode_Basic)
                 return ResumeFeatureSelf(Feature);
             else
             {
@@ -1085,7 +1085,7 @@ namespace NSSModel
         {
             Console.WriteLine("StartFeatureSelf enter!!!");
             // Starts only from StandBy (5).
-            if (m_FeatureStatue != 5)
+            if (m_FeatureStatue != (int)FeatureState.kNSSServer_FeatureState_None)
                 return -1;
 
             int retValue = 0;
@@ -1108,7 +1108,7 @@ namespace NSSModel
             // Clearing m_OperationError first and testing it right after lets such a cancel abort
             // the start with its own code before any job is issued.
             m_OperationError = 0;
-            FeatureStatus = 1;
+            FeatureStatus = (int)FeatureState.kNSSServer_FeatureState_Preparing;
 
             if (m_OperationError != 0)
                 retValue = m_OperationError;
@@ -1142,7 +1142,7 @@ namespace NSSModel
             // a callback has already moved FeatureStatus off Starting (1). Any other non-zero
             // result, or -10 while still Starting, detaches the feature and returns to StandBy
             // (5).
-            if (retValue == -10 && FeatureStatus != 1)
+            if (retValue == -10 && FeatureStatus != (int)FeatureState.kNSSServer_FeatureState_Preparing)
             {
                 PMSystem.OutputDebugMessage("Issue command without ack!!! cmd name:{0}",
                                             "NS_CMD_Transfer");
@@ -1154,7 +1154,7 @@ namespace NSSModel
                     CurrentFeature.m_nSSServer = null;
 
                 CurrentFeature = null;
-                FeatureStatus = 5;
+                FeatureStatus = (int)FeatureState.kNSSServer_FeatureState_None;
             }
 
             return retValue;
@@ -1174,7 +1174,7 @@ namespace NSSModel
             param["FeatureID"] = NSSFeature.TranslateFeatureID(Feature.m_FeatureID);
 
             m_OperationError = 0;
-            FeatureStatus = 4;
+            FeatureStatus = (int)FeatureState.kNSSServer_FeatureState_Stopping;
 
             m_CurrentFeature.OnFeatureStop();
 
@@ -1204,7 +1204,7 @@ namespace NSSModel
             // Same rule as the start path. After -10, a status that a callback already moved off
             // Stopping (4), for example to StandBy, is kept. Other failures restore the saved
             // status, so a failed stop leaves the feature Running or Suspended.
-            if (retValue == -10 && FeatureStatus != 4)
+            if (retValue == -10 && FeatureStatus != (int)FeatureState.kNSSServer_FeatureState_Stopping)
             {
                 PMSystem.OutputDebugMessage("Issue command without ack!!! cmd name:{0}",
                                             "NSS_CMD_StopFeature");
@@ -1262,7 +1262,7 @@ namespace NSSModel
         /* *****           FullScreen Control        ******/
         public int StartFullScreen()
         {
-            if (m_FeatureStatue != 2 && m_FeatureStatue != 3)
+            if (m_FeatureStatue != (int)FeatureState.kNSSServer_FeatureState_Running && m_FeatureStatue != (int)FeatureState.kNSSServer_FeatureState_Suspend)
                 return -1;
 
             int opErr = 0;
@@ -1284,14 +1284,14 @@ namespace NSSModel
             // On success FullScreenStatus is left to the UpdateAdmUIFullScreen notification. A
             // failure forces it back to 0.
             if (opErr != 0)
-                FullScreenStatus = 0;
+                FullScreenStatus = (int)FullScreenState.kNSSServer_FullScreenStatus_Nomal;
 
             return opErr;
         }
 
         public int StopFullScreen()
         {
-            if (m_FeatureStatue != 2 && m_FeatureStatue != 3)
+            if (m_FeatureStatue != (int)FeatureState.kNSSServer_FeatureState_Running && m_FeatureStatue != (int)FeatureState.kNSSServer_FeatureState_Suspend)
                 return -1;
 
             int opErr = 0;
@@ -1309,7 +1309,7 @@ namespace NSSModel
                                                  true, false);
             // A failed leave forces the status back to 1.
             if (opErr != 0)
-                FullScreenStatus = 1;
+                FullScreenStatus = (int)FullScreenState.kNSSServer_FullScreenStatus_Full;
 
             return opErr;
         }
@@ -1348,7 +1348,7 @@ namespace NSSModel
             if (CurrentFeature != Feature)
                 return -1;
 
-            if (m_FeatureStatue != 2)
+            if (m_FeatureStatue != (int)FeatureState.kNSSServer_FeatureState_Running)
                 return -1;
 
             Dictionary<String, Object> paras = new Dictionary<string, object>();
@@ -1375,7 +1375,7 @@ namespace NSSModel
             if (CurrentFeature != Feature)
                 return -1;
 
-            if (m_FeatureStatue != 2)
+            if (m_FeatureStatue != (int)FeatureState.kNSSServer_FeatureState_Running)
                 return -1;
 
             Dictionary<String, Object> paras = new Dictionary<string, object>();
@@ -1412,7 +1412,7 @@ namespace NSSModel
             if (m_CSPBC == null)
                 return -1;
 
-            if (m_CurrentControlMode != 1)
+            if (m_CurrentControlMode != (int)ControlMode.kNSSServer_Mode_ConferenceControl)
                 return -1;
 
             if (m_isAdm != true)
@@ -1435,7 +1435,7 @@ namespace NSSModel
             if (m_CSPBC == null)
                 return -1;
 
-            if (m_CurrentControlMode != 1)
+            if (m_CurrentControlMode != (int)ControlMode.kNSSServer_Mode_ConferenceControl)
                 return -1;
 
             if (m_isAdm != true)
@@ -1505,7 +1505,7 @@ namespace NSSModel
         private void SystemEvents_DisplaySettingsChanged(object sender, EventArgs e)
         {
             // Only a running screen mirror follows display changes.
-            if (this.FeatureStatus != 2)
+            if (this.FeatureStatus != (int)FeatureState.kNSSServer_FeatureState_Running)
                 return;
 
             int width = 0;
@@ -1620,13 +1620,13 @@ namespace NSSModel
             m_CurrentFeature.OnFeatureDidStart();
 
             // Running (2) is set only after the feature has been told it started.
-            FeatureStatus = 2;
+            FeatureStatus = (int)FeatureState.kNSSServer_FeatureState_Running;
         }
 
         void execSetScreenMirrorStoppedContextInGUIThread(String FeatureName, object hFeature)
         {
             // force release screen capturing thread, just has to do it once for kPM_MirroringEvent_Stopped
-            if (FeatureStatus == 5)
+            if (FeatureStatus == (int)FeatureState.kNSSServer_FeatureState_None)
                 // or CancelFeature has been invoked
                 return;
 
@@ -1638,7 +1638,7 @@ namespace NSSModel
                 m_CurrentFeature.OnFeatureDidStop();
 
             m_hFeatureDT = null;
-            FeatureStatus = 5;
+            FeatureStatus = (int)FeatureState.kNSSServer_FeatureState_None;
 
             if (CurrentFeature != null)
             {
@@ -1650,13 +1650,13 @@ namespace NSSModel
 
         void execSetScreenSuspendContextInGUIThread(String FeatureName, object hFeature)
         {
-            FeatureStatus = 3;
+            FeatureStatus = (int)FeatureState.kNSSServer_FeatureState_Suspend;
         }
 
         public void OnFullScreenStatusChanged(int State)
         {
             // Only 1 and 0 are acted on.
-            if (State == 1)
+            if (State == (int)FullScreenState.kNSSServer_FullScreenStatus_Full)
             {
                 if (System.Windows.Application.Current == null)
                     return;
@@ -1666,7 +1666,7 @@ namespace NSSModel
                                                         null);
                 return;
             }
-            if (State == 0)
+            if (State == (int)FullScreenState.kNSSServer_FullScreenStatus_Nomal)
             {
                 if (System.Windows.Application.Current == null)
                     return;
@@ -1680,12 +1680,12 @@ namespace NSSModel
 
         void execSetFullScreenContextInGUIThread()
         {
-            FullScreenStatus = 1;  
+            FullScreenStatus = (int)FullScreenState.kNSSServer_FullScreenStatus_Full;  
         }
 
         void execFullScreenStoppingContextInGUIThread()
         {
-            FullScreenStatus = 0;
+            FullScreenStatus = (int)FullScreenState.kNSSServer_FullScreenStatus_Nomal;
         }
 
         public void OnPBCStatusChanged(Object PBCHandle, int State, Dictionary<String, Object> Info)
@@ -1703,7 +1703,7 @@ namespace NSSModel
             if (State == 1004)
             {
                 // disconnecting by Logout
-                if (m_ConnectStatus == 3)
+                if (m_ConnectStatus == (int)ConnectionState.kNSSServer_LogoutProgress)
                 {
                     this.m_LogoutCompleteEvent.Set();
                     return;
@@ -1921,11 +1921,11 @@ namespace NSSModel
             {
                 if(string.Compare(presenter, m_Self.JoinerID, true) == 0)
                 {
-                    OnFullScreenStatusChanged(1);
+                    OnFullScreenStatusChanged((int)FullScreenState.kNSSServer_FullScreenStatus_Full);
                     return;
                 }
                 NSSJoiner joiner = (NSSJoiner)m_Joiners[presenter];
-                joiner.OnFullScreenStatusChanged(1);
+                joiner.OnFullScreenStatusChanged((int)FullScreenState.kNSSServer_FullScreenStatus_Full);
                 return;
             }
 
@@ -1937,18 +1937,18 @@ namespace NSSModel
                 {
                     if(string.Compare(pair.Key, m_Self.JoinerID, true) == 0)
                     {
-                        if(this.FullScreenStatus != 1)
+                        if(this.FullScreenStatus != (int)FullScreenState.kNSSServer_FullScreenStatus_Full)
                             continue;
 
-                        OnFullScreenStatusChanged(0);
+                        OnFullScreenStatusChanged((int)FullScreenState.kNSSServer_FullScreenStatus_Nomal);
                         return;
                     }
 
                     NSSJoiner joiner = (NSSJoiner)m_Joiners[pair.Key];
-                    if(joiner.FullScreenStatus != 1)
+                    if(joiner.FullScreenStatus != (int)FullScreenState.kNSSServer_FullScreenStatus_Full)
                         continue;
 
-                    joiner.OnFullScreenStatusChanged(0);
+                    joiner.OnFullScreenStatusChanged((int)FullScreenState.kNSSServer_FullScreenStatus_Nomal);
                     return;
                 }
             }
