@@ -820,11 +820,11 @@ namespace NSSModel
             // The role sent depends on MixMode: 3 with it, 2 without.
             if (Setting.MixMode == true)
             {
-                param["RoleType"] = 3;
+                param["RoleType"] = (int)NSSRoleType.kNSSRoleType_Mix;
             }
             else
             {
-                param["RoleType"] = 2;
+                param["RoleType"] = (int)NSSRoleType.kNSSRoleType_Adm;
             }
 
             param["UserName"] = UserName;
@@ -872,7 +872,7 @@ namespace NSSModel
                 Console.WriteLine("issue command failed!!!");
                 // Exit Admin
                 param = new Dictionary<string, object>();
-                param["RoleType"] = 1;
+                param["RoleType"] = (int)NSSRoleType.kNSSRoleType_Basic;
                 m_CMDReturnEvent.Reset();
                 m_CSPBC.Command("PM_PBC_CMD_Set_Attributes",
                             param,
@@ -931,7 +931,7 @@ namespace NSSModel
 
             Dictionary<string, object> param = new Dictionary<string, object>();
 
-            param["RoleType"] = 1;
+            param["RoleType"] = (int)NSSRoleType.kNSSRoleType_Basic;
 
             m_CMDReturnEvent.Reset();
             m_CSPBC.Command("PM_PBC_CMD_Set_Attributes",
@@ -1381,7 +1381,7 @@ namespace NSSModel
             Dictionary<String, Object> paras = new Dictionary<string, object>();
             // Mode 3 carries explicit Width and Height. This call waits for the reply and fails on
             // a negative ErrorCode.
-            paras["Mode"] = 3;
+            paras["Mode"] = (int)PMStream_AttributeSet.kStreamAS_VideoDimension;
             paras["FeatureID"] = NSSFeature.TranslateFeatureID(Feature.m_FeatureID);
             paras["Width"] = Width;
             paras["Height"] = Height;
@@ -1549,7 +1549,7 @@ namespace NSSModel
             if (NSSFeature.TranslateFeatureName(FeatureName) == NSSFeature.FeatureID.kNSSServer_Feature_ScreenMirror)
             {
                 // update FeatureHandle info in application, which event is kPM_MirroringEvent_NeedNewHandle
-                if (State == 1002)
+                if (State == (int)PMState.kState_Running)
                 {
                     // 1002 is handled before the handle check below.
                     // execSetScreenMirroringContextInGUIThread does its own check and accepts a
@@ -1573,7 +1573,7 @@ namespace NSSModel
                     return;
 
                 // OK, Update status
-                if (State == 1004)
+                if (State == (int)PMState.kState_Stopped)
                 {
                     // Release screen capturing thread
                     if (System.Windows.Application.Current == null)
@@ -1588,7 +1588,7 @@ namespace NSSModel
                     return;
                 }
 
-                if (State == 1005)
+                if (State == (int)PMState.kState_Paused)
                 {
                     if (System.Windows.Application.Current == null)
                         return;
@@ -1700,7 +1700,7 @@ namespace NSSModel
 
             // A 1004 while ConnectStatus is 3 completes Logout. Any other 1004 is treated as a
             // lost connection, and the session is torn down on the UI thread.
-            if (State == 1004)
+            if (State == (int)PMState.kState_Stopped)
             {
                 // disconnecting by Logout
                 if (m_ConnectStatus == (int)ConnectionState.kNSSServer_LogoutProgress)
@@ -1813,7 +1813,7 @@ namespace NSSModel
             // State 0 means added. The event fires only when at least one joiner was added.
             if (addList.Count > 0)
             {
-                JoinersChanged.Invoke(this, 0, addList);
+                JoinersChanged.Invoke(this, (int)JoinerState.kNSSServer_JoinerState_Join, addList);
             }
         }
         
@@ -1846,7 +1846,7 @@ namespace NSSModel
             if (removeList.Count > 0)
             {
                 // State 1 means removed.
-                JoinersChanged.Invoke(this, 1, removeList);
+                JoinersChanged.Invoke(this, (int)JoinerState.kNSSServer_JoinerState_Leave, removeList);
             }
         }
         
@@ -1874,7 +1874,7 @@ namespace NSSModel
                     fname = fn.ToString();
 
                 // 2 marks the joiner Running. A missing FeatureName passes an empty name.
-                joiner.OnFeatureStatusChanged(fname, 2);               
+                joiner.OnFeatureStatusChanged(fname, NSSJoiner.kFT_Running);               
             }
             catch (Exception ex) {
                 Console.WriteLine(ex);
@@ -1903,7 +1903,7 @@ namespace NSSModel
                 if(fn != null)
                     fname = fn.ToString();
 
-                joiner.OnFeatureStatusChanged(fname, 5);                
+                joiner.OnFeatureStatusChanged(fname, NSSJoiner.kFT_None);                
             }
             catch (Exception ex) {
                 Console.WriteLine(ex);
@@ -2003,7 +2003,7 @@ namespace NSSModel
 
             System.Windows.Application.Current.Dispatcher.BeginInvoke(new Action(() => { 
                 // Raised asynchronously on the UI thread; Type 0 is a started session.
-                DocumentShareEvent(this, 0, fromJoiner, SessionID, fileCount, filePathes);
+                DocumentShareEvent(this, (int)E_DocumentShareType.NDSR_REQ_SHARE_FILE, fromJoiner, SessionID, fileCount, filePathes);
             }));
         }
 
@@ -2019,7 +2019,7 @@ namespace NSSModel
             // Close the documents will be notified from server already
             System.Windows.Application.Current.Dispatcher.BeginInvoke(new Action(() => { 
                 // Type 1 is a stopped session, with a count of 0 and no paths.
-                DocumentShareEvent(this, 1, fromJoiner, SessionID, 0, null ); 
+                DocumentShareEvent(this, (int)E_DocumentShareType.NDSR_CANCEL, fromJoiner, SessionID, 0, null ); 
             }));        
         }
 
