@@ -112,7 +112,7 @@ namespace NSSModel
             int iWidth = 0;
             int iheight = 0;
 
-            //NSS-Bug1:螢幕模式修改：延伸模式
+            //螢幕模式修改：延伸模式
             if (m_CurrentMode == MirrorMode.kSM_MirrorMode && m_CurrentDisplayID == DisplayID.kSM_MainDisplay)
             {
                 //目前模式為鏡射模式時，是鏡射主螢幕(Primary)
@@ -146,7 +146,7 @@ namespace NSSModel
         /// </summary>
         public override void OnFeatureRestart()
         {
-            bool isMirrorMode = false;  //NSS-Bug1:修改是否為延伸螢幕
+            bool isMirrorMode = false;  //修改是否為延伸螢幕
             if (CurrentMode == MirrorMode.kSM_MirrorMode)
             {
                 isMirrorMode = true;
@@ -207,7 +207,7 @@ namespace NSSModel
                 //Check Resolution
                 int iWidth = 0, iheight = 0;
 
-                //NSS-Bug1:螢幕模式修改：延伸模式
+                //螢幕模式修改：延伸模式
                 if (m_CurrentMode == MirrorMode.kSM_MirrorMode && m_CurrentDisplayID == DisplayID.kSM_MainDisplay)
                 {
                     //目前模式為鏡射模式時，是鏡射主螢幕(Primary)
@@ -319,8 +319,8 @@ namespace NSSModel
         /// </summary>
         void SetDisplayMode2Core()
         {
-            bool isMirrorMode = true; //NSS-BUG1: 輸送螢幕編號給core
-            bool isExtended = false;  //NSS-Bug1:延伸模式
+            bool isMirrorMode = true; //輸送螢幕編號給core
+            bool isExtended = false;  //延伸模式
 
             if (m_CurrentMode == MirrorMode.kSM_MirrorMode)
             {
