@@ -110,7 +110,7 @@ namespace IxroVo
 		// BelongingsRecord::m_UID
 		public IntPtr m_UID
 		{
-			get { IntPtr intPtr = new IntPtr((void*)m_pRecord->m_UID); return intPtr; }
+			get { return new IntPtr((void*)m_pRecord->m_UID); }
 			// Only the pointer is stored. m_UIDLength is not updated, so set it to match.
 			set { m_pRecord->m_UID = (byte*)value.ToPointer(); }
 		}
@@ -123,7 +123,7 @@ namespace IxroVo
 		//BelongingsRecord::m_MAC
 		public IntPtr m_MAC
 		{
-			get { IntPtr intPtr = new IntPtr((void*)m_pRecord->m_MAC); return intPtr; }
+			get { return new IntPtr((void*)m_pRecord->m_MAC); }
 			// Only the pointer is stored. m_MACLength has to be set separately.
 			set { m_pRecord->m_MAC = (byte*)value.ToPointer(); }
 		}
@@ -179,7 +179,7 @@ namespace IxroVo
 		//BelongingsRecord::DomainHandle
 		public IntPtr DomainHandle
 		{
-			get { IntPtr intPtr = new IntPtr(m_pRecord->DomainHandle); return intPtr; }
+			get { return new IntPtr(m_pRecord->DomainHandle); }
 			set { m_pRecord->DomainHandle = value.ToPointer(); }
 		}
 
@@ -342,8 +342,7 @@ namespace IxroVo
 		{
 			// Characters are read up to the first null char. A null pointer yields an empty
 			// string.
-			string str_c = new string(str);
-			return str_c;
+			return new string(str);
 		}
 
 		public static List<object> ConvertParamList(ParamList* inputList)
