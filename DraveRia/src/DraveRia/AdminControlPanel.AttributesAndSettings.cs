@@ -102,15 +102,15 @@ namespace DraveRia
                                 case 9: //1080P@50Hz
                                 case 10: //1080P@60Hz
                                 case 15: //1366x768
-                                    m_Setting.AspectRatio = 4;
+                                    m_Setting.AspectRatio = (int)AspectRatio.SIXTEENNINE;
                                     break;
                                 case 11: //SVGA
                                 case 12: //XGA
                                 case 14: //SXGA
-                                    m_Setting.AspectRatio = 2;
+                                    m_Setting.AspectRatio = (int)AspectRatio.FOURTHREE_LETTERBOX;
                                     break;
                                 case 13://WXGA
-                                    m_Setting.AspectRatio = 3;
+                                    m_Setting.AspectRatio = (int)AspectRatio.SIXTEENTEN;
                                     break;
                             }
                         }
@@ -151,15 +151,15 @@ namespace DraveRia
                                 case 9: //1080P@50Hz
                                 case 10: //1080P@60Hz
                                 case 15: //1366x768
-                                    m_Setting.AspectRatio = 4;
+                                    m_Setting.AspectRatio = (int)AspectRatio.SIXTEENNINE;
                                     break;
                                 case 11: //SVGA
                                 case 12: //XGA
                                 case 14: //SXGA
-                                    m_Setting.AspectRatio = 2;
+                                    m_Setting.AspectRatio = (int)AspectRatio.FOURTHREE_LETTERBOX;
                                     break;
                                 case 13://WXGA
-                                    m_Setting.AspectRatio = 3;
+                                    m_Setting.AspectRatio = (int)AspectRatio.SIXTEENTEN;
                                     break;
                             }
                         }), DispatcherPriority.ApplicationIdle);
@@ -313,12 +313,12 @@ namespace DraveRia
         /// </summary>
         void m_Setting_StreamingModeChanged(object Sender, int oldValue, int newValue)
         {
-            if (newValue == 0)
+            if (newValue == (int)StreamMode.PresentationMode)
             {
                 MenuVideoMode.Foreground = new SolidColorBrush(Colors.Black);
                 MenuPresentationMode.Foreground = new SolidColorBrush(Colors.Red);
             }
-            else if (newValue == 1)
+            else if (newValue == (int)StreamMode.VideoMode)
             {
                 MenuVideoMode.Foreground = new SolidColorBrush(Colors.Red);
                 MenuPresentationMode.Foreground = new SolidColorBrush(Colors.Black);
@@ -327,12 +327,12 @@ namespace DraveRia
 
         void m_Setting_MirrorDisplayChanged(object Sender, int oldValue, int newValue)
         {
-            if (newValue == 0)
+            if (newValue == (int)Utility.eSSMirrorDisplay.MirrorMainDisplay)
             {
                 MirrorExtendDisplay.Foreground = new SolidColorBrush(Colors.Black);
                 MirrorMainDisplay.Foreground = new SolidColorBrush(Colors.Red);
             }
-            else if (newValue == 1)
+            else if (newValue == (int)Utility.eSSMirrorDisplay.MirrorCustomDisplay)
             {
                 MirrorExtendDisplay.Foreground = new SolidColorBrush(Colors.Red);
                 MirrorMainDisplay.Foreground = new SolidColorBrush(Colors.Black);
@@ -345,14 +345,14 @@ namespace DraveRia
         /// </summary>
         void m_Setting_MirrorModeChanged(object Sender, int oldValue, int newValue)
         {
-            if (newValue == 0)
+            if (newValue == (int)Utility.eSSMode.MirrorMode)
             {
                 MenuExtend.Foreground = new SolidColorBrush(Colors.Black);
                 MenuMirror.Foreground = new SolidColorBrush(Colors.Red);
                 MirrorExtendDisplay.Foreground = new SolidColorBrush(Colors.Black);
                 MirrorMainDisplay.Foreground = new SolidColorBrush(Colors.Red);
             }
-            else if (newValue == 1)
+            else if (newValue == (int)Utility.eSSMode.ExtendMode)
             {
                 MenuExtend.Foreground = new SolidColorBrush(Colors.Red);
                 MenuMirror.Foreground = new SolidColorBrush(Colors.Black);
@@ -462,9 +462,9 @@ namespace DraveRia
                 Uri uri;
                 ImageSource imageSource;
 
-                // FeatureStatus 2 picks the playing background here and the pause icon below. Any
+                // A running feature picks the playing background here and the pause icon below. Any
                 // other value gives the plain background and the play icon.
-                if (m_Server.FeatureStatus != 2)
+                if (m_Server.FeatureStatus != (int)NSSModel.FeatureState.kNSSServer_FeatureState_Running)
                 {
                     uri = new Uri(AppDomain.CurrentDomain.BaseDirectory + @"\UI\Default\AdminPanel\Background.png", UriKind.Absolute);
                     imageSource = new BitmapImage(uri);
@@ -477,7 +477,7 @@ namespace DraveRia
                     imBackground.Source = imageSource;
                 }
 
-                if (m_Server.FeatureStatus != 2)
+                if (m_Server.FeatureStatus != (int)NSSModel.FeatureState.kNSSServer_FeatureState_Running)
                 {
                     uri = new Uri(AppDomain.CurrentDomain.BaseDirectory + @"\UI\Default\AdminPanel\Playback\Play.png", UriKind.Absolute);
                     imageSource = new BitmapImage(uri);

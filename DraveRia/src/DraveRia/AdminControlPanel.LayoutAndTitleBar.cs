@@ -370,11 +370,11 @@ namespace DraveRia
 			if (m_CurrentSceneController != null) {
 				m_CurrentSceneController.imClose_MouseLeftButtonDown_Scene();
 			}
-			if (m_Server.FeatureStatus == 2) {
+			if (m_Server.FeatureStatus == (int)FeatureState.kNSSServer_FeatureState_Running) {
 				StopMirror();
 			}
-			// Status 3 is resumed before it is stopped. Status 2 is stopped directly.
-			if (m_Server.FeatureStatus == 3) {
+			// A suspended mirror is resumed before it is stopped. A running one is stopped directly.
+			if (m_Server.FeatureStatus == (int)FeatureState.kNSSServer_FeatureState_Suspend) {
 				ResumeMirror();
 				StopMirror();
 			}
@@ -440,13 +440,13 @@ namespace DraveRia
 			// not from UiFolder.
 			ImageSource source = new BitmapImage(new Uri(AppDomain.CurrentDomain.BaseDirectory + "\\UI\\Default\\Buttons\\Exit_P.png", UriKind.Absolute));
 			imClose.Source = source;
-			// With a presenter, only that joiner's feature is stopped, and only at status 2.
-			// Without one, the server's own feature is stopped at status 2 or 3.
+			// With a presenter, only that joiner's feature is stopped, and only while it runs.
+			// Without one, the server's own feature is stopped while running or suspended.
 			if (m_Presenter != null) {
-				if (m_Presenter.FeatureStatus == 2) {
+				if (m_Presenter.FeatureStatus == NSSJoiner.kFT_Running) {
 					m_Server.StopJoinerFeature(m_Presenter, m_Presenter.CurrentFeature);
 				}
-			} else if (m_Server.FeatureStatus == 2 || m_Server.FeatureStatus == 3) {
+			} else if (m_Server.FeatureStatus == (int)FeatureState.kNSSServer_FeatureState_Running || m_Server.FeatureStatus == (int)FeatureState.kNSSServer_FeatureState_Suspend) {
 				m_Server.StopFeature(m_Server.CurrentFeature);
 			}
 			// Logout and the settings save must come before the kill below, since nothing runs
@@ -479,11 +479,11 @@ namespace DraveRia
 		private void ConnectionStatusChanged(object Sender, int oldValue, int newValue) {
 			// At 0 the panel is enabled and shows the current login record's password as the login
 			// code.
-			if (newValue == 0) {
+			if (newValue == (int)ConnectionState.kNSSServer_In) {
 				this.IsEnabled = true;
 				BelongingsRecordManaged currentLoginRecord = m_Server.GetCurrentLoginRecord();
 				lbLoginCode.Content = currentLoginRecord.m_Password;
-			} else if (newValue == 1) {
+			} else if (newValue == (int)ConnectionState.kNSSServer_Out) {
 				// At 1 the panel is disabled, the code is cleared and any pending assistant wait
 				// is cancelled.
 				this.IsEnabled = false;
@@ -495,7 +495,7 @@ namespace DraveRia
 		private void ControlModeChanged(object Sender, int oldValue, int newValue) {
 			// Dongle lights change only in ViewShare mode. The plain light goes off first, and the
 			// ring turns on only when a role is set.
-			if (newValue == 1) { //Admin/Host
+			if (newValue == (int)ControlMode.kNSSServer_Mode_ConferenceControl) { //Admin/Host
 				if (m_Setting.m_essmMode == Utility.eScreenShareMode.ViewShare) {
 					DongleControl.SetDongleLed(Utility.eRole.Host, Utility.eLedAction.LED_OFF);
 					if (m_Setting.m_erRole != Utility.eRole.None) {
@@ -515,7 +515,7 @@ namespace DraveRia
 					}
 					m_CurrentSceneController = null;
 				}
-			} else if (newValue == 0) {
+			} else if (newValue == (int)ControlMode.kNSSServer_Mode_Basic) {
 				// This reverses the host lights. The ring goes off, and the plain light comes back
 				// only when a role is set.
 				if (m_Setting.m_essmMode == Utility.eScreenShareMode.ViewShare) {

@@ -582,28 +582,28 @@ namespace DraveRia
             }
             // Toggles between mode 0 (better quality, higher latency) and mode 1 (low latency).
             // The stored value always follows the mode just requested.
-            if (m_Setting.StreamingMode == 0) // presentation mode
+            if (m_Setting.StreamingMode == (int)StreamMode.PresentationMode) // presentation mode
             {
                 m_Server.ChangeStreamMode(m_ScreenMirror, PMStream_AttributeSet.PM_LowLatency);
-                m_Setting.StreamingMode = 1;
+                m_Setting.StreamingMode = (int)StreamMode.VideoMode;
             }
             else
             {
                 m_Server.ChangeStreamMode(m_ScreenMirror, PMStream_AttributeSet.PM_BetterQualityHighLatency);
-                m_Setting.StreamingMode = 0;
+                m_Setting.StreamingMode = (int)StreamMode.PresentationMode;
             }
         }
 
         private void MenuPresentationMode_MouseLeftButtonDown(object sender, RoutedEventArgs e)
         {
             // Selecting the mode already active does nothing.
-            if (m_Setting.StreamingMode == 0)
+            if (m_Setting.StreamingMode == (int)StreamMode.PresentationMode)
             {
                 return;
             }
 
             m_Server.ChangeStreamMode(m_ScreenMirror, PMStream_AttributeSet.PM_BetterQualityHighLatency);
-            m_Setting.StreamingMode = 0;
+            m_Setting.StreamingMode = (int)StreamMode.PresentationMode;
 
             // Zoom and area menus come back only outside extend mode and only when zoom is
             // allowed.
@@ -618,12 +618,12 @@ namespace DraveRia
 
         private void MenuVideoMode_MouseLeftButtonDown(object sender, RoutedEventArgs e)
         {
-            if (m_Setting.StreamingMode == 1)
+            if (m_Setting.StreamingMode == (int)StreamMode.VideoMode)
             {
                 return;
             }
             m_Server.ChangeStreamMode(m_ScreenMirror, PMStream_AttributeSet.PM_LowLatency);
-            m_Setting.StreamingMode = 1;
+            m_Setting.StreamingMode = (int)StreamMode.VideoMode;
             // Low-latency mode hides zoom in.
             MenuZoomIn.Visibility = Visibility.Collapsed;
         }
@@ -814,7 +814,7 @@ namespace DraveRia
             if (isAllowStreamModeSwitch)
             {
                 MenuStreamMode.Visibility = Visibility.Collapsed;
-                m_Setting.StreamingMode = 0;
+                m_Setting.StreamingMode = (int)StreamMode.PresentationMode;
             }
 
             // PC2PC or PC2TV mode

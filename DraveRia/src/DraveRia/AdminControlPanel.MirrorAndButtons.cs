@@ -738,7 +738,7 @@ namespace DraveRia
             LeftClickMenu.PlacementTarget = this;
 
             // Streaming mode 1 uses profile 3; every other mode uses profile 2.
-            if (m_Setting.StreamingMode == 1)
+            if (m_Setting.StreamingMode == (int)StreamMode.VideoMode)
             {
                 int profile_value = 3;                          //// for HdLow~~5Mbps
                 Dictionary<string, object> contents = new Dictionary<string, object>();

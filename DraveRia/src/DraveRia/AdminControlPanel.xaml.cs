@@ -456,7 +456,7 @@ namespace DraveRia
                 // load images
                 LoadImage();
                 // menu state
-                if (m_Setting.MirrorMode == 1)
+                if (m_Setting.MirrorMode == (int)Utility.eSSMode.ExtendMode)
                 {
                     MenuExtend.Foreground = new SolidColorBrush(Colors.Red);
                     MenuMirror.Foreground = new SolidColorBrush(Colors.Black);
@@ -467,7 +467,7 @@ namespace DraveRia
                 {
                     MenuExtend.Foreground = new SolidColorBrush(Colors.Black);
                     MenuMirror.Foreground = new SolidColorBrush(Colors.Red);
-                    if (m_Setting.MirrorDisplay == 0)
+                    if (m_Setting.MirrorDisplay == (int)Utility.eSSMirrorDisplay.MirrorMainDisplay)
                     {
                         MirrorMainDisplay.Foreground = new SolidColorBrush(Colors.Red);
                         MirrorExtendDisplay.Foreground = new SolidColorBrush(Colors.Black);

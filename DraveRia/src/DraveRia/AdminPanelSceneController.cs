@@ -157,14 +157,14 @@ namespace DraveRia
         #endregion
         public void imPlay_MouseEnter_Scene()
         {
-            // Hover and leave do nothing while FeatureStatus is 1 or 4. Status 2 selects the Pause
-            // images, and any other value selects Play.
-            if (m_AdminControlPanel.m_Server.FeatureStatus == 1 ||
-                m_AdminControlPanel.m_Server.FeatureStatus == 4)
+            // Hover and leave do nothing while the feature is preparing or stopping. Running selects
+            // the Pause images, and any other value selects Play.
+            if (m_AdminControlPanel.m_Server.FeatureStatus == (int)FeatureState.kNSSServer_FeatureState_Preparing ||
+                m_AdminControlPanel.m_Server.FeatureStatus == (int)FeatureState.kNSSServer_FeatureState_Stopping)
                 return;
             ImageSource tempImageSource;
 
-            if (m_AdminControlPanel.m_Server.FeatureStatus != 2)
+            if (m_AdminControlPanel.m_Server.FeatureStatus != (int)FeatureState.kNSSServer_FeatureState_Running)
             {
                 tempImageSource = new BitmapImage(new Uri(AppDomain.CurrentDomain.BaseDirectory + "\\UI\\Default\\AdminPanel\\Playback\\Play_O.png", UriKind.Absolute));
                 m_AdminControlPanel.imPlay.Source = tempImageSource;
@@ -178,11 +178,11 @@ namespace DraveRia
 
         public void imPlay_MouseLeave_Scene()
         {
-            if (m_AdminControlPanel.m_Server.FeatureStatus == 1 ||
-                m_AdminControlPanel.m_Server.FeatureStatus == 4)
+            if (m_AdminControlPanel.m_Server.FeatureStatus == (int)FeatureState.kNSSServer_FeatureState_Preparing ||
+                m_AdminControlPanel.m_Server.FeatureStatus == (int)FeatureState.kNSSServer_FeatureState_Stopping)
                 return;
             ImageSource tempImageSource;
-            if (m_AdminControlPanel.m_Server.FeatureStatus != 2)
+            if (m_AdminControlPanel.m_Server.FeatureStatus != (int)FeatureState.kNSSServer_FeatureState_Running)
             {
                 tempImageSource = new BitmapImage(new Uri(AppDomain.CurrentDomain.BaseDirectory + "\\UI\\Default\\AdminPanel\\Playback\\Play.png", UriKind.Absolute));
                 m_AdminControlPanel.imPlay.Source = tempImageSource;

@@ -105,7 +105,7 @@ namespace DraveRia
             if (!this.m_AdminControlPanel.isAllowSetResolution)
                 return;
 
-            if (InitWindow.m_AdminPanelMode == 1) //Surpress it, if AdminPanel mode = 1 (Skip setup screen)
+            if (InitWindow.m_AdminPanelMode == eAdminPanelMode.FULL_FLEDGE_MODE) //Surpress it, if AdminPanel mode = 1 (Skip setup screen)
                 return;
 
             if (newValue == 0)
@@ -158,16 +158,16 @@ namespace DraveRia
 
             // Resolution entries are offered only in admin panel mode 0. Mode 1 hides both,
             // matching the change handler that ignores mode 1.
-            if (InitWindow.m_AdminPanelMode == 0)
+            if (InitWindow.m_AdminPanelMode == eAdminPanelMode.MIRROR_MODE)
             {
                 if (this.m_AdminControlPanel.isAllowSetResolution)
                 {
-                    if (m_Setting.ResolutionType == 0)
+                    if (m_Setting.ResolutionType == (int)AppSetting.kResolutionType.kAppSetting_ResolutionHDMI)
                     {
                         this.m_AdminControlPanel.MenuHDMIResolution.Visibility = Visibility.Visible;
                         this.m_AdminControlPanel.MenuVGAResolution.Visibility = Visibility.Collapsed;
                     }
-                    else if (m_Setting.ResolutionType == 1)
+                    else if (m_Setting.ResolutionType == (int)AppSetting.kResolutionType.kAppSetting_ResolutionVGA)
                     {
                         this.m_AdminControlPanel.MenuHDMIResolution.Visibility = Visibility.Collapsed;
                         this.m_AdminControlPanel.MenuVGAResolution.Visibility = Visibility.Visible;
@@ -299,7 +299,7 @@ namespace DraveRia
             if (this.m_AdminControlPanel.isAllowAdvanceSetting)
                 this.m_AdminControlPanel.MenuAdvOptions.Visibility = Visibility.Collapsed;
             // The zoom entries stay hidden in mirror mode 1, even when zoom is allowed.
-            if (m_Setting.MirrorMode != 1 && this.m_AdminControlPanel.isAllowZoomIn)
+            if (m_Setting.MirrorMode != (int)Utility.eSSMode.ExtendMode && this.m_AdminControlPanel.isAllowZoomIn)
             {
                 this.m_AdminControlPanel.MenuZoomIn.Visibility = Visibility.Visible;
                 this.m_AdminControlPanel.MirrorSpecificArea.Visibility = Visibility.Visible;
@@ -356,17 +356,17 @@ namespace DraveRia
         /// </summary>
         private void CheckMonitors()
         {
-            if ((System.Windows.Forms.SystemInformation.MonitorCount > 1) && this.m_AdminControlPanel.isAllowMirrorExtend && m_Setting.MirrorMode == 0)
+            if ((System.Windows.Forms.SystemInformation.MonitorCount > 1) && this.m_AdminControlPanel.isAllowMirrorExtend && m_Setting.MirrorMode == (int)Utility.eSSMode.MirrorMode)
             {
                 this.m_AdminControlPanel.MirrorExtendDisplay.Visibility = Visibility.Visible;
             }
             else
             {
-                if (m_Setting.MirrorMode == 0)
+                if (m_Setting.MirrorMode == (int)Utility.eSSMode.MirrorMode)
                 {
                     if (this.m_AdminControlPanel.m_ScreenMirror != null)
                         this.m_AdminControlPanel.m_ScreenMirror.CurrentMode = NSSModel.NSSScreenMirror.MirrorMode.kSM_MirrorMode;
-                    m_Setting.MirrorDisplay = 0;
+                    m_Setting.MirrorDisplay = (int)Utility.eSSMirrorDisplay.MirrorMainDisplay;
                 }
                 else
                 {
