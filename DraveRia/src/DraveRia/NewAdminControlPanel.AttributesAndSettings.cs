@@ -165,19 +165,19 @@ namespace DraveRia
                                             case 10:
                                             case 15:
                                                 {
-                                                    m_Setting.AspectRatio = 4;
+                                                    m_Setting.AspectRatio = (int)AspectRatio.SIXTEENNINE;
                                                     break;
                                                 }
                                             case 11:
                                             case 12:
                                             case 14:
                                                 {
-                                                    m_Setting.AspectRatio = 2;
+                                                    m_Setting.AspectRatio = (int)AspectRatio.FOURTHREE_LETTERBOX;
                                                     break;
                                                 }
                                             case 13:
                                                 {
-                                                    m_Setting.AspectRatio = 3;
+                                                    m_Setting.AspectRatio = (int)AspectRatio.SIXTEENTEN;
                                                     break;
                                                 }
                                         }
@@ -242,19 +242,19 @@ namespace DraveRia
                                 case 10:
                                 case 15:
                                     {
-                                        m_Setting.AspectRatio = 4;
+                                        m_Setting.AspectRatio = (int)AspectRatio.SIXTEENNINE;
                                         break;
                                     }
                                 case 11:
                                 case 12:
                                 case 14:
                                     {
-                                        m_Setting.AspectRatio = 2;
+                                        m_Setting.AspectRatio = (int)AspectRatio.FOURTHREE_LETTERBOX;
                                         break;
                                     }
                                 case 13:
                                     {
-                                        m_Setting.AspectRatio = 3;
+                                        m_Setting.AspectRatio = (int)AspectRatio.SIXTEENTEN;
                                         break;
                                     }
                             }
@@ -399,12 +399,12 @@ namespace DraveRia
         {
             // 0 highlights presentation mode and 1 highlights video mode. Any other value changes
             // neither, so the previous highlight stays.
-            if (newValue == 0)
+            if (newValue == (int)StreamMode.PresentationMode)
             {
                 MenuVideoMode.Foreground = new SolidColorBrush(System.Windows.Media.Colors.Black);
                 MenuPresentationMode.Foreground = new SolidColorBrush(System.Windows.Media.Colors.Red);
             }
-            else if (newValue == 1)
+            else if (newValue == (int)StreamMode.VideoMode)
             {
                 MenuVideoMode.Foreground = new SolidColorBrush(System.Windows.Media.Colors.Red);
                 MenuPresentationMode.Foreground = new SolidColorBrush(System.Windows.Media.Colors.Black);
@@ -415,12 +415,12 @@ namespace DraveRia
         {
             // 0 highlights the main display and 1 the extended display. Other values leave both as
             // they were.
-            if (newValue == 0)
+            if (newValue == (int)Utility.eSSMirrorDisplay.MirrorMainDisplay)
             {
                 MirrorExtendDisplay.Foreground = new SolidColorBrush(System.Windows.Media.Colors.Black);
                 MirrorMainDisplay.Foreground = new SolidColorBrush(System.Windows.Media.Colors.Red);
             }
-            else if (newValue == 1)
+            else if (newValue == (int)Utility.eSSMirrorDisplay.MirrorCustomDisplay)
             {
                 MirrorExtendDisplay.Foreground = new SolidColorBrush(System.Windows.Media.Colors.Red);
                 MirrorMainDisplay.Foreground = new SolidColorBrush(System.Windows.Media.Colors.Black);
@@ -432,14 +432,14 @@ namespace DraveRia
             // Mirror mode 0 also marks the main display, overriding whatever MirrorDisplay had
             // shown. Mode 1 turns both display entries black, so their highlight only returns on a
             // later MirrorDisplay change.
-            if (newValue == 0)
+            if (newValue == (int)Utility.eSSMode.MirrorMode)
             {
                 MenuExtend.Foreground = new SolidColorBrush(System.Windows.Media.Colors.Black);
                 MenuMirror.Foreground = new SolidColorBrush(System.Windows.Media.Colors.Red);
                 MirrorExtendDisplay.Foreground = new SolidColorBrush(System.Windows.Media.Colors.Black);
                 MirrorMainDisplay.Foreground = new SolidColorBrush(System.Windows.Media.Colors.Red);
             }
-            else if (newValue == 1)
+            else if (newValue == (int)Utility.eSSMode.ExtendMode)
             {
                 MenuExtend.Foreground = new SolidColorBrush(System.Windows.Media.Colors.Red);
                 MenuMirror.Foreground = new SolidColorBrush(System.Windows.Media.Colors.Black);
@@ -576,9 +576,9 @@ namespace DraveRia
             {
                 ImageSource imageAdminControlPanel;
 
-                // FeatureStatus 2 picks the playing background and a Pause icon. Every other value
+                // A running feature picks the playing background and a Pause icon. Every other value
                 // gets the idle background and Play.
-                if (m_Server.FeatureStatus != 2)
+                if (m_Server.FeatureStatus != (int)FeatureState.kNSSServer_FeatureState_Running)
                 {
                     imageAdminControlPanel = new BitmapImage(new Uri(AppDomain.CurrentDomain.BaseDirectory + @"\UI\Default\AdminPanel\Background.png", UriKind.Absolute));
                     imBackground.Source = imageAdminControlPanel;
@@ -589,7 +589,7 @@ namespace DraveRia
                     imBackground.Source = imageAdminControlPanel;
                 }
 
-                if (m_Server.FeatureStatus != 2)
+                if (m_Server.FeatureStatus != (int)FeatureState.kNSSServer_FeatureState_Running)
                 {
                     imageAdminControlPanel = new BitmapImage(new Uri(AppDomain.CurrentDomain.BaseDirectory + @"\UI\Default\AdminPanel\Playback\Play.png", UriKind.Absolute));
                     imPlay.Source = imageAdminControlPanel;

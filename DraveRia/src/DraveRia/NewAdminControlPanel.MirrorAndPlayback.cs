@@ -84,7 +84,7 @@ namespace DraveRia
                     eRole tmpRole = GetRoleEnumValue(InitWindow.MainPanel.nLastPresenterIdx);
 
                     //control by dongle, light off its own led & someone'led
-                    if (m_Server.CurrentControlMode == 1)
+                    if (m_Server.CurrentControlMode == (int)ControlMode.kNSSServer_Mode_ConferenceControl)
                     {
                         // The Host LED is switched off first in every case. The role checks below
                         // then relight either the Host ring or the last presenter's own LED.
@@ -256,7 +256,7 @@ namespace DraveRia
                     // mirroring ends.
                     InitWindow.MainPanel.nLastPresenterIdx = GetJoinerIndex(tmpRole);
 
-                    if (m_Server.CurrentControlMode == 1 &&
+                    if (m_Server.CurrentControlMode == (int)ControlMode.kNSSServer_Mode_ConferenceControl &&
                         m_Setting.m_erRole != eRole.None && 
                         tmpRole != eRole.None)
                     {
@@ -609,7 +609,7 @@ namespace DraveRia
             var joinerName = "";
             // Only control mode 1 lets the admin start an attendee from the list. Otherwise the
             // admin's own mirror is started, whatever row is selected.
-            if (m_Server.CurrentControlMode == 1)
+            if (m_Server.CurrentControlMode == (int)ControlMode.kNSSServer_Mode_ConferenceControl)
             {
                 joinerName = ((NewAttendeeInfoForListBox)AttendeeList.SelectedItem).JoinerName;
                 if (!joinerName.Contains(m_AdmNameInAttendeeList))
@@ -656,7 +656,7 @@ namespace DraveRia
         {
             bool isAdmSelf = true;
             var joinerName = "";
-            if (m_Server.CurrentControlMode == 1)
+            if (m_Server.CurrentControlMode == (int)ControlMode.kNSSServer_Mode_ConferenceControl)
             {
                 joinerName = ((NewAttendeeInfoForListBox)AttendeeList.SelectedItem).JoinerName;
                 if (!joinerName.Contains(m_AdmNameInAttendeeList))
@@ -992,7 +992,7 @@ namespace DraveRia
 
             LeftClickMenu.PlacementTarget = this;
             // StreamingMode 1 selects encoder profile 3; any other mode selects 2.
-            if ( m_Setting.StreamingMode == 1) {
+            if ( m_Setting.StreamingMode == (int)StreamMode.VideoMode) {
                 int nTarget = 3;
                 var args = new Dictionary<string, object>();
                 args.Add("VALUE", nTarget);

@@ -310,7 +310,7 @@ namespace DraveRia
                     }
                     // 2 selects 4:3 letterbox and 3 selects 16:10. Every other value, including
                     // unknown ones, falls back to 16:9.
-                    if (m_Setting.AspectRatio == 2)
+                    if (m_Setting.AspectRatio == (int)AspectRatio.FOURTHREE_LETTERBOX)
                     {
                         this.Dispatcher.Invoke(() =>
                         {
@@ -318,7 +318,7 @@ namespace DraveRia
                         }
                          , DispatcherPriority.ApplicationIdle);
                     }
-                    else if(m_Setting.AspectRatio == 3)
+                    else if(m_Setting.AspectRatio == (int)AspectRatio.SIXTEENTEN)
                     {
                         this.Dispatcher.Invoke(() =>
                         {

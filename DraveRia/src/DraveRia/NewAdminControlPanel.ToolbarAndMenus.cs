@@ -420,7 +420,7 @@ namespace DraveRia
         /// </summary>
         void ConfCtrl_Click(object sender, RoutedEventArgs e)
         {
-            if (m_Server.CurrentControlMode == 1)
+            if (m_Server.CurrentControlMode == (int)ControlMode.kNSSServer_Mode_ConferenceControl)
             {
                 if (m_CurrentPreviewer != null)
                 {
@@ -556,7 +556,7 @@ namespace DraveRia
             {
                 m_Setting.AspectRatio = txAspect;
             }
-            if (m_Server.FeatureStatus == 2)
+            if (m_Server.FeatureStatus == (int)FeatureState.kNSSServer_FeatureState_Running)
             {
                 // The calling thread waits 2000 ms before the ratio is sent.
                 Thread.Sleep(2000);
@@ -604,7 +604,7 @@ namespace DraveRia
                 AppSetting.SaveAttachedDisplay(controller.AttachedDeviceName, controller.AttachedTargetID);
                 // MirrorMode 1 means extended mode, which turns off USB back channel and remote
                 // cursor; MirrorMode 0 is mirroring.
-                m_Setting.MirrorMode = 1;
+                m_Setting.MirrorMode = (int)Utility.eSSMode.ExtendMode;
                 m_Setting.m_bUSBBackChannelEnable = false;
                 m_Setting.m_bRemoteCursorEnable = false;
                 m_ScreenMirror.CurrentMode = NSSScreenMirror.MirrorMode.kSM_ExtendedMode;
@@ -624,8 +624,8 @@ namespace DraveRia
 
             // MirrorDisplay 0 selects the main display and 1 the second display. The area
             // selection form uses the same value to pick its screen.
-            m_Setting.MirrorMode = 0;
-            m_Setting.MirrorDisplay = 0;
+            m_Setting.MirrorMode = (int)Utility.eSSMode.MirrorMode;
+            m_Setting.MirrorDisplay = (int)Utility.eSSMirrorDisplay.MirrorMainDisplay;
             m_ScreenMirror.CurrentMode = NSSScreenMirror.MirrorMode.kSM_MirrorMode;
             m_ScreenMirror.CurrentDisplayID = NSSScreenMirror.DisplayID.kSM_MainDisplay;
         }
@@ -640,8 +640,8 @@ namespace DraveRia
                 AppSetting.SaveAttachedDisplay("", 0);
             }
 
-            m_Setting.MirrorMode = 0;
-            m_Setting.MirrorDisplay = 1;
+            m_Setting.MirrorMode = (int)Utility.eSSMode.MirrorMode;
+            m_Setting.MirrorDisplay = (int)Utility.eSSMirrorDisplay.MirrorCustomDisplay;
             m_ScreenMirror.CurrentMode = NSSScreenMirror.MirrorMode.kSM_MirrorMode;
             m_ScreenMirror.CurrentDisplayID = NSSScreenMirror.DisplayID.kSM_SecondDisplay;
         }
@@ -656,7 +656,7 @@ namespace DraveRia
                 DesktopAreaSelectionForm = new Form1(m_ScreenMirror);
                 DesktopAreaSelectionForm.InstanceRef = this;
                 DesktopAreaSelectionForm.StartPosition = System.Windows.Forms.FormStartPosition.Manual;
-                if (m_Setting.MirrorDisplay == 0)
+                if (m_Setting.MirrorDisplay == (int)Utility.eSSMirrorDisplay.MirrorMainDisplay)
                 {
                     DesktopAreaSelectionForm.Location = new System.Drawing.Point(0, 0);
                 }
@@ -821,10 +821,10 @@ namespace DraveRia
         void Menu4_3_Letter_Click(object sender, RoutedEventArgs e)
         {
             m_Setting.AutoRatio = false;
-            if (m_Setting.AspectRatio != 2)
+            if (m_Setting.AspectRatio != (int)AspectRatio.FOURTHREE_LETTERBOX)
             {
-                m_Setting.AspectRatio = 2;
-                if (m_Server.FeatureStatus == 2)
+                m_Setting.AspectRatio = (int)AspectRatio.FOURTHREE_LETTERBOX;
+                if (m_Server.FeatureStatus == (int)FeatureState.kNSSServer_FeatureState_Running)
                 {
                     Thread.Sleep(2000);
                     setAspectRatio(2);
@@ -835,10 +835,10 @@ namespace DraveRia
         void Menu16_10_Click(object sender, RoutedEventArgs e)
         {
             m_Setting.AutoRatio = false;
-            if (m_Setting.AspectRatio != 3)
+            if (m_Setting.AspectRatio != (int)AspectRatio.SIXTEENTEN)
             {
-                m_Setting.AspectRatio = 3;
-                if (m_Server.FeatureStatus == 2)
+                m_Setting.AspectRatio = (int)AspectRatio.SIXTEENTEN;
+                if (m_Server.FeatureStatus == (int)FeatureState.kNSSServer_FeatureState_Running)
                 {
                     Thread.Sleep(2000);
                     setAspectRatio(3);
@@ -849,10 +849,10 @@ namespace DraveRia
         void Menu16_9_Click(object sender, RoutedEventArgs e)
         {
             m_Setting.AutoRatio = false;
-            if (m_Setting.AspectRatio != 4)
+            if (m_Setting.AspectRatio != (int)AspectRatio.SIXTEENNINE)
             {
-                m_Setting.AspectRatio = 4;
-                if (m_Server.FeatureStatus == 2)
+                m_Setting.AspectRatio = (int)AspectRatio.SIXTEENNINE;
+                if (m_Server.FeatureStatus == (int)FeatureState.kNSSServer_FeatureState_Running)
                 {
                     Thread.Sleep(2000);
                     setAspectRatio(4);
@@ -863,10 +863,10 @@ namespace DraveRia
         void Menu4_3_Pan_Click(object sender, RoutedEventArgs e)
         {
             m_Setting.AutoRatio = false;
-            if (m_Setting.AspectRatio != 1)
+            if (m_Setting.AspectRatio != (int)AspectRatio.FOURTHREE_PAN_SCAN)
             {
-                m_Setting.AspectRatio = 1;
-                if (m_Server.FeatureStatus == 2)
+                m_Setting.AspectRatio = (int)AspectRatio.FOURTHREE_PAN_SCAN;
+                if (m_Server.FeatureStatus == (int)FeatureState.kNSSServer_FeatureState_Running)
                 {
                     Thread.Sleep(2000);
                     setAspectRatio(1);
@@ -885,15 +885,15 @@ namespace DraveRia
                 return;
             }
 
-            if (m_Setting.StreamingMode == 0)
+            if (m_Setting.StreamingMode == (int)StreamMode.PresentationMode)
             {
                 m_Server.ChangeStreamMode(m_ScreenMirror, PMStream_AttributeSet.kVideoMode);
-                m_Setting.StreamingMode = 1;
+                m_Setting.StreamingMode = (int)StreamMode.VideoMode;
             }
             else
             {
                 m_Server.ChangeStreamMode(m_ScreenMirror, PMStream_AttributeSet.kPresentationMode);
-                m_Setting.StreamingMode = 0;
+                m_Setting.StreamingMode = (int)StreamMode.PresentationMode;
             }
 
         }
@@ -904,14 +904,14 @@ namespace DraveRia
         /// </summary>
         void MenuPresentationMode_MouseLeftButtonDown(object sender, RoutedEventArgs e)
         {
-            if (m_Setting.StreamingMode == 0)
+            if (m_Setting.StreamingMode == (int)StreamMode.PresentationMode)
             {
                 return;
             }
 
             m_Server.ChangeStreamMode(m_ScreenMirror, PMStream_AttributeSet.kPresentationMode);
-            m_Setting.StreamingMode = 0;
-            if ((m_Setting.MirrorMode != 1) && (isAllowZoomIn == true))
+            m_Setting.StreamingMode = (int)StreamMode.PresentationMode;
+            if ((m_Setting.MirrorMode != (int)Utility.eSSMode.ExtendMode) && (isAllowZoomIn == true))
             {
                 MenuZoomIn.Visibility = Visibility.Visible;
                 MirrorSpecificArea.Visibility = Visibility.Visible;
@@ -925,12 +925,12 @@ namespace DraveRia
         /// </summary>
         void MenuVideoMode_MouseLeftButtonDown(object sender, RoutedEventArgs e)
         {
-            if (m_Setting.StreamingMode == 1)
+            if (m_Setting.StreamingMode == (int)StreamMode.VideoMode)
             {
                 return;
             }
             m_Server.ChangeStreamMode(m_ScreenMirror, PMStream_AttributeSet.kVideoMode);
-            m_Setting.StreamingMode = 1;
+            m_Setting.StreamingMode = (int)StreamMode.VideoMode;
             MenuZoomIn.Visibility = Visibility.Collapsed;
         }
     }

@@ -111,7 +111,7 @@ namespace DraveRia
                  return;
              }
              // Mode 1 never shows the resolution menus, in line with SetupStateNone.
-             if (InitWindow.m_AdminPanelMode == 1)
+             if (InitWindow.m_AdminPanelMode == eAdminPanelMode.FULL_FLEDGE_MODE)
              {
                  return;
              }
@@ -151,16 +151,16 @@ namespace DraveRia
              m_AdminControlPanel.imSetup.Visibility = Visibility.Visible;
              // Resolution menus appear only in admin panel mode 0 with resolution setting allowed;
              // a ResolutionType other than 0 or 1 leaves them unchanged.
-             if (InitWindow.m_AdminPanelMode == 0)
+             if (InitWindow.m_AdminPanelMode == eAdminPanelMode.MIRROR_MODE)
              {
                  if (m_AdminControlPanel.isAllowSetResolution)
                  {
-                     if (m_Setting.ResolutionType == 0)
+                     if (m_Setting.ResolutionType == (int)AppSetting.kResolutionType.kAppSetting_ResolutionHDMI)
                      {
                          m_AdminControlPanel.MenuHDMIResolution.Visibility = Visibility.Visible;
                          m_AdminControlPanel.MenuVGAResolution.Visibility = Visibility.Collapsed;
                      }
-                     else if (m_Setting.ResolutionType == 1)
+                     else if (m_Setting.ResolutionType == (int)AppSetting.kResolutionType.kAppSetting_ResolutionVGA)
                      {
                          m_AdminControlPanel.MenuHDMIResolution.Visibility = Visibility.Collapsed;
                          m_AdminControlPanel.MenuVGAResolution.Visibility = Visibility.Visible;
@@ -371,7 +371,7 @@ namespace DraveRia
                      {
                          m_AdminControlPanel.m_ScreenMirror.CurrentMode = NSSScreenMirror.MirrorMode.kSM_MirrorMode;
                      }
-                     m_Setting.MirrorDisplay = 0;
+                     m_Setting.MirrorDisplay = (int)Utility.eSSMirrorDisplay.MirrorMainDisplay;
                  }
                  else {
                      // Outside mirror mode the extend menu is shown regardless of
