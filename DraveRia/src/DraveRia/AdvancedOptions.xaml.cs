@@ -187,7 +187,7 @@ namespace DraveRia
               
             // In mirror mode 1 the back-channel box is locked. Its checked state is still loaded
             // from the settings below.
-            if (m_Setting.MirrorMode == 1)
+            if (m_Setting.MirrorMode == (int)Utility.eSSMode.ExtendMode)
             {
                 this.cbUSBBackChannel.IsEnabled = false;
             }
@@ -1069,7 +1069,7 @@ namespace DraveRia
                 this.isAllowPreviewTime = Convert.ToBoolean(ini.GetIntValue("Functions", "PreviewTime", 0));
 
                 // In admin panel mode 0, preview time stays hidden whatever the ini says.
-                if (InitWindow.m_AdminPanelMode == 0)
+                if (InitWindow.m_AdminPanelMode == eAdminPanelMode.MIRROR_MODE)
                 {
                     this.isAllowPreviewTime = false;
                 }

@@ -93,14 +93,14 @@ namespace DraveRia
         {
             int iState = Convert.ToInt32(theData["State"]);
             // This state only records the file size and raises no event.
-            if (iState == 7)
+            if (iState == (int)PMTaskState.kStateSummaryInfo)
             {
                 Int64 Size = (Int64)Convert.ToUInt64(theData["SIZE"]);
                 Application.Current.Dispatcher.BeginInvoke((Action)(() => {
                     CurrentFileSize = Size;
                 }), null);
             }
-            else if (iState == 2)//start
+            else if (iState == (int)PMTaskState.kStateStarted)
             {
                 UInt32 Handle = Convert.ToUInt32(theData["TaskHandle"]);
                 Application.Current.Dispatcher.BeginInvoke((Action)(() => {
@@ -109,7 +109,7 @@ namespace DraveRia
                     DownloadStatusChanged(this, DocumentDownloadState.kDDInProgress);
                 }), null);
             }
-            else if (iState == 3)//stop
+            else if (iState == (int)PMTaskState.kStateStopped)
             {
                 Application.Current.Dispatcher.BeginInvoke((Action)(() => {
                     DownloadState = DocumentDownloadState.kDDStopped;
@@ -143,7 +143,7 @@ namespace DraveRia
                     DownloadState = DocumentDownloadState.kDDInProgress;
                 }), null);
             }
-            else if (iState == 4)//progress
+            else if (iState == (int)PMTaskState.kStateNewInfo)
             {
                 Int64 Size = (Int64)Convert.ToUInt64(theData["SIZE"]);
                 Application.Current.Dispatcher.BeginInvoke((Action)(() => {
@@ -151,14 +151,14 @@ namespace DraveRia
                     DownloadStatusChanged(this, DocumentDownloadState.kDDInProgress);
                 }), null);
             }
-            else if (iState == 6)//error
+            else if (iState == (int)PMTaskState.kStateError)
             {
                 Application.Current.Dispatcher.BeginInvoke((Action)(() => {
                     DownloadState = DocumentDownloadState.kDDFailed;
                     DownloadStatusChanged(this, DocumentDownloadState.kDDFailed);
                 }), null);
             }
-            else if (iState == 5)//end
+            else if (iState == (int)PMTaskState.kStateDone)
             {
                 Application.Current.Dispatcher.BeginInvoke((Action)(() => {
                     DownloadState = DocumentDownloadState.kDDComplete;

@@ -1664,11 +1664,11 @@ namespace DraveRia
             Dispatcher.Invoke(
                 new Action(
                     () => {
-                        if (State == 0)
+                        if (State == (int)NSSServer.JoinerState.kNSSServer_JoinerState_Join)
                         {
                             AddJoiners(changeList);
                         }
-                        else if (State == 1)
+                        else if (State == (int)NSSServer.JoinerState.kNSSServer_JoinerState_Leave)
                         {
                             RemoveJoiners(changeList);
                         }
@@ -1864,11 +1864,11 @@ namespace DraveRia
             {
                 return;
             }
-            if (Status == 2) //正在播放
+            if (Status == (int)JoinerStatus.kJoinerState_Presenting) //正在播放
             {
                 AttendeeInListBox.InfoPicPath = new BitmapImage(new Uri(AppDomain.CurrentDomain.BaseDirectory + "\\UI\\Default\\DocSharePanel\\Status\\play.png"));
             }
-            else if (Status == 5)
+            else if (Status == (int)JoinerStatus.kJoinerState_Joined)
             {
                 AttendeeInListBox.InfoPicPath = null;
             }

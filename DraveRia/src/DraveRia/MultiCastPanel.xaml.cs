@@ -933,7 +933,7 @@ namespace DraveRia
             {
                 // Rows in feature status 2 or 3 get a stop. Connections stay open; only
                 // TerminalProcessByForce logs receivers out.
-                if (info.NSSServerRecord.m_Server.FeatureStatus == 2 || info.NSSServerRecord.m_Server.FeatureStatus == 3)
+                if (info.NSSServerRecord.m_Server.FeatureStatus == FeatureStatusDef.STATUS_PLAY || info.NSSServerRecord.m_Server.FeatureStatus == FeatureStatusDef.STATUS_SUSPEND)
                 {
                     info.imStop_Click();
                 }
@@ -965,7 +965,7 @@ namespace DraveRia
             // out first would drop the session the stop command is sent over.
             foreach (MultiCastAttendeeInfoForListBox info in AttendeeList.Items)
             {
-                if (info.NSSServerRecord.m_Server.FeatureStatus == 2 || info.NSSServerRecord.m_Server.FeatureStatus == 3)
+                if (info.NSSServerRecord.m_Server.FeatureStatus == FeatureStatusDef.STATUS_PLAY || info.NSSServerRecord.m_Server.FeatureStatus == FeatureStatusDef.STATUS_SUSPEND)
                 {
                     info.imStop_Click();
                 }
@@ -1176,7 +1176,7 @@ namespace DraveRia
                         {
                             info.imPlay_Click();
                         }
-                        else if (info.NSSServerRecord.m_Server.FeatureStatus == 3)
+                        else if (info.NSSServerRecord.m_Server.FeatureStatus == FeatureStatusDef.STATUS_SUSPEND)
                         {
                             info.imPlay_Click();
                         }
