@@ -158,12 +158,12 @@ namespace DraveRia
 
         private void ConnectionStatusChanged(object Sender, int oldValue, int newValue)
         {
-            if (newValue == 0)
+            if (newValue == (int)ConnectionState.kNSSServer_In)
             {
                 IsEnabled = true;
                 lbLoginCode.Content = m_Server.GetCurrentLoginRecord().m_Password;
             }
-            else if (newValue == 1)
+            else if (newValue == (int)ConnectionState.kNSSServer_Out)
             {
                 IsEnabled = false;
                 lbLoginCode.Content = "";
