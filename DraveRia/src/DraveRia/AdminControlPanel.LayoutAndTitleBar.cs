@@ -359,12 +359,12 @@ namespace DraveRia
 				return;
 			}
 			GetIniFile getIniFile = new GetIniFile(InitWindow.UiFolder + "\\Functions.ini");
-			string languanageString = GuiService.GetDefaultGuiService().GetLanuageString(getIniFile.GetStrValue("AdminControlPanel", "WARNING", "WARNING"), "AdminControlPanel", "Warning");
-			string languanageString2 = GuiService.GetDefaultGuiService().GetLanuageString(getIniFile.GetStrValue("AdminControlPanel", "MESSAGEBOX_DISABLE_CONFERENCE_MODE_WARNING", "DISABLE_CONFERENCE_MODE_WARNING"), "AdminControlPanel", "Do you really want to disable conference mode?");
+			string sWarning = GuiService.GetDefaultGuiService().GetLanuageString(getIniFile.GetStrValue("AdminControlPanel", "WARNING", "WARNING"), "AdminControlPanel", "Warning");
+			string strMsg = GuiService.GetDefaultGuiService().GetLanuageString(getIniFile.GetStrValue("AdminControlPanel", "MESSAGEBOX_DISABLE_CONFERENCE_MODE_WARNING", "DISABLE_CONFERENCE_MODE_WARNING"), "AdminControlPanel", "Do you really want to disable conference mode?");
 			// The ini file is released before the modal box, so it is not held open while the user
 			// decides.
 			getIniFile.Dispose();
-			if (MessageBox.Show(languanageString2, languanageString, MessageBoxButton.YesNo, MessageBoxImage.Asterisk, MessageBoxResult.Yes) != MessageBoxResult.Yes) {
+			if (MessageBox.Show(strMsg, sWarning, MessageBoxButton.YesNo, MessageBoxImage.Asterisk, MessageBoxResult.Yes) != MessageBoxResult.Yes) {
 				return;
 			}
 			if (m_CurrentSceneController != null) {
@@ -430,10 +430,10 @@ namespace DraveRia
 				return;
 			}
 			GetIniFile getIniFile = new GetIniFile(InitWindow.UiFolder + "\\Functions.ini");
-			string languanageString = GuiService.GetDefaultGuiService().GetLanuageString(getIniFile.GetStrValue("AdminControlPanel", "WARNING", "WARNING"), "AdminControlPanel", "Warning");
-			string languanageString2 = GuiService.GetDefaultGuiService().GetLanuageString(getIniFile.GetStrValue("AdminControlPanel", "MESSAGEBOX_EXIT_WARNING", "EXIT_WARNING"), "AdminControlPanel", "Do you really want to exit?");
+			string sWarning = GuiService.GetDefaultGuiService().GetLanuageString(getIniFile.GetStrValue("AdminControlPanel", "WARNING", "WARNING"), "AdminControlPanel", "Warning");
+			string strMsg = GuiService.GetDefaultGuiService().GetLanuageString(getIniFile.GetStrValue("AdminControlPanel", "MESSAGEBOX_EXIT_WARNING", "EXIT_WARNING"), "AdminControlPanel", "Do you really want to exit?");
 			getIniFile.Dispose();
-			if (MessageBox.Show(languanageString2, languanageString, MessageBoxButton.YesNo, MessageBoxImage.Asterisk, MessageBoxResult.Yes) != MessageBoxResult.Yes) {
+			if (MessageBox.Show(strMsg, sWarning, MessageBoxButton.YesNo, MessageBoxImage.Asterisk, MessageBoxResult.Yes) != MessageBoxResult.Yes) {
 				return;
 			}
 			// The pressed image always comes from the Default skin under the application folder,

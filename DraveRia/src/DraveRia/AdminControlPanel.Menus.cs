@@ -721,42 +721,42 @@ namespace DraveRia
         public string getSubString(string str)
         {
             string stringAfter = null;
-            string otrstr;
+            string rolePrefix;
             string sub = null;
             if (str.IndexOf("ViewShare") >= 0) // viewshare mode
             {
                 if (str.IndexOf("ViewShare_Host") >= 0)
                 {    //"ViewShare_Host"
-                    otrstr = "ViewShare_Host_";
+                    rolePrefix = "ViewShare_Host_";
                     sub = "H_";
                 }
                 else if (str.IndexOf("ViewShare_ClientA_") >= 0)
                 {   //"ViewShare_ClientA_"
-                    otrstr = "ViewShare_ClientA_";
+                    rolePrefix = "ViewShare_ClientA_";
                     sub = "A_";
                 }
                 else if (str.IndexOf("ViewShare_ClientB_") >= 0)
                 {  //"ViewShare_ClientB_"
-                    otrstr = "ViewShare_ClientB_";
+                    rolePrefix = "ViewShare_ClientB_";
                     sub = "B_";
                 }
                 else if (str.IndexOf("ViewShare_ClientC") >= 0)
                 {       // "ViewShare_ClientC_"
-                    otrstr = "ViewShare_ClientC_";
+                    rolePrefix = "ViewShare_ClientC_";
                     sub = "C_";
                 }
                 else if (str.IndexOf("ViewShare_ClientD") >= 0)
                 {       // "ViewShare_ClientD_"
-                    otrstr = "ViewShare_ClientD_";
+                    rolePrefix = "ViewShare_ClientD_";
                     sub = "D_";
                 }
                 else
                     return stringAfter;
 
                 // The cut assumes the matched prefix starts the string, because it drops the first
-                // otrstr.Length characters wherever IndexOf found the marker. Examples:
+                // rolePrefix.Length characters wherever IndexOf found the marker. Examples:
                 // "ViewShare_ClientA_Bob" gives "A_Bob" and "ViewShare_Host_Ann" gives "H_Ann".
-                stringAfter = sub + str.Substring(otrstr.Length, str.Length - otrstr.Length);
+                stringAfter = sub + str.Substring(rolePrefix.Length, str.Length - rolePrefix.Length);
             }
             return stringAfter;
         }

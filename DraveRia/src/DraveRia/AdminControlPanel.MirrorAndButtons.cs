@@ -792,16 +792,16 @@ namespace DraveRia
             if (!File.Exists(InitWindow.UiFolder + "\\Functions.ini"))
                 return;
 
-            GetIniFile gsini = new GetIniFile(InitWindow.UiFolder + "\\Functions.ini");
-            string sWarning = GuiService.GetDefaultGuiService().GetLanuageString(gsini.GetStrValue("AdminControlPanel", "WARNING", "WARNING"), "AdminControlPanel", "Warning");
-            string sMsgUnavailable = GuiService.GetDefaultGuiService().GetLanuageString(gsini.GetStrValue("AdminControlPanel", "MESSAGEBOX_ANNOTATOR_UNAVAILABLE_WARNING", "ANNOTATOR_UNAVAILABLE_WARNING"), "AdminControlPanel", "Annotator.exe is not available");
-            string sMsgRunning = GuiService.GetDefaultGuiService().GetLanuageString(gsini.GetStrValue("AdminControlPanel", "MESSAGEBOX_ANNOTATOR_RUNNING_WARNING", "ANNOTATOR_RUNNING_WARNING"), "AdminControlPanel", "Annotator.exe is running");
+            GetIniFile functionsIni = new GetIniFile(InitWindow.UiFolder + "\\Functions.ini");
+            string sWarning = GuiService.GetDefaultGuiService().GetLanuageString(functionsIni.GetStrValue("AdminControlPanel", "WARNING", "WARNING"), "AdminControlPanel", "Warning");
+            string sMsgUnavailable = GuiService.GetDefaultGuiService().GetLanuageString(functionsIni.GetStrValue("AdminControlPanel", "MESSAGEBOX_ANNOTATOR_UNAVAILABLE_WARNING", "ANNOTATOR_UNAVAILABLE_WARNING"), "AdminControlPanel", "Annotator.exe is not available");
+            string sMsgRunning = GuiService.GetDefaultGuiService().GetLanuageString(functionsIni.GetStrValue("AdminControlPanel", "MESSAGEBOX_ANNOTATOR_RUNNING_WARNING", "ANNOTATOR_RUNNING_WARNING"), "AdminControlPanel", "Annotator.exe is running");
 
-            gsini.Dispose();
-            bool annotatortype = Convert.ToBoolean(gsini.GetIntValue("Annotator", "type", 0));
+            functionsIni.Dispose();
+            bool annotatortype = Convert.ToBoolean(functionsIni.GetIntValue("Annotator", "type", 0));
             Process[] ps;
-            String execPath = Convert.ToString(gsini.GetStrValue("Annotator", "path", ""));
-            String exeName = Convert.ToString(gsini.GetStrValue("Annotator", "name", "PMAnnotator"));
+            String execPath = Convert.ToString(functionsIni.GetStrValue("Annotator", "path", ""));
+            String exeName = Convert.ToString(functionsIni.GetStrValue("Annotator", "name", "PMAnnotator"));
             ProcessStartInfo start = new ProcessStartInfo();
             // A nonzero type starts the configured name from the configured folder under the
             // startup path. Otherwise the built-in PMAnnotator is used.
@@ -906,11 +906,11 @@ namespace DraveRia
             if (!File.Exists(InitWindow.UiFolder + "\\Functions.ini"))
                 return;
 
-            GetIniFile gsini = new GetIniFile(InitWindow.UiFolder + "\\Functions.ini");
-            string sWarning = GuiService.GetDefaultGuiService().GetLanuageString(gsini.GetStrValue("AdminControlPanel", "WARNING", "WARNING"), "AdminControlPanel", "Warning");
-            string sMessage = GuiService.GetDefaultGuiService().GetLanuageString(gsini.GetStrValue("AdminControlPanel", "MESSAGEBOX_DISABLE_CONFERENCE_MODE_WARNING", "DISABLE_CONFERENCE_MODE_WARNING"), "AdminControlPanel", "Do you really want to disable conference mode?");
+            GetIniFile functionsIni = new GetIniFile(InitWindow.UiFolder + "\\Functions.ini");
+            string sWarning = GuiService.GetDefaultGuiService().GetLanuageString(functionsIni.GetStrValue("AdminControlPanel", "WARNING", "WARNING"), "AdminControlPanel", "Warning");
+            string sMessage = GuiService.GetDefaultGuiService().GetLanuageString(functionsIni.GetStrValue("AdminControlPanel", "MESSAGEBOX_DISABLE_CONFERENCE_MODE_WARNING", "DISABLE_CONFERENCE_MODE_WARNING"), "AdminControlPanel", "Do you really want to disable conference mode?");
 
-            gsini.Dispose();
+            functionsIni.Dispose();
 
             // 添加二次確認
             if (System.Windows.MessageBox.Show(sMessage, sWarning, MessageBoxButton.YesNo, MessageBoxImage.Asterisk, MessageBoxResult.Yes) != MessageBoxResult.Yes)
