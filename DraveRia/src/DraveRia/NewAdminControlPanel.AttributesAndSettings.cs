@@ -462,8 +462,8 @@ namespace DraveRia
                 return role;
             }
 
-            string jointerID = ((NewAttendeeInfoForListBox)AttendeeList.Items[nIdx]).JoinerName;
-            role = GetRoleEnumValue(jointerID);
+            string joinerID = ((NewAttendeeInfoForListBox)AttendeeList.Items[nIdx]).JoinerName;
+            role = GetRoleEnumValue(joinerID);
 
             return role;
         }

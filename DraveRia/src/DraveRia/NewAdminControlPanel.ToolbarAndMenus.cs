@@ -368,14 +368,14 @@ namespace DraveRia
             // AirView is offered only for device types 4 and 10. Other types do nothing.
             if (selectDevice == 4 || selectDevice == 10)
             {
-                bool useHastToApplyChange = false;
+                bool hasAirViewAddress = false;
 
                 if (m_AirViewAddress != null && !m_AirViewAddress.Equals(""))
                 {
-                    useHastToApplyChange = true;
+                    hasAirViewAddress = true;
                 }
 
-                if (useHastToApplyChange)
+                if (hasAirViewAddress)
                 {
                     Uri uri = new Uri(m_AirViewAddress);
                     Process.Start(new Uri("http://" + loginRec.m_Address + ":" + uri.Port + uri.LocalPath).ToString());
