@@ -331,8 +331,8 @@ namespace DraveRia
             {
                 String[] files = e.Data.GetData(System.Windows.DataFormats.FileDrop) as String[];
                 // Icons are placed where the mouse is at drop time, relative to the drop zone.
-                Point DropPostion = Mouse.GetPosition(imFileDropZone);
-                AddFiles(files, DropPostion);
+                Point dropPosition = Mouse.GetPosition(imFileDropZone);
+                AddFiles(files, dropPosition);
             }
         }
 
@@ -1331,7 +1331,7 @@ namespace DraveRia
 
             m_ShareSessionInfo = new Dictionary<String, Object>();
 
-            Int32 nJionerCount = 0;
+            Int32 nJoinerCount = 0;
             // Every attendee is copied into the hidden AttendeeList_Temp, and the chosen ones are
             // set as its selection. After AttendeeList is rebuilt, RefreshAttendeeList restores
             // its selection from AttendeeList_Temp.SelectedItems.
@@ -1344,12 +1344,12 @@ namespace DraveRia
                 // Joiner keys count up from Joiner0, so two selected attendees give Joiner0,
                 // Joiner1 and JoinerCount = 2. With nobody selected JoinerCount is 0 and the share
                 // still goes ahead.
-                String Key = "Joiner" + Convert.ToString(nJionerCount);
+                String Key = "Joiner" + Convert.ToString(nJoinerCount);
                 m_ShareSessionInfo[Key] = SelectedAttendee.JoinerName;
-                nJionerCount++;
+                nJoinerCount++;
                 AttendeeList_Temp.SelectedItem = SelectedAttendee;
             }
-            m_ShareSessionInfo["JoinerCount"] = nJionerCount;
+            m_ShareSessionInfo["JoinerCount"] = nJoinerCount;
 
             // RetainDocumentShare is paired with ReleaseDocumentShare on every failure path and in
             // StopShareDocument. The field goes back to null each time, so the next start retains
@@ -1567,8 +1567,8 @@ namespace DraveRia
 
             foreach (System.Collections.Generic.KeyValuePair<String, String> nj in m_JoinerList)
             {
-                String CurrenLoginJoinerID = m_Server.GetCurrentLoginRecord().m_OwnerID;
-                if (nj.Key == CurrenLoginJoinerID)
+                String currentLoginJoinerID = m_Server.GetCurrentLoginRecord().m_OwnerID;
+                if (nj.Key == currentLoginJoinerID)
                 {
                     // 自己先不顯示
                     continue;

@@ -158,9 +158,9 @@ namespace DraveRia
         /// Changes only the stored interval. A running timer keeps its old interval until
         /// StartPreview or a PreviewTimeChanged event rebuilds it.
         /// </summary>
-        public void setPreviewTime(int secords)
+        public void setPreviewTime(int seconds)
         {
-            time = secords;
+            time = seconds;
         }
 
         // Caller has to add lock
