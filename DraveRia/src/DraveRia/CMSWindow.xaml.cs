@@ -81,7 +81,7 @@ namespace DraveRia
             {
                 return;
             }          //INIファイル読み込み
-            GetIniFile Gf = new GetIniFile(InitWindow.UiFolder + "\\Position.ini");
+            GetIniFile positionIni = new GetIniFile(InitWindow.UiFolder + "\\Position.ini");
 
             // Any bad value read from the ini file is swallowed: settings applied before it stay,
             // and later ones keep their XAML values.
@@ -89,13 +89,13 @@ namespace DraveRia
             {
                 //Boder色変更
                 BrushConverter bc = new BrushConverter();
-                string StColorKey = Gf.GetStrValue("Company", "Color", "#FFF0F0F0");
+                string StColorKey = positionIni.GetStrValue("Company", "Color", "#FFF0F0F0");
                 brBase.Background = (Brush)bc.ConvertFrom(StColorKey);
 
                 //Base背景色変更
                 grBase.Background = (Brush)bc.ConvertFrom(StColorKey);
                 // Any non-zero value shows the logo.
-                if (Convert.ToBoolean(Gf.GetIntValue("Company", "Visible", 0)))
+                if (Convert.ToBoolean(positionIni.GetIntValue("Company", "Visible", 0)))
                 {
                     imCompanyLogo.Visibility = Visibility.Visible;
                 }
@@ -103,18 +103,18 @@ namespace DraveRia
                 {
                     imCompanyLogo.Visibility = Visibility.Collapsed;
                 }
-                imCompanyLogo.Height = Gf.GetIntValue("Company", "Height", 30);
-                imCompanyLogo.Width = Gf.GetIntValue("Company", "Width", 113);
+                imCompanyLogo.Height = positionIni.GetIntValue("Company", "Height", 30);
+                imCompanyLogo.Width = positionIni.GetIntValue("Company", "Width", 113);
                 imCompanyLogo.Margin = new Thickness(
-                    Gf.GetIntValue("Company", "Left", 10),
-                    Gf.GetIntValue("Company", "Top", 4),
+                    positionIni.GetIntValue("Company", "Left", 10),
+                    positionIni.GetIntValue("Company", "Top", 4),
                     0, 0);
             }
             catch
             {
                 ;
             }
-            Gf.Dispose();
+            positionIni.Dispose();
         }
 
         private void btnCancel_Click(object sender, RoutedEventArgs e)
@@ -179,17 +179,17 @@ namespace DraveRia
                 {
                     
                     //20-08-27 為了區別server，當為debug server時號碼為8081. 當為normal server時號碼為8080
-                    String stracapicall;
+                    String apiEndpoint;
                     if (m_isDebug == true)
                     {
-                        stracapicall = "http://"+m_backendIP+":8081/v1/AQ/devices/setByAccessToken";
+                        apiEndpoint = "http://"+m_backendIP+":8081/v1/AQ/devices/setByAccessToken";
                     }
                     else
                     {
-                        stracapicall = "http://" + m_backendIP+ ":8080/api/v1/AQ/devices/setByAccessToken";
+                        apiEndpoint = "http://" + m_backendIP+ ":8080/api/v1/AQ/devices/setByAccessToken";
                     }
 
-                    using (HttpRequestMessage request = new HttpRequestMessage(new HttpMethod("POST"), stracapicall))
+                    using (HttpRequestMessage request = new HttpRequestMessage(new HttpMethod("POST"), apiEndpoint))
                     {
                         request.Headers.TryAddWithoutValidation("Accept", "application/xml");
                         request.Headers.TryAddWithoutValidation("Authorization", m_TokenID);
@@ -228,17 +228,17 @@ namespace DraveRia
                 using (HttpClient httpClient = new HttpClient())
                 {
                     //20-08-27 為了區別server，當為debug server時號碼為8081. 當為normal server時號碼為8080
-                    String stracapicall;
+                    String apiEndpoint;
                     if (m_isDebug == true)
                     {
-                        stracapicall = "http://" + m_backendIP + ":8081/v1/authentication/apikey";
+                        apiEndpoint = "http://" + m_backendIP + ":8081/v1/authentication/apikey";
                     }
                     else
                     {
-                        stracapicall = "http://" + m_backendIP + ":8080/api/v1/authentication/apikey";
+                        apiEndpoint = "http://" + m_backendIP + ":8080/api/v1/authentication/apikey";
                     }
                   
-                    using (HttpRequestMessage request = new HttpRequestMessage(new HttpMethod("POST"), stracapicall))
+                    using (HttpRequestMessage request = new HttpRequestMessage(new HttpMethod("POST"), apiEndpoint))
                     {
                         request.Headers.TryAddWithoutValidation("Accept", "application/json");                     
                         request.Content = new StringContent("{\n  \"apiKey\": \"YOUR_API_KEY\"\n}");
@@ -280,15 +280,15 @@ namespace DraveRia
             {
                 using (HttpClient httpClient = new HttpClient())
                 {
-                    String stracapicall;
+                    String apiEndpoint;
 
                     //20-08-27 為了區別server，當為debug server時號碼為8081. 當為normal server時號碼為8080
                    if( m_isDebug == true)
-                        stracapicall = ":8081/v1/AQ/devices/getAndroidGatewayConfigByAccessToken";
+                        apiEndpoint = ":8081/v1/AQ/devices/getAndroidGatewayConfigByAccessToken";
                    else
-                        stracapicall = ":8080/api/v1/AQ/devices/getAndroidGatewayConfigByAccessToken";
+                        apiEndpoint = ":8080/api/v1/AQ/devices/getAndroidGatewayConfigByAccessToken";
                     using (HttpRequestMessage request = new HttpRequestMessage(new HttpMethod("POST"),
-                                                        "http://" + m_backendIP + stracapicall))
+                                                        "http://" + m_backendIP + apiEndpoint))
                     {
                         request.Headers.TryAddWithoutValidation("Accept", "application/xml");
                         request.Headers.TryAddWithoutValidation("Authorization", m_TokenID);

@@ -2084,27 +2084,27 @@ namespace DraveRia
         }
         private void testingDataToSlidingBar(string name, string ip_address)
         {
-            BelongingsRecordManaged btim = new BelongingsRecordManaged();
+            BelongingsRecordManaged record = new BelongingsRecordManaged();
 
-            btim.m_Address = ip_address;
-            btim.m_bValid = true;
-            btim.m_Port = 6618;
-            btim.m_WantedFeature = (uint)FeatureTypeDef.PLAYER_FEATURE_SCREEN_CAST;
-            btim.m_DiscoveringState = BelongingsState.BELONGS_VALIDATEING;
+            record.m_Address = ip_address;
+            record.m_bValid = true;
+            record.m_Port = 6618;
+            record.m_WantedFeature = (uint)FeatureTypeDef.PLAYER_FEATURE_SCREEN_CAST;
+            record.m_DiscoveringState = BelongingsState.BELONGS_VALIDATEING;
             // Rows made here skip the login-name filter and the version check used for discovered
             // receivers.
-            btim.m_CommWay = DiscoveryWay.eUNKNOWN;
-            btim.m_Password = "";
-            btim.m_Name = name;
+            record.m_CommWay = DiscoveryWay.eUNKNOWN;
+            record.m_Password = "";
+            record.m_Name = name;
             String sPath = InitWindow.SettingFolder + "PMPlayer.log";
-            nSSServerRecord serverRecord = new nSSServerRecord(btim, new NSSServer(sPath), m_ScreenMirror);
+            nSSServerRecord serverRecord = new nSSServerRecord(record, new NSSServer(sPath), m_ScreenMirror);
             serverRecord.m_Server.ConnectStatusChanged += new NSSServer.ConnectStatusChangedEventHandler(this.ConnectionStatusChanged);
             serverRecord.m_Server.ControlModeChanged += new NSSServer.ControlModeChangedEventHandler(this.ControlModeChanged);
             FeatureStatusChangedEventHandler mirrorStatusChangedEventHandle = new FeatureStatusChangedEventHandler(this.MirrorStatusChanged);
             serverRecord.m_Server.FeatureStatusChanged += mirrorStatusChangedEventHandle;
 
             MultiCastAttendeeInfoForListBox multiCastAttendeeInfo = new MultiCastAttendeeInfoForListBox();
-            multiCastAttendeeInfo.ServerName = btim.m_Name;
+            multiCastAttendeeInfo.ServerName = record.m_Name;
             multiCastAttendeeInfo.ConnectPicPath = new BitmapImage(new Uri(AppDomain.CurrentDomain.BaseDirectory + "\\UI\\Default\\MultiCastWindow\\Disconnect_logo.png"));
             multiCastAttendeeInfo.PlayPicPath = new BitmapImage(new Uri(AppDomain.CurrentDomain.BaseDirectory + "\\UI\\Default\\MultiCastWindow\\Play.png"));
             multiCastAttendeeInfo.StopPicPath = new BitmapImage(new Uri(AppDomain.CurrentDomain.BaseDirectory + "\\UI\\Default\\MultiCastWindow\\Stop.png"));
