@@ -419,9 +419,9 @@ namespace DraveRia
 
             // DiscoveryMode 2 is shown as multicast. btnBasicApply writes 2 for checked and 1 for
             // unchecked.
-            if (SupportMode == 2)
+            if (SupportMode == (int)Utility.eAxSupportMode.eASM_iWCS)
             {
-                if (m_Setting.m_DiscoveryMode == 2)
+                if (m_Setting.m_DiscoveryMode == (int)Utility.eDiscovery.eD_MultiCast)
                 {
                     cbSupportMultiCastMode.IsChecked = true;
                 }
@@ -506,7 +506,7 @@ namespace DraveRia
                 this.cbPreviewTime.Visibility = System.Windows.Visibility.Collapsed;
             }
 
-            if (this.SupportMode == 2)
+            if (this.SupportMode == (int)Utility.eAxSupportMode.eASM_iWCS)
             {
                 this.cbSupportMultiCastMode.Visibility = System.Windows.Visibility.Collapsed;
             }
@@ -586,7 +586,7 @@ namespace DraveRia
             }
 
             // The multicast row is last, so y is not advanced after it.
-            if (this.SupportMode == 2)
+            if (this.SupportMode == (int)Utility.eAxSupportMode.eASM_iWCS)
             {
                 Canvas.SetTop(this.cbSupportMultiCastMode, y);
             }
@@ -904,15 +904,15 @@ namespace DraveRia
             this.m_Setting.m_psSetting.bAutoPlay = (bool)cbAutoPlay.IsChecked;
 
             // Outside SupportMode 2 the stored discovery mode is never changed.
-            if (this.SupportMode == 2)
+            if (this.SupportMode == (int)Utility.eAxSupportMode.eASM_iWCS)
             {
                 if (this.cbSupportMultiCastMode.IsChecked == true)
                 {
-                    this.m_Setting.m_DiscoveryMode = 2;
+                    this.m_Setting.m_DiscoveryMode = (int)Utility.eDiscovery.eD_MultiCast;
                 }
                 else
                 {
-                    this.m_Setting.m_DiscoveryMode = 1;
+                    this.m_Setting.m_DiscoveryMode = (int)Utility.DiscoveryMode.DiscoveryMode_Excluded;
                 }
             }
 

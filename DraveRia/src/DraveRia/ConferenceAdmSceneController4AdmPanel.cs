@@ -108,12 +108,12 @@ namespace DraveRia
             if (InitWindow.m_AdminPanelMode == eAdminPanelMode.FULL_FLEDGE_MODE) //Surpress it, if AdminPanel mode = 1 (Skip setup screen)
                 return;
 
-            if (newValue == 0)
+            if (newValue == (int)AppSetting.kResolutionType.kAppSetting_ResolutionHDMI)
             {
                 this.m_AdminControlPanel.MenuHDMIResolution.Visibility = Visibility.Visible;
                 this.m_AdminControlPanel.MenuVGAResolution.Visibility = Visibility.Collapsed;
             }
-            else if (newValue == 1)
+            else if (newValue == (int)AppSetting.kResolutionType.kAppSetting_ResolutionVGA)
             {
                 this.m_AdminControlPanel.MenuHDMIResolution.Visibility = Visibility.Collapsed;
                 this.m_AdminControlPanel.MenuVGAResolution.Visibility = Visibility.Visible;

@@ -171,11 +171,11 @@ namespace DraveRia
             if (m_SelectedJoiner == null)
             {
                 status = m_Server.FullScreenStatus;
-                if (status == 0)
+                if (status == (int)FullScreenState.kNSSServer_FullScreenStatus_Nomal)
                 {
                     ret = m_Server.StartFullScreen();
                 }
-                else if (status == 1)
+                else if (status == (int)FullScreenState.kNSSServer_FullScreenStatus_Full)
                 {
                     ret = m_Server.StopFullScreen();
                 }
@@ -183,11 +183,11 @@ namespace DraveRia
             else
             {
                 status = m_SelectedJoiner.FullScreenStatus;
-                if (status == 0)
+                if (status == (int)FullScreenState.kNSSServer_FullScreenStatus_Nomal)
                 {
                     ret = m_Server.StartJoinerFullScreen(m_SelectedJoiner);
                 }
-                else if (status == 1)
+                else if (status == (int)FullScreenState.kNSSServer_FullScreenStatus_Full)
                 {
                     ret = m_Server.StopJoinerFullScreen(m_SelectedJoiner);
                 }

@@ -117,12 +117,12 @@ namespace DraveRia
              }
              // Only 0 (HDMI) and 1 (VGA) are handled; any other value leaves both menus as they
              // were.
-             if (newValue == 0)
+             if (newValue == (int)AppSetting.kResolutionType.kAppSetting_ResolutionHDMI)
              {
                  m_AdminControlPanel.MenuHDMIResolution.Visibility = Visibility.Visible;
                  m_AdminControlPanel.MenuVGAResolution.Visibility = Visibility.Collapsed;
              }
-             else if (newValue == 1)
+             else if (newValue == (int)AppSetting.kResolutionType.kAppSetting_ResolutionVGA)
              {
                  m_AdminControlPanel.MenuHDMIResolution.Visibility = Visibility.Collapsed;
                  m_AdminControlPanel.MenuVGAResolution.Visibility = Visibility.Visible;
