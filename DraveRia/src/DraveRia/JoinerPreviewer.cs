@@ -92,7 +92,7 @@ namespace DraveRia
             Dictionary<string, object> InData = new Dictionary<string, object>();
             InData["ExchangeType"] = 0; // open P2P exchange
             InData["JoinerCount"] = 1; // 1 peers
-            InData["JoinerID_0"] = (string)m_JoinerID;
+            InData["JoinerID_0"] = m_JoinerID;
 
             // Cleared so that ids from an earlier call cannot be taken up if the callback leaves
             // them unset.

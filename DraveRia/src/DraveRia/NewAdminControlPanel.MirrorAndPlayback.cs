@@ -25,15 +25,15 @@ namespace DraveRia
             {
                 Console.WriteLine("NewAdminControlPanel - MirrorStatusChanged is called, sender = " 
                     + m_Setting.JoinerID
-                    + " oldValue = " + (int)oldValue
-                    + "newValue = " + (int)newValue);
+                    + " oldValue = " + oldValue
+                    + "newValue = " + newValue);
             }
             else
             {
                 Console.WriteLine("NewAdminControlPanel - MirrorStatusChanged is called, sender = " 
                     + ((NSSJoiner)Sender).JoinerID 
-                    + " oldValue = " + (int)oldValue
-                    + "newValue = " + (int)newValue);
+                    + " oldValue = " + oldValue
+                    + "newValue = " + newValue);
             }
 
             // Only events from the current target reach the scene and LED logic below. The current
@@ -310,15 +310,15 @@ namespace DraveRia
             {
                 Console.WriteLine("NewAdminControlPanel - FullScreenStatusChanged is called, sender = " 
                     + m_Setting.JoinerID 
-                    + " oldValue = " + (int)oldValue
-                    + "newValue = " + (int)newValue);
+                    + " oldValue = " + oldValue
+                    + "newValue = " + newValue);
             }
             else
             {
                 Console.WriteLine("NewAdminControlPanel - FullScreenStatusChanged is called, sender = " 
                     + ((NSSJoiner)Sender).JoinerID 
-                    + " oldValue = " + (int)oldValue
-                    + "newValue = " + (int)newValue);
+                    + " oldValue = " + oldValue
+                    + "newValue = " + newValue);
             }
 
             if (m_SelectedJoiner == null)
@@ -761,7 +761,7 @@ namespace DraveRia
                     // value added above.
                     tmp |= 0x01;
 
-                    cfgInfo.Add("PM_VS_VideoEncoder_Option_Flags", (uint)tmp );
+                    cfgInfo.Add("PM_VS_VideoEncoder_Option_Flags", tmp );
                     string notificationName = "PM_VS_VideoEncoder_OptionSet_PMPlayer";
                     nMgr.PostNotification(notificationName, cfgInfo);
                 }

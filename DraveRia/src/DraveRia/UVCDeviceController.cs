@@ -635,7 +635,7 @@ namespace DraveRia
             if (image_width == 0 || image_height == 0)
             {
                 this.UVCDeviceStatus[index] = UVC_DEVICE_STATUS.UVC_STOPPED;
-                this.CheckVirtualUVCJobQueue((UInt32)index);
+                this.CheckVirtualUVCJobQueue(index);
                 PMSystem.OutputDebugMessage("C#  execPlayVirtualUVC ----------------------------->  width:{0} height:{1} worng", index, image_width, image_height);
                 return;
             }
@@ -871,7 +871,7 @@ namespace DraveRia
             // right away.
             this.UVCDeviceStatus[index] = UVC_DEVICE_STATUS.UVC_STOPPED;
             PMSystem.OutputDebugMessage("C# execStopVirtualUVC  End -----------Stop--------------------->  index:{0}", index);
-            this.CheckVirtualUVCJobQueue((UInt32)index);
+            this.CheckVirtualUVCJobQueue(index);
 
         }
 
@@ -1383,7 +1383,7 @@ END:
 
 
             // we should set uac device
-            pVirtualUVCDeviceController.ResetDevice((UInt32)VirtualUVCDeviceType.kVirtualUVCDeviceType_Speaker, (UInt32)index, 0);
+            pVirtualUVCDeviceController.ResetDevice((UInt32)VirtualUVCDeviceType.kVirtualUVCDeviceType_Speaker, index, 0);
 
             // The audio pipeline is configured by name through notifications, all posted before
             // the StartFeature command below. Each call clears and reuses the same dictionary.
@@ -1482,7 +1482,7 @@ END:
             this.AudioInputOutputJobQueue = 0;
 
             // The speaker reset passes 1 here, where the start path passes 0.
-            pVirtualUVCDeviceController.ResetDevice((UInt32)VirtualUVCDeviceType.kVirtualUVCDeviceType_Speaker, (UInt32)index, 1);
+            pVirtualUVCDeviceController.ResetDevice((UInt32)VirtualUVCDeviceType.kVirtualUVCDeviceType_Speaker, index, 1);
 
             UInt32 stop_feature = (UInt32)BelongingsDefaultFeature.kBLDFeature_AudioInputOutput;
             PMSystem.OutputDebugMessage("Feature to start, feature id:{0}", stop_feature);
