@@ -53,7 +53,7 @@ namespace DraveRia
             {
                 // An idle receiver gets no logout call; any other status, including ready, play
                 // and suspend, triggers one.
-                if (NSSServerRecord.m_Server.FeatureStatus != (int)NSSModel.FeatureStatusDef.STATUS_IDLE)
+                if (NSSServerRecord.m_Server.FeatureStatus != NSSModel.FeatureStatusDef.STATUS_IDLE)
                 {
                     //disconnect
                     NSSServerRecord.m_Server.Logout();
@@ -107,17 +107,17 @@ namespace DraveRia
         {
             // The play button toggles by status: ready starts, play suspends, suspend resumes. Any
             // other status, such as idle, is ignored.
-            if (NSSServerRecord.m_Server.FeatureStatus == (int)NSSModel.FeatureStatusDef.STATUS_READY)
+            if (NSSServerRecord.m_Server.FeatureStatus == NSSModel.FeatureStatusDef.STATUS_READY)
             {
                 //start multicast
                 StartMirror(NSSServerRecord.m_Server, NSSServerRecord.m_Feature);
             }
-            else if (NSSServerRecord.m_Server.FeatureStatus == (int)NSSModel.FeatureStatusDef.STATUS_PLAY)
+            else if (NSSServerRecord.m_Server.FeatureStatus == NSSModel.FeatureStatusDef.STATUS_PLAY)
             {
                 //suspend multicast
                 SuspendMirror(NSSServerRecord.m_Server, NSSServerRecord.m_Feature);
             }
-            else if (NSSServerRecord.m_Server.FeatureStatus == (int)NSSModel.FeatureStatusDef.STATUS_SUSPEND)
+            else if (NSSServerRecord.m_Server.FeatureStatus == NSSModel.FeatureStatusDef.STATUS_SUSPEND)
             {
                 //resume multicast
                 ResumeMirror(NSSServerRecord.m_Server, NSSServerRecord.m_Feature);
@@ -132,8 +132,8 @@ namespace DraveRia
         {
             // Stop is sent only from play or suspend, so clicking it in ready or idle does
             // nothing.
-            if (NSSServerRecord.m_Server.FeatureStatus == (int)NSSModel.FeatureStatusDef.STATUS_SUSPEND ||
-                NSSServerRecord.m_Server.FeatureStatus == (int)NSSModel.FeatureStatusDef.STATUS_PLAY)
+            if (NSSServerRecord.m_Server.FeatureStatus == NSSModel.FeatureStatusDef.STATUS_SUSPEND ||
+                NSSServerRecord.m_Server.FeatureStatus == NSSModel.FeatureStatusDef.STATUS_PLAY)
             {
                 StopMirror(NSSServerRecord.m_Server, NSSServerRecord.m_Feature);
             }
