@@ -13,7 +13,7 @@ using NSSModel;
 namespace DraveRia
 {
     /// <summary>
-    /// AdminControlPanel.xaml 的互動邏輯
+    /// NewAdminControlPanel.xaml 的互動邏輯
     /// </summary>
     public partial class NewAdminControlPanel : System.Windows.Window
     {
