@@ -187,7 +187,7 @@ namespace DraveRia
               
             // In mirror mode 1 the back-channel box is locked. Its checked state is still loaded
             // from the settings below.
-            if (m_Setting.MirrorMode == 1)
+            if (m_Setting.MirrorMode == (int)Utility.eSSMode.ExtendMode)
             {
                 this.cbUSBBackChannel.IsEnabled = false;
             }
@@ -419,9 +419,9 @@ namespace DraveRia
 
             // DiscoveryMode 2 is shown as multicast. btnBasicApply writes 2 for checked and 1 for
             // unchecked.
-            if (SupportMode == 2)
+            if (SupportMode == (int)Utility.eAxSupportMode.eASM_iWCS)
             {
-                if (m_Setting.m_DiscoveryMode == 2)
+                if (m_Setting.m_DiscoveryMode == (int)Utility.eDiscovery.eD_MultiCast)
                 {
                     cbSupportMultiCastMode.IsChecked = true;
                 }
@@ -506,7 +506,7 @@ namespace DraveRia
                 this.cbPreviewTime.Visibility = System.Windows.Visibility.Collapsed;
             }
 
-            if (this.SupportMode == 2)
+            if (this.SupportMode == (int)Utility.eAxSupportMode.eASM_iWCS)
             {
                 this.cbSupportMultiCastMode.Visibility = System.Windows.Visibility.Collapsed;
             }
@@ -586,7 +586,7 @@ namespace DraveRia
             }
 
             // The multicast row is last, so y is not advanced after it.
-            if (this.SupportMode == 2)
+            if (this.SupportMode == (int)Utility.eAxSupportMode.eASM_iWCS)
             {
                 Canvas.SetTop(this.cbSupportMultiCastMode, y);
             }
@@ -904,15 +904,15 @@ namespace DraveRia
             this.m_Setting.m_psSetting.bAutoPlay = (bool)cbAutoPlay.IsChecked;
 
             // Outside SupportMode 2 the stored discovery mode is never changed.
-            if (this.SupportMode == 2)
+            if (this.SupportMode == (int)Utility.eAxSupportMode.eASM_iWCS)
             {
                 if (this.cbSupportMultiCastMode.IsChecked == true)
                 {
-                    this.m_Setting.m_DiscoveryMode = 2;
+                    this.m_Setting.m_DiscoveryMode = (int)Utility.eDiscovery.eD_MultiCast;
                 }
                 else
                 {
-                    this.m_Setting.m_DiscoveryMode = 1;
+                    this.m_Setting.m_DiscoveryMode = (int)Utility.DiscoveryMode.DiscoveryMode_Excluded;
                 }
             }
 
@@ -1069,7 +1069,7 @@ namespace DraveRia
                 this.isAllowPreviewTime = Convert.ToBoolean(ini.GetIntValue("Functions", "PreviewTime", 0));
 
                 // In admin panel mode 0, preview time stays hidden whatever the ini says.
-                if (InitWindow.m_AdminPanelMode == 0)
+                if (InitWindow.m_AdminPanelMode == eAdminPanelMode.MIRROR_MODE)
                 {
                     this.isAllowPreviewTime = false;
                 }

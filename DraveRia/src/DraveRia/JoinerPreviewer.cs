@@ -92,7 +92,7 @@ namespace DraveRia
             Dictionary<string, object> InData = new Dictionary<string, object>();
             InData["ExchangeType"] = 0; // open P2P exchange
             InData["JoinerCount"] = 1; // 1 peers
-            InData["JoinerID_0"] = (string)m_JoinerID;
+            InData["JoinerID_0"] = m_JoinerID;
 
             // Cleared so that ids from an earlier call cannot be taken up if the callback leaves
             // them unset.
@@ -158,9 +158,9 @@ namespace DraveRia
         /// Changes only the stored interval. A running timer keeps its old interval until
         /// StartPreview or a PreviewTimeChanged event rebuilds it.
         /// </summary>
-        public void setPreviewTime(int secords)
+        public void setPreviewTime(int seconds)
         {
-            time = secords;
+            time = seconds;
         }
 
         // Caller has to add lock

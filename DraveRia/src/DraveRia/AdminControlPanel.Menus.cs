@@ -582,28 +582,28 @@ namespace DraveRia
             }
             // Toggles between mode 0 (better quality, higher latency) and mode 1 (low latency).
             // The stored value always follows the mode just requested.
-            if (m_Setting.StreamingMode == 0) // presentation mode
+            if (m_Setting.StreamingMode == (int)StreamMode.PresentationMode) // presentation mode
             {
                 m_Server.ChangeStreamMode(m_ScreenMirror, PMStream_AttributeSet.PM_LowLatency);
-                m_Setting.StreamingMode = 1;
+                m_Setting.StreamingMode = (int)StreamMode.VideoMode;
             }
             else
             {
                 m_Server.ChangeStreamMode(m_ScreenMirror, PMStream_AttributeSet.PM_BetterQualityHighLatency);
-                m_Setting.StreamingMode = 0;
+                m_Setting.StreamingMode = (int)StreamMode.PresentationMode;
             }
         }
 
         private void MenuPresentationMode_MouseLeftButtonDown(object sender, RoutedEventArgs e)
         {
             // Selecting the mode already active does nothing.
-            if (m_Setting.StreamingMode == 0)
+            if (m_Setting.StreamingMode == (int)StreamMode.PresentationMode)
             {
                 return;
             }
 
             m_Server.ChangeStreamMode(m_ScreenMirror, PMStream_AttributeSet.PM_BetterQualityHighLatency);
-            m_Setting.StreamingMode = 0;
+            m_Setting.StreamingMode = (int)StreamMode.PresentationMode;
 
             // Zoom and area menus come back only outside extend mode and only when zoom is
             // allowed.
@@ -618,12 +618,12 @@ namespace DraveRia
 
         private void MenuVideoMode_MouseLeftButtonDown(object sender, RoutedEventArgs e)
         {
-            if (m_Setting.StreamingMode == 1)
+            if (m_Setting.StreamingMode == (int)StreamMode.VideoMode)
             {
                 return;
             }
             m_Server.ChangeStreamMode(m_ScreenMirror, PMStream_AttributeSet.PM_LowLatency);
-            m_Setting.StreamingMode = 1;
+            m_Setting.StreamingMode = (int)StreamMode.VideoMode;
             // Low-latency mode hides zoom in.
             MenuZoomIn.Visibility = Visibility.Collapsed;
         }
@@ -721,42 +721,42 @@ namespace DraveRia
         public string getSubString(string str)
         {
             string stringAfter = null;
-            string otrstr;
+            string rolePrefix;
             string sub = null;
             if (str.IndexOf("ViewShare") >= 0) // viewshare mode
             {
                 if (str.IndexOf("ViewShare_Host") >= 0)
                 {    //"ViewShare_Host"
-                    otrstr = "ViewShare_Host_";
+                    rolePrefix = "ViewShare_Host_";
                     sub = "H_";
                 }
                 else if (str.IndexOf("ViewShare_ClientA_") >= 0)
                 {   //"ViewShare_ClientA_"
-                    otrstr = "ViewShare_ClientA_";
+                    rolePrefix = "ViewShare_ClientA_";
                     sub = "A_";
                 }
                 else if (str.IndexOf("ViewShare_ClientB_") >= 0)
                 {  //"ViewShare_ClientB_"
-                    otrstr = "ViewShare_ClientB_";
+                    rolePrefix = "ViewShare_ClientB_";
                     sub = "B_";
                 }
                 else if (str.IndexOf("ViewShare_ClientC") >= 0)
                 {       // "ViewShare_ClientC_"
-                    otrstr = "ViewShare_ClientC_";
+                    rolePrefix = "ViewShare_ClientC_";
                     sub = "C_";
                 }
                 else if (str.IndexOf("ViewShare_ClientD") >= 0)
                 {       // "ViewShare_ClientD_"
-                    otrstr = "ViewShare_ClientD_";
+                    rolePrefix = "ViewShare_ClientD_";
                     sub = "D_";
                 }
                 else
                     return stringAfter;
 
                 // The cut assumes the matched prefix starts the string, because it drops the first
-                // otrstr.Length characters wherever IndexOf found the marker. Examples:
+                // rolePrefix.Length characters wherever IndexOf found the marker. Examples:
                 // "ViewShare_ClientA_Bob" gives "A_Bob" and "ViewShare_Host_Ann" gives "H_Ann".
-                stringAfter = sub + str.Substring(otrstr.Length, str.Length - otrstr.Length);
+                stringAfter = sub + str.Substring(rolePrefix.Length, str.Length - rolePrefix.Length);
             }
             return stringAfter;
         }
@@ -814,7 +814,7 @@ namespace DraveRia
             if (isAllowStreamModeSwitch)
             {
                 MenuStreamMode.Visibility = Visibility.Collapsed;
-                m_Setting.StreamingMode = 0;
+                m_Setting.StreamingMode = (int)StreamMode.PresentationMode;
             }
 
             // PC2PC or PC2TV mode
