@@ -5,7 +5,7 @@ using Xunit;
 
 namespace DraveRia.Tests
 {
-    // AppSetting's save as the advanced options and exit call it (J28, J37). LoadSetting names
+    // AppSetting's save as the advanced options and exit call it. LoadSetting names
     // InitWindow.UiFolder, a window's static field, so it cannot run under Mono.
     public class SettingsTests
     {
