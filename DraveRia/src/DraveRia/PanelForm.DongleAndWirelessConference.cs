@@ -78,7 +78,7 @@ namespace DraveRia
         {
             // AdminPanelMode picks between the two admin panels. Any value other than 0 or 1 does
             // nothing, here and in PlayPresenter and GetJoinerIndex.
-            if(InitWindow.m_AdminPanelMode == 0)
+            if(InitWindow.m_AdminPanelMode == eAdminPanelMode.MIRROR_MODE)
             {
                 // Stop is simulated only when a user could click it: the feature is running and
                 // the stop button is visible and enabled. The click and leave handlers are called
@@ -89,7 +89,7 @@ namespace DraveRia
                     InitWindow.m_AdmControlPanel.m_CurrentSceneController.imStop_MouseLeave_Scene();
                 }
             }
-            else if(InitWindow.m_AdminPanelMode == 1)
+            else if(InitWindow.m_AdminPanelMode == eAdminPanelMode.FULL_FLEDGE_MODE)
             {
                 if (InitWindow.m_NewAdmControlPanel.m_CurrentFeatureState == FeatureState.kNSSServer_FeatureState_Running && InitWindow.m_NewAdmControlPanel.imStop.IsVisible && InitWindow.m_NewAdmControlPanel.imStop.IsEnabled)
                 {
@@ -105,13 +105,13 @@ namespace DraveRia
             // index only resets nLastPresenterIdx to -1.
             if(nLastPresenterIdx != nFireIndex)
             {
-                if(InitWindow.m_AdminPanelMode == 0)
+                if(InitWindow.m_AdminPanelMode == eAdminPanelMode.MIRROR_MODE)
                 {
                     InitWindow.m_AdmControlPanel.AttendeeList.SelectedIndex = nFireIndex;
                     InitWindow.m_AdmControlPanel.imPlay_MouseLeftButtonDown(null, null);
                     InitWindow.m_AdmControlPanel.m_CurrentSceneController.imPlay_MouseLeave_Scene();
                 }
-                else if(InitWindow.m_AdminPanelMode == 1)
+                else if(InitWindow.m_AdminPanelMode == eAdminPanelMode.FULL_FLEDGE_MODE)
                 {
                     InitWindow.m_NewAdmControlPanel.AttendeeList.SelectedIndex = nFireIndex;
                     InitWindow.m_NewAdmControlPanel.imPlay_MouseLeftButtonDown(null, null);
@@ -143,7 +143,7 @@ namespace DraveRia
                     // In control mode 1, an admin's button selects an attendee by role, while a
                     // non-admin only reacts to Clear. In any other mode, Clear toggles between
                     // stop and play, depending on whether the panel's feature is running.
-                    if (m_Server.CurrentControlMode == 1)
+                    if (m_Server.CurrentControlMode == (int)ControlMode.kNSSServer_Mode_ConferenceControl)
                     {
                         if (m_Server.isAdm)
                         {
@@ -176,7 +176,7 @@ namespace DraveRia
                     {
                         if (nRole == (int)Utility.eRole.Clear)
                         {
-                            if(InitWindow.m_AdminPanelMode == 0)
+                            if(InitWindow.m_AdminPanelMode == eAdminPanelMode.MIRROR_MODE)
                             {
                                 if (InitWindow.m_AdmControlPanel.m_CurrentFeatureState == FeatureState.kNSSServer_FeatureState_Running)
                                 {
@@ -189,7 +189,7 @@ namespace DraveRia
                                     imPlay_MouseLeave(null, null);
                                 }
                             }
-                            else if(InitWindow.m_AdminPanelMode == 1)
+                            else if(InitWindow.m_AdminPanelMode == eAdminPanelMode.FULL_FLEDGE_MODE)
                             {
                                 if (InitWindow.m_NewAdmControlPanel.m_CurrentFeatureState == FeatureState.kNSSServer_FeatureState_Running)
                                 {
@@ -237,7 +237,7 @@ namespace DraveRia
             Utility.eRole role = (Utility.eRole)FireIndex;
             if (role == Utility.eRole.Host)
             {
-                if (InitWindow.m_AdminPanelMode == 0)
+                if (InitWindow.m_AdminPanelMode == eAdminPanelMode.MIRROR_MODE)
                 {
                     for (int i = 0; i < InitWindow.m_AdmControlPanel.AttendeeList.Items.Count; i++)
                     {
@@ -248,7 +248,7 @@ namespace DraveRia
                         }
                     }
                 }
-                else if (InitWindow.m_AdminPanelMode == 1)
+                else if (InitWindow.m_AdminPanelMode == eAdminPanelMode.FULL_FLEDGE_MODE)
                 {
                     for (int i = 0; i < InitWindow.m_NewAdmControlPanel.AttendeeList.Items.Count; i++)
                     {
@@ -262,7 +262,7 @@ namespace DraveRia
             }
             else
             {
-                if (InitWindow.m_AdminPanelMode == 0)
+                if (InitWindow.m_AdminPanelMode == eAdminPanelMode.MIRROR_MODE)
                 {
                     for (int i = 0; i < InitWindow.m_AdmControlPanel.AttendeeList.Items.Count; i++)
                     {
@@ -273,7 +273,7 @@ namespace DraveRia
                         }
                     }
                 }
-                else if (InitWindow.m_AdminPanelMode == 1)
+                else if (InitWindow.m_AdminPanelMode == eAdminPanelMode.FULL_FLEDGE_MODE)
                 {
                     for (int i = 0; i < InitWindow.m_NewAdmControlPanel.AttendeeList.Items.Count; i++)
                     {

@@ -112,7 +112,7 @@ namespace DraveRia
                 // When it is 2 and the icon is visible, only the icon changes, to the connecting
                 // logo, and the background keeps whatever it had. When it is 2 and the icon is
                 // hidden, the play background is shown.
-                if (m_Server.FeatureStatus != 2)
+                if (m_Server.FeatureStatus != (int)FeatureState.kNSSServer_FeatureState_Running)
                 {
                     // Images always come from UI\Default under the application base folder.
                     // ResetLanguage reads its file from InitWindow.UiFolder instead.
@@ -152,7 +152,7 @@ namespace DraveRia
                 catch { }
 
                 // Same FeatureStatus test as above: 2 shows Pause, any other value shows Play.
-                if (m_Server.FeatureStatus != 2)
+                if (m_Server.FeatureStatus != (int)FeatureState.kNSSServer_FeatureState_Running)
                 {
                     uri = new Uri(AppDomain.CurrentDomain.BaseDirectory + @"\UI\Default\Playback\Play.png", UriKind.Absolute);
                     imgsource = new System.Windows.Media.Imaging.BitmapImage(uri);

@@ -352,7 +352,7 @@ namespace DraveRia
         {
             int iSel = 0;
             // With both mirror settings at zero, the primary monitor's pixel size is measured.
-            if (m_Setting.MirrorMode == 0 && m_Setting.MirrorDisplay == 0)
+            if (m_Setting.MirrorMode == (int)Utility.eSSMode.MirrorMode && m_Setting.MirrorDisplay == (int)Utility.eSSMirrorDisplay.MirrorMainDisplay)
             {
                 m_iScreenWidth = System.Windows.Forms.SystemInformation.PrimaryMonitorSize.Width;
                 m_iScreenHeight = System.Windows.Forms.SystemInformation.PrimaryMonitorSize.Height;
@@ -380,15 +380,15 @@ namespace DraveRia
             // 3 = 768 gives 2. 1366 / 4 * 3 = 1023 never equals 768, so it falls through.
             if (m_iScreenWidth / 4 * 3 == m_iScreenHeight)
             {
-                iSel = 2;
+                iSel = (int)AspectRatio.FOURTHREE_LETTERBOX;
             }
             else if ((m_iScreenWidth / 16 * 10) == m_iScreenHeight)
             {
-                iSel = 3;
+                iSel = (int)AspectRatio.SIXTEENTEN;
             }
             else
             {
-                iSel = 4;
+                iSel = (int)AspectRatio.SIXTEENNINE;
             }
             return iSel;
         }
@@ -420,24 +420,24 @@ namespace DraveRia
                                 case 8:
                                 case 9:
                                 case 10:
-                                    m_Setting.AspectRatio = 4;
+                                    m_Setting.AspectRatio = (int)AspectRatio.SIXTEENNINE;
                                     break;
                                 case 15:
                                     {
-                                        m_Setting.AspectRatio = 4;
+                                        m_Setting.AspectRatio = (int)AspectRatio.SIXTEENNINE;
                                         break;
                                     }
                                 case 11:
                                 case 12:
-                                    m_Setting.AspectRatio = 2;
+                                    m_Setting.AspectRatio = (int)AspectRatio.FOURTHREE_LETTERBOX;
                                     break;
                                 case 14:
                                     {
-                                        m_Setting.AspectRatio = 2;
+                                        m_Setting.AspectRatio = (int)AspectRatio.FOURTHREE_LETTERBOX;
                                         break;
                                     }
                                 case 13:
-                                    m_Setting.AspectRatio = 3;
+                                    m_Setting.AspectRatio = (int)AspectRatio.SIXTEENTEN;
                                     break;
                             }
                         }), System.Windows.Threading.DispatcherPriority.ApplicationIdle);

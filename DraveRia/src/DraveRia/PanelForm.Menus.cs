@@ -314,7 +314,7 @@ namespace DraveRia
 
              // In control mode 1 the panel hides itself and disables conference control before the
              // main panel is shown.
-             if (m_Server.CurrentControlMode == 1)
+             if (m_Server.CurrentControlMode == (int)ControlMode.kNSSServer_Mode_ConferenceControl)
              {
                 
                  AttendeeList.Items.Clear();
@@ -476,7 +476,7 @@ namespace DraveRia
              if (currentVideoID != m_Setting.AspectRatio)
                  m_Setting.AspectRatio = currentVideoID;
 
-             if (m_Server.FeatureStatus == 2)
+             if (m_Server.FeatureStatus == (int)FeatureState.kNSSServer_FeatureState_Running)
              {
                  // Thread.Sleep blocks the calling thread. On the UI thread the window does not
                  // respond for these two seconds before the ratio is applied.
@@ -730,7 +730,7 @@ namespace DraveRia
                  // The attached device name and target ID are persisted. Both mirror handlers
                  // overwrite them with "" and 0 when leaving extend mode.
                  AppSetting.SaveAttachedDisplay(edc.AttachedDeviceName, edc.AttachedTargetID);
-                 m_Setting.MirrorMode = 1;
+                 m_Setting.MirrorMode = (int)Utility.eSSMode.ExtendMode;
 
                  m_Setting.m_bUSBBackChannelEnable = false;// Disable back channel automatically in extend mode
                  m_Setting.m_bRemoteCursorEnable = false;// Remote cursor is disabled in extend mode; it can be enabled manually in other modes
@@ -755,10 +755,10 @@ namespace DraveRia
                  RemoveVMonitor();
                  AppSetting.SaveAttachedDisplay("", 0);
              }
-             m_Setting.MirrorMode = 0;
+             m_Setting.MirrorMode = (int)Utility.eSSMode.MirrorMode;
              // MirrorDisplay 0 means the main display and 1 the second. MirrorSpecificArea reads
              // it to decide where the area selection form opens.
-             m_Setting.MirrorDisplay = 0;
+             m_Setting.MirrorDisplay = (int)Utility.eSSMirrorDisplay.MirrorMainDisplay;
              m_ScreenMirror.CurrentMode = NSSScreenMirror.MirrorMode.kSM_MirrorMode;
              m_ScreenMirror.CurrentDisplayID = NSSScreenMirror.DisplayID.kSM_MainDisplay;
          }
@@ -771,8 +771,8 @@ namespace DraveRia
                  RemoveVMonitor();
                  AppSetting.SaveAttachedDisplay("", 0);
              }
-             m_Setting.MirrorMode = 0;
-             m_Setting.MirrorDisplay = 1;
+             m_Setting.MirrorMode = (int)Utility.eSSMode.MirrorMode;
+             m_Setting.MirrorDisplay = (int)Utility.eSSMirrorDisplay.MirrorCustomDisplay;
              m_ScreenMirror.CurrentMode = NSSScreenMirror.MirrorMode.kSM_MirrorMode;
              m_ScreenMirror.CurrentDisplayID = NSSScreenMirror.DisplayID.kSM_SecondDisplay;
          }
@@ -790,7 +790,7 @@ namespace DraveRia
                  DesktopAreaSelectionForm = new Form1(m_ScreenMirror);
                  DesktopAreaSelectionForm.InstanceRef = this;
                  DesktopAreaSelectionForm.StartPosition = System.Windows.Forms.FormStartPosition.Manual;
-                 if (m_Setting.MirrorDisplay == 0)// Main display
+                 if (m_Setting.MirrorDisplay == (int)Utility.eSSMirrorDisplay.MirrorMainDisplay)// Main display
                  {
                      DesktopAreaSelectionForm.Location = new System.Drawing.Point(0, 0);
                  }
@@ -875,61 +875,61 @@ namespace DraveRia
          private void r_NTSC_MouseLeftButtonDown(object sender, RoutedEventArgs e)
          {
              // These handlers pass codes 1 to 11 in menu order, from NTSC (1) to 800X600 (11).
-             setResolution(1);
+             setResolution((int)Resolution.NTSC_60);
 
          }
 
          private void r_PAL_MouseLeftButtonDown(object sender, RoutedEventArgs e)
          {
-             setResolution(2);
+             setResolution((int)Resolution.PAL_50);
 
          }
 
          private void r_480P_MouseLeftButtonDown(object sender, RoutedEventArgs e)
          {
-             setResolution(3);
+             setResolution((int)Resolution.SC720x480);
 
          }
 
          private void r_576P_MouseLeftButtonDown(object sender, RoutedEventArgs e)
          {
-             setResolution(4);
+             setResolution((int)Resolution.SC720x576);
 
          }
 
          private void r_720P_50_MouseLeftButtonDown(object sender, RoutedEventArgs e)
          {
-             setResolution(5);
+             setResolution((int)Resolution.HD720x1280_50p);
          }
 
          private void r_720P_60_MouseLeftButtonDown(object sender, RoutedEventArgs e)
          {
-             setResolution(6);
+             setResolution((int)Resolution.HD720x1280_60p);
          }
 
          private void r_1080i_50_MouseLeftButtonDown(object sender, RoutedEventArgs e)
          {
-             setResolution(7);
+             setResolution((int)Resolution.HD1080x1920_50i);
          }
 
          private void r_1080i_60_MouseLeftButtonDown(object sender, RoutedEventArgs e)
          {
-             setResolution(8);
+             setResolution((int)Resolution.HD1080x1920_60i);
          }
 
          private void r_1080P_50_MouseLeftButtonDown(object sender, RoutedEventArgs e)
          {
-             setResolution(9);
+             setResolution((int)Resolution.HD1080x1920_50p);
          }
 
          private void r_1080P_60_MouseLeftButtonDown(object sender, RoutedEventArgs e)
          {
-             setResolution(10);
+             setResolution((int)Resolution.HD1080x1920_60p);
          }
 
          private void r_800X600_MouseLeftButtonDown(object sender, RoutedEventArgs e)
          {
-             setResolution(11);
+             setResolution((int)Resolution.CG_800x600);
          }
      }
 }

@@ -30,22 +30,22 @@ namespace DraveRia
         /// </summary>
         private void r_1024X768_MouseLeftButtonDown(object sender, RoutedEventArgs e)
         {
-            setResolution(12);
+            setResolution((int)Resolution.CG_1024x768);
         }
 
         private void r_1280X800_MouseLeftButtonDown(object sender, RoutedEventArgs e)
         {
-            setResolution(13);
+            setResolution((int)Resolution.CG_1280x800);
         }
 
         private void r_1280X1024_MouseLeftButtonDown(object sender, RoutedEventArgs e)
         {
-            setResolution(14);
+            setResolution((int)Resolution.CG_1280x1024);
         }
 
         private void r_1366X768_MouseLeftButtonDown(object sender, RoutedEventArgs e)
         {
-            setResolution(15);
+            setResolution((int)Resolution.CG_1366x768);
         }
 
         /// <summary>
@@ -57,16 +57,16 @@ namespace DraveRia
             // Picking a fixed ratio turns auto off even when that ratio is already stored, so a
             // later remote step moves on from it instead of jumping to the default.
             m_Setting.AutoRatio = false;
-            if (m_Setting.AspectRatio != 2)
+            if (m_Setting.AspectRatio != (int)AspectRatio.FOURTHREE_LETTERBOX)
             {
-                m_Setting.AspectRatio = 2;
+                m_Setting.AspectRatio = (int)AspectRatio.FOURTHREE_LETTERBOX;
                 // When not sharing, only the setting changes; nothing goes to the receiver.
                 if (m_Server.FeatureStatus == (int)NSSServer_RunningStatus.kRS_Sharing)
                 {
                     // This runs on the UI thread, so the window does not respond for these two
                     // seconds before the command is sent.
                     Thread.Sleep(2 * 1000);
-                    setAspectRatio(2);
+                    setAspectRatio((int)AspectRatio.FOURTHREE_LETTERBOX);
                 }
             }
         }
@@ -74,13 +74,13 @@ namespace DraveRia
         private void Menu16_10_Click(object sender, RoutedEventArgs e)
         {
             m_Setting.AutoRatio = false;
-            if (m_Setting.AspectRatio != 3)
+            if (m_Setting.AspectRatio != (int)AspectRatio.SIXTEENTEN)
             {
-                m_Setting.AspectRatio = 3;
+                m_Setting.AspectRatio = (int)AspectRatio.SIXTEENTEN;
                 if (m_Server.FeatureStatus == (int)NSSServer_RunningStatus.kRS_Sharing)
                 {
                     Thread.Sleep(2 * 1000);
-                    setAspectRatio(3);
+                    setAspectRatio((int)AspectRatio.SIXTEENTEN);
                 }
             }
         }
@@ -88,13 +88,13 @@ namespace DraveRia
         private void Menu16_9_Click(object sender, RoutedEventArgs e)
         {
             m_Setting.AutoRatio = false;
-            if (m_Setting.AspectRatio != 4)
+            if (m_Setting.AspectRatio != (int)AspectRatio.SIXTEENNINE)
             {
-                m_Setting.AspectRatio = 4;
+                m_Setting.AspectRatio = (int)AspectRatio.SIXTEENNINE;
                 if (m_Server.FeatureStatus == (int)NSSServer_RunningStatus.kRS_Sharing)
                 {
                     Thread.Sleep(2 * 1000);
-                    setAspectRatio(4);
+                    setAspectRatio((int)AspectRatio.SIXTEENNINE);
                 }
             }
         }
@@ -104,13 +104,13 @@ namespace DraveRia
         private void Menu4_3_Pan_Click(object sender, RoutedEventArgs e)
         {
             m_Setting.AutoRatio = false;
-            if (m_Setting.AspectRatio != 1)
+            if (m_Setting.AspectRatio != (int)AspectRatio.FOURTHREE_PAN_SCAN)
             {
-                m_Setting.AspectRatio = 1;
+                m_Setting.AspectRatio = (int)AspectRatio.FOURTHREE_PAN_SCAN;
                 if (m_Server.FeatureStatus == (int)NSSServer_RunningStatus.kRS_Sharing)
                 {
                     Thread.Sleep(2 * 1000);
-                    setAspectRatio(1);
+                    setAspectRatio((int)AspectRatio.FOURTHREE_PAN_SCAN);
                 }
             }
         }

@@ -236,14 +236,14 @@ namespace DraveRia
 					}
 					// AspectRatio 2 and 3 have their own entries. Every other value, including 4,
 					// marks the 16:9 entry.
-					if (m_Setting.AspectRatio == 2)
+					if (m_Setting.AspectRatio == (int)AspectRatio.FOURTHREE_LETTERBOX)
 					{
 						base.Dispatcher.Invoke(new Action(delegate()
 						{
 							this.Menu4_3_Letter.Foreground = new SolidColorBrush(System.Windows.Media.Colors.Red);
 						}), System.Windows.Threading.DispatcherPriority.ApplicationIdle);
 					}
-					else if (m_Setting.AspectRatio == 3)
+					else if (m_Setting.AspectRatio == (int)AspectRatio.SIXTEENTEN)
 					{
 						base.Dispatcher.Invoke(new Action(delegate()
 						{
@@ -372,15 +372,15 @@ namespace DraveRia
 							case 9:
 							case 10:
 							case 15:
-								m_Setting.AspectRatio = 4;
+								m_Setting.AspectRatio = (int)AspectRatio.SIXTEENNINE;
 								break;
 							case 11:
 							case 12:
 							case 14:
-								m_Setting.AspectRatio = 2;
+								m_Setting.AspectRatio = (int)AspectRatio.FOURTHREE_LETTERBOX;
 								break;
 							case 13:
-								m_Setting.AspectRatio = 3;
+								m_Setting.AspectRatio = (int)AspectRatio.SIXTEENTEN;
 								break;
 							}
 						}
@@ -494,7 +494,7 @@ namespace DraveRia
 				// thread.
 				base.Dispatcher.BeginInvoke(new Action(delegate()
 				{
-					if (InitWindow.m_AdminPanelMode == 0)
+					if (InitWindow.m_AdminPanelMode == eAdminPanelMode.MIRROR_MODE)
 					{
 						// Play fires only when its button is visible and enabled, so the remote
 						// command acts only when a user click would.
@@ -503,7 +503,7 @@ namespace DraveRia
 							InitWindow.m_AdmControlPanel.imPlay_MouseLeftButtonDown(null, null);
 						}
 					}
-					else if (InitWindow.m_AdminPanelMode == 1 && InitWindow.m_NewAdmControlPanel.imPlay.IsVisible && InitWindow.m_NewAdmControlPanel.imPlay.IsEnabled)
+					else if (InitWindow.m_AdminPanelMode == eAdminPanelMode.FULL_FLEDGE_MODE && InitWindow.m_NewAdmControlPanel.imPlay.IsVisible && InitWindow.m_NewAdmControlPanel.imPlay.IsEnabled)
 					{
 						InitWindow.m_NewAdmControlPanel.imPlay_MouseLeftButtonDown(null, null);
 					}
@@ -526,14 +526,14 @@ namespace DraveRia
 				// Same routing as OnSuspendFromRC, applied to the stop button.
 				base.Dispatcher.BeginInvoke(new Action(delegate()
 				{
-					if (InitWindow.m_AdminPanelMode == 0)
+					if (InitWindow.m_AdminPanelMode == eAdminPanelMode.MIRROR_MODE)
 					{
 						if (InitWindow.m_AdmControlPanel.imStop.IsVisible && InitWindow.m_AdmControlPanel.imStop.IsEnabled)
 						{
 							InitWindow.m_AdmControlPanel.imStop_MouseLeftButtonDown(null, null);
 						}
 					}
-					else if (InitWindow.m_AdminPanelMode == 1 && InitWindow.m_NewAdmControlPanel.imStop.IsVisible && InitWindow.m_NewAdmControlPanel.imStop.IsEnabled)
+					else if (InitWindow.m_AdminPanelMode == eAdminPanelMode.FULL_FLEDGE_MODE && InitWindow.m_NewAdmControlPanel.imStop.IsVisible && InitWindow.m_NewAdmControlPanel.imStop.IsEnabled)
 					{
 						InitWindow.m_NewAdmControlPanel.imStop_MouseLeftButtonDown(null, null);
 					}

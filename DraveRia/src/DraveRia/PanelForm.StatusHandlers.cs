@@ -754,7 +754,7 @@ namespace DraveRia
             bool bLogout = true;
             if (m_Presenter != null)
             {
-                if (m_Presenter.FeatureStatus == 2 &&
+                if (m_Presenter.FeatureStatus == (int)FeatureState.kNSSServer_FeatureState_Running &&
                     m_Server.StopJoinerFeature(m_Presenter, m_Presenter.CurrentFeature) == -10)
                 {
                     bLogout = false;
@@ -762,8 +762,8 @@ namespace DraveRia
             }
             else
             {   //server mode
-                if (m_Server.FeatureStatus == 2 ||
-                    m_Server.FeatureStatus == 3)
+                if (m_Server.FeatureStatus == (int)FeatureState.kNSSServer_FeatureState_Running ||
+                    m_Server.FeatureStatus == (int)FeatureState.kNSSServer_FeatureState_Suspend)
                 {
                     // The flag is set before StopFeature so the STOPPED branch of
                     // MirrorStatusChanged signals m_ReadyForSystemExit. In server mode a stop is

@@ -228,7 +228,7 @@ namespace DraveRia
 
             // MirrorMode 1 means extended, and any other value is handled as mirror. The active
             // menu item is drawn red and the others black.
-            if (m_Setting.MirrorMode == 1)
+            if (m_Setting.MirrorMode == (int)Utility.eSSMode.ExtendMode)
             {//extended mode
                 MenuExtend.Foreground = new SolidColorBrush(Colors.Red);
                 MenuMirror.Foreground = new SolidColorBrush(Colors.Black);
@@ -244,7 +244,7 @@ namespace DraveRia
                 
                 // MirrorDisplay 0 selects the main display, and any non-zero value selects the
                 // second display.
-                if (m_Setting.MirrorDisplay == 0)
+                if (m_Setting.MirrorDisplay == (int)Utility.eSSMirrorDisplay.MirrorMainDisplay)
                 {//Mirror Main display
                     MirrorMainDisplay.Foreground = new SolidColorBrush(Colors.Red);
                     MirrorExtendDisplay.Foreground = new SolidColorBrush(Colors.Black);
@@ -415,16 +415,16 @@ namespace DraveRia
                 AppSetting.LoadLastAttachedDisplay(ref lastAttachedDevice, ref lastAttachedID);
                 if (lastAttachedDevice != "")
                 {
-                    m_Setting.MirrorMode = 1;
+                    m_Setting.MirrorMode = (int)Utility.eSSMode.ExtendMode;
                 }
 
-                if (m_Setting.MirrorMode == 1)
+                if (m_Setting.MirrorMode == (int)Utility.eSSMode.ExtendMode)
                 {//extend mode
                     // Falls back to mirroring the main display. MirrorMode keeps its value of 1 in
                     // the settings, and only MirrorDisplay is reset.
                     if (isAllowExtendMode == false)
                     {//extend mode is disabled
-                        m_Setting.MirrorDisplay = 0;
+                        m_Setting.MirrorDisplay = (int)Utility.eSSMirrorDisplay.MirrorMainDisplay;
                         m_ScreenMirror.CurrentMode = NSSModel.NSSScreenMirror.MirrorMode.kSM_MirrorMode;
                         m_ScreenMirror.CurrentDisplayID = NSSModel.NSSScreenMirror.DisplayID.kSM_MainDisplay;
                     }
@@ -460,7 +460,7 @@ namespace DraveRia
                 }
                 else
                 {//mirror mode
-                    if (m_Setting.MirrorDisplay == 0)
+                    if (m_Setting.MirrorDisplay == (int)Utility.eSSMirrorDisplay.MirrorMainDisplay)
                     {//mirror main display
                         m_ScreenMirror.CurrentMode = NSSModel.NSSScreenMirror.MirrorMode.kSM_MirrorMode;
                         m_ScreenMirror.CurrentDisplayID = NSSModel.NSSScreenMirror.DisplayID.kSM_MainDisplay;
@@ -586,7 +586,7 @@ namespace DraveRia
             LeftClickMenu.PlacementTarget = (UIElement)this;
             // StreamingMode 1 posts encoder profile 3 and every other mode posts 2. This is sent
             // each time the menu is opened.
-            if (m_Setting.StreamingMode == 1)
+            if (m_Setting.StreamingMode == (int)StreamMode.VideoMode)
             {//LVS HD mode
                 int iEncPfVal = 3; 
                 Dictionary<string, object> EncoderPfDict = new Dictionary<string, object>();
