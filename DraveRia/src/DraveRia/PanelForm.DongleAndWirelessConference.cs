@@ -31,7 +31,7 @@ namespace DraveRia
         {
             // This handler never sets handled and always returns zero, so WPF still processes
             // every message after it.
-            if (msg == MOUSEEVENTF_RIGHTUP)
+            if (msg == Utility.WM_CLOSE)
             {
                 System.Diagnostics.Process.GetCurrentProcess().Kill();
             }

@@ -732,7 +732,7 @@ namespace DraveRia
 				// The adapter is added before the monitor that attaches to it. The flag makes
 				// repeated calls do nothing.
 				PanelForm.AddVAdapter(3001, 0u);
-				PanelForm.AddVMon(0u, PanelForm.WH_KEYBOARD_LL);
+				PanelForm.AddVMon(0u, 13);
 				_m_addVMonitor = true;
 			}
 		}
