@@ -755,7 +755,7 @@ namespace DraveRia
             if (m_Presenter != null)
             {
                 if (m_Presenter.FeatureStatus == (int)FeatureState.kNSSServer_FeatureState_Running &&
-                    m_Server.StopJoinerFeature(m_Presenter, m_Presenter.CurrentFeature) == -10)
+                    m_Server.StopJoinerFeature(m_Presenter, m_Presenter.CurrentFeature) == (int)NSSServerErrorEnum.kNSSERROR_FAILED_TO_SEND_COMMAND)
                 {
                     bLogout = false;
                 }
@@ -770,7 +770,7 @@ namespace DraveRia
                     // attempted in status 2 or 3. For a presenter it is attempted only in status
                     // 2.
                     m_bSystemExiting = true;
-                    if (m_Server.StopFeature(m_Server.CurrentFeature) == -10)
+                    if (m_Server.StopFeature(m_Server.CurrentFeature) == (int)NSSServerErrorEnum.kNSSERROR_FAILED_TO_SEND_COMMAND)
                     {
                         bLogout = false;
                     }

@@ -53,7 +53,7 @@ namespace DraveRia
             {
                 if (m_Presenter.FeatureStatus == (int)NSSModel.FeatureState.kNSSServer_FeatureState_Running)
                 {
-                    if (m_Server.StopJoinerFeature(m_Presenter, m_Presenter.CurrentFeature) == -10)
+                    if (m_Server.StopJoinerFeature(m_Presenter, m_Presenter.CurrentFeature) == (int)NSSServerErrorEnum.kNSSERROR_FAILED_TO_SEND_COMMAND)
                     {
                         bLogout = false;
                     }                        
@@ -65,7 +65,7 @@ namespace DraveRia
                 {
                     // Set before StopFeature runs, so the flag is already true during the stop.
                     m_bSystemExiting = true;    //mark for exiting
-                    if (m_Server.StopFeature(m_Server.CurrentFeature) == -10)
+                    if (m_Server.StopFeature(m_Server.CurrentFeature) == (int)NSSServerErrorEnum.kNSSERROR_FAILED_TO_SEND_COMMAND)
                     {
                         bLogout = false;
                     }
