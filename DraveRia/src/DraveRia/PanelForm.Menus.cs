@@ -471,10 +471,10 @@ namespace DraveRia
          private void AutoRatio_Click(object sender, RoutedEventArgs e)
          {
              m_Setting.AutoRatio = true;
-             int currentVideoID = GetTxAspectRatio();
+             int txAspectRatio = GetTxAspectRatio();
              // The guard only skips writing a value that is already set.
-             if (currentVideoID != m_Setting.AspectRatio)
-                 m_Setting.AspectRatio = currentVideoID;
+             if (txAspectRatio != m_Setting.AspectRatio)
+                 m_Setting.AspectRatio = txAspectRatio;
 
              if (m_Server.FeatureStatus == (int)FeatureState.kNSSServer_FeatureState_Running)
              {
