@@ -1053,7 +1053,7 @@ namespace DraveRia
                 // failure. WaitingDiscoveryTime defaults to 20.
                 bLicenseKeyCheck = Convert.ToBoolean(iniFunctions.GetIntValue("LicenseKeyCheck", "Enable", 0));
                 bSelfTestSelection = Convert.ToBoolean(iniFunctions.GetIntValue("SelfTestDialog", "Enable", 0));
-                m_bWaitingTime = Convert.ToInt32(iniFunctions.GetIntValue("Functions", "WaitingDiscoveryTime", 20));
+                m_bWaitingTime = iniFunctions.GetIntValue("Functions", "WaitingDiscoveryTime", 20);
                 int advancedLanDomain = iniFunctions.GetIntValue("Functions", "LanAdvProtocol", 0);
                 IxroVo.NotificationManagerManaged mp = IxroVo.NotificationManagerManaged.defaultNotificationManager();
                 Dictionary<string, object> userInfo = new Dictionary<string, object>();

@@ -34,7 +34,7 @@ namespace DraveRia
                 // Only reselect when the departing attendee is the one shown as presenter. The
                 // removal above runs first, so the departing name is no longer a candidate in the
                 // search below.
-                if (lbPresenterName.Content.ToString() == (String)em.Current.Key)
+                if (lbPresenterName.Content.ToString() == em.Current.Key)
                 {
                     //select Administrator
                     for (int i = AttendeeList.Items.Count - 1; i >= 0; i--)

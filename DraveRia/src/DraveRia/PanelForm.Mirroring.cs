@@ -627,8 +627,8 @@ namespace DraveRia
             // or later, and only when the receiver does not run the back channel itself.
             if (m_Server.GetCurrentLoginRecord().IsVersionGreaterThan_EqualTo(1, 0) && !NSSServer.GetDefaultNSSServer().isRxControlBackChannel)
             {
-                data["EnableUSBBackChannel"] = (bool)m_Setting.m_bUSBBackChannelEnable;
-                data["EnableRemoteCursor"] = (bool)m_Setting.m_bRemoteCursorEnable;
+                data["EnableUSBBackChannel"] = m_Setting.m_bUSBBackChannelEnable;
+                data["EnableRemoteCursor"] = m_Setting.m_bRemoteCursorEnable;
             }
 
             if (isWbmsShared)
@@ -637,7 +637,7 @@ namespace DraveRia
                 // over StopJoinerFeature.
                 m_Presenter = null;
                 // Force is sent only when sharing this machine's own screen.
-                data["Force"] = (bool)m_bOverwrite;
+                data["Force"] = m_bOverwrite;
                 result = m_Server.StartFeature(m_ScreenMirror, data);
             }
             else
@@ -683,14 +683,14 @@ namespace DraveRia
             Dictionary<string, object> data = new Dictionary<string, object>();
             if (m_Server.GetCurrentLoginRecord().IsVersionGreaterThan_EqualTo(1, 0) && !NSSServer.GetDefaultNSSServer().isRxControlBackChannel)
             {
-                data["EnableUSBBackChannel"] = (bool)m_Setting.m_bUSBBackChannelEnable;
-                data["EnableRemoteCursor"] = (bool)m_Setting.m_bRemoteCursorEnable;
+                data["EnableUSBBackChannel"] = m_Setting.m_bUSBBackChannelEnable;
+                data["EnableRemoteCursor"] = m_Setting.m_bRemoteCursorEnable;
             }
 
             if (isWbmsShared)
             {
                 m_Presenter = null;
-                data["Force"] = (bool)m_bOverwrite;
+                data["Force"] = m_bOverwrite;
                 result = m_Server.StartFeature(m_ScreenMirror, data);
             }
             else

@@ -583,7 +583,7 @@ namespace DraveRia
             // Pumps pending messages so the scene change is drawn before the menu work below.
             System.Windows.Forms.Application.DoEvents();
 
-            LeftClickMenu.PlacementTarget = (UIElement)this;
+            LeftClickMenu.PlacementTarget = this;
             // StreamingMode 1 posts encoder profile 3 and every other mode posts 2. This is sent
             // each time the menu is opened.
             if (m_Setting.StreamingMode == (int)StreamMode.VideoMode)
@@ -961,8 +961,8 @@ namespace DraveRia
             bool bCustom = Convert.ToBoolean(prop.GetIntValue("Annotator", "type", 0));
 
             System.Diagnostics.Process[] runningAnnotators;
-            String path = Convert.ToString(prop.GetStrValue("Annotator", "path", ""));
-            String name = Convert.ToString(prop.GetStrValue("Annotator", "name", "PMAnnotator"));
+            String path = prop.GetStrValue("Annotator", "path", "");
+            String name = prop.GetStrValue("Annotator", "name", "PMAnnotator");
 
             System.Diagnostics.ProcessStartInfo start = new System.Diagnostics.ProcessStartInfo();
 
