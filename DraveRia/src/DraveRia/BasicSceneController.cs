@@ -110,7 +110,7 @@ namespace DraveRia
             }
             // Admin panel mode 1 keeps both resolution menus as they are, matching the idle
             // layout, which hides them outside mode 0.
-            if (InitWindow.m_AdminPanelMode == 1)
+            if (InitWindow.m_AdminPanelMode == eAdminPanelMode.FULL_FLEDGE_MODE)
             {
                 return;
             }
@@ -171,7 +171,7 @@ namespace DraveRia
             this.m_PanelForm.lbPresenterName.Visibility = System.Windows.Visibility.Collapsed;
             // Resolution, web page and aspect ratio menus appear only in admin panel mode 0. Any
             // other mode collapses them.
-            if (InitWindow.m_AdminPanelMode == 0)
+            if (InitWindow.m_AdminPanelMode == eAdminPanelMode.MIRROR_MODE)
             {
                 if (this.m_PanelForm.isAllowSetResolution)
                 {
@@ -206,7 +206,7 @@ namespace DraveRia
             {
                 this.m_PanelForm.MenuExtend.Visibility = System.Windows.Visibility.Collapsed;
             }
-            if (InitWindow.m_AdminPanelMode == 0)
+            if (InitWindow.m_AdminPanelMode == eAdminPanelMode.MIRROR_MODE)
             {
                 if (this.m_PanelForm.isWebPageSetup)
                 {
@@ -237,7 +237,7 @@ namespace DraveRia
             {
                 this.m_PanelForm.MenuAdvOptions.Visibility = System.Windows.Visibility.Collapsed;
             }
-            if (InitWindow.m_AdminPanelMode == 0)
+            if (InitWindow.m_AdminPanelMode == eAdminPanelMode.MIRROR_MODE)
             {
                 if (this.m_PanelForm.isAllowAspectRatio)
                 {
@@ -399,7 +399,7 @@ namespace DraveRia
                 }
                 // Zoom and area mirroring are offered only when MirrorMode is not 1 and zoom is
                 // allowed.
-                if (this.m_Setting.MirrorMode != 1)
+                if (this.m_Setting.MirrorMode != (int)Utility.eSSMode.ExtendMode)
                 {
                     if (this.m_PanelForm.isAllowZoomIn)
                     {
@@ -462,20 +462,20 @@ namespace DraveRia
         {
             // With several monitors, mirror extend allowed and MirrorMode 0, the extend display
             // option is offered, and the mirror mode and display index are left alone.
-            if (System.Windows.Forms.SystemInformation.MonitorCount > 1 && this.m_PanelForm.isAllowMirrorExtend && this.m_Setting.MirrorMode == 0)
+            if (System.Windows.Forms.SystemInformation.MonitorCount > 1 && this.m_PanelForm.isAllowMirrorExtend && this.m_Setting.MirrorMode == (int)Utility.eSSMode.MirrorMode)
             {
                 this.m_PanelForm.MirrorExtendDisplay.Visibility = System.Windows.Visibility.Visible;
                 return;
             }
             // Otherwise, MirrorMode 0 forces plain mirroring and display 0. For example, one
             // monitor with MirrorMode 0 resets MirrorDisplay to 0.
-            if (this.m_Setting.MirrorMode == 0)
+            if (this.m_Setting.MirrorMode == (int)Utility.eSSMode.MirrorMode)
             {
                 if (this.m_PanelForm.m_ScreenMirror != null)
                 {
                     this.m_PanelForm.m_ScreenMirror.CurrentMode = NSSScreenMirror.MirrorMode.kSM_MirrorMode;
                 }
-                this.m_Setting.MirrorDisplay = 0;
+                this.m_Setting.MirrorDisplay = (int)Utility.eSSMirrorDisplay.MirrorMainDisplay;
             }
             else
             {

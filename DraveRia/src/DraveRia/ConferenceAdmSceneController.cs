@@ -496,7 +496,7 @@ namespace DraveRia
         {
             // The extend-display entry needs more than one monitor, permission and MirrorMode 0.
             if (System.Windows.Forms.SystemInformation.MonitorCount > 1 && m_PanelForm.isAllowMirrorExtend
-                && m_Setting.MirrorMode == 0)
+                && m_Setting.MirrorMode == (int)Utility.eSSMode.MirrorMode)
             {
 
                 m_PanelForm.MirrorExtendDisplay.Visibility = System.Windows.Visibility.Visible;

@@ -396,7 +396,7 @@ namespace DraveRia
         private void CheckMonitors()
         {
             if (System.Windows.Forms.SystemInformation.MonitorCount > 1 && m_PanelForm.isAllowMirrorExtend == true
-                && m_Setting.MirrorMode == 0)
+                && m_Setting.MirrorMode == (int)Utility.eSSMode.MirrorMode)
             {
                 m_PanelForm.MirrorExtendDisplay.Visibility = System.Windows.Visibility.Visible;
                 // Returning here skips the collapse at the end, which is the only path that leaves

@@ -339,7 +339,7 @@ namespace DraveRia
 
             // In control mode 0, a host opens conference control with scheme 1 while other roles
             // start presenting; other modes only show the panel.
-            if (m_Server.CurrentControlMode == 0)
+            if (m_Server.CurrentControlMode == (int)NSSModel.ControlMode.kNSSServer_Mode_Basic)
             {
                 if (m_Setting.m_erRole == Utility.eRole.Host)
                 {

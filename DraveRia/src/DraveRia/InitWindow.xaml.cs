@@ -633,7 +633,7 @@ namespace DraveRia
             if (m_Setting.m_AdmControlPanelScheme == 0)
                 AdminPanel = MainPanel;
             else
-                AdminPanel = m_AdminPanelMode == 0 ? m_AdmControlPanel : (Window)m_NewAdmControlPanel;
+                AdminPanel = m_AdminPanelMode == eAdminPanelMode.MIRROR_MODE ? m_AdmControlPanel : (Window)m_NewAdmControlPanel;
             AdminPanel.Show();
         }
 

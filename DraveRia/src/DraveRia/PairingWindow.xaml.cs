@@ -1564,7 +1564,7 @@ namespace DraveRia
             // Any other mode only shows the main panel.
             if (m_Setting.m_essmMode == Utility.eScreenShareMode.ViewShare)
             {
-                if (m_Server.CurrentControlMode == 0)
+                if (m_Server.CurrentControlMode == (int)ControlMode.kNSSServer_Mode_Basic)
                 {
                     if (m_Setting.m_erRole == Utility.eRole.Host)
                     {
