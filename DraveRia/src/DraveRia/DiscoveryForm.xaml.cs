@@ -185,9 +185,9 @@ namespace DraveRia
             ResetLanguage();
             ChangeFontSize();
             
-            // One-shot timer. m_bWaitingTime is in seconds, so a value of 10 fires
+            // One-shot timer. m_WaitingTime is in seconds, so a value of 10 fires
             // CheckRecordsAction once after 10000 ms. The checkbox handlers stop and restart it.
-            tmDiscoveryTimer = new System.Timers.Timer(InitWindow.m_bWaitingTime * 1000);
+            tmDiscoveryTimer = new System.Timers.Timer(InitWindow.m_WaitingTime * 1000);
             tmDiscoveryTimer.Elapsed += OnTimedEvent;
             tmDiscoveryTimer.AutoReset = false;
             tmDiscoveryTimer.Enabled = true;

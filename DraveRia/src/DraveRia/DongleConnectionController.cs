@@ -41,7 +41,7 @@ namespace DraveRia
 
         /// <summary>
         /// A Windows Forms timer, so Tick runs on the UI message loop. The interval is
-        /// m_bWaitingTime seconds, so 10 gives 10000 ms.
+        /// m_WaitingTime seconds, so 10 gives 10000 ms.
         /// </summary>
         System.Windows.Forms.Timer m_trDiscoveryTimer = new System.Windows.Forms.Timer();
 
@@ -55,7 +55,7 @@ namespace DraveRia
 
             m_Server = NSSModel.NSSServer.GetDefaultNSSServer();
             m_trDiscoveryTimer.Tick += new EventHandler(DiscoveryTimer_Tick);
-            m_trDiscoveryTimer.Interval = InitWindow.m_bWaitingTime * 1000;
+            m_trDiscoveryTimer.Interval = InitWindow.m_WaitingTime * 1000;
 
             NSSModel.PMSystem.GetDefaultPMSystem().m_BelongingsScanObserver = this;
 

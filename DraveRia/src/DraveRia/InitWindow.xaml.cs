@@ -74,7 +74,7 @@ namespace DraveRia
         bool bSelfTestSelection = false;
         public int m_DiscoveryMode = 1;//discovery protocol- 1:dual mode, 2:single mode
         public int m_SupportMode = 0;//Ax support mode-0:disable,1:HiShare, 2:iWCS
-        public static int m_bWaitingTime = 20;
+        public static int m_WaitingTime = 20;
         NSSModel.NSSScreenMirror m_ScreenMirror = null;
         public static AutoResetEvent waitEvent = null;
         Mutex m;
@@ -1053,7 +1053,7 @@ namespace DraveRia
                 // failure. WaitingDiscoveryTime defaults to 20.
                 bLicenseKeyCheck = Convert.ToBoolean(iniFunctions.GetIntValue("LicenseKeyCheck", "Enable", 0));
                 bSelfTestSelection = Convert.ToBoolean(iniFunctions.GetIntValue("SelfTestDialog", "Enable", 0));
-                m_bWaitingTime = iniFunctions.GetIntValue("Functions", "WaitingDiscoveryTime", 20);
+                m_WaitingTime = iniFunctions.GetIntValue("Functions", "WaitingDiscoveryTime", 20);
                 int advancedLanDomain = iniFunctions.GetIntValue("Functions", "LanAdvProtocol", 0);
                 IxroVo.NotificationManagerManaged mp = IxroVo.NotificationManagerManaged.defaultNotificationManager();
                 Dictionary<string, object> userInfo = new Dictionary<string, object>();

@@ -122,9 +122,9 @@ namespace DraveRia
             m_Server = NSSModel.NSSServer.GetDefaultNSSServer();
             m_Server.ConnectStatusChanged += new NSSServer.ConnectStatusChangedEventHandler(ConnectionStatusChanged);
             m_trDiscoveryTimer.Tick += new EventHandler(DiscoveryTimer_Tick);
-            // m_bWaitingTime is in seconds and the interval in milliseconds, so 10 becomes 10000
+            // m_WaitingTime is in seconds and the interval in milliseconds, so 10 becomes 10000
             // ms. A Windows Forms timer raises Tick on the UI thread.
-            m_trDiscoveryTimer.Interval = InitWindow.m_bWaitingTime * 1000;
+            m_trDiscoveryTimer.Interval = InitWindow.m_WaitingTime * 1000;
 
             string version = System.Reflection.Assembly.GetExecutingAssembly().GetName().Version.ToString();
             tbkVersion.Text = "V" + version;
@@ -1090,7 +1090,7 @@ namespace DraveRia
                             // From here the saved pairing finishes asynchronously. m_bSavedData
                             // makes addDiscoverBelongingRecord log in to the first discovered
                             // receiver named sPairingName. The timer asks whether to keep waiting
-                            // if none appears within m_bWaitingTime seconds.
+                            // if none appears within m_WaitingTime seconds.
                             m_trDiscoveryTimer.Start();
                             m_bSavedData = true;
                             StartScanBelongings();
