@@ -243,7 +243,7 @@ namespace DraveRia
 
             nvc.Remove("Count");
             string default_lag_code =
-                GuiService.GetDefaultGuiService().GetLanuageName(m_Setting.m_bLanCode, "English");
+                GuiService.GetDefaultGuiService().GetLanuageName(m_Setting.m_LanCode, "English");
 
             // Language items are added only when Functions.ini exists. Without it the combo stays
             // empty.
@@ -917,7 +917,7 @@ namespace DraveRia
             }
 
             // The items are plain strings, so SelectedValue is the display name. It is matched
-            // against the "Language" section keys. With no match, m_bLanCode is left unchanged.
+            // against the "Language" section keys. With no match, m_LanCode is left unchanged.
             string lang_code = Convert.ToString(cbLanguage.SelectedValue);
 
             //設定語言代碼
@@ -925,7 +925,7 @@ namespace DraveRia
             {
                 if (key == lang_code)
                 {
-                    this.m_Setting.m_bLanCode = GuiService.GetDefaultGuiService().GetLanuageCode(key);
+                    this.m_Setting.m_LanCode = GuiService.GetDefaultGuiService().GetLanuageCode(key);
                     break;
                 }
             }

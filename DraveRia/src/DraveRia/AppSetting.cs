@@ -275,7 +275,7 @@ namespace DraveRia
         public static int m_EncoderMode = 2;
         public static int m_RemoteCursorMode = 1;
 
-        public string m_bLanCode = "0409";
+        public string m_LanCode = "0409";
         // The port of records made here by hand, as the other hand-made records use.
         public int PlaybackPort = 6618;
         public bool AllowConnectFormerRx = true;
@@ -459,7 +459,7 @@ namespace DraveRia
                 //Language
                 if (key.GetValue("Language") != null)
                 {
-                    Setting.m_bLanCode = Convert.ToString(key.GetValue("Language"));
+                    Setting.m_LanCode = Convert.ToString(key.GetValue("Language"));
                 }
 
                 return true;
@@ -473,7 +473,7 @@ namespace DraveRia
             if (Setting.AutoSave == false)
             {
                 //Language
-                Setting.m_bLanCode = Convert.ToString(key.GetValue("Language", Setting.m_bLanCode));
+                Setting.m_LanCode = Convert.ToString(key.GetValue("Language", Setting.m_LanCode));
 
                 return true;
             }
@@ -506,7 +506,7 @@ namespace DraveRia
                 Setting.AutoAdj = Convert.ToBoolean(key.GetValue("AutoAdj"));
 
             //Language
-            Setting.m_bLanCode = Convert.ToString(key.GetValue("Language", "0409"));
+            Setting.m_LanCode = Convert.ToString(key.GetValue("Language", "0409"));
 
             if (key.GetValue("DiscoveryMode") != null)
             {
@@ -610,7 +610,7 @@ namespace DraveRia
 
                 key.SetValue("PowerPointPresentationMode", Setting.m_bPowerPointPresentationMode);
                 key.SetValue("AutoPlay", Setting.m_psSetting.bAutoPlay);
-                key.SetValue("Language", Setting.m_bLanCode);
+                key.SetValue("Language", Setting.m_LanCode);
             }
             else
             {

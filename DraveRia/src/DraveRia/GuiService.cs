@@ -34,11 +34,11 @@ namespace DraveRia
 
         /// <summary>
         /// Looks the ID up for the module in the file of the current language code
-        /// (AppSetting.m_bLanCode); the file is read again when the code changes.
+        /// (AppSetting.m_LanCode); the file is read again when the code changes.
         /// </summary>
         public string GetLanuageString(string id, string module, string fallback)
         {
-            string code = AppSetting.GetDefaultSetting().m_bLanCode;
+            string code = AppSetting.GetDefaultSetting().m_LanCode;
             lock (this)
             {
                 if (m_Strings == null || code != m_LoadedCode)
