@@ -49,7 +49,7 @@ namespace DraveRia
                         break;
                     case IxroVo.WindowsDef.PM_WindowsDef_DBT_DEVICEREMOVECOMPLETE:
                         // Only volume devices carry a drive mask
-                        if (Marshal.ReadInt32(lParam, 4) != 2)
+                        if (Marshal.ReadInt32(lParam, 4) != Utility.DBT_DEVTYP_VOLUME)
                             break;
                         // The buffer is marshalled only after the volume type check above, so the
                         // unit mask is valid here.

@@ -467,7 +467,7 @@ namespace DraveRia
 
                 // A system close kills the process without saving settings. Only the Exit button
                 // saves.
-                case 0x0010: // WM_CLOSE
+                case Utility.WM_CLOSE:
                     Process.GetCurrentProcess().Kill();
                     break;
                 case Utility.WM_DEVICECHANGE:

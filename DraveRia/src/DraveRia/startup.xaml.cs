@@ -108,7 +108,7 @@ namespace DraveRia
                                 {
                                     Process.GetCurrentProcess().Kill();
                                 }
-                                else if (!InitWindow.MainPanel.loadedWindows && !InitWindow.MainPanel.loadedWindows && Marshal.ReadInt32(lParam, 4) == 2)
+                                else if (!InitWindow.MainPanel.loadedWindows && !InitWindow.MainPanel.loadedWindows && Marshal.ReadInt32(lParam, 4) == Utility.DBT_DEVTYP_VOLUME)
                                 {
                                     // The int at offset 4 of the broadcast header is the device
                                     // type. Only after it matches is lParam read as
