@@ -192,17 +192,17 @@ namespace DraveRia
         public void imPlay_MouseEnter_Scene()
         {
             int status = m_PanelForm.m_Server.FeatureStatus;
-            if (status == 1 || status == 4)
+            if (status == (int)NSSModel.FeatureState.kNSSServer_FeatureState_Preparing || status == (int)NSSModel.FeatureState.kNSSServer_FeatureState_Stopping)
                 return;
-            SetImage(m_PanelForm.imPlay, status != 2 ? "Playback\\Play_O.png" : "Playback\\Pause_O.png");
+            SetImage(m_PanelForm.imPlay, status != (int)NSSModel.FeatureState.kNSSServer_FeatureState_Running ? "Playback\\Play_O.png" : "Playback\\Pause_O.png");
         }
 
         public void imPlay_MouseLeave_Scene()
         {
             int status = m_PanelForm.m_Server.FeatureStatus;
-            if (status == 1 || status == 4)
+            if (status == (int)NSSModel.FeatureState.kNSSServer_FeatureState_Preparing || status == (int)NSSModel.FeatureState.kNSSServer_FeatureState_Stopping)
                 return;
-            SetImage(m_PanelForm.imPlay, status != 2 ? "Playback\\Play.png" : "Playback\\Pause.png");
+            SetImage(m_PanelForm.imPlay, status != (int)NSSModel.FeatureState.kNSSServer_FeatureState_Running ? "Playback\\Play.png" : "Playback\\Pause.png");
         }
 
         /// <summary>
