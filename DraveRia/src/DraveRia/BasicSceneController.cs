@@ -60,19 +60,19 @@ namespace DraveRia
             }
             switch (m_FeatureState)
             {
-                case 1:
+                case (int)FeatureState.kNSSServer_FeatureState_Preparing:
                     this.SetupStatePreparing();
                     return;
-                case 2:
+                case (int)FeatureState.kNSSServer_FeatureState_Running:
                     this.SetupStateRunning();
                     return;
-                case 3:
+                case (int)FeatureState.kNSSServer_FeatureState_Suspend:
                     this.SetupStateSuspend();
                     return;
-                case 4:
+                case (int)FeatureState.kNSSServer_FeatureState_Stopping:
                     this.SetupStateStopping();
                     return;
-                case 5:
+                case (int)FeatureState.kNSSServer_FeatureState_None:
                     this.SetupStateNone();
                     break;
                 default:
@@ -114,14 +114,14 @@ namespace DraveRia
             {
                 return;
             }
-            if (newValue == 0)
+            if (newValue == (int)AppSetting.kResolutionType.kAppSetting_ResolutionHDMI)
             {
                 this.m_PanelForm.MenuHDMIResolution.Visibility = System.Windows.Visibility.Visible;
                 this.m_PanelForm.MenuVGAResolution.Visibility = System.Windows.Visibility.Collapsed;
                 return;
             }
             // Resolution values other than 0 and 1 leave both menus unchanged.
-            if (newValue == 1)
+            if (newValue == (int)AppSetting.kResolutionType.kAppSetting_ResolutionVGA)
             {
                 this.m_PanelForm.MenuHDMIResolution.Visibility = System.Windows.Visibility.Collapsed;
                 this.m_PanelForm.MenuVGAResolution.Visibility = System.Windows.Visibility.Visible;

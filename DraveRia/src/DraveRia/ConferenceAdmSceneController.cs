@@ -156,12 +156,12 @@ namespace DraveRia
 
             // Only 0 and 1 are handled. Any other newValue leaves both resolution menus as they
             // were.
-            if (newValue == 0)
+            if (newValue == (int)AppSetting.kResolutionType.kAppSetting_ResolutionHDMI)
             {
                 m_PanelForm.MenuHDMIResolution.Visibility = System.Windows.Visibility.Visible;
                 m_PanelForm.MenuVGAResolution.Visibility = System.Windows.Visibility.Collapsed;
             }
-            else if (newValue == 1)
+            else if (newValue == (int)AppSetting.kResolutionType.kAppSetting_ResolutionVGA)
             {
                 m_PanelForm.MenuHDMIResolution.Visibility = System.Windows.Visibility.Collapsed;
                 m_PanelForm.MenuVGAResolution.Visibility = System.Windows.Visibility.Visible;
