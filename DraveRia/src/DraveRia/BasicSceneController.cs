@@ -176,12 +176,12 @@ namespace DraveRia
                 if (this.m_PanelForm.isAllowSetResolution)
                 {
                     // A ResolutionType other than 0 or 1 leaves both menus as they were.
-                    if (this.m_Setting.ResolutionType == 0)
+                    if (this.m_Setting.ResolutionType == (int)AppSetting.kResolutionType.kAppSetting_ResolutionHDMI)
                     {
                         this.m_PanelForm.MenuHDMIResolution.Visibility = System.Windows.Visibility.Visible;
                         this.m_PanelForm.MenuVGAResolution.Visibility = System.Windows.Visibility.Collapsed;
                     }
-                    else if (this.m_Setting.ResolutionType == 1)
+                    else if (this.m_Setting.ResolutionType == (int)AppSetting.kResolutionType.kAppSetting_ResolutionVGA)
                     {
                         this.m_PanelForm.MenuHDMIResolution.Visibility = System.Windows.Visibility.Collapsed;
                         this.m_PanelForm.MenuVGAResolution.Visibility = System.Windows.Visibility.Visible;

@@ -230,12 +230,12 @@ namespace DraveRia
             {
                 if ( m_PanelForm.isAllowSetResolution)
                 {
-                    if ((int)m_Setting.ResolutionType == 0)
+                    if (m_Setting.ResolutionType == (int)AppSetting.kResolutionType.kAppSetting_ResolutionHDMI)
                     {
                         m_PanelForm.MenuHDMIResolution.Visibility = System.Windows.Visibility.Visible;
                         m_PanelForm.MenuVGAResolution.Visibility = System.Windows.Visibility.Collapsed;
                     }
-                    else if ((int)m_Setting.ResolutionType == 1)
+                    else if (m_Setting.ResolutionType == (int)AppSetting.kResolutionType.kAppSetting_ResolutionVGA)
                     {
                         m_PanelForm.MenuHDMIResolution.Visibility = System.Windows.Visibility.Collapsed;
                         m_PanelForm.MenuVGAResolution.Visibility = System.Windows.Visibility.Visible;

@@ -34,14 +34,14 @@ namespace DraveRia
 						// mapping.
 						base.Dispatcher.Invoke(new Action(delegate()
 						{
-							m_Setting.ResolutionType = 1;
+							m_Setting.ResolutionType = (int)AppSetting.kResolutionType.kAppSetting_ResolutionVGA;
 						}), System.Windows.Threading.DispatcherPriority.ApplicationIdle);
 					}
 					else
 					{
 						base.Dispatcher.Invoke(new Action(delegate()
 						{
-							m_Setting.ResolutionType = 0;
+							m_Setting.ResolutionType = (int)AppSetting.kResolutionType.kAppSetting_ResolutionHDMI;
 						}), System.Windows.Threading.DispatcherPriority.ApplicationIdle);
 					}
 				}
@@ -274,11 +274,11 @@ namespace DraveRia
 					{
 						if ((int)keyValuePair.Value == 0)
 						{
-							m_Setting.ResolutionType = 1;
+							m_Setting.ResolutionType = (int)AppSetting.kResolutionType.kAppSetting_ResolutionVGA;
 						}
 						else
 						{
-							m_Setting.ResolutionType = 0;
+							m_Setting.ResolutionType = (int)AppSetting.kResolutionType.kAppSetting_ResolutionHDMI;
 						}
 					}
 					else if (keyValuePair.Key == "Mute")
