@@ -1505,7 +1505,7 @@ namespace DraveRia
             InitWindow.ChangeAdminPanelMode(0);
             if (record.IsVersionGreaterThan_EqualTo(2, 0))
             {
-                if (record.m_DeviceType == 4 || record.m_DeviceType == 10)
+                if (record.m_DeviceType == (int)NSSModel.BuyerType.RECEIVER || record.m_DeviceType == (int)NSSModel.BuyerType.BOOMERANG)
                 {
                     InitWindow.ChangeAdminPanelMode(1);
                 }
@@ -1519,7 +1519,7 @@ namespace DraveRia
             // nssServer.Login is never called for them, and the caller restores the window.
             if (record.IsVersionGreaterThan_EqualTo(2, 9))
             {
-                if (record.m_DeviceType == 4 || record.m_DeviceType == 10)
+                if (record.m_DeviceType == (int)NSSModel.BuyerType.RECEIVER || record.m_DeviceType == (int)NSSModel.BuyerType.BOOMERANG)
                 {
                     GetIniFile MainIni = new GetIniFile(InitWindow.UiFolder + @"\Functions.ini");
                     string title = GuiService.GetDefaultGuiService().GetLanuageString(MainIni.GetStrValue("PairingWindow", "WARNING", "WARNING"), "PairingWindow", "Warning");

@@ -263,7 +263,7 @@ namespace DraveRia
              int lDeviceType = record.m_DeviceType;
              // Device types 4 and 10 use the AirView address or port 9090, and type 8 uses the
              // /remote path. Any other type opens nothing.
-             if (lDeviceType == 4 || lDeviceType == 10)
+             if (lDeviceType == (int)NSSModel.BuyerType.RECEIVER || lDeviceType == (int)NSSModel.BuyerType.BOOMERANG)
              {
                  bool isWebPath = false;
                  // A null or empty address falls back to the fixed port 9090 below.
