@@ -76,7 +76,7 @@ namespace DraveRia
 
 			// This is the value the check handlers treat as ready to start or finish. After this
 			// point only MirrorStatusChanged changes it.
-			m_FeatureState = 5;
+			m_FeatureState = (int)FeatureState.kNSSServer_FeatureState_None;
 			m_SelfTestThread = null;
 
 			m_State = SelfTestState.KSTSStandby;
@@ -231,7 +231,7 @@ namespace DraveRia
 
 			// Both check handlers act only when no start or stop call is in flight. In state 2
 			// they issue a stop. In state 5 they either end the run or start the next one.
-			if ((m_FeatureState == 2) && (m_bCMDProgressing == false))
+			if ((m_FeatureState == (int)FeatureState.kNSSServer_FeatureState_Running) && (m_bCMDProgressing == false))
 			{	
 
 				// The interval is counted in 1000 ms ticks while mirroring is running. The counter
@@ -262,7 +262,7 @@ namespace DraveRia
 					m_State = SelfTestState.KSTSStopCMDProgressing;
 				}
 			}
-			else if ((m_FeatureState == 5) && (m_bCMDProgressing == false))
+			else if ((m_FeatureState == (int)FeatureState.kNSSServer_FeatureState_None) && (m_bCMDProgressing == false))
 			{
 				// A user stop is honoured only once the feature is back in state 5, so a running
 				// mirror is always stopped first.
@@ -401,7 +401,7 @@ namespace DraveRia
 		{
 			PMSystem.OutputDebugMessage("execAttendeeListPlayStopTestCheckState - m_FeatureState : {0}, cmd progrssing : {1}", m_FeatureState, (m_bCMDProgressing == true) ? "YES" : "NO");
 
-			if ((m_FeatureState == 2) && (m_bCMDProgressing == false))
+			if ((m_FeatureState == (int)FeatureState.kNSSServer_FeatureState_Running) && (m_bCMDProgressing == false))
 			{
 				PMSystem.OutputDebugMessage("Stop feature!!!");
 
@@ -417,7 +417,7 @@ namespace DraveRia
 
 				m_State = SelfTestState.KSTSStopCMDProgressing;
 			}
-			else if ((m_FeatureState == 5) && (m_bCMDProgressing == false))
+			else if ((m_FeatureState == (int)FeatureState.kNSSServer_FeatureState_None) && (m_bCMDProgressing == false))
 			{
 				// The handler is moved back to the server before the next attendee is chosen, and
 				// the next choice re-attaches it as needed.
