@@ -20,7 +20,7 @@ namespace DraveRia
         /// Fixed at nMaxBtns slots. LoadButtons writes by section index, and GetButton and
         /// isImageButton scan the array.
         /// </summary>
-        private ImageButton[] m_imgButtons = new ImageButton[0x10];
+        private ImageButton[] m_imgButtons = new ImageButton[nMaxBtns];
         private string m_sSkinPath = (InitWindow.UiFolder + @"LoginCodeWindow\");
 
         public LoginCodeWindow()

@@ -222,10 +222,10 @@ namespace DraveRia
 
         public virtual IntPtr WndProc(IntPtr hwnd, int msg, IntPtr wParam, IntPtr lParam, ref bool handled)
         {
-            // The message id is compared against nMaxBtns (16). A matching message ends the
+            // The message id is compared against WM_CLOSE (0x10). A matching message ends the
             // process at once and skips the settings save and display detach that CloseWin
             // performs.
-            if (msg == nMaxBtns )
+            if (msg == Utility.WM_CLOSE)
             {
                 System.Diagnostics.Process.GetCurrentProcess().Kill();
             }
