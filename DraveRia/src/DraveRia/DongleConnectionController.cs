@@ -223,21 +223,21 @@ namespace DraveRia
         {
             switch (status)
             {
-                case 0:
+                case (int)BelongsScanStatus.BS_WORKING:
                     NSSModel.PMSystem.OutputDebugMessage("Domain Scan Start");
                     break;
                 case 1:
                     break;
-                case 2:
+                case (int)BelongsScanStatus.BS_FINISHED:
                     NSSModel.PMSystem.OutputDebugMessage("Domain Scan stopped");
                     break;
-                case 3:
+                case (int)BelongsScanStatus.BS_PROBING_DOMAIN_STARTED:
                     NSSModel.PMSystem.OutputDebugMessage("Domain probing Start, change UI");
                     break;
-                case 4:
+                case (int)BelongsScanStatus.BS_PROBING_DOMAIN_INPROGRESS:
                     NSSModel.PMSystem.OutputDebugMessage("Domain probing Inprogress");
                     break;
-                case 5:
+                case (int)BelongsScanStatus.BS_PROBING_DOMAIN_STOPPED:
                     NSSModel.PMSystem.OutputDebugMessage("Domain probing Stopped, change UI");
                     break;
             }

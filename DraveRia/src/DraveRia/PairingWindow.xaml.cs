@@ -2484,24 +2484,24 @@ namespace DraveRia
         {
             switch (status)
             {
-                case 0:
+                case (int)BelongsScanStatus.BS_WORKING:
                     // Only events 3 and 5 change the UI, and they do so through the dispatcher.
                     // The other statuses are only logged.
                     PMSystem.OutputDebugMessage("Domain Scan Start");
                     break;
                 case 1:
                     break;
-                case 2:
+                case (int)BelongsScanStatus.BS_FINISHED:
                     PMSystem.OutputDebugMessage("Domain Scan stopped");
                     break;
-                case 3:
+                case (int)BelongsScanStatus.BS_PROBING_DOMAIN_STARTED:
                     PMSystem.OutputDebugMessage("Domain probing Start, change UI");
                     this.Dispatcher.BeginInvoke(new ToggleSpinButton(StartSpinAction), null);
                     break;
-                case 4:
+                case (int)BelongsScanStatus.BS_PROBING_DOMAIN_INPROGRESS:
                     PMSystem.OutputDebugMessage("Domain probing Inprogress");
                     break;
-                case 5:
+                case (int)BelongsScanStatus.BS_PROBING_DOMAIN_STOPPED:
                     PMSystem.OutputDebugMessage("Domain probing Stopped, change UI");
                     this.Dispatcher.BeginInvoke(new ToggleSpinButton(StopSpinAction), null);
                     break;
