@@ -1181,7 +1181,7 @@ namespace DraveRia
         {
             // The 0→1 check comes first, so a change from 0 to 1 takes the reconnect path and
             // never reaches the plain disconnect branch at the bottom.
-            if (oldValue == 0 && newValue == 1)
+            if (oldValue == (int)STATUS.STATUS_CONNECTED && newValue == (int)STATUS.STATUS_WAITING)
             {
                 //do reconnection
                 NSSModel.PMSystem.OutputDebugMessage_F("Start Re-Connect");
@@ -1204,7 +1204,7 @@ namespace DraveRia
                 // Runs on every reconnect path, not only in ViewShare mode.
                 DongleControl.ResetLedStatus();                
             }
-            else if (newValue == 0)
+            else if (newValue == (int)STATUS.STATUS_CONNECTED)
             {
                 //Connected
                 NSSModel.NSSServer nssserver = NSSModel.NSSServer.GetDefaultNSSServer();
@@ -1212,7 +1212,7 @@ namespace DraveRia
                 MainPanel.Show();
                 return;
             }
-            else if (newValue == 1)
+            else if (newValue == (int)STATUS.STATUS_WAITING)
             {
                 //disconnect
                 MainPanel.Hide();

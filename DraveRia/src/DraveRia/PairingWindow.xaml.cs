@@ -2160,7 +2160,7 @@ namespace DraveRia
         {
             // Only the change from 0 to 1 starts the automatic reconnect. The branches below
             // handle every other change.
-            if (oldValue == 0 && newValue == 1)
+            if (oldValue == (int)STATUS.STATUS_CONNECTED && newValue == (int)STATUS.STATUS_WAITING)
             {
                 this.Dispatcher.BeginInvoke(new Action(() =>
                 {
@@ -2213,13 +2213,13 @@ namespace DraveRia
                 }), DispatcherPriority.ApplicationIdle, null);
                 return;
             }
-            else if (newValue == 0)
+            else if (newValue == (int)STATUS.STATUS_CONNECTED)
             {
                 NSSServer nssServer = NSSServer.GetDefaultNSSServer();
                 this.Hide();
                 InitWindow.MainPanel.Show();
             }
-            else if (newValue == 1 && RetryTimes == 0)
+            else if (newValue == (int)STATUS.STATUS_WAITING && RetryTimes == 0)
             {
                 InitWindow.MainPanel.Hide();
                 if (InitWindow.AdminPanel != null && InitWindow.AdminPanel.IsVisible)

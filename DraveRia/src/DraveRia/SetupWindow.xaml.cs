@@ -388,7 +388,7 @@ namespace DraveRia
         /// </summary>
         void ConnectionStatusChanged(object Sender, int oldValue, int newValue)
         {
-            if (oldValue == 0 && newValue == 1)
+            if (oldValue == (int)STATUS.STATUS_CONNECTED && newValue == (int)STATUS.STATUS_WAITING)
             {
                 if (File.Exists(InitWindow.UiFolder + "\\Functions.ini") == true)
                 {
@@ -402,7 +402,7 @@ namespace DraveRia
            
 
             // 0 hands over to the main panel, and 1 brings this window back.
-            if (newValue == 0)
+            if (newValue == (int)STATUS.STATUS_CONNECTED)
             {
                 NSSServer theNssServer = NSSServer.GetDefaultNSSServer();
                 this.Hide();
@@ -410,7 +410,7 @@ namespace DraveRia
 
                 Window deskMainPanelWindow = Window.GetWindow(grBase);
             }
-            else if (newValue == 1)
+            else if (newValue == (int)STATUS.STATUS_WAITING)
             {
                 InitWindow.MainPanel.Hide();
                 if (InitWindow.AdminPanel != null)
