@@ -640,11 +640,11 @@ namespace DraveRia
         public static void ChangeAdminPanelMode(int mode)
         {
             m_AdminPanelMode = mode;
-            if (mode == 0)
+            if (mode == eAdminPanelMode.MIRROR_MODE)
             {
                 var adminControlPanel = m_AdmControlPanel;
             }
-            else if (mode == 1)
+            else if (mode == eAdminPanelMode.FULL_FLEDGE_MODE)
             {
                 var newAdmControlPanel = m_NewAdmControlPanel;
             }
