@@ -309,13 +309,13 @@ namespace DraveRia
 
             NSSModel.NSSServer nns = NSSModel.NSSServer.GetDefaultNSSServer();
             Console.WriteLine("Record - m_Version = " + record.m_Version);
-            InitWindow.ChangeAdminPanelMode(0);
+            InitWindow.ChangeAdminPanelMode(eAdminPanelMode.MIRROR_MODE);
             if (record.IsVersionGreaterThan_EqualTo(2, 0))
             {
                 int device_type = record.m_DeviceType;
                 if (device_type == (int)NSSModel.BuyerType.RECEIVER || device_type == (int)NSSModel.BuyerType.BOOMERANG)
                 {
-                    InitWindow.ChangeAdminPanelMode(1);
+                    InitWindow.ChangeAdminPanelMode(eAdminPanelMode.FULL_FLEDGE_MODE);
                 }
             }
             if (record.IsVersionLessThan(2, 0))

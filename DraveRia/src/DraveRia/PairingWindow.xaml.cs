@@ -1502,12 +1502,12 @@ namespace DraveRia
             Console.WriteLine(System.String.Concat("Record - m_Version = ", record.m_Version));
             // Mode 0 is set first so the admin panel mode of an earlier login does not carry over.
             // Only device types 4 or 10 at version 2.0 or later switch to mode 1.
-            InitWindow.ChangeAdminPanelMode(0);
+            InitWindow.ChangeAdminPanelMode(eAdminPanelMode.MIRROR_MODE);
             if (record.IsVersionGreaterThan_EqualTo(2, 0))
             {
                 if (record.m_DeviceType == (int)NSSModel.BuyerType.RECEIVER || record.m_DeviceType == (int)NSSModel.BuyerType.BOOMERANG)
                 {
-                    InitWindow.ChangeAdminPanelMode(1);
+                    InitWindow.ChangeAdminPanelMode(eAdminPanelMode.FULL_FLEDGE_MODE);
                 }
             }
             if (record.IsVersionLessThan(2, 0))
