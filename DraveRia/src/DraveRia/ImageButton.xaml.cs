@@ -42,25 +42,25 @@ namespace DraveRia
         /// <summary>
         /// 按钮分组
         /// </summary>
-        private int isGroup = 1;
+        private int m_Group = 1;
         public int Group
         {
-            set { this.isGroup = value; }
-            get { return this.isGroup; }
+            set { this.m_Group = value; }
+            get { return this.m_Group; }
         }
 
         /// <summary>
         ///  是否是 toggle 形式的按钮
         /// </summary>
-        private int isType = 1;
+        private int m_Type = 1;
         /// <summary>
         /// Defaults to 1, which is NORMAL_BUTTON. The mouse handlers compare it against eImgBtnType
         /// cast to int.
         /// </summary>
         public int Type
         {
-            set { this.isType = (int)value; }
-            get { return this.isType; }
+            set { this.m_Type = (int)value; }
+            get { return this.m_Type; }
         }
 
         /// <summary>
