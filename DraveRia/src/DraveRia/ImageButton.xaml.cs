@@ -52,14 +52,14 @@ namespace DraveRia
         /// <summary>
         ///  是否是 toggle 形式的按钮
         /// </summary>
-        private int m_Type = 1;
+        private int m_Type = (int)eImgBtnType.NORMAL_BUTTON;
         /// <summary>
         /// Defaults to 1, which is NORMAL_BUTTON. The mouse handlers compare it against eImgBtnType
         /// cast to int.
         /// </summary>
         public int Type
         {
-            set { this.m_Type = (int)value; }
+            set { this.m_Type = value; }
             get { return this.m_Type; }
         }
 
