@@ -35,108 +35,108 @@ namespace DraveRia
                 // after it.
                 try
                 {
-                    this.Width = UISetFile.GetIntValue("PanelActualSize", "Width", (int)350);
-                    this.Height = UISetFile.GetIntValue("PanelActualSize", "Height", (int)200);
+                    this.Width = UISetFile.GetIntValue("PanelActualSize", "Width", 350);
+                    this.Height = UISetFile.GetIntValue("PanelActualSize", "Height", 200);
                 
                     // m_Height takes the same value as the window height. m_HeightBig comes from
                     // its own section, with the same default of 200.
-                    m_Height = UISetFile.GetIntValue("PanelActualSize", "Height", (int)200);
+                    m_Height = UISetFile.GetIntValue("PanelActualSize", "Height", 200);
 
-                    m_HeightBig = UISetFile.GetIntValue("PanelActualSize_big", "Height", (int)200);
-                    imBackground.Height = UISetFile.GetIntValue("Background", "Height", (int)200);
+                    m_HeightBig = UISetFile.GetIntValue("PanelActualSize_big", "Height", 200);
+                    imBackground.Height = UISetFile.GetIntValue("Background", "Height", 200);
                   
-                    imDrop.Margin = new Thickness(UISetFile.GetIntValue("Drop", "Left", (int)165), UISetFile.GetIntValue("Drop", "Top", (int)66), 0, 0);
+                    imDrop.Margin = new Thickness(UISetFile.GetIntValue("Drop", "Left", 165), UISetFile.GetIntValue("Drop", "Top", 66), 0, 0);
                     // The attendee list is placed relative to the Drop position: 50 to the left
                     // and 12 lower. With the defaults this gives 115, 78.
-                    AttendeeList.Margin = new Thickness(UISetFile.GetIntValue("Drop", "Left", (int)165) - 50, UISetFile.GetIntValue("Drop", "Top", (int)66) + 12, 0, 0);
-                    cbBroadcast.Margin = new Thickness(UISetFile.GetIntValue("Broadcast", "Left", (int)215), UISetFile.GetIntValue("Broadcast", "Top", (int)64), 0, 0);
+                    AttendeeList.Margin = new Thickness(UISetFile.GetIntValue("Drop", "Left", 165) - 50, UISetFile.GetIntValue("Drop", "Top", 66) + 12, 0, 0);
+                    cbBroadcast.Margin = new Thickness(UISetFile.GetIntValue("Broadcast", "Left", 215), UISetFile.GetIntValue("Broadcast", "Top", 64), 0, 0);
                     // Convert.ToBoolean on an int is true for any nonzero value. The default
                     // decides whether a missing key shows the control: 0 hides it, 1 shows it.
                     if (Convert.ToBoolean(UISetFile.GetIntValue("ConnectStatus", "Visible", 0)))
                         imConnectStatus.Visibility = Visibility.Visible;
                     else
                         imConnectStatus.Visibility = Visibility.Collapsed;
-                    imConnectStatus.Height = UISetFile.GetIntValue("ConnectStatus", "Height", (int)80);
-                    imConnectStatus.Width = UISetFile.GetIntValue("ConnectStatus", "Width", (int)80);
-                    imConnectStatus.Margin = new Thickness(UISetFile.GetIntValue("ConnectStatus", "Left", (int)314), UISetFile.GetIntValue("ConnectStatus", "Top", (int)100), 0, 0);
+                    imConnectStatus.Height = UISetFile.GetIntValue("ConnectStatus", "Height", 80);
+                    imConnectStatus.Width = UISetFile.GetIntValue("ConnectStatus", "Width", 80);
+                    imConnectStatus.Margin = new Thickness(UISetFile.GetIntValue("ConnectStatus", "Left", 314), UISetFile.GetIntValue("ConnectStatus", "Top", 100), 0, 0);
 
                     if (Convert.ToBoolean(UISetFile.GetIntValue("Mute", "Visible", 1)))
                         imMute.Visibility = Visibility.Visible;
                     else
                         imMute.Visibility = Visibility.Collapsed;
-                    imMute.Height = UISetFile.GetIntValue("Mute", "Height", (int)15);
-                    imMute.Width = UISetFile.GetIntValue("Mute", "Width", (int)19);
-                    imMute.Margin = new Thickness(UISetFile.GetIntValue("Mute", "Left", (int)217), UISetFile.GetIntValue("Mute", "Top", (int)49), 0, 0);
+                    imMute.Height = UISetFile.GetIntValue("Mute", "Height", 15);
+                    imMute.Width = UISetFile.GetIntValue("Mute", "Width", 19);
+                    imMute.Margin = new Thickness(UISetFile.GetIntValue("Mute", "Left", 217), UISetFile.GetIntValue("Mute", "Top", 49), 0, 0);
 
                     if (Convert.ToBoolean(UISetFile.GetIntValue("VolumeUp", "Visible", 0)))
                         imVolumeUp.Visibility = Visibility.Visible;
                     else
                         imVolumeUp.Visibility = Visibility.Collapsed;
-                    imVolumeUp.Height = UISetFile.GetIntValue("VolumeUp", "Height", (int)32);
-                    imVolumeUp.Width = UISetFile.GetIntValue("VolumeUp", "Width", (int)32);
-                    imVolumeUp.Margin = new Thickness(UISetFile.GetIntValue("VolumeUp", "Left", (int)178), UISetFile.GetIntValue("VolumeUp", "Top", (int)35), 0, 0);
+                    imVolumeUp.Height = UISetFile.GetIntValue("VolumeUp", "Height", 32);
+                    imVolumeUp.Width = UISetFile.GetIntValue("VolumeUp", "Width", 32);
+                    imVolumeUp.Margin = new Thickness(UISetFile.GetIntValue("VolumeUp", "Left", 178), UISetFile.GetIntValue("VolumeUp", "Top", 35), 0, 0);
 
                     if (Convert.ToBoolean(UISetFile.GetIntValue("VolumeDown", "Visible", 0)))
                         imVolumeDown.Visibility = Visibility.Visible;
                     else
                         imVolumeDown.Visibility = Visibility.Collapsed;
-                    imVolumeDown.Height = UISetFile.GetIntValue("VolumeDown", "Height", (int)32);
-                    imVolumeDown.Width = UISetFile.GetIntValue("VolumeDown", "Width", (int)32);
-                    imVolumeDown.Margin = new Thickness(UISetFile.GetIntValue("VolumeDown", "Left", (int)213), UISetFile.GetIntValue("VolumeDown", "Top", (int)35), 0, 0);
+                    imVolumeDown.Height = UISetFile.GetIntValue("VolumeDown", "Height", 32);
+                    imVolumeDown.Width = UISetFile.GetIntValue("VolumeDown", "Width", 32);
+                    imVolumeDown.Margin = new Thickness(UISetFile.GetIntValue("VolumeDown", "Left", 213), UISetFile.GetIntValue("VolumeDown", "Top", 35), 0, 0);
 
-                    imStop.Height = UISetFile.GetIntValue("Stop", "Height", (int)39);
-                    imStop.Width = UISetFile.GetIntValue("Stop", "Width", (int)40);
-                    imStop.Margin = new Thickness(UISetFile.GetIntValue("Stop", "Left", (int)79), UISetFile.GetIntValue("Stop", "Top", (int)21), 0, 0);
+                    imStop.Height = UISetFile.GetIntValue("Stop", "Height", 39);
+                    imStop.Width = UISetFile.GetIntValue("Stop", "Width", 40);
+                    imStop.Margin = new Thickness(UISetFile.GetIntValue("Stop", "Left", 79), UISetFile.GetIntValue("Stop", "Top", 21), 0, 0);
 
-                    imPlay.Height = UISetFile.GetIntValue("Play", "Height", (int)58);
-                    imPlay.Width = UISetFile.GetIntValue("Play", "Width", (int)58);
-                    imPlay.Margin = new Thickness(UISetFile.GetIntValue("Play", "Left", (int)13), UISetFile.GetIntValue("Play", "Top", (int)11), 0, 0);
+                    imPlay.Height = UISetFile.GetIntValue("Play", "Height", 58);
+                    imPlay.Width = UISetFile.GetIntValue("Play", "Width", 58);
+                    imPlay.Margin = new Thickness(UISetFile.GetIntValue("Play", "Left", 13), UISetFile.GetIntValue("Play", "Top", 11), 0, 0);
 
                     if (Convert.ToBoolean(UISetFile.GetIntValue("Annotator", "Visible", 1)))
                         imAnnotator.Visibility = Visibility.Visible;
                     else
                         imAnnotator.Visibility = Visibility.Collapsed;
-                    imAnnotator.Height = UISetFile.GetIntValue("Annotator", "Height", (int)39);
-                    imAnnotator.Width = UISetFile.GetIntValue("Annotator", "Width", (int)40);
-                    imAnnotator.Margin = new Thickness(UISetFile.GetIntValue("Annotator", "Left", (int)124), UISetFile.GetIntValue("Annotator", "Top", (int)21), 0, 0);
+                    imAnnotator.Height = UISetFile.GetIntValue("Annotator", "Height", 39);
+                    imAnnotator.Width = UISetFile.GetIntValue("Annotator", "Width", 40);
+                    imAnnotator.Margin = new Thickness(UISetFile.GetIntValue("Annotator", "Left", 124), UISetFile.GetIntValue("Annotator", "Top", 21), 0, 0);
 
                     if (Convert.ToBoolean(UISetFile.GetIntValue("WirelessConference", "Visible", 1)))
                         imWConference.Visibility = Visibility.Visible;
                     else
                         imWConference.Visibility = Visibility.Collapsed;
-                    imWConference.Height = UISetFile.GetIntValue("WirelessConference", "Height", (int)39);
-                    imWConference.Width = UISetFile.GetIntValue("WirelessConference", "Width", (int)40);
-                    imWConference.Margin = new Thickness(UISetFile.GetIntValue("WirelessConference", "Left", (int)124), UISetFile.GetIntValue("WirelessConference", "Top", (int)21), 0, 0);
+                    imWConference.Height = UISetFile.GetIntValue("WirelessConference", "Height", 39);
+                    imWConference.Width = UISetFile.GetIntValue("WirelessConference", "Width", 40);
+                    imWConference.Margin = new Thickness(UISetFile.GetIntValue("WirelessConference", "Left", 124), UISetFile.GetIntValue("WirelessConference", "Top", 21), 0, 0);
 
                     if (Convert.ToBoolean(UISetFile.GetIntValue("Multicast", "Visible", 1)))
                         imMulticast.Visibility = Visibility.Visible;
                     else
                         imMulticast.Visibility = Visibility.Collapsed;
-                    imMulticast.Height = UISetFile.GetIntValue("Multicast", "Height", (int)39);
-                    imMulticast.Width = UISetFile.GetIntValue("Multicast", "Width", (int)40);
-                    imMulticast.Margin = new Thickness(UISetFile.GetIntValue("Multicast", "Left", (int)124), UISetFile.GetIntValue("Multicast", "Top", (int)21), 0, 0);
+                    imMulticast.Height = UISetFile.GetIntValue("Multicast", "Height", 39);
+                    imMulticast.Width = UISetFile.GetIntValue("Multicast", "Width", 40);
+                    imMulticast.Margin = new Thickness(UISetFile.GetIntValue("Multicast", "Left", 124), UISetFile.GetIntValue("Multicast", "Top", 21), 0, 0);
 
                     // These four controls are always collapsed here. Only their size and position
                     // come from the file.
                     imWebcamSharing.Visibility = Visibility.Collapsed;
-                    imWebcamSharing.Height = UISetFile.GetIntValue("WebcamSharing", "Height", (int)39);
-                    imWebcamSharing.Width = UISetFile.GetIntValue("WebcamSharing", "Width", (int)40);
-                    imWebcamSharing.Margin = new Thickness(UISetFile.GetIntValue("WebcamSharing", "Left", (int)124), UISetFile.GetIntValue("WebcamSharing", "Top", (int)21), 0, 0);
+                    imWebcamSharing.Height = UISetFile.GetIntValue("WebcamSharing", "Height", 39);
+                    imWebcamSharing.Width = UISetFile.GetIntValue("WebcamSharing", "Width", 40);
+                    imWebcamSharing.Margin = new Thickness(UISetFile.GetIntValue("WebcamSharing", "Left", 124), UISetFile.GetIntValue("WebcamSharing", "Top", 21), 0, 0);
 
                     imSpeakerPhoneSharing.Visibility = Visibility.Collapsed;
-                    imSpeakerPhoneSharing.Height = UISetFile.GetIntValue("SpeakerPhoneSharing", "Height", (int)39);
-                    imSpeakerPhoneSharing.Width = UISetFile.GetIntValue("SpeakerPhoneSharing", "Width", (int)40);
-                    imSpeakerPhoneSharing.Margin = new Thickness(UISetFile.GetIntValue("SpeakerPhoneSharing", "Left", (int)124), UISetFile.GetIntValue("SpeakerPhoneSharing", "Top", (int)21), 0, 0);
+                    imSpeakerPhoneSharing.Height = UISetFile.GetIntValue("SpeakerPhoneSharing", "Height", 39);
+                    imSpeakerPhoneSharing.Width = UISetFile.GetIntValue("SpeakerPhoneSharing", "Width", 40);
+                    imSpeakerPhoneSharing.Margin = new Thickness(UISetFile.GetIntValue("SpeakerPhoneSharing", "Left", 124), UISetFile.GetIntValue("SpeakerPhoneSharing", "Top", 21), 0, 0);
 
                     imScreenSharing.Visibility = Visibility.Collapsed;
-                    imScreenSharing.Height = UISetFile.GetIntValue("ScreenSharing", "Height", (int)39);
-                    imScreenSharing.Width = UISetFile.GetIntValue("ScreenSharing", "Width", (int)40);
-                    imScreenSharing.Margin = new Thickness(UISetFile.GetIntValue("ScreenSharing", "Left", (int)124), UISetFile.GetIntValue("ScreenSharing", "Top", (int)21), 0, 0);
+                    imScreenSharing.Height = UISetFile.GetIntValue("ScreenSharing", "Height", 39);
+                    imScreenSharing.Width = UISetFile.GetIntValue("ScreenSharing", "Width", 40);
+                    imScreenSharing.Margin = new Thickness(UISetFile.GetIntValue("ScreenSharing", "Left", 124), UISetFile.GetIntValue("ScreenSharing", "Top", 21), 0, 0);
 
                     imApplyButton.Visibility = Visibility.Collapsed;
-                    imApplyButton.Height = UISetFile.GetIntValue("ApplyButton", "Height", (int)39);
-                    imApplyButton.Width = UISetFile.GetIntValue("ApplyButton", "Width", (int)40);
-                    imApplyButton.Margin = new Thickness(UISetFile.GetIntValue("ApplyButton", "Left", (int)124), UISetFile.GetIntValue("ApplyButton", "Top", (int)21), 0, 0);
+                    imApplyButton.Height = UISetFile.GetIntValue("ApplyButton", "Height", 39);
+                    imApplyButton.Width = UISetFile.GetIntValue("ApplyButton", "Width", 40);
+                    imApplyButton.Margin = new Thickness(UISetFile.GetIntValue("ApplyButton", "Left", 124), UISetFile.GetIntValue("ApplyButton", "Top", 21), 0, 0);
 
                     // The inner catch keeps a missing base style or a bad colour string from
                     // skipping the rest of the layout. If that happens, imApplyButton keeps its
@@ -174,59 +174,59 @@ namespace DraveRia
                         imConference.Visibility = Visibility.Visible;
                     else
                         imConference.Visibility = Visibility.Collapsed;
-                    imConference.Height = UISetFile.GetIntValue("Conference", "Height", (int)39);
-                    imConference.Width = UISetFile.GetIntValue("Conference", "Width", (int)40);
-                    imConference.Margin = new Thickness(UISetFile.GetIntValue("Conference", "Left", (int)124), UISetFile.GetIntValue("Conference", "Top", (int)21), 0, 0);
+                    imConference.Height = UISetFile.GetIntValue("Conference", "Height", 39);
+                    imConference.Width = UISetFile.GetIntValue("Conference", "Width", 40);
+                    imConference.Margin = new Thickness(UISetFile.GetIntValue("Conference", "Left", 124), UISetFile.GetIntValue("Conference", "Top", 21), 0, 0);
 
                     if (Convert.ToBoolean(UISetFile.GetIntValue("DocShare", "Visible", 1)))
                         imDocShare.Visibility = Visibility.Visible;
                     else
                         imDocShare.Visibility = Visibility.Collapsed;
-                    imDocShare.Height = UISetFile.GetIntValue("DocShare", "Height", (int)39);
-                    imDocShare.Width = UISetFile.GetIntValue("DocShare", "Width", (int)40);
-                    imDocShare.Margin = new Thickness(UISetFile.GetIntValue("DocShare", "Left", (int)124), UISetFile.GetIntValue("DocShare", "Top", (int)21), 0, 0);
+                    imDocShare.Height = UISetFile.GetIntValue("DocShare", "Height", 39);
+                    imDocShare.Width = UISetFile.GetIntValue("DocShare", "Width", 40);
+                    imDocShare.Margin = new Thickness(UISetFile.GetIntValue("DocShare", "Left", 124), UISetFile.GetIntValue("DocShare", "Top", 21), 0, 0);
 
                     if (Convert.ToBoolean(UISetFile.GetIntValue("AirView", "Visible", 0)))
                         imAirView.Visibility = Visibility.Visible;
                     else
                         imAirView.Visibility = Visibility.Collapsed;
-                    imAirView.Height = UISetFile.GetIntValue("AirView", "Height", (int)18);
-                    imAirView.Width = UISetFile.GetIntValue("AirView", "Width", (int)22);
-                    imAirView.Margin = new Thickness(UISetFile.GetIntValue("AirView", "Left", (int)157), UISetFile.GetIntValue("AirView", "Top", (int)85), 0, 0);
+                    imAirView.Height = UISetFile.GetIntValue("AirView", "Height", 18);
+                    imAirView.Width = UISetFile.GetIntValue("AirView", "Width", 22);
+                    imAirView.Margin = new Thickness(UISetFile.GetIntValue("AirView", "Left", 157), UISetFile.GetIntValue("AirView", "Top", 85), 0, 0);
 
-                    imSetup.Height = UISetFile.GetIntValue("Setup", "Height", (int)39);
-                    imSetup.Width = UISetFile.GetIntValue("Setup", "Width", (int)40);
-                    imSetup.Margin = new Thickness(UISetFile.GetIntValue("Setup", "Left", (int)169), UISetFile.GetIntValue("Setup", "Top", (int)21), 0, 0);
+                    imSetup.Height = UISetFile.GetIntValue("Setup", "Height", 39);
+                    imSetup.Width = UISetFile.GetIntValue("Setup", "Width", 40);
+                    imSetup.Margin = new Thickness(UISetFile.GetIntValue("Setup", "Left", 169), UISetFile.GetIntValue("Setup", "Top", 21), 0, 0);
 
-                    imAbout.Height = UISetFile.GetIntValue("About", "Height", (int)15);
-                    imAbout.Width = UISetFile.GetIntValue("About", "Width", (int)19);
-                    imAbout.Margin = new Thickness(UISetFile.GetIntValue("About", "Left", (int)255), UISetFile.GetIntValue("About", "Top", (int)0), 0, 0);
+                    imAbout.Height = UISetFile.GetIntValue("About", "Height", 15);
+                    imAbout.Width = UISetFile.GetIntValue("About", "Width", 19);
+                    imAbout.Margin = new Thickness(UISetFile.GetIntValue("About", "Left", 255), UISetFile.GetIntValue("About", "Top", 0), 0, 0);
 
-                    imMin.Height = UISetFile.GetIntValue("Min", "Height", (int)15);
-                    imMin.Width = UISetFile.GetIntValue("Min", "Width", (int)19);
-                    imMin.Margin = new Thickness(UISetFile.GetIntValue("Min", "Left", (int)275), UISetFile.GetIntValue("Min", "Top", (int)0), 0, 0);
+                    imMin.Height = UISetFile.GetIntValue("Min", "Height", 15);
+                    imMin.Width = UISetFile.GetIntValue("Min", "Width", 19);
+                    imMin.Margin = new Thickness(UISetFile.GetIntValue("Min", "Left", 275), UISetFile.GetIntValue("Min", "Top", 0), 0, 0);
 
-                    imClose.Height = UISetFile.GetIntValue("Close", "Height", (int)15);
-                    imClose.Width = UISetFile.GetIntValue("Close", "Width", (int)19);
-                    imClose.Margin = new Thickness(UISetFile.GetIntValue("Close", "Left", (int)295), UISetFile.GetIntValue("Close", "Top", (int)0), 0, 0);              
+                    imClose.Height = UISetFile.GetIntValue("Close", "Height", 15);
+                    imClose.Width = UISetFile.GetIntValue("Close", "Width", 19);
+                    imClose.Margin = new Thickness(UISetFile.GetIntValue("Close", "Left", 295), UISetFile.GetIntValue("Close", "Top", 0), 0, 0);              
                     
                     if (Convert.ToBoolean(UISetFile.GetIntValue("Logo", "Visible", 0)))
                         imLogo.Visibility = Visibility.Visible;
                     else
                         imLogo.Visibility = Visibility.Collapsed;
-                    imLogo.Height = UISetFile.GetIntValue("Logo", "Height", (int)12);
-                    imLogo.Width = UISetFile.GetIntValue("Logo", "Width", (int)60);
-                    imLogo.Margin = new Thickness(UISetFile.GetIntValue("Logo", "Left", (int)42), UISetFile.GetIntValue("Logo", "Top", (int)12), 0, 0);                    
+                    imLogo.Height = UISetFile.GetIntValue("Logo", "Height", 12);
+                    imLogo.Width = UISetFile.GetIntValue("Logo", "Width", 60);
+                    imLogo.Margin = new Thickness(UISetFile.GetIntValue("Logo", "Left", 42), UISetFile.GetIntValue("Logo", "Top", 12), 0, 0);                    
 
                     if (Convert.ToBoolean(UISetFile.GetIntValue("LoginCode", "Visible", 0)))
                     {
                         this.lbLoginCode.Visibility = Visibility.Visible;
-                        this.lbLoginCode.Margin = new Thickness(UISetFile.GetIntValue("LoginCode", "Left", (int)145), UISetFile.GetIntValue("LoginCode", "Top", (int)200), 0, 0);
+                        this.lbLoginCode.Margin = new Thickness(UISetFile.GetIntValue("LoginCode", "Left", 145), UISetFile.GetIntValue("LoginCode", "Top", 200), 0, 0);
                         BrushConverter brushConvert = new BrushConverter();
                         String str = UISetFile.GetStrValue("LoginCode", "Foreground", "#FF0000FF");
-                        this.lbLoginCode.FontSize = UISetFile.GetIntValue("LoginCode", "FontSize", (int)26);
-                        this.lbLoginCode.Width = UISetFile.GetIntValue("LoginCode", "Width", (int)40);
-                        this.lbLoginCode.Height = UISetFile.GetIntValue("LoginCode", "Height", (int)25);
+                        this.lbLoginCode.FontSize = UISetFile.GetIntValue("LoginCode", "FontSize", 26);
+                        this.lbLoginCode.Width = UISetFile.GetIntValue("LoginCode", "Width", 40);
+                        this.lbLoginCode.Height = UISetFile.GetIntValue("LoginCode", "Height", 25);
                         // A colour string that BrushConverter cannot parse throws into the outer
                         // catch. The LoginCodeString and VolumeSlider settings are then left as
                         // they were.
@@ -241,21 +241,21 @@ namespace DraveRia
                             this.lbLoginCode.Visibility = Visibility.Collapsed;
                         else
                             this.lbLoginCode.Visibility = Visibility.Visible;
-                        this.lbLoginCode.Margin = new Thickness(UISetFile.GetIntValue("LoginCode", "Left", (int)232), UISetFile.GetIntValue("LoginCode", "Top", (int)11), 0, 0);                       
+                        this.lbLoginCode.Margin = new Thickness(UISetFile.GetIntValue("LoginCode", "Left", 232), UISetFile.GetIntValue("LoginCode", "Top", 11), 0, 0);                       
                         this.lbLoginCode.Width = 100;
                         this.lbLoginCode.Height = 40;
                         this.lbLoginCode.Foreground = System.Windows.Media.Brushes.LightGray;
                         this.lbLoginCode.FontWeight = System.Windows.FontWeights.Bold;
-                        this.lbLoginCode.FontSize = UISetFile.GetIntValue("LoginCode", "FontSize", (int)26);
+                        this.lbLoginCode.FontSize = UISetFile.GetIntValue("LoginCode", "FontSize", 26);
                     }
 
                     if (Convert.ToBoolean(UISetFile.GetIntValue("LoginCodeString", "Visible", 0)))
                     {
                         this.LoginCode.Visibility = Visibility.Visible;                        
-                        this.LoginCode.Height = UISetFile.GetIntValue("LoginCodeString", "Height", (int)12);
-                        this.LoginCode.Width = UISetFile.GetIntValue("LoginCodeString", "Width", (int)60);
-                        this.LoginCode.Margin = new Thickness(UISetFile.GetIntValue("LoginCodeString", "Left", (int)42), UISetFile.GetIntValue("LoginCodeString", "Top", (int)12), 0, 0);
-                        this.LoginCode.FontSize = UISetFile.GetIntValue("LoginCodeString", "FontSize", (int)26);
+                        this.LoginCode.Height = UISetFile.GetIntValue("LoginCodeString", "Height", 12);
+                        this.LoginCode.Width = UISetFile.GetIntValue("LoginCodeString", "Width", 60);
+                        this.LoginCode.Margin = new Thickness(UISetFile.GetIntValue("LoginCodeString", "Left", 42), UISetFile.GetIntValue("LoginCodeString", "Top", 12), 0, 0);
+                        this.LoginCode.FontSize = UISetFile.GetIntValue("LoginCodeString", "FontSize", 26);
                         String str1 = UISetFile.GetStrValue("LoginCodeString", "Foreground", "#FF0000FF");
                         BrushConverter brushConvert1 = new BrushConverter();
                         this.LoginCode.Foreground = (SolidColorBrush)brushConvert1.ConvertFrom(str1);
@@ -268,9 +268,9 @@ namespace DraveRia
                     if (Convert.ToBoolean(UISetFile.GetIntValue("VolumeSlider", "Visible", 0)))
                     {
                         this.VolumeSlider.Visibility = Visibility.Visible;
-                        this.VolumeSlider.Height = UISetFile.GetIntValue("VolumeSlider", "Height", (int)20);
-                        this.VolumeSlider.Width = UISetFile.GetIntValue("VolumeSlider", "Width", (int)80);
-                        this.VolumeSlider.Margin = new Thickness(UISetFile.GetIntValue("VolumeSlider", "Left", (int)237), UISetFile.GetIntValue("VolumeSlider", "Top", (int)50), 0, 0);
+                        this.VolumeSlider.Height = UISetFile.GetIntValue("VolumeSlider", "Height", 20);
+                        this.VolumeSlider.Width = UISetFile.GetIntValue("VolumeSlider", "Width", 80);
+                        this.VolumeSlider.Margin = new Thickness(UISetFile.GetIntValue("VolumeSlider", "Left", 237), UISetFile.GetIntValue("VolumeSlider", "Top", 50), 0, 0);
                     }
                     else
                         this.VolumeSlider.Visibility = Visibility.Collapsed;
