@@ -46,7 +46,7 @@ namespace DraveRia
             InitializeComponent();
             // FindResource throws when the key is absent, so GlobalFontStyle must be defined in
             // application resources before this window is built.
-            object v = (object)FindResource("GlobalFontStyle");
+            object v = FindResource("GlobalFontStyle");
             if (v != null)
             {
                 (this).Style = (Style)v;
@@ -170,7 +170,7 @@ namespace DraveRia
             try
             {
                 (this).Title = GuiService.GetDefaultGuiService().GetLanuageString(m_IniFile.GetStrValue(strFormName, "WINDOW_TITLE", "TITLE"), strFormName, CustomerInfo.m_NssProductionName);
-                (lbProductName).Content = (object)GuiService.GetDefaultGuiService().GetLanuageString(m_IniFile.GetStrValue(strFormName, "LABEL_PRODUCT_NAME", "PRODUCT_NAME"), strFormName, "nScreenShare");
+                (lbProductName).Content = GuiService.GetDefaultGuiService().GetLanuageString(m_IniFile.GetStrValue(strFormName, "LABEL_PRODUCT_NAME", "PRODUCT_NAME"), strFormName, "nScreenShare");
 
                 (imMin).ToolTip = GuiService.GetDefaultGuiService().GetLanuageString(m_IniFile.GetStrValue(strFormName, "IMAGE_MIN", "MINIMIZE"), strFormName, "minimize");
                 (imAbout).ToolTip = GuiService.GetDefaultGuiService().GetLanuageString(m_IniFile.GetStrValue(strFormName, "IMAGE_ABOUT", "ABOUT"), strFormName, "About");
