@@ -60,19 +60,19 @@ namespace DraveRia
             }
             switch (m_FeatureState)
             {
-                case 1:
+                case (int)FeatureState.kNSSServer_FeatureState_Preparing:
                     this.SetupStatePreparing();
                     return;
-                case 2:
+                case (int)FeatureState.kNSSServer_FeatureState_Running:
                     this.SetupStateRunning();
                     return;
-                case 3:
+                case (int)FeatureState.kNSSServer_FeatureState_Suspend:
                     this.SetupStateSuspend();
                     return;
-                case 4:
+                case (int)FeatureState.kNSSServer_FeatureState_Stopping:
                     this.SetupStateStopping();
                     return;
-                case 5:
+                case (int)FeatureState.kNSSServer_FeatureState_None:
                     this.SetupStateNone();
                     break;
                 default:
@@ -110,18 +110,18 @@ namespace DraveRia
             }
             // Admin panel mode 1 keeps both resolution menus as they are, matching the idle
             // layout, which hides them outside mode 0.
-            if (InitWindow.m_AdminPanelMode == 1)
+            if (InitWindow.m_AdminPanelMode == eAdminPanelMode.FULL_FLEDGE_MODE)
             {
                 return;
             }
-            if (newValue == 0)
+            if (newValue == (int)AppSetting.kResolutionType.kAppSetting_ResolutionHDMI)
             {
                 this.m_PanelForm.MenuHDMIResolution.Visibility = System.Windows.Visibility.Visible;
                 this.m_PanelForm.MenuVGAResolution.Visibility = System.Windows.Visibility.Collapsed;
                 return;
             }
             // Resolution values other than 0 and 1 leave both menus unchanged.
-            if (newValue == 1)
+            if (newValue == (int)AppSetting.kResolutionType.kAppSetting_ResolutionVGA)
             {
                 this.m_PanelForm.MenuHDMIResolution.Visibility = System.Windows.Visibility.Collapsed;
                 this.m_PanelForm.MenuVGAResolution.Visibility = System.Windows.Visibility.Visible;
@@ -171,17 +171,17 @@ namespace DraveRia
             this.m_PanelForm.lbPresenterName.Visibility = System.Windows.Visibility.Collapsed;
             // Resolution, web page and aspect ratio menus appear only in admin panel mode 0. Any
             // other mode collapses them.
-            if (InitWindow.m_AdminPanelMode == 0)
+            if (InitWindow.m_AdminPanelMode == eAdminPanelMode.MIRROR_MODE)
             {
                 if (this.m_PanelForm.isAllowSetResolution)
                 {
                     // A ResolutionType other than 0 or 1 leaves both menus as they were.
-                    if (this.m_Setting.ResolutionType == 0)
+                    if (this.m_Setting.ResolutionType == (int)AppSetting.kResolutionType.kAppSetting_ResolutionHDMI)
                     {
                         this.m_PanelForm.MenuHDMIResolution.Visibility = System.Windows.Visibility.Visible;
                         this.m_PanelForm.MenuVGAResolution.Visibility = System.Windows.Visibility.Collapsed;
                     }
-                    else if (this.m_Setting.ResolutionType == 1)
+                    else if (this.m_Setting.ResolutionType == (int)AppSetting.kResolutionType.kAppSetting_ResolutionVGA)
                     {
                         this.m_PanelForm.MenuHDMIResolution.Visibility = System.Windows.Visibility.Collapsed;
                         this.m_PanelForm.MenuVGAResolution.Visibility = System.Windows.Visibility.Visible;
@@ -206,7 +206,7 @@ namespace DraveRia
             {
                 this.m_PanelForm.MenuExtend.Visibility = System.Windows.Visibility.Collapsed;
             }
-            if (InitWindow.m_AdminPanelMode == 0)
+            if (InitWindow.m_AdminPanelMode == eAdminPanelMode.MIRROR_MODE)
             {
                 if (this.m_PanelForm.isWebPageSetup)
                 {
@@ -237,7 +237,7 @@ namespace DraveRia
             {
                 this.m_PanelForm.MenuAdvOptions.Visibility = System.Windows.Visibility.Collapsed;
             }
-            if (InitWindow.m_AdminPanelMode == 0)
+            if (InitWindow.m_AdminPanelMode == eAdminPanelMode.MIRROR_MODE)
             {
                 if (this.m_PanelForm.isAllowAspectRatio)
                 {
@@ -399,7 +399,7 @@ namespace DraveRia
                 }
                 // Zoom and area mirroring are offered only when MirrorMode is not 1 and zoom is
                 // allowed.
-                if (this.m_Setting.MirrorMode != 1)
+                if (this.m_Setting.MirrorMode != (int)Utility.eSSMode.ExtendMode)
                 {
                     if (this.m_PanelForm.isAllowZoomIn)
                     {
@@ -462,20 +462,20 @@ namespace DraveRia
         {
             // With several monitors, mirror extend allowed and MirrorMode 0, the extend display
             // option is offered, and the mirror mode and display index are left alone.
-            if (System.Windows.Forms.SystemInformation.MonitorCount > 1 && this.m_PanelForm.isAllowMirrorExtend && this.m_Setting.MirrorMode == 0)
+            if (System.Windows.Forms.SystemInformation.MonitorCount > 1 && this.m_PanelForm.isAllowMirrorExtend && this.m_Setting.MirrorMode == (int)Utility.eSSMode.MirrorMode)
             {
                 this.m_PanelForm.MirrorExtendDisplay.Visibility = System.Windows.Visibility.Visible;
                 return;
             }
             // Otherwise, MirrorMode 0 forces plain mirroring and display 0. For example, one
             // monitor with MirrorMode 0 resets MirrorDisplay to 0.
-            if (this.m_Setting.MirrorMode == 0)
+            if (this.m_Setting.MirrorMode == (int)Utility.eSSMode.MirrorMode)
             {
                 if (this.m_PanelForm.m_ScreenMirror != null)
                 {
                     this.m_PanelForm.m_ScreenMirror.CurrentMode = NSSScreenMirror.MirrorMode.kSM_MirrorMode;
                 }
-                this.m_Setting.MirrorDisplay = 0;
+                this.m_Setting.MirrorDisplay = (int)Utility.eSSMirrorDisplay.MirrorMainDisplay;
             }
             else
             {

@@ -156,12 +156,12 @@ namespace DraveRia
 
             // Only 0 and 1 are handled. Any other newValue leaves both resolution menus as they
             // were.
-            if (newValue == 0)
+            if (newValue == (int)AppSetting.kResolutionType.kAppSetting_ResolutionHDMI)
             {
                 m_PanelForm.MenuHDMIResolution.Visibility = System.Windows.Visibility.Visible;
                 m_PanelForm.MenuVGAResolution.Visibility = System.Windows.Visibility.Collapsed;
             }
-            else if (newValue == 1)
+            else if (newValue == (int)AppSetting.kResolutionType.kAppSetting_ResolutionVGA)
             {
                 m_PanelForm.MenuHDMIResolution.Visibility = System.Windows.Visibility.Collapsed;
                 m_PanelForm.MenuVGAResolution.Visibility = System.Windows.Visibility.Visible;
@@ -230,12 +230,12 @@ namespace DraveRia
             {
                 if ( m_PanelForm.isAllowSetResolution)
                 {
-                    if ((int)m_Setting.ResolutionType == 0)
+                    if (m_Setting.ResolutionType == (int)AppSetting.kResolutionType.kAppSetting_ResolutionHDMI)
                     {
                         m_PanelForm.MenuHDMIResolution.Visibility = System.Windows.Visibility.Visible;
                         m_PanelForm.MenuVGAResolution.Visibility = System.Windows.Visibility.Collapsed;
                     }
-                    else if ((int)m_Setting.ResolutionType == 1)
+                    else if (m_Setting.ResolutionType == (int)AppSetting.kResolutionType.kAppSetting_ResolutionVGA)
                     {
                         m_PanelForm.MenuHDMIResolution.Visibility = System.Windows.Visibility.Collapsed;
                         m_PanelForm.MenuVGAResolution.Visibility = System.Windows.Visibility.Visible;
@@ -496,7 +496,7 @@ namespace DraveRia
         {
             // The extend-display entry needs more than one monitor, permission and MirrorMode 0.
             if (System.Windows.Forms.SystemInformation.MonitorCount > 1 && m_PanelForm.isAllowMirrorExtend
-                && m_Setting.MirrorMode == 0)
+                && m_Setting.MirrorMode == (int)Utility.eSSMode.MirrorMode)
             {
 
                 m_PanelForm.MirrorExtendDisplay.Visibility = System.Windows.Visibility.Visible;

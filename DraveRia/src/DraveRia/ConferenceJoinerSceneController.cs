@@ -144,12 +144,12 @@ namespace DraveRia
 
             // Only 0 and 1 are handled. Any other newValue leaves both resolution menus as they
             // were.
-            if (newValue == 0)
+            if (newValue == (int)AppSetting.kResolutionType.kAppSetting_ResolutionHDMI)
             {
                 m_PanelForm.MenuHDMIResolution.Visibility = System.Windows.Visibility.Visible;
                 m_PanelForm.MenuVGAResolution.Visibility = System.Windows.Visibility.Collapsed;
             }
-            else if (newValue == 1)
+            else if (newValue == (int)AppSetting.kResolutionType.kAppSetting_ResolutionVGA)
             {
                 m_PanelForm.MenuHDMIResolution.Visibility = System.Windows.Visibility.Collapsed;
                 m_PanelForm.MenuVGAResolution.Visibility = System.Windows.Visibility.Visible;
@@ -396,7 +396,7 @@ namespace DraveRia
         private void CheckMonitors()
         {
             if (System.Windows.Forms.SystemInformation.MonitorCount > 1 && m_PanelForm.isAllowMirrorExtend == true
-                && m_Setting.MirrorMode == 0)
+                && m_Setting.MirrorMode == (int)Utility.eSSMode.MirrorMode)
             {
                 m_PanelForm.MirrorExtendDisplay.Visibility = System.Windows.Visibility.Visible;
                 // Returning here skips the collapse at the end, which is the only path that leaves

@@ -41,7 +41,7 @@ namespace DraveRia
 
         /// <summary>
         /// A Windows Forms timer, so Tick runs on the UI message loop. The interval is
-        /// m_bWaitingTime seconds, so 10 gives 10000 ms.
+        /// m_WaitingTime seconds, so 10 gives 10000 ms.
         /// </summary>
         System.Windows.Forms.Timer m_trDiscoveryTimer = new System.Windows.Forms.Timer();
 
@@ -55,7 +55,7 @@ namespace DraveRia
 
             m_Server = NSSModel.NSSServer.GetDefaultNSSServer();
             m_trDiscoveryTimer.Tick += new EventHandler(DiscoveryTimer_Tick);
-            m_trDiscoveryTimer.Interval = InitWindow.m_bWaitingTime * 1000;
+            m_trDiscoveryTimer.Interval = InitWindow.m_WaitingTime * 1000;
 
             NSSModel.PMSystem.GetDefaultPMSystem().m_BelongingsScanObserver = this;
 
@@ -223,21 +223,21 @@ namespace DraveRia
         {
             switch (status)
             {
-                case 0:
+                case (int)BelongsScanStatus.BS_WORKING:
                     NSSModel.PMSystem.OutputDebugMessage("Domain Scan Start");
                     break;
                 case 1:
                     break;
-                case 2:
+                case (int)BelongsScanStatus.BS_FINISHED:
                     NSSModel.PMSystem.OutputDebugMessage("Domain Scan stopped");
                     break;
-                case 3:
+                case (int)BelongsScanStatus.BS_PROBING_DOMAIN_STARTED:
                     NSSModel.PMSystem.OutputDebugMessage("Domain probing Start, change UI");
                     break;
-                case 4:
+                case (int)BelongsScanStatus.BS_PROBING_DOMAIN_INPROGRESS:
                     NSSModel.PMSystem.OutputDebugMessage("Domain probing Inprogress");
                     break;
-                case 5:
+                case (int)BelongsScanStatus.BS_PROBING_DOMAIN_STOPPED:
                     NSSModel.PMSystem.OutputDebugMessage("Domain probing Stopped, change UI");
                     break;
             }
@@ -309,13 +309,13 @@ namespace DraveRia
 
             NSSModel.NSSServer nns = NSSModel.NSSServer.GetDefaultNSSServer();
             Console.WriteLine("Record - m_Version = " + record.m_Version);
-            InitWindow.ChangeAdminPanelMode(0);
+            InitWindow.ChangeAdminPanelMode(eAdminPanelMode.MIRROR_MODE);
             if (record.IsVersionGreaterThan_EqualTo(2, 0))
             {
                 int device_type = record.m_DeviceType;
                 if (device_type == (int)NSSModel.BuyerType.RECEIVER || device_type == (int)NSSModel.BuyerType.BOOMERANG)
                 {
-                    InitWindow.ChangeAdminPanelMode(1);
+                    InitWindow.ChangeAdminPanelMode(eAdminPanelMode.FULL_FLEDGE_MODE);
                 }
             }
             if (record.IsVersionLessThan(2, 0))
@@ -339,7 +339,7 @@ namespace DraveRia
 
             // In control mode 0, a host opens conference control with scheme 1 while other roles
             // start presenting; other modes only show the panel.
-            if (m_Server.CurrentControlMode == 0)
+            if (m_Server.CurrentControlMode == (int)NSSModel.ControlMode.kNSSServer_Mode_Basic)
             {
                 if (m_Setting.m_erRole == Utility.eRole.Host)
                 {

@@ -74,7 +74,7 @@ namespace DraveRia
         bool bSelfTestSelection = false;
         public int m_DiscoveryMode = 1;//discovery protocol- 1:dual mode, 2:single mode
         public int m_SupportMode = 0;//Ax support mode-0:disable,1:HiShare, 2:iWCS
-        public static int m_bWaitingTime = 20;
+        public static int m_WaitingTime = 20;
         NSSModel.NSSScreenMirror m_ScreenMirror = null;
         public static AutoResetEvent waitEvent = null;
         Mutex m;
@@ -633,18 +633,18 @@ namespace DraveRia
             if (m_Setting.m_AdmControlPanelScheme == 0)
                 AdminPanel = MainPanel;
             else
-                AdminPanel = m_AdminPanelMode == 0 ? m_AdmControlPanel : (Window)m_NewAdmControlPanel;
+                AdminPanel = m_AdminPanelMode == eAdminPanelMode.MIRROR_MODE ? m_AdmControlPanel : (Window)m_NewAdmControlPanel;
             AdminPanel.Show();
         }
 
         public static void ChangeAdminPanelMode(int mode)
         {
             m_AdminPanelMode = mode;
-            if (mode == 0)
+            if (mode == eAdminPanelMode.MIRROR_MODE)
             {
                 var adminControlPanel = m_AdmControlPanel;
             }
-            else if (mode == 1)
+            else if (mode == eAdminPanelMode.FULL_FLEDGE_MODE)
             {
                 var newAdmControlPanel = m_NewAdmControlPanel;
             }
@@ -1053,7 +1053,7 @@ namespace DraveRia
                 // failure. WaitingDiscoveryTime defaults to 20.
                 bLicenseKeyCheck = Convert.ToBoolean(iniFunctions.GetIntValue("LicenseKeyCheck", "Enable", 0));
                 bSelfTestSelection = Convert.ToBoolean(iniFunctions.GetIntValue("SelfTestDialog", "Enable", 0));
-                m_bWaitingTime = Convert.ToInt32(iniFunctions.GetIntValue("Functions", "WaitingDiscoveryTime", 20));
+                m_WaitingTime = iniFunctions.GetIntValue("Functions", "WaitingDiscoveryTime", 20);
                 int advancedLanDomain = iniFunctions.GetIntValue("Functions", "LanAdvProtocol", 0);
                 IxroVo.NotificationManagerManaged mp = IxroVo.NotificationManagerManaged.defaultNotificationManager();
                 Dictionary<string, object> userInfo = new Dictionary<string, object>();
@@ -1181,7 +1181,7 @@ namespace DraveRia
         {
             // The 0→1 check comes first, so a change from 0 to 1 takes the reconnect path and
             // never reaches the plain disconnect branch at the bottom.
-            if (oldValue == 0 && newValue == 1)
+            if (oldValue == (int)STATUS.STATUS_CONNECTED && newValue == (int)STATUS.STATUS_WAITING)
             {
                 //do reconnection
                 NSSModel.PMSystem.OutputDebugMessage_F("Start Re-Connect");
@@ -1204,7 +1204,7 @@ namespace DraveRia
                 // Runs on every reconnect path, not only in ViewShare mode.
                 DongleControl.ResetLedStatus();                
             }
-            else if (newValue == 0)
+            else if (newValue == (int)STATUS.STATUS_CONNECTED)
             {
                 //Connected
                 NSSModel.NSSServer nssserver = NSSModel.NSSServer.GetDefaultNSSServer();
@@ -1212,7 +1212,7 @@ namespace DraveRia
                 MainPanel.Show();
                 return;
             }
-            else if (newValue == 1)
+            else if (newValue == (int)STATUS.STATUS_WAITING)
             {
                 //disconnect
                 MainPanel.Hide();

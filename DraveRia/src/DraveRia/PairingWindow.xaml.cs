@@ -122,9 +122,9 @@ namespace DraveRia
             m_Server = NSSModel.NSSServer.GetDefaultNSSServer();
             m_Server.ConnectStatusChanged += new NSSServer.ConnectStatusChangedEventHandler(ConnectionStatusChanged);
             m_trDiscoveryTimer.Tick += new EventHandler(DiscoveryTimer_Tick);
-            // m_bWaitingTime is in seconds and the interval in milliseconds, so 10 becomes 10000
+            // m_WaitingTime is in seconds and the interval in milliseconds, so 10 becomes 10000
             // ms. A Windows Forms timer raises Tick on the UI thread.
-            m_trDiscoveryTimer.Interval = InitWindow.m_bWaitingTime * 1000;
+            m_trDiscoveryTimer.Interval = InitWindow.m_WaitingTime * 1000;
 
             string version = System.Reflection.Assembly.GetExecutingAssembly().GetName().Version.ToString();
             tbkVersion.Text = "V" + version;
@@ -222,10 +222,10 @@ namespace DraveRia
 
         public virtual IntPtr WndProc(IntPtr hwnd, int msg, IntPtr wParam, IntPtr lParam, ref bool handled)
         {
-            // The message id is compared against nMaxBtns (16). A matching message ends the
+            // The message id is compared against WM_CLOSE (0x10). A matching message ends the
             // process at once and skips the settings save and display detach that CloseWin
             // performs.
-            if (msg == nMaxBtns )
+            if (msg == Utility.WM_CLOSE)
             {
                 System.Diagnostics.Process.GetCurrentProcess().Kill();
             }
@@ -1090,7 +1090,7 @@ namespace DraveRia
                             // From here the saved pairing finishes asynchronously. m_bSavedData
                             // makes addDiscoverBelongingRecord log in to the first discovered
                             // receiver named sPairingName. The timer asks whether to keep waiting
-                            // if none appears within m_bWaitingTime seconds.
+                            // if none appears within m_WaitingTime seconds.
                             m_trDiscoveryTimer.Start();
                             m_bSavedData = true;
                             StartScanBelongings();
@@ -1502,12 +1502,12 @@ namespace DraveRia
             Console.WriteLine(System.String.Concat("Record - m_Version = ", record.m_Version));
             // Mode 0 is set first so the admin panel mode of an earlier login does not carry over.
             // Only device types 4 or 10 at version 2.0 or later switch to mode 1.
-            InitWindow.ChangeAdminPanelMode(0);
+            InitWindow.ChangeAdminPanelMode(eAdminPanelMode.MIRROR_MODE);
             if (record.IsVersionGreaterThan_EqualTo(2, 0))
             {
-                if (record.m_DeviceType == 4 || record.m_DeviceType == 10)
+                if (record.m_DeviceType == (int)NSSModel.BuyerType.RECEIVER || record.m_DeviceType == (int)NSSModel.BuyerType.BOOMERANG)
                 {
-                    InitWindow.ChangeAdminPanelMode(1);
+                    InitWindow.ChangeAdminPanelMode(eAdminPanelMode.FULL_FLEDGE_MODE);
                 }
             }
             if (record.IsVersionLessThan(2, 0))
@@ -1519,7 +1519,7 @@ namespace DraveRia
             // nssServer.Login is never called for them, and the caller restores the window.
             if (record.IsVersionGreaterThan_EqualTo(2, 9))
             {
-                if (record.m_DeviceType == 4 || record.m_DeviceType == 10)
+                if (record.m_DeviceType == (int)NSSModel.BuyerType.RECEIVER || record.m_DeviceType == (int)NSSModel.BuyerType.BOOMERANG)
                 {
                     GetIniFile MainIni = new GetIniFile(InitWindow.UiFolder + @"\Functions.ini");
                     string title = GuiService.GetDefaultGuiService().GetLanuageString(MainIni.GetStrValue("PairingWindow", "WARNING", "WARNING"), "PairingWindow", "Warning");
@@ -1564,7 +1564,7 @@ namespace DraveRia
             // Any other mode only shows the main panel.
             if (m_Setting.m_essmMode == Utility.eScreenShareMode.ViewShare)
             {
-                if (m_Server.CurrentControlMode == 0)
+                if (m_Server.CurrentControlMode == (int)ControlMode.kNSSServer_Mode_Basic)
                 {
                     if (m_Setting.m_erRole == Utility.eRole.Host)
                     {
@@ -2160,7 +2160,7 @@ namespace DraveRia
         {
             // Only the change from 0 to 1 starts the automatic reconnect. The branches below
             // handle every other change.
-            if (oldValue == 0 && newValue == 1)
+            if (oldValue == (int)STATUS.STATUS_CONNECTED && newValue == (int)STATUS.STATUS_WAITING)
             {
                 this.Dispatcher.BeginInvoke(new Action(() =>
                 {
@@ -2213,13 +2213,13 @@ namespace DraveRia
                 }), DispatcherPriority.ApplicationIdle, null);
                 return;
             }
-            else if (newValue == 0)
+            else if (newValue == (int)STATUS.STATUS_CONNECTED)
             {
                 NSSServer nssServer = NSSServer.GetDefaultNSSServer();
                 this.Hide();
                 InitWindow.MainPanel.Show();
             }
-            else if (newValue == 1 && RetryTimes == 0)
+            else if (newValue == (int)STATUS.STATUS_WAITING && RetryTimes == 0)
             {
                 InitWindow.MainPanel.Hide();
                 if (InitWindow.AdminPanel != null && InitWindow.AdminPanel.IsVisible)
@@ -2484,24 +2484,24 @@ namespace DraveRia
         {
             switch (status)
             {
-                case 0:
+                case (int)BelongsScanStatus.BS_WORKING:
                     // Only events 3 and 5 change the UI, and they do so through the dispatcher.
                     // The other statuses are only logged.
                     PMSystem.OutputDebugMessage("Domain Scan Start");
                     break;
                 case 1:
                     break;
-                case 2:
+                case (int)BelongsScanStatus.BS_FINISHED:
                     PMSystem.OutputDebugMessage("Domain Scan stopped");
                     break;
-                case 3:
+                case (int)BelongsScanStatus.BS_PROBING_DOMAIN_STARTED:
                     PMSystem.OutputDebugMessage("Domain probing Start, change UI");
                     this.Dispatcher.BeginInvoke(new ToggleSpinButton(StartSpinAction), null);
                     break;
-                case 4:
+                case (int)BelongsScanStatus.BS_PROBING_DOMAIN_INPROGRESS:
                     PMSystem.OutputDebugMessage("Domain probing Inprogress");
                     break;
-                case 5:
+                case (int)BelongsScanStatus.BS_PROBING_DOMAIN_STOPPED:
                     PMSystem.OutputDebugMessage("Domain probing Stopped, change UI");
                     this.Dispatcher.BeginInvoke(new ToggleSpinButton(StopSpinAction), null);
                     break;

@@ -53,7 +53,7 @@ namespace DraveRia
             {
                 if (m_Presenter.FeatureStatus == (int)NSSModel.FeatureState.kNSSServer_FeatureState_Running)
                 {
-                    if (m_Server.StopJoinerFeature(m_Presenter, m_Presenter.CurrentFeature) == -10)
+                    if (m_Server.StopJoinerFeature(m_Presenter, m_Presenter.CurrentFeature) == (int)NSSServerErrorEnum.kNSSERROR_FAILED_TO_SEND_COMMAND)
                     {
                         bLogout = false;
                     }                        
@@ -65,7 +65,7 @@ namespace DraveRia
                 {
                     // Set before StopFeature runs, so the flag is already true during the stop.
                     m_bSystemExiting = true;    //mark for exiting
-                    if (m_Server.StopFeature(m_Server.CurrentFeature) == -10)
+                    if (m_Server.StopFeature(m_Server.CurrentFeature) == (int)NSSServerErrorEnum.kNSSERROR_FAILED_TO_SEND_COMMAND)
                     {
                         bLogout = false;
                     }
@@ -228,7 +228,7 @@ namespace DraveRia
 
             // MirrorMode 1 means extended, and any other value is handled as mirror. The active
             // menu item is drawn red and the others black.
-            if (m_Setting.MirrorMode == 1)
+            if (m_Setting.MirrorMode == (int)Utility.eSSMode.ExtendMode)
             {//extended mode
                 MenuExtend.Foreground = new SolidColorBrush(Colors.Red);
                 MenuMirror.Foreground = new SolidColorBrush(Colors.Black);
@@ -244,7 +244,7 @@ namespace DraveRia
                 
                 // MirrorDisplay 0 selects the main display, and any non-zero value selects the
                 // second display.
-                if (m_Setting.MirrorDisplay == 0)
+                if (m_Setting.MirrorDisplay == (int)Utility.eSSMirrorDisplay.MirrorMainDisplay)
                 {//Mirror Main display
                     MirrorMainDisplay.Foreground = new SolidColorBrush(Colors.Red);
                     MirrorExtendDisplay.Foreground = new SolidColorBrush(Colors.Black);
@@ -415,16 +415,16 @@ namespace DraveRia
                 AppSetting.LoadLastAttachedDisplay(ref lastAttachedDevice, ref lastAttachedID);
                 if (lastAttachedDevice != "")
                 {
-                    m_Setting.MirrorMode = 1;
+                    m_Setting.MirrorMode = (int)Utility.eSSMode.ExtendMode;
                 }
 
-                if (m_Setting.MirrorMode == 1)
+                if (m_Setting.MirrorMode == (int)Utility.eSSMode.ExtendMode)
                 {//extend mode
                     // Falls back to mirroring the main display. MirrorMode keeps its value of 1 in
                     // the settings, and only MirrorDisplay is reset.
                     if (isAllowExtendMode == false)
                     {//extend mode is disabled
-                        m_Setting.MirrorDisplay = 0;
+                        m_Setting.MirrorDisplay = (int)Utility.eSSMirrorDisplay.MirrorMainDisplay;
                         m_ScreenMirror.CurrentMode = NSSModel.NSSScreenMirror.MirrorMode.kSM_MirrorMode;
                         m_ScreenMirror.CurrentDisplayID = NSSModel.NSSScreenMirror.DisplayID.kSM_MainDisplay;
                     }
@@ -460,7 +460,7 @@ namespace DraveRia
                 }
                 else
                 {//mirror mode
-                    if (m_Setting.MirrorDisplay == 0)
+                    if (m_Setting.MirrorDisplay == (int)Utility.eSSMirrorDisplay.MirrorMainDisplay)
                     {//mirror main display
                         m_ScreenMirror.CurrentMode = NSSModel.NSSScreenMirror.MirrorMode.kSM_MirrorMode;
                         m_ScreenMirror.CurrentDisplayID = NSSModel.NSSScreenMirror.DisplayID.kSM_MainDisplay;
@@ -583,10 +583,10 @@ namespace DraveRia
             // Pumps pending messages so the scene change is drawn before the menu work below.
             System.Windows.Forms.Application.DoEvents();
 
-            LeftClickMenu.PlacementTarget = (UIElement)this;
+            LeftClickMenu.PlacementTarget = this;
             // StreamingMode 1 posts encoder profile 3 and every other mode posts 2. This is sent
             // each time the menu is opened.
-            if (m_Setting.StreamingMode == 1)
+            if (m_Setting.StreamingMode == (int)StreamMode.VideoMode)
             {//LVS HD mode
                 int iEncPfVal = 3; 
                 Dictionary<string, object> EncoderPfDict = new Dictionary<string, object>();
@@ -961,8 +961,8 @@ namespace DraveRia
             bool bCustom = Convert.ToBoolean(prop.GetIntValue("Annotator", "type", 0));
 
             System.Diagnostics.Process[] runningAnnotators;
-            String path = Convert.ToString(prop.GetStrValue("Annotator", "path", ""));
-            String name = Convert.ToString(prop.GetStrValue("Annotator", "name", "PMAnnotator"));
+            String path = prop.GetStrValue("Annotator", "path", "");
+            String name = prop.GetStrValue("Annotator", "name", "PMAnnotator");
 
             System.Diagnostics.ProcessStartInfo start = new System.Diagnostics.ProcessStartInfo();
 

@@ -46,7 +46,7 @@ namespace DraveRia
             InitializeComponent();
             // FindResource throws when the key is absent, so GlobalFontStyle must be defined in
             // application resources before this window is built.
-            object v = (object)FindResource("GlobalFontStyle");
+            object v = FindResource("GlobalFontStyle");
             if (v != null)
             {
                 (this).Style = (Style)v;
@@ -170,7 +170,7 @@ namespace DraveRia
             try
             {
                 (this).Title = GuiService.GetDefaultGuiService().GetLanuageString(m_IniFile.GetStrValue(strFormName, "WINDOW_TITLE", "TITLE"), strFormName, CustomerInfo.m_NssProductionName);
-                (lbProductName).Content = (object)GuiService.GetDefaultGuiService().GetLanuageString(m_IniFile.GetStrValue(strFormName, "LABEL_PRODUCT_NAME", "PRODUCT_NAME"), strFormName, "nScreenShare");
+                (lbProductName).Content = GuiService.GetDefaultGuiService().GetLanuageString(m_IniFile.GetStrValue(strFormName, "LABEL_PRODUCT_NAME", "PRODUCT_NAME"), strFormName, "nScreenShare");
 
                 (imMin).ToolTip = GuiService.GetDefaultGuiService().GetLanuageString(m_IniFile.GetStrValue(strFormName, "IMAGE_MIN", "MINIMIZE"), strFormName, "minimize");
                 (imAbout).ToolTip = GuiService.GetDefaultGuiService().GetLanuageString(m_IniFile.GetStrValue(strFormName, "IMAGE_ABOUT", "ABOUT"), strFormName, "About");
@@ -388,7 +388,7 @@ namespace DraveRia
         /// </summary>
         void ConnectionStatusChanged(object Sender, int oldValue, int newValue)
         {
-            if (oldValue == 0 && newValue == 1)
+            if (oldValue == (int)STATUS.STATUS_CONNECTED && newValue == (int)STATUS.STATUS_WAITING)
             {
                 if (File.Exists(InitWindow.UiFolder + "\\Functions.ini") == true)
                 {
@@ -402,7 +402,7 @@ namespace DraveRia
            
 
             // 0 hands over to the main panel, and 1 brings this window back.
-            if (newValue == 0)
+            if (newValue == (int)STATUS.STATUS_CONNECTED)
             {
                 NSSServer theNssServer = NSSServer.GetDefaultNSSServer();
                 this.Hide();
@@ -410,7 +410,7 @@ namespace DraveRia
 
                 Window deskMainPanelWindow = Window.GetWindow(grBase);
             }
-            else if (newValue == 1)
+            else if (newValue == (int)STATUS.STATUS_WAITING)
             {
                 InitWindow.MainPanel.Hide();
                 if (InitWindow.AdminPanel != null)
@@ -467,7 +467,7 @@ namespace DraveRia
 
                 // A system close kills the process without saving settings. Only the Exit button
                 // saves.
-                case 0x0010: // WM_CLOSE
+                case Utility.WM_CLOSE:
                     Process.GetCurrentProcess().Kill();
                     break;
                 case Utility.WM_DEVICECHANGE:

@@ -754,23 +754,23 @@ namespace DraveRia
             bool bLogout = true;
             if (m_Presenter != null)
             {
-                if (m_Presenter.FeatureStatus == 2 &&
-                    m_Server.StopJoinerFeature(m_Presenter, m_Presenter.CurrentFeature) == -10)
+                if (m_Presenter.FeatureStatus == (int)FeatureState.kNSSServer_FeatureState_Running &&
+                    m_Server.StopJoinerFeature(m_Presenter, m_Presenter.CurrentFeature) == (int)NSSServerErrorEnum.kNSSERROR_FAILED_TO_SEND_COMMAND)
                 {
                     bLogout = false;
                 }
             }
             else
             {   //server mode
-                if (m_Server.FeatureStatus == 2 ||
-                    m_Server.FeatureStatus == 3)
+                if (m_Server.FeatureStatus == (int)FeatureState.kNSSServer_FeatureState_Running ||
+                    m_Server.FeatureStatus == (int)FeatureState.kNSSServer_FeatureState_Suspend)
                 {
                     // The flag is set before StopFeature so the STOPPED branch of
                     // MirrorStatusChanged signals m_ReadyForSystemExit. In server mode a stop is
                     // attempted in status 2 or 3. For a presenter it is attempted only in status
                     // 2.
                     m_bSystemExiting = true;
-                    if (m_Server.StopFeature(m_Server.CurrentFeature) == -10)
+                    if (m_Server.StopFeature(m_Server.CurrentFeature) == (int)NSSServerErrorEnum.kNSSERROR_FAILED_TO_SEND_COMMAND)
                     {
                         bLogout = false;
                     }
