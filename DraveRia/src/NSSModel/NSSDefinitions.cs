@@ -70,6 +70,6 @@ namespace NSSModel
     /// in NewAdminControlPanel's twin check).</summary>
     public enum NSSProtocolVersionDef : uint { MCAST_PROTOCOL_VERSION_MAJOR = 1, MCAST_PROTOCOL_VERSION_MINOR = 0 }
 
-    /// <summary>A record's m_DeviceType for the receiver boxes (PairingWindow's twin check compares 4 and 10).</summary>
+    /// <summary>A record's m_DeviceType for the receiver boxes.</summary>
     public enum BuyerType { RECEIVER = 4, BOOMERANG = 10 }
 }
