@@ -1,4 +1,4 @@
-// Stands in for the CMS backend server that CMSWindow (DraveRia/src/DraveRia/WindowEx.cs) talks to over HTTP:
+// Stands in for the CMS backend server that CMSWindow (DraveRia/src/DraveRia/CMSWindow.xaml.cs) talks to over HTTP:
 // it issues a token for an API key, returns the gateway configuration stored for a device and stores one sent for it.
 // It listens on 127.0.0.1 at the ports of CmsBackend.ini and keeps the configurations in the file named there.
 using System;
