@@ -377,7 +377,7 @@ namespace DraveRia
                 {
                     // The lambda runs later on the UI thread and looks up the record's current
                     // position there, because the list may change before it runs.
-                    int index = i;
+                    int index;
                     var chk = (IxroVo.BelongingsRecordManaged)m_ServerRecord[i];
                     // Jingle records match on jid and LAN records on address. Other discovery ways
                     // remove nothing.

@@ -175,7 +175,6 @@ namespace DraveRia
                     pVirtualUVCDeviceController.DeviceInit(this.VirtualUVCDeviceID);
                     pVirtualUVCDeviceController.DeviceFree();
                     pVirtualUVCDeviceController.DeviceInit(this.VirtualUVCDeviceID);
-                    isUVCInited = true;
                 });
                 isUVCInited = true;
 
