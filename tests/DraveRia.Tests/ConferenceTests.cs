@@ -24,6 +24,7 @@ namespace DraveRia.Tests
             string ini = Path.Combine(m_Folder, "receivers.ini");
             string room = "\r\nLoginCode=\r\nVersion=2.5\r\nJoiners=Alice-PC,Bob-PC\r\n";
             File.WriteAllText(ini, "[Room 1]\r\nAddress=127.0.0.71\r\nAdminPassword=secret" + room + "[Room 2]\r\nAddress=127.0.0.72\r\nAdminPassword=secret" + room +
+                "[Room 3]\r\nAddress=127.0.0.73\r\nAdminPassword=secret" + room + "[Room 6]\r\nAddress=127.0.0.76" + room +
                 "[Room 4]\r\nAddress=127.0.0.74\r\nConferenceControl=0" + room +
                 "[Room 5]\r\nAddress=127.0.0.75\r\nAdminPassword=secret" + room);
             ReceiverSdk.Sdk.Load(ini);
@@ -92,6 +93,46 @@ namespace DraveRia.Tests
             Assert.Equal(0, me.CurrentControlMode);
             Assert.False(me.isAdm);
             Assert.Empty(me.Joiners);
+        }
+
+        [Fact]
+        public void ModeratorCallsWaitForTheirOwnReplyAndACancelReachesTheOwnStart()
+        {
+            NSSServer me = Login("127.0.0.73", "Carol-PC");
+            Assert.NotNull(Within(() => me.RetainDocumentShare()));
+
+            // The last release sends its stop without waiting; its reply comes while the moderator's call waits for its own.
+            ManualResetEventSlim stopReply = new ManualResetEventSlim(), ownReply = new ManualResetEventSlim();
+            ReceiverSdk.Sdk.Post(() => stopReply.Wait());
+            me.ReleaseDocumentShare();
+            ReceiverSdk.Sdk.Post(() => ownReply.Wait());
+            Task<int> enable = Task.Run(() => me.EnableConferenceControl("Carol", "secret"));
+            Thread.Sleep(300);
+            stopReply.Set();
+            Thread.Sleep(300);
+            ownReply.Set();
+            Assert.True(enable.Wait(TimeSpan.FromSeconds(20)));
+            Assert.Equal(0, enable.Result);
+            Assert.True(me.isAdm);
+
+            // Stopping an attendee who isn't presenting fails; a cancel made later goes to the moderator's own start.
+            NSSScreenMirror mirror = new NSSScreenMirror();
+            Assert.Equal(-1, Within(() => me.StopJoinerFeature((NSSJoiner)me.Joiners["Alice-PC"], mirror)));
+            me.FeatureStatusChanged += (s, o, n) => { if (n == (int)FeatureState.kNSSServer_FeatureState_Preparing) me.CancelOperation(-7); };
+            Assert.Equal(-7, Within(() => me.StartFeature(mirror)));
+        }
+
+        [Fact]
+        public void StreamSizeChangeThatCannotBeSentFailsAtOnce()
+        {
+            NSSServer me = Login("127.0.0.76", "Carol-PC");
+            NSSScreenMirror mirror = new NSSScreenMirror();
+            Assert.Equal(0, me.StartFeature(mirror));
+            me.FeatureStatus = 2;
+            Assert.Equal(0, Within(() => me.ChangeVideoDimension(mirror, 1280, 720)));
+
+            ReceiverSdk.Sdk.Receivers.First(r => r.Address == "127.0.0.76").GoAway();
+            Assert.Equal(-1, Within(() => me.ChangeVideoDimension(mirror, 1280, 720)));
         }
 
         [Fact]

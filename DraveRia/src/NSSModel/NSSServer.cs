@@ -400,7 +400,8 @@ namespace NSSModel
                 // this start command.
                 m_CMDReturnEvent.Reset();
 
-                PlaybackController.Command("PM_PBC_CMD_StartDocumentShare", param, OnStartDocumentShareReturn);
+                if (!PlaybackController.Command("PM_PBC_CMD_StartDocumentShare", param, OnStartDocumentShareReturn))
+                    return null;
                 NSSModelUtils.Wait(m_CMDReturnEvent, NSSModelUtils.InfiniteTimeout);
 
                 // On failure the count is not incremented, so no matching release is owed.
@@ -417,7 +418,8 @@ namespace NSSModel
 
         /// <summary>
         /// The stop command goes out only when the count returns to exactly zero. It is not waited
-        /// for, and its reply is handled by OnStartDocumentShareReturn.
+        /// for, so its reply is not handled: it must not signal the event that the next blocking
+        /// command waits on.
         /// </summary>
         public void ReleaseDocumentShare()
         {
@@ -429,7 +431,7 @@ namespace NSSModel
 
                 m_WorkingResult = 0;
 
-                PlaybackController.Command("PM_PBC_CMD_StopDocumentShare", param, OnStartDocumentShareReturn);
+                PlaybackController.Command("PM_PBC_CMD_StopDocumentShare", param, null);
 
                 m_DocumentShareFeature = null;
             }
@@ -439,7 +441,6 @@ namespace NSSModel
 
         void OnStartDocumentShareReturn(Dictionary<String, Object> InData, Dictionary<String, Object> OutData)
         {
-            // Handles the replies to both the start and the stop of document share.
             m_WorkingResult = (int)InData["ErrorCode"];
             m_CMDReturnEvent.Set();            
         }
@@ -833,11 +834,11 @@ namespace NSSModel
             m_WorkingCallError = -1;
 
             m_CMDReturnEvent.Reset();
-            m_CSPBC.Command("PM_PBC_CMD_Set_Attributes",
+            // Blocks with no timeout until OnSetAttrReturn signals, once the command is issued.
+            if (m_CSPBC.Command("PM_PBC_CMD_Set_Attributes",
                         param,
-                        OnSetAttrReturn);
-            // Blocks with no timeout until OnSetAttrReturn signals.
-            NSSModelUtils.Wait(m_CMDReturnEvent, NSSModelUtils.InfiniteTimeout);
+                        OnSetAttrReturn))
+                NSSModelUtils.Wait(m_CMDReturnEvent, NSSModelUtils.InfiniteTimeout);
 
             // In MixMode a failed Set_Attributes does not stop the switch. Its error is still
             // returned at the end, after admin mode is entered.
@@ -874,10 +875,10 @@ namespace NSSModel
                 param = new Dictionary<string, object>();
                 param["RoleType"] = (int)NSSRoleType.kNSSRoleType_Basic;
                 m_CMDReturnEvent.Reset();
-                m_CSPBC.Command("PM_PBC_CMD_Set_Attributes",
+                if (m_CSPBC.Command("PM_PBC_CMD_Set_Attributes",
                             param,
-                            OnSetAttrReturn);
-                NSSModelUtils.Wait(m_CMDReturnEvent, NSSModelUtils.InfiniteTimeout);
+                            OnSetAttrReturn))
+                    NSSModelUtils.Wait(m_CMDReturnEvent, NSSModelUtils.InfiniteTimeout);
 
                 if (m_WorkingCallError < 0)
                     return m_WorkingCallError;
@@ -934,9 +935,10 @@ namespace NSSModel
             param["RoleType"] = (int)NSSRoleType.kNSSRoleType_Basic;
 
             m_CMDReturnEvent.Reset();
-            m_CSPBC.Command("PM_PBC_CMD_Set_Attributes",
+            if (!m_CSPBC.Command("PM_PBC_CMD_Set_Attributes",
                         param,
-                        OnSetAttrReturn);
+                        OnSetAttrReturn))
+                return -1;
             NSSModelUtils.Wait(m_CMDReturnEvent, NSSModelUtils.InfiniteTimeout);
 
             // On error the admin handlers and the joiner list stay in place.
@@ -1355,8 +1357,9 @@ namespace NSSModel
             paras["Mode"] = (int)mode;
             paras["FeatureID"] = NSSFeature.TranslateFeatureID(Feature.m_FeatureID);
 
-            // Does not wait for the reply; 0 means only that the command was issued.
-            bool bRet = m_CSPBC.Command("PM_PBC_CMD_Set_StreamMode", paras, OnSetModeReturn);
+            // Does not wait for the reply, so it is not handled either; 0 means only that the
+            // command was issued.
+            bool bRet = m_CSPBC.Command("PM_PBC_CMD_Set_StreamMode", paras, null);
 
             if (bRet == true)
             {
@@ -1388,7 +1391,8 @@ namespace NSSModel
 
             m_CMDReturnEvent.Reset();
             bool bRet = m_CSPBC.Command("PM_PBC_CMD_Set_StreamMode", paras, OnSetModeReturn);
-            NSSModelUtils.Wait(m_CMDReturnEvent, NSSModelUtils.InfiniteTimeout);
+            if (bRet)
+                NSSModelUtils.Wait(m_CMDReturnEvent, NSSModelUtils.InfiniteTimeout);
 
             if (m_WorkingResult < 0)
                 bRet = false;
@@ -1445,7 +1449,10 @@ namespace NSSModel
             if (m_WorkingJoiner == null)
                 return -1;
 
-            return m_WorkingJoiner.StopFeature(Feature);
+            int retValue = m_WorkingJoiner.StopFeature(Feature);
+            m_WorkingJoiner = null;
+
+            return retValue;
         }
 
         public void CancelOperation(int errorCode)
