@@ -353,10 +353,10 @@ namespace DraveRia
 
             int nRes = PMError.PMError_NoError;
 
-            // In full-screen share the selected attendee picks the presenter, so an item must be
-            // selected here. A name containing the admin name means the host mirrors its own
-            // screen. In other modes the host always mirrors.
-            if (m_Server.CurrentControlMode == (int)Utility.ShareMode.FullScreenShare)
+            // In full-screen share the selected attendee picks the presenter. No selection, or a
+            // name containing the admin name, means the host mirrors its own screen. In other
+            // modes the host always mirrors.
+            if (m_Server.CurrentControlMode == (int)Utility.ShareMode.FullScreenShare && AttendeeList.SelectedItem != null)
             {
                 sJoinerName = ((NewAttendeeInfoForListBox)AttendeeList.SelectedItem).JoinerName;
 
@@ -419,7 +419,7 @@ namespace DraveRia
 
             int nRes = PMError.PMError_NoError;
 
-            if (m_Server.CurrentControlMode == (int)Utility.ShareMode.FullScreenShare)
+            if (m_Server.CurrentControlMode == (int)Utility.ShareMode.FullScreenShare && AttendeeList.SelectedItem != null)
             {
                 sJoinerName = ((NewAttendeeInfoForListBox)AttendeeList.SelectedItem).JoinerName;
 

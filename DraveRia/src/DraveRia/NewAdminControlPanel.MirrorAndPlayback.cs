@@ -407,6 +407,10 @@ namespace DraveRia
 
         public void imPlay_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
+            // Play and stop act on the selected row's state, so without a row they do nothing.
+            if (AttendeeList.SelectedIndex == -1)
+                return;
+
             //image change to the current status.
             m_CurrentSceneController.imPlay_MouseLeftButtonDown_Scene(m_CurrentFeatureState);
 
@@ -546,6 +550,9 @@ namespace DraveRia
 
         public void imStop_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
+            if (AttendeeList.SelectedIndex == -1)
+                return;
+
             //get m_CurrentFeatureState
             m_CurrentFeatureState = selectedJoinerFeatureStatus();
 
