@@ -39,7 +39,7 @@ namespace DraveRia
                     //select Administrator
                     for (int i = AttendeeList.Items.Count - 1; i >= 0; i--)
                     {
-                        if (AttendeeList.Items[i].ToString().Contains(AdminName))
+                        if (AttendeeList.Items[i].ToString() == AdminName + " (Admin)")
                         {
                             // Setting SelectedIndex raises the list's SelectionChanged event, so
                             // any handler for it runs inside this loop.

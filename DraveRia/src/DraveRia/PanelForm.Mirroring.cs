@@ -868,9 +868,9 @@ namespace DraveRia
             {
                 string userData = AttendeeList.SelectedItem.ToString();
 
-                // The tagged entry holds AdminName plus " (Admin)", so matching with Contains
-                // recovers the bare name to send.
-                if (userData.Contains(AdminName)) // remove 'admin' title to send message.
+                // The tagged entry holds AdminName plus " (Admin)", so matching that whole entry
+                // recovers the bare name to send; a joiner whose name only contains it stays.
+                if (userData == AdminName + " (Admin)") // remove 'admin' title to send message.
                     TransferredJoinerName = AdminName;
                 else
                     TransferredJoinerName = userData;
