@@ -178,6 +178,8 @@ namespace DraveRia
             ParamDic.Clear();
             ParamDic.Add("VALUE", "Video_Decoder_ffmpeg_RenderingService");
             NM.PostNotification("PM_VSC_VSVideoDecoder_Name", ParamDic);
+            // That name replaces any QuickSync decoder posted before.
+            m_bEnableQuickSync = false;
 
             // Runs after the ffmpeg decoder name has been posted, so when QuickSync is selected it
             // overrides that name.
