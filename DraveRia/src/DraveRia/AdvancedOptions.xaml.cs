@@ -735,17 +735,15 @@ namespace DraveRia
                 }
             }
 
-            // Convert.ToInt32 throws FormatException on non-numeric text and OverflowException
-            // beyond the int range. The throw happens before the notification is posted, and any
-            // m_Setting fields already assigned above stay changed.
-            if (tbBitRate.Text != "")//BitRate
+            // Text that is not a number in range leaves its option out, as an empty box does.
+            if (int.TryParse(tbBitRate.Text, out _))//BitRate
             {
                 flags |= VSENCODER_OPTION_SET2_FLAG_BITRATE; 
                 info.Add("PM_VS_VideoEncoder_Option_BitRate", Convert.ToInt32(tbBitRate.Text));
                 m_Setting.m_iBitRate = Convert.ToInt32(tbBitRate.Text);
             }
 
-            if (this.tbQP.Text != "")//QP
+            if (int.TryParse(this.tbQP.Text, out _))//QP
             {
                 flags |= VSENCODER_OPTION_SET2_FLAG_QP; 
                 info.Add("PM_VS_VideoEncoder_Option_QP", Convert.ToInt32(tbQP.Text));
@@ -754,56 +752,56 @@ namespace DraveRia
 
             // Convert.ToSingle parses with the current culture, so the decimal separator follows
             // the user's locale, for example "1.4" or "1,4".
-            if (this.tbIpratio.Text != "")//ipratio
+            if (float.TryParse(this.tbIpratio.Text, out _))//ipratio
             {
                 flags |= VSENCODER_OPTION_SET2_FLAG_IPRATIO; 
                 info.Add("PM_VS_VideoEncoder_Option_ip_factor", Convert.ToSingle(tbIpratio.Text));
                 m_Setting.m_fIpratio = Convert.ToSingle(tbIpratio.Text);
             }
 
-            if (tbPbratio.Text != "")//pbratio
+            if (float.TryParse(tbPbratio.Text, out _))//pbratio
             {
                 flags |= VSENCODER_OPTION_SET2_FLAG_PBRATIO; 
                 info.Add("PM_VS_VideoEncoder_Option_pb_factor", Convert.ToSingle(tbPbratio.Text));
                 m_Setting.m_fPbratio = Convert.ToSingle(tbPbratio.Text); 
             }
 
-            if (tbVBVMaxRate.Text != "")//VBV Max Rate
+            if (int.TryParse(tbVBVMaxRate.Text, out _))//VBV Max Rate
             {
                 flags |= VSENCODER_OPTION_SET4_FLAG_VBV_MAX_BITRATE; 
                 info.Add("PM_VS_VideoEncoder_Option_vbv_max_bitrate", Convert.ToInt32(tbVBVMaxRate.Text));
                 m_Setting.m_iVBVMaxRate = Convert.ToInt32(tbVBVMaxRate.Text);
             }
 
-            if (tbVBVBufferSize.Text != "")//VBV Buffersize
+            if (int.TryParse(tbVBVBufferSize.Text, out _))//VBV Buffersize
             {
                 flags |= VSENCODER_OPTION_SET4_FLAG_VBV_BUFFERSIZE; 
                 info.Add("PM_VS_VideoEncoder_Option_vbv_buffer_size", Convert.ToInt32(tbVBVBufferSize.Text));
                 m_Setting.m_iVBVBufferSize = Convert.ToInt32(tbVBVBufferSize.Text);
             }
 
-            if (tbCRF.Text != "")//CRF
+            if (float.TryParse(tbCRF.Text, out _))//CRF
             {
                 flags |= VSENCODER_OPTION_SET4_FLAG_CRF; 
                 info.Add("PM_VS_VideoEncoder_Option_rf_constant", Convert.ToSingle(tbCRF.Text));
                 m_Setting.m_fCRF = Convert.ToSingle(tbCRF.Text);
             }
 
-            if (tbIntraRefresh.Text != "")//Intra Refresh;
+            if (int.TryParse(tbIntraRefresh.Text, out _))//Intra Refresh;
             {
                 flags |= VSENCODER_OPTION_SET2_FLAG_INTRAREFRESH; 
                 info.Add("PM_VS_VideoEncoder_Option_intra_refresh", Convert.ToInt32(tbIntraRefresh.Text));
                 m_Setting.m_iIntraRefresh = Convert.ToInt32(tbIntraRefresh.Text);
             }
 
-            if (tbDeblocking.Text != "")//Deblocking;
+            if (int.TryParse(tbDeblocking.Text, out _))//Deblocking;
             {
                 flags |= VSENCODER_OPTION_SET2_FLAG_DEBLOCKING; 
                 info.Add("PM_VS_VideoEncoder_Option_deblocking", Convert.ToInt32(tbDeblocking.Text));
                 m_Setting.m_iDeblocking = Convert.ToInt32(tbDeblocking.Text);
             }
 
-            if (tbThread.Text != "")//Thread#
+            if (int.TryParse(tbThread.Text, out _))//Thread#
             {
                 flags |= VSENCODER_OPTION_SET4_FLAG_THREADNUM; 
                 info.Add("PM_VS_VideoEncoder_Option_nThread", Convert.ToInt32(tbThread.Text));
@@ -1256,10 +1254,9 @@ namespace DraveRia
                 nmObj.PostNotification(DESKTOP_WIN_OPTIONS_DISABLE_AERO, info);
             }
 
-            // An empty box stores -1 and posts nothing. "0" is posted as 0, which the label
-            // describes as ignoring the constraint. Non-numeric text throws before anything is
-            // posted or stored.
-            if (this.tbFPS.Text != "")
+            // An empty box, or text that is not a number in range, stores -1 and posts nothing.
+            // "0" is posted as 0, which the label describes as ignoring the constraint.
+            if (int.TryParse(this.tbFPS.Text, out _))
             {
                 Dictionary<String, Object> info = new Dictionary<string, object>();
                 info.Add("VALUE", Convert.ToInt32(this.tbFPS.Text));
@@ -1274,8 +1271,8 @@ namespace DraveRia
 
 
         /// <summary>
-        /// Posts only profile and bit rate, to the OEM option set. An empty bit rate stores -1, so
-        /// the box is empty when the window opens again.
+        /// Posts only profile and bit rate, to the OEM option set. An empty or non-numeric bit rate
+        /// stores -1, so the box is empty when the window opens again.
         /// </summary>
         private void EncoderOptionApply()
         {
@@ -1306,7 +1303,7 @@ namespace DraveRia
                 }
             }
 
-            if (this.tbEO_BitRate.Text != "")
+            if (int.TryParse(this.tbEO_BitRate.Text, out _))
             {
                 this.m_Setting.m_iEO_BitRate = Convert.ToInt32(this.tbEO_BitRate.Text);
                 flags |= VSENCODER_OPTION_SET2_FLAG_BITRATE; 
