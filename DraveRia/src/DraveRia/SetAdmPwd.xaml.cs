@@ -370,8 +370,8 @@ namespace DraveRia
                 return;
             }
 
-            // The server gets the old and new password before the local setting changes. If this
-            // call throws, strAdmPwd keeps the old value and the window stays open.
+            // The server gets the new password before the local setting changes. If this call
+            // throws, strAdmPwd keeps the old value and the window stays open.
             m_Server.ChangeAdminPassword(m_Setting.strAdmPwd, this.pbPassword.Password);
             m_Setting.strAdmPwd = this.pbPassword.Password;
             // Close runs OnWindowClosing, which clears SetPwdWindow and shows the admin panel
