@@ -736,76 +736,76 @@ namespace DraveRia
             }
 
             // Text that is not a number in range leaves its option out, as an empty box does.
-            if (int.TryParse(tbBitRate.Text, out _))//BitRate
+            if (int.TryParse(tbBitRate.Text, out int bitRate))//BitRate
             {
                 flags |= VSENCODER_OPTION_SET2_FLAG_BITRATE; 
-                info.Add("PM_VS_VideoEncoder_Option_BitRate", Convert.ToInt32(tbBitRate.Text));
-                m_Setting.m_iBitRate = Convert.ToInt32(tbBitRate.Text);
+                info.Add("PM_VS_VideoEncoder_Option_BitRate", bitRate);
+                m_Setting.m_iBitRate = bitRate;
             }
 
-            if (int.TryParse(this.tbQP.Text, out _))//QP
+            if (int.TryParse(this.tbQP.Text, out int qp))//QP
             {
                 flags |= VSENCODER_OPTION_SET2_FLAG_QP; 
-                info.Add("PM_VS_VideoEncoder_Option_QP", Convert.ToInt32(tbQP.Text));
-                m_Setting.m_iQP = Convert.ToInt32(tbQP.Text);
+                info.Add("PM_VS_VideoEncoder_Option_QP", qp);
+                m_Setting.m_iQP = qp;
             }
 
-            // Convert.ToSingle parses with the current culture, so the decimal separator follows
+            // float.TryParse parses with the current culture, so the decimal separator follows
             // the user's locale, for example "1.4" or "1,4".
-            if (float.TryParse(this.tbIpratio.Text, out _))//ipratio
+            if (float.TryParse(this.tbIpratio.Text, out float ipratio))//ipratio
             {
                 flags |= VSENCODER_OPTION_SET2_FLAG_IPRATIO; 
-                info.Add("PM_VS_VideoEncoder_Option_ip_factor", Convert.ToSingle(tbIpratio.Text));
-                m_Setting.m_fIpratio = Convert.ToSingle(tbIpratio.Text);
+                info.Add("PM_VS_VideoEncoder_Option_ip_factor", ipratio);
+                m_Setting.m_fIpratio = ipratio;
             }
 
-            if (float.TryParse(tbPbratio.Text, out _))//pbratio
+            if (float.TryParse(tbPbratio.Text, out float pbratio))//pbratio
             {
                 flags |= VSENCODER_OPTION_SET2_FLAG_PBRATIO; 
-                info.Add("PM_VS_VideoEncoder_Option_pb_factor", Convert.ToSingle(tbPbratio.Text));
-                m_Setting.m_fPbratio = Convert.ToSingle(tbPbratio.Text); 
+                info.Add("PM_VS_VideoEncoder_Option_pb_factor", pbratio);
+                m_Setting.m_fPbratio = pbratio; 
             }
 
-            if (int.TryParse(tbVBVMaxRate.Text, out _))//VBV Max Rate
+            if (int.TryParse(tbVBVMaxRate.Text, out int vbvMaxRate))//VBV Max Rate
             {
                 flags |= VSENCODER_OPTION_SET4_FLAG_VBV_MAX_BITRATE; 
-                info.Add("PM_VS_VideoEncoder_Option_vbv_max_bitrate", Convert.ToInt32(tbVBVMaxRate.Text));
-                m_Setting.m_iVBVMaxRate = Convert.ToInt32(tbVBVMaxRate.Text);
+                info.Add("PM_VS_VideoEncoder_Option_vbv_max_bitrate", vbvMaxRate);
+                m_Setting.m_iVBVMaxRate = vbvMaxRate;
             }
 
-            if (int.TryParse(tbVBVBufferSize.Text, out _))//VBV Buffersize
+            if (int.TryParse(tbVBVBufferSize.Text, out int vbvBufferSize))//VBV Buffersize
             {
                 flags |= VSENCODER_OPTION_SET4_FLAG_VBV_BUFFERSIZE; 
-                info.Add("PM_VS_VideoEncoder_Option_vbv_buffer_size", Convert.ToInt32(tbVBVBufferSize.Text));
-                m_Setting.m_iVBVBufferSize = Convert.ToInt32(tbVBVBufferSize.Text);
+                info.Add("PM_VS_VideoEncoder_Option_vbv_buffer_size", vbvBufferSize);
+                m_Setting.m_iVBVBufferSize = vbvBufferSize;
             }
 
-            if (float.TryParse(tbCRF.Text, out _))//CRF
+            if (float.TryParse(tbCRF.Text, out float crf))//CRF
             {
                 flags |= VSENCODER_OPTION_SET4_FLAG_CRF; 
-                info.Add("PM_VS_VideoEncoder_Option_rf_constant", Convert.ToSingle(tbCRF.Text));
-                m_Setting.m_fCRF = Convert.ToSingle(tbCRF.Text);
+                info.Add("PM_VS_VideoEncoder_Option_rf_constant", crf);
+                m_Setting.m_fCRF = crf;
             }
 
-            if (int.TryParse(tbIntraRefresh.Text, out _))//Intra Refresh;
+            if (int.TryParse(tbIntraRefresh.Text, out int intraRefresh))//Intra Refresh;
             {
                 flags |= VSENCODER_OPTION_SET2_FLAG_INTRAREFRESH; 
-                info.Add("PM_VS_VideoEncoder_Option_intra_refresh", Convert.ToInt32(tbIntraRefresh.Text));
-                m_Setting.m_iIntraRefresh = Convert.ToInt32(tbIntraRefresh.Text);
+                info.Add("PM_VS_VideoEncoder_Option_intra_refresh", intraRefresh);
+                m_Setting.m_iIntraRefresh = intraRefresh;
             }
 
-            if (int.TryParse(tbDeblocking.Text, out _))//Deblocking;
+            if (int.TryParse(tbDeblocking.Text, out int deblocking))//Deblocking;
             {
                 flags |= VSENCODER_OPTION_SET2_FLAG_DEBLOCKING; 
-                info.Add("PM_VS_VideoEncoder_Option_deblocking", Convert.ToInt32(tbDeblocking.Text));
-                m_Setting.m_iDeblocking = Convert.ToInt32(tbDeblocking.Text);
+                info.Add("PM_VS_VideoEncoder_Option_deblocking", deblocking);
+                m_Setting.m_iDeblocking = deblocking;
             }
 
-            if (int.TryParse(tbThread.Text, out _))//Thread#
+            if (int.TryParse(tbThread.Text, out int threadNum))//Thread#
             {
                 flags |= VSENCODER_OPTION_SET4_FLAG_THREADNUM; 
-                info.Add("PM_VS_VideoEncoder_Option_nThread", Convert.ToInt32(tbThread.Text));
-                m_Setting.m_iThreadNum = Convert.ToInt32(tbThread.Text);
+                info.Add("PM_VS_VideoEncoder_Option_nThread", threadNum);
+                m_Setting.m_iThreadNum = threadNum;
             }
 
             m_Setting.m_iUseSlicedThreadIdx = cbUseSlicedThread.SelectedIndex;
@@ -1256,12 +1256,12 @@ namespace DraveRia
 
             // An empty box, or text that is not a number in range, stores -1 and posts nothing.
             // "0" is posted as 0, which the label describes as ignoring the constraint.
-            if (int.TryParse(this.tbFPS.Text, out _))
+            if (int.TryParse(this.tbFPS.Text, out int fps))
             {
                 Dictionary<String, Object> info = new Dictionary<string, object>();
-                info.Add("VALUE", Convert.ToInt32(this.tbFPS.Text));
+                info.Add("VALUE", fps);
                 nmObj.PostNotification(PM_FEATURE_VIDEO_FPS, info);
-                this.m_Setting.m_iFPSConstraint = Convert.ToInt32(this.tbFPS.Text);
+                this.m_Setting.m_iFPSConstraint = fps;
             }
             else 
             {
@@ -1303,11 +1303,11 @@ namespace DraveRia
                 }
             }
 
-            if (int.TryParse(this.tbEO_BitRate.Text, out _))
+            if (int.TryParse(this.tbEO_BitRate.Text, out int eoBitRate))
             {
-                this.m_Setting.m_iEO_BitRate = Convert.ToInt32(this.tbEO_BitRate.Text);
+                this.m_Setting.m_iEO_BitRate = eoBitRate;
                 flags |= VSENCODER_OPTION_SET2_FLAG_BITRATE; 
-                info.Add("PM_VS_VideoEncoder_Option_BitRate", Convert.ToInt32(this.tbEO_BitRate.Text));
+                info.Add("PM_VS_VideoEncoder_Option_BitRate", eoBitRate);
             }
             else 
             {
